@@ -1,0 +1,451 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityScript.Lang;
+
+[System.Serializable]
+public class Cellules : MonoBehaviour
+{
+    [System.NonSerialized]
+    public static Dictionary<int, Cellule> i2c = new Dictionary<int, Cellule>();
+    [System.NonSerialized]
+    public static Dictionary<int, BoxedInt> i2n = new Dictionary<int, BoxedInt>();
+    [System.NonSerialized]
+    public static int compter = 0;
+    [System.NonSerialized]
+    public static int debug_derniere_case = -1;
+    [System.NonSerialized]
+    public static HashSet<int> toutesCellules = new HashSet<int>();
+
+    [System.NonSerialized]
+    public static bool printed;
+
+    //rendu des nombreurs
+    [System.NonSerialized]
+    public static UnityScript.Lang.Array tousNombreurs = new UnityScript.Lang.Array();
+    [System.NonSerialized]
+    public static IntClasse listeNombreurVoxels = new IntClasse();
+    [System.NonSerialized]
+    public static IntClasse listeNombreurNombres = new IntClasse();
+
+    //ca retourne tous les voxels marchables du mega
+    public static int[] GetMarchable(MegaVoxel mega)
+    {
+        if (mega != null && mega.surface != null)
+        {
+            //ça donne les voxels marchables de tout le méga
+            HashSet<int> k = new HashSet<int>();
+            foreach (int i in mega.surface)
+            {
+                int v = Voxel.GetScalaire(Calcule.GetVecteur(i, Architecte.largeurMegaVoxel, true)) + mega.scalaire;
+                int j = default(int);
+                int h = default(int);
+                Voxel voxel = null;
+                j = -2;
+                while (j <= 2)
+                {
+                    h = v + j * Voxel.up;
+
+                    // Heights already collected are skipped so no voxel is fetched twice.
+                    if (k.Contains(h))
+                    {
+                        j++;
+                        continue;
+                    }
+
+                    voxel = Architecte.GetVoxel(h);
+
+                    if (voxel.Marchable())
+                    {
+                        k.Add(h);
+                    }
+                    j++;
+                    
+                }
+            }
+            //returne l'array de voxels marchable
+            Int32[] array = new Int32[k.Count];
+            k.CopyTo(array);
+            return array;
+        }
+        else
+        {
+            return null;
+        }
+    }
+
+    /// <summary>
+    /// Undoes MapperMegaVoxel. Neighbours lose their permission toward each walkable voxel, the
+    /// cell number's dictionary entries are dropped, and the voxel goes back to 0, which means no
+    /// cell.
+    /// </summary>
+    public static void DemapperMegaVoxel(MegaVoxel mega)
+    {
+        if (mega == null || mega.surface == null)
+        {
+            return;
+        }
+
+        int[] marchables = GetMarchable(mega);
+        foreach (int i in marchables)
+        {
+            Voxel voxel = Architecte.GetVoxel(i, false);
+            if (voxel == null || voxel.numeroCellule == 0)
+            {
+                continue;
+            }
+            foreach (int voisin in PathNode.LoadInverse(i))
+            {
+                // The neighbour is loaded before PermissionVers(i), which is given only the
+                // target.
+                PathNode.Load(voisin);
+                Cellule cellule = ParVoxel(voisin);
+                int permission = PathNode.PermissionVers(i);
+               
+                cellule.EnleverPermission(voxel.numeroCellule, permission, 1);
+            }
+            if (i2c.ContainsKey(voxel.numeroCellule))
+            {
+                i2c.Remove(voxel.numeroCellule);
+            }
+            if (i2n.ContainsKey(voxel.numeroCellule))
+            {
+                i2n.Remove(voxel.numeroCellule);
+            }
+            voxel.numeroCellule = 0;
+        }
+    }
+    
+    /// <summary>
+    /// Each walkable voxel's permission-0 neighbours are pulled into its cell. Unnumbered ones join
+    /// the cell, and ones in another cell get merged. Permissions 1 to 3 then record links to other
+    /// cells. Last, neighbours pointing back gain a permission toward this cell.
+    /// </summary>
+    public static void MapperMegaVoxel(MegaVoxel mega)
+    {
+        if (mega == null || mega.surface == null)
+        {
+            return;
+        }
+        int[] marchables = GetMarchable(mega);
+
+        
+        foreach (int i in marchables)
+        {
+            Voxel voxel = Architecte.GetVoxel(i);
+            Cellule cellule = ParVoxel(voxel);
+            int[] startNode = PathNode.Load(i);
+            int precedent = default(int);
+            while (PathNode.Reload(startNode) != 0 && PathNode.Check(precedent, 0) != 0)
+            {
+                voxel = Architecte.GetVoxel(PathNode.next[0]);
+                if (voxel.numeroCellule == 0)
+                {
+                    voxel.numeroCellule = cellule.numeroCellule;
+                    cellule.count = cellule.count + 1;
+                }
+                else
+                {
+                    if (!cellule.Contient(PathNode.next[0]))
+                    {
+                        // Engloutir can return a different cell than the one it was called on, so
+                        // later steps use its result.
+                        cellule = cellule.Engloutir(ParVoxel(PathNode.next[0]));
+                    }
+                }
+                precedent++;
+            }
+
+            int k = default(int);
+            k = 1;
+            while (k < 4)
+            {
+                while (PathNode.Reload(startNode) != 0 && PathNode.Check(precedent, ((byte) k)) != 0)
+                {
+                    if (!cellule.Contient(PathNode.next[0]))
+                    {
+                        cellule.AjouterPermission(ParVoxel(PathNode.next[0]).numeroCellule, k, 1);
+                    }
+                    precedent++;
+                }
+                k++;
+            }
+
+            foreach (int voisin in PathNode.LoadInverse(i))
+            {
+                PathNode.Load(voisin);
+                Cellule celluleVoisine = ParVoxel(voisin);
+                int permission = PathNode.PermissionVers(i);
+                celluleVoisine.AjouterPermission(cellule.numeroCellule, permission, 1);
+            }
+        }
+    }
+    
+    /// <summary>
+    /// i2c can map an old number to the cell that absorbed it, and i2n counts voxels still carrying
+    /// each number. Example: a voxel holds 5 and i2c[5] is cell 3. Then i2n[5] drops by one, i2n[3]
+    /// rises by one, and the voxel now holds 3. When a count reaches 0, its old number's entries
+    /// are removed.
+    /// </summary>
+    public static Cellule ParVoxel(Voxel v)
+    {
+        Cellule c = null;
+        try
+        {
+            if (v.numeroCellule == 0)
+            {
+                // 0 means no cell. It and any missing key fall into the catch, which seeds a new
+                // cell at this voxel.
+                throw new Exception("wouf");
+            }
+
+            int num = v.numeroCellule;
+            c = i2c[num];
+            int numeroFinale = c.numeroCellule;
+            if (num != numeroFinale)
+            {
+                i2n[num].n = i2n[num].n - 1;
+                i2n[numeroFinale].n = i2n[numeroFinale].n + 1;
+                if (i2n[num].n == 0)
+                {
+                    i2n.Remove(num);
+                    i2c.Remove(num);
+                }
+                v.numeroCellule = numeroFinale;
+            }
+        }
+        catch (Exception)
+        {
+            c = new Cellule(v.index);
+            v.numeroCellule = c.numeroCellule;
+        }
+        return c;
+    }
+    
+    public static Cellule ParVoxel(int index) {
+        return ParVoxel(Architecte.GetVoxel(index));
+    }
+
+    //cette fonction est utilisée par Architecte.Briquer et doit maintenir la permission de src-dst dans le graph des cellules
+    //Que src ne change pas de permission
+
+    //ok c'est bon là normalement on a un graph semblable avec le graph non orienté de pathfind
+    public static void ChangerPermission(int src, int dst, int ancienneP, int nouvelleP)
+    {
+        Cellule a = null;
+        Cellule b = null;
+
+        if (ancienneP < nouvelleP)
+        {
+            a = Cellules.ParVoxel(src);
+            b = Cellules.ParVoxel(dst);
+            //on doit séparer une cellule à partrir d'un voxel appelé src
+            
+            if (nouvelleP >= 4 && PathNode.Load(dst) == null)
+            {
+                // src and dst are in the same cell, so a split happens only when the cell has no
+                // internal path between them.
+                if (a.numeroCellule == b.numeroCellule)
+                {
+                    if (!a.ExisteCheminInterne(src, dst))
+                    {
+                        Cellule tempC = new Cellule(dst, true);
+                    }
+                }
+                else
+                {
+                    a.EnleverPermission(b.numeroCellule, ancienneP, 1);
+                    a.AjouterPermission(b.numeroCellule, nouvelleP, 1);
+                }
+            }
+        }
+        else if (ancienneP > nouvelleP)
+        {
+            a = Cellules.ParVoxel(src);
+            b = Cellules.ParVoxel(dst);
+            //si elles sont connecté par une autre case on passe, l'as déjà été vérifié dans la séparation
+            if (a.numeroCellule == b.numeroCellule)
+            {
+                return;
+            }
+            
+            if (nouvelleP == 0)
+            {
+                // The cell with fewer voxels is absorbed. On a tie, b is absorbed into a.
+                if (a.count < b.count)
+                {
+                    b.Engloutir(a);
+                }
+                else
+                {
+                    a.Engloutir(b);
+                }
+            }
+            else
+            {
+                a.EnleverPermission(b.numeroCellule, ancienneP, 1);
+                a.AjouterPermission(b.numeroCellule, nouvelleP, 1);
+            }
+        }
+    }
+
+    public static int[] TrouverCheminVersEnsemble(int indexA, IntClasse ensembleVoxels, int permissions)
+    {
+        return null;
+    }
+    
+    public static void Initialiser(IntClasse marchable)
+    {
+        foreach (int i in marchable)
+        {
+            Assigner(i);
+        }
+        Nettoyer(marchable);
+    }
+    
+    //ok normalement PathNode.floche fonctionne, vu que la fonction trouvera les bouts de déco
+    public static void Nettoyer(IntClasse changees)
+    {
+        PathNode.Floche();
+    }
+    
+    //pour les fonctions assigner il semble être seulement utilisé par le constructeur, mais bon reassigner est utilisé partout apparémment
+    public static void Assigner(int index)
+    {
+        printed = true;
+        
+        Reassigner(index);
+        
+        printed = false;
+    }
+    
+    /// <summary>
+    /// Checks from two below to one above index. Only changes in walkability call a handler, so
+    /// repeated calls on an unchanged column do nothing.
+    /// </summary>
+    public static void Reassigner(int index)
+    {
+        //celui en changement
+        Voxel v = null;
+        //celui en voisinage
+        int hoho;
+        int j;
+        j = -2;
+        while (j <= 1)
+        {
+            hoho = index + ((int) j) * Voxel.up;
+            v = Architecte.GetVoxel(hoho);
+            if (v.Marchable())
+            {
+                if (!toutesCellules.Contains(hoho))
+                {
+                    MaintenantMarchable(hoho);
+                }
+            }
+            else
+            {
+                if (toutesCellules.Contains(hoho))
+                {
+                    MaintenantBloquee(hoho);
+                }
+            }
+            j++;
+        }
+    }
+    
+    public static void MaintenantMarchable(int index)
+    {
+        toutesCellules.Add(index);
+        debug_derniere_case = index;
+    }
+    
+    public static void MaintenantBloquee(int index)
+    {
+        Voxel v = Architecte.GetVoxel(index);
+        // Reset to 0 so that a later ParVoxel on this voxel seeds a new cell.
+        v.numeroCellule = 0;
+        toutesCellules.Remove(index);
+    }
+    
+    
+    
+    //nombreurs rendu
+    public static void PrintVoxelTask(int index, int datum)
+    {
+        listeNombreurVoxels.Add(index);
+        listeNombreurNombres.Add(datum);
+        //max 32 300 verts alors max verts/12 60 000 limite de segurité à 16250 histoire d'être certain le limite est à 16383
+        if (listeNombreurVoxels.Count >= 16250)
+        {
+            PrintVoxelFlush();
+        }
+    }
+    
+    /// <summary>
+    /// Each flush makes a new GameObject and mesh for the pending batch. The lists are emptied
+    /// afterwards so the next batch starts at index 0.
+    /// </summary>
+    public static void PrintVoxelFlush()
+    {
+        Nombreur n = new Nombreur("Materials/Nombres");
+        n.Go(listeNombreurVoxels, listeNombreurNombres);
+        tousNombreurs.Add(n);
+        listeNombreurVoxels.Clear();
+        listeNombreurNombres.Clear();
+    }
+    
+    /// <summary>
+    /// Empties every batch mesh and forgets the batches.
+    /// </summary>
+    public static void PrintVoxelClear()
+    {
+        int i = 0;
+        while (i < ((global::System.Collections.CollectionBase) tousNombreurs).Count)
+        {
+            Nombreur n = ((Nombreur) tousNombreurs[i]);
+            n.mesh.Clear();
+            i++;
+        }
+        ((global::System.Collections.CollectionBase) tousNombreurs).Clear();
+    }
+    
+    //printall en recalculant avec le vec3
+    public static void PrintAll()
+    {        
+        // Minimums start at the world width and maximums at 0. With no cells, the log reads
+        // (largeurMonde, largeurMonde) - (0, 0).
+        int valeurx = Architecte.largeurMonde;
+        int valeurz = Architecte.largeurMonde;
+        int maxX = 0;
+        int maxZ = 0;
+        PrintVoxelClear();
+
+        Vector3 position;
+        foreach (int i in toutesCellules)
+        {
+            Voxel v = Architecte.GetVoxel(i);
+            position = v.GetPosition();
+            int p = (int) position.x;
+            int q = (int) position.z;
+            valeurx = Mathf.Min(valeurx, p);
+            valeurz = Mathf.Min(valeurz, q);
+            maxX = Mathf.Max(maxX, p);
+            maxZ = Mathf.Max(maxZ, q);
+            // Labels run from 1 to 99 for positive cell numbers and are 0 when there is no cell.
+            // This matches the 0 to 99 tiles of Nombreur. Example: 250 % 99 = 52, which gives 53.
+            PrintVoxelTask(i, ((v.numeroCellule != 0) ? ((v.numeroCellule % 99) + 1) : 0));
+        }
+        PrintVoxelFlush();
+        
+        string log = string.Empty;
+        log = log + "Cellules.compter = " + compter + " (" + toutesCellules.Count + ")\n";
+        log = log + "(" + valeurx + ", " + valeurz + ") - (" + maxX + ", " + maxZ + ")\n";
+        Debug.Log(log);
+    }
+    
+    public static string VoxelToString(int index)
+    {
+        return "Voxel:" + index + "(" + Voxel.GetX(index) + "," + Voxel.GetY(index) + "," + Voxel.GetZ(index) + ")";
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty sealed class.
+/// </summary>
+public sealed class IVec3 {
+	
+}
