@@ -78,18 +78,21 @@ public class Circuit<T>
 
 	/// <summary>
 	/// Builds a copy holding only the listed nodes, in list order; items are int indices or string
-	/// names. Items that match nothing are logged and skipped.
+	/// names. Items that match nothing are logged and skipped. Names follow their nodes to the new
+	/// indices.
 	/// </summary>
 	public Circuit<T> SousCircuit(System.Collections.IEnumerable liste)
 	{
 		Circuit<T> c = new Circuit<T>(this);
 		Classeur<T> b = new Classeur<T>();
+		Dictionary<string, int> m = new Dictionary<string, int>();
 		foreach (object i in liste)
 		{
 			try
 			{
 				int k = (int)i;
-				b.Add(noeuds[k]);
+				int n = b.Add(noeuds[k]);
+				foreach (var p in s2i) if (p.Value == k) m[p.Key] = n;
 				continue;
 			}
 			catch (Exception e)
@@ -98,7 +101,7 @@ public class Circuit<T>
 			try
 			{
 				int j = s2i[(string)i];
-				b.Add(noeuds[j]);
+				m[(string)i] = b.Add(noeuds[j]);
 			}
 			catch (Exception e)
 			{
@@ -106,6 +109,7 @@ public class Circuit<T>
 			}
 		}
 		c.noeuds = b;
+		c.s2i = m;
 		return c;
 	}
 }

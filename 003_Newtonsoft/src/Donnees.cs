@@ -229,7 +229,7 @@ public class Donnees
 			else if (!F.MoveNext ()) {
 				return false;
 			}
-			else if (E.Current != F.Current) {
+			else if (!object.Equals (E.Current, F.Current)) {
 				return false;
 			}
 		}

@@ -105,10 +105,9 @@ using System.Collections.Generic;
 				int i = dico[t];
 				dico.Remove(t);
 				// Fills the hole with the last element to keep ids dense, so the last item's id
-				// changes to i. When t was itself last, Pop leaves i out of range and the catch
-				// returns -1 after t is already gone from dico.
-				a[i] = a.Pop();
-				dico[a[i]] = i;
+				// changes to i; when t was itself last there is nothing to move.
+				T last = a.Pop();
+				if (i < a.Count) { a[i] = last; dico[last] = i; }
 				return i;
 			} catch (System.Exception) {
 				return -1;
@@ -121,8 +120,8 @@ using System.Collections.Generic;
 		public T RemoveAt(int i) {
 			T t = a[i];
 			dico.Remove(t);
-			a[i] = a.Pop();
-			dico[a[i]] = i;
+			T last = a.Pop();
+			if (i < a.Count) { a[i] = last; dico[last] = i; }
 			return t;
 		}
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using StateMachine;
+using FSM;
 
 // Use this instead of List<int>
 // to avoid garbage collector hick-ups

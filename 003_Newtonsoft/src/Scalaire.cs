@@ -69,9 +69,7 @@ public struct Scalaire {//comparé au mesh, on peut grater certaines valeurs mai
     /// </summary>
     public int g {
         get { return (x & gm) | ((y & gm) << gl2) | ((z & gm) << gl); }
-        // Both the clearing mask and the writes are shifted by four more bits, and y and z are
-        // masked with pm, so only some bits of each 6-bit value are written.
-        set { indice &= ~((gm | gm << pgl2 | gm << pgl) << pl); indice |= ((value & gm) | ((value >> gl2) & pm) << pgl2 | ((value >> gl) & pm) << pgl) << pl; }
+        set { indice &= ~(gm | gm << pgl2 | gm << pgl); indice |= (value & gm) | ((value >> gl2) & gm) << pgl2 | ((value >> gl) & gm) << pgl; }
     }
 
   public static implicit operator Scalaire(int i) {

@@ -27,6 +27,8 @@ public class Tas<T> : IEnumerable {
 	/// </summary>
 	private class TasEnumerator : IEnumerator {
 		TasItem<T> item;
+		// Read before the handle is handed out, so removing the current node keeps the walk going.
+		LinkedListNode<T> next;
 
 		public TasEnumerator(LinkedList<T> ll) {
 			item = new TasItem<T>();
@@ -46,13 +48,15 @@ public class Tas<T> : IEnumerable {
 					return false;
 				} else {
 					item.node = item.list.First;
+					next = item.node.Next;
 					return true;
 				}
 			} else {
-				if (item.node.Next == null) {
+				if (next == null) {
 					return false;
 				} else {
-					item.node = item.node.Next;
+					item.node = next;
+					next = item.node.Next;
 					return true;
 				}
 			}

@@ -62,11 +62,15 @@ namespace Messaging
 		
 		public void Unregister(Delegate handler)
 		{
-			
+			foreach (List<Delegate> l in handlers.Values) l.Remove(handler);
 		}
 		
+		/// <summary>
+		/// Drops every handler whose target is obj.
+		/// </summary>
 		public void Unregister(object obj)
 		{
+			foreach (List<Delegate> l in handlers.Values) l.RemoveAll(d => d.Target == obj);
 		}
 	}
 	
