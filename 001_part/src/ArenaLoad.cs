@@ -183,8 +183,8 @@ public class ArenaLoad : LoadStrategy
 		Architecte.logger.Info ("ArenaLoad.GetDoodads()");
 		string[] doodadsDatas = base.GetDoodads ();
 		transposeDoodad [] transposeDoodads =  {null,transposeDoodads1,transposeDoodads2,transposeDoodads3};
-		int num = doodadsDatas.Length / 2 + 1;
-		string[] doodads = new string[num * num_of_players * 2];
+		int num = doodadsDatas.Length;
+		string[] doodads = new string[num];
 		for (int i = 0; i < num; i += 2) {
 			doodads [i] = doodadsDatas [i];
 			// Rotation is chosen by the local player's slot, and slot 0 keeps positions. The
@@ -245,7 +245,7 @@ public class ArenaLoad : LoadStrategy
 		Architecte.logger.Info ("ArenaLoad.GetVoxelsDelta() Reseau.player.index " + Reseau.player.index);
 		transposeVoxel [] transposeVoxels = {null, transposeVoxel1,transposeVoxel2,transposeVoxel3};
 		byte[] deltaVoxels = GetVoxelsDeltaV2 (Uri + "Monde_Voxels.json");
-		byte[] result = new byte[deltaVoxels.Length];
+		byte[] result = (byte[])deltaVoxels.Clone();
 		if (deltaVoxels.Length > 0) {
 			Architecte.logger.Info ("LoadStrategy.GetVoxelsDelta() deltaVoxels.length: " + deltaVoxels.Length);
 			// The first byte is a header copied as is, followed by 8-byte records.

@@ -600,3 +600,452 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
         return proche;
     }
 }
+
+// The main part: the unit's state, its start, the interfaces it implements and the helpers the order
+// loop (Action), the movement loop (GestionDuDeplacement) and the step coroutines call.
+public partial class Brixtron {
+
+    /// <summary>Every living unit; Groupe reads it by position (length, indexer).</summary>
+    public class Liste : List<Brixtron> {
+        public int length { get { return Count; } }
+    }
+
+    /// <summary>What a class of unit can take and give in a fight.</summary>
+    public class Aptitudes {
+        public int pv;
+        /// <summary>Reach in cells, on the horizontal (Voxel.GetDistXZ).</summary>
+        public float portee = 1;
+        /// <summary>Push given with each blow; a unit pushed falls over for a while.</summary>
+        public float knockBack;
+
+        public static Aptitudes Pour(string classe) {
+            switch (classe) {
+                case "Corruptron": return new Aptitudes { pv = 12 };
+                case "Biftron": return new Aptitudes { pv = 20, knockBack = 2 };
+                default: return new Aptitudes { pv = 10 };
+            }
+        }
+    }
+
+    /// <summary>The combat clips of the model: delaisIn is the time from the swing to the hit, delaisOut the time after it.</summary>
+    public class Animations {
+        public Animation animation;
+        public float delaisIn = 0.5f, delaisOut = 0.5f;
+        public void CrossFade(string clip) { animation.CrossFade(clip); }
+    }
+
+    /// <summary>The unit's sound events; the variant (a surface, a side) goes in the SFX_Surface switch.</summary>
+    public class Son {
+        public GameObject emetteur;
+        public void Generique(string evenement) { AkSoundEngine.PostEvent(evenement, emetteur); }
+        public void Generique(string evenement, string variante) {
+            AkSoundEngine.SetSwitch("SFX_Surface", variante, emetteur);
+            AkSoundEngine.PostEvent(evenement, emetteur);
+        }
+    }
+
+    /// <summary>The last value logged under each category and key, for watching a unit.</summary>
+    public class Observateur {
+        public Dictionary<string, Hashtable> categories = new Dictionary<string, Hashtable>();
+        public void Log(string categorie, string cle, object valeur) {
+            if (!categories.ContainsKey(categorie)) categories[categorie] = new Hashtable();
+            categories[categorie][cle] = valeur;
+        }
+    }
+
+    public static Liste liste = new Liste();
+
+    /// <summary>Identity: prenom is the unit's number (groups and saves hold it), type 1 is the enemy side.</summary>
+    public int prenom, type;
+    public string titNom, classe = "Ouvrier", mode = "", marche = "walk", philactere = "", equipement;
+    /// <summary>What the player asked for (ChangerIntention), and the name of its move ("Deplacement").</summary>
+    public UnityScript.Lang.Array intention;
+    public string contexte;
+    public Joueur joueur;
+    public Aptitudes aptitudes;
+    public int index;
+    /// <summary>Orders, each an Array [name, arguments...]; the head one is carried out.</summary>
+    public UnityScript.Lang.Array instructions = new UnityScript.Lang.Array();
+    public Hashtable concept = new Hashtable();
+    public Navigateur navigateur;
+    public Contenant sac;
+    /// <summary>The material mask carried, as shown on the model.</summary>
+    public int chargement;
+    public Groupe groupe;
+    public Spawn spawn { get; set; }
+    public Neo neo;
+    public Log logger;
+    public Observateur observateur = new Observateur();
+    public Son son;
+    public Animations animations;
+    public Dictionary<string, Reply> repliques;
+    /// <summary>The model (Bricktron), the hand sockets (2: left, 5: right), the bow, the face, the load shown.</summary>
+    public GameObject brixtron, @base, rigidRoot, arc, face, charge;
+    public GameObject[] socket;
+    public Vector3 vecteur;
+    public bool transition, bloquePas, phaseOut, chuteLibre, b;
+    public float chuteDelais;
+    public int i, selection, dernierArbre;
+    /// <summary>Cells whose voxels this unit holds (the unit's cell, and its destination during a step).</summary>
+    public int[] casesReservees = new int[0];
+    int[] casesTenues = new int[0];
+
+    /// <summary>The name of the head order, or null.</summary>
+    public string instruction {
+        get { return instructions.length != 0 ? ((IList) instructions[0])[0] as string : null; }
+    }
+
+    /// <summary>"Deplacement" while a step is under way.</summary>
+    public string enProgre {
+        get { return transition ? "Deplacement" : null; }
+    }
+
+    public static Brixtron Get(int prenom) {
+        return liste.Find(x => x.prenom == prenom);
+    }
+
+    // The model is built here: a root that turns and carries the additive clips, the model with its
+    // clips, its skin, six sockets, the bow with its arrow, the face and the load shown.
+    public virtual void Awake() {
+        liste.Add(this);
+        gameObject.AddComponent(typeof(Animation));
+        rigidRoot = gameObject;
+        brixtron = Enfant("Bricktron", gameObject);
+        brixtron.AddComponent(typeof(Animation));
+        Enfant("Biftron_MESH_Skin", brixtron).AddComponent(typeof(Renderer));
+        socket = new GameObject[6];
+        for (int k = 0; k < socket.Length; k++) socket[k] = Enfant("Socket" + k, brixtron);
+        arc = Enfant("Arc", socket[2]);
+        ((Renderer) Enfant("Fleche", arc).AddComponent(typeof(Renderer))).enabled = false;
+        face = Enfant("Face", brixtron);
+        charge = Enfant("Chargement", socket[5]);
+        charge.SetActive(false);
+        @base = new GameObject("Base");
+        son = new Son { emetteur = gameObject };
+        animations = new Animations { animation = brixtron.animation };
+    }
+
+    static GameObject Enfant(string nom, GameObject parent) {
+        GameObject enfant = new GameObject(nom);
+        enfant.transform.parent = parent.transform;
+        enfant.transform.localPosition = Vector3.zero;
+        return enfant;
+    }
+
+    public virtual void Start() {
+        neo = Architecte.neo;
+        logger = (Log) gameObject.AddComponent(typeof(Log));
+        if (aptitudes == null) aptitudes = Aptitudes.Pour(classe);
+        if (sac == null) sac = new Contenant(-1, 20);
+        navigateur = new Navigateur(this);
+        BuildDialogue();
+        transform.position = @base.transform.position = Voxel.GetVecteur(index) - Vector3.up / 2f;
+        StartCoroutine(Action());
+        StartCoroutine(GestionDuDeplacement());
+    }
+
+    // Each frame the unit takes the voxels of its reserved cells that are free, and lets go of the
+    // ones it no longer reserves (only where they still name it).
+    public virtual void Update() {
+        foreach (int c in casesTenues)
+            if (System.Array.IndexOf(casesReservees, c) < 0) Liberer(c);
+        foreach (int c in casesReservees)
+            if (c != 0 && Architecte.GetVoxel(c).brixtron == null) Architecte.GetVoxel(c).brixtron = this;
+        casesTenues = casesReservees;
+        if (!transition) @base.transform.position = transform.position;
+    }
+
+    void Liberer(int c) {
+        Voxel v = Architecte.GetVoxel(c, false);
+        if (v != null && v.brixtron == this) v.brixtron = null;
+    }
+
+    public virtual void OnDestroy() {
+        foreach (int c in casesTenues) Liberer(c);
+        liste.Remove(this);
+        Destroy(@base);
+    }
+
+    /// <summary>Message handler: {qte, origine, expediteur[, poussee]}. At 0 pv the unit dies; a push knocks it over.</summary>
+    public virtual void Dommage(Hashtable h) {
+        aptitudes.pv -= Convert.ToInt32(h["qte"]);
+        if (aptitudes.pv <= 0) {
+            if (groupe != null) groupe.Retrait(this);
+            EnleverDansListe(this);
+            Architecte.RemoveComponent(gameObject);
+            return;
+        }
+        float poussee = h["poussee"] == null ? 0 : Convert.ToSingle(h["poussee"]);
+        if (poussee > 0 && !chuteLibre) {
+            chuteLibre = true;
+            chuteDelais = 0;
+            Physicalise(true);
+            rigidRoot.rigidbody.velocity = ((transform.position - (Vector3) h["origine"]).normalized + Vector3.up) * poussee;
+        }
+    }
+
+    public virtual bool Actif() { return !chuteLibre && !phaseOut; }
+
+    public virtual bool Mechant() { return type == 1; }
+
+    public virtual bool isMine() { return !Neo.modeMP || spawn == null || spawn.owner == AIGlobal.joueur[0]; }
+
+    public virtual void Idle() {
+        if (!transition) brixtron.animation.CrossFade("idle");
+    }
+
+    public virtual void Log(string message) { logger.Debug(titNom + " : " + message); }
+
+    public virtual string TestAction() { return titNom + " fait " + (instruction ?? "rien"); }
+
+    public virtual int[] QuickList(int c) { return new int[]{c}; }
+
+    /// <summary>Nonzero when the cell is held by this unit (a door stays open for it).</summary>
+    public virtual int AReserveLaCase(int c) { return System.Array.IndexOf(casesReservees, c) >= 0 ? 1 : 0; }
+
+    public virtual bool CheckSelection() { return selection != 0; }
+
+    // Orders. ClearInstructions also stops a step that is still waiting for its cell.
+    public virtual void ClearInstructions() {
+        instructions.Clear();
+        concept["stop deplacement"] = true;
+    }
+
+    public virtual void SetInstruction(UnityScript.Lang.Array ordre) { SetInstruction(ordre, new string[0]); }
+
+    /// <summary>The order replaces the queue, except the orders named in garder, which follow it.</summary>
+    public virtual void SetInstruction(UnityScript.Lang.Array ordre, string[] garder) {
+        var gardees = new List<object>();
+        foreach (IList o in instructions)
+            if (System.Array.IndexOf(garder, o[0]) >= 0) gardees.Add(o);
+        instructions.Clear();
+        instructions.Push(ordre);
+        foreach (object o in gardees) instructions.Push(o);
+    }
+
+    public virtual void AddInstruction(UnityScript.Lang.Array ordre) { instructions.Push(ordre); }
+
+    public virtual void RemoveInstructions(int rang) {
+        if (rang < instructions.length) instructions.RemoveAt(rang);
+    }
+
+    /// <summary>Drops the head order if it has that name.</summary>
+    public virtual void Oublie(string ordre) {
+        if (instruction == ordre) instructions.RemoveAt(0);
+    }
+
+    /// <summary>The player's wishes: "Aller" to a cell walks there.</summary>
+    public virtual void ChangerIntention(UnityScript.Lang.Array nouvelle) {
+        intention = nouvelle;
+        if (Equals(nouvelle[0], "Aller")) {
+            contexte = "Deplacement";
+            SetInstruction(new UnityScript.Lang.Array("Deplacement", nouvelle[1], false));
+        }
+    }
+
+    /// <summary>True when one of the orders is aimed at this ghost block.</summary>
+    public virtual bool CheckIntentions(CubeFantome fantome) {
+        foreach (IList o in instructions)
+            if (o.Count > 1 && Equals(o[1], fantome)) return true;
+        return false;
+    }
+
+    /// <summary>A mode change: "Defendre" remembers the cell the unit defends, which keeps its chases near.</summary>
+    public virtual void RelaisChangementMode() {
+        if (mode == "Defendre") concept["reference"] = index;
+        else concept.Remove("reference");
+    }
+
+    /// <summary>Gives the other loop, and in multiplayer the network, a tick before the queue is read again.</summary>
+    public virtual IEnumerator NetworkYield() {
+        yield return new WaitForFixedUpdate();
+        if (Neo.modeMP) yield return new WaitForSeconds(0.1f);
+    }
+
+    /// <summary>Walks (in the anim clip) to destination once its voxel names this unit, 0.5 s a cell.</summary>
+    public virtual IEnumerator Deplacement(int destination, string anim) {
+        if (destination == -1) yield break;
+        casesReservees = new int[]{index, destination};
+        if (Architecte.GetVoxel(destination).brixtron != this) {
+            Idle();
+            var depart = Time.time;
+            while (Architecte.GetVoxel(destination).brixtron != this) {
+                yield return new WaitForSeconds(0);
+                if (RuntimeServices.ToBool(concept["stop deplacement"])) {
+                    concept.Remove("stop deplacement");
+                    yield break;
+                }
+                if (depart < Time.time - 2) yield break;
+            }
+        }
+        brixtron.animation.CrossFade(anim);
+        Vector3 debut = Voxel.GetVecteur(index) - Vector3.up / 2f, fin = Voxel.GetVecteur(destination) - Vector3.up / 2f;
+        float duree = 0.5f * Vector3.Distance(debut, fin), t0 = Time.time;
+        transition = true;
+        while (Time.time < t0 + duree) {
+            Rotation(destination);
+            vecteur = Vector3.Lerp(debut, fin, (Time.time - t0) / duree);
+            transform.position = @base.transform.position = vecteur;
+            yield return new WaitForFixedUpdate();
+        }
+        transform.position = @base.transform.position = fin;
+        index = destination;
+        transition = false;
+        Architecte.GetVoxel(index).dejaMarche = 1;
+    }
+
+    /// <summary>Puts the model on the ground under the base (during a passage).</summary>
+    public virtual void SurfaceRaycast() {
+        RaycastHit hit;
+        transform.position = Physics.Raycast(@base.transform.position + Vector3.up, Vector3.down, out hit, 2) ? hit.point : @base.transform.position;
+    }
+
+    /// <summary>Lets the body fall and roll (a rigidbody on the root), or stand again.</summary>
+    public virtual void Physicalise(bool actif) {
+        if (actif) rigidRoot.AddComponent(typeof(Rigidbody));
+        else Destroy(rigidRoot.rigidbody);
+    }
+
+    /// <summary>Shows the load carried (none for 0).</summary>
+    public virtual void SetMeshChargement(int c) {
+        charge.SetActive(c != 0);
+        charge.name = "Chargement " + c;
+    }
+
+    public virtual void SetEquipement(string outil) {
+        equipement = outil;
+        arc.SetActive(outil == "BOW" || outil == "ARC");
+    }
+
+    /// <summary>Makes the unit weak: one blow kills it.</summary>
+    public virtual void RendrePoche() { aptitudes.pv = 1; }
+
+    /// <summary>Puts down what the unit carries in front of it: an object held, or its materials as debris.</summary>
+    public virtual void Deposer() {
+        if (sac.contenu == 0) return;
+        Vector3 devant = transform.TransformPoint(Vector3.forward);
+        if ((sac.contenu & Contenant.exception) != 0) {
+            Component objet = sac[sac.contenu & Contenant.exception] as Component;
+            if (objet) {
+                objet.transform.parent = neo.transform;
+                objet.transform.position = devant;
+                if (objet is Behaviour) ((Behaviour) objet).enabled = true;
+            }
+        }
+        else
+            for (int t = 1; t <= sac.contenu; t <<= 1)
+                if ((sac.contenu & t) != 0) Garnotte.Nouvelle(devant + Vector3.up / 2f, sac.Quantite(t), t, false);
+        if (Neo.modeMP && isMine()) spawn.owner.UnequipEntity(spawn.viewID, sac.contenu, 1);
+        sac.Vider();
+        chargement = 0;
+        SetMeshChargement(0);
+    }
+
+    public virtual void EnleverDansListe(Brixtron x) { liste.Remove(x); }
+
+    // Targets and reach.
+    /// <summary>A unit of the other side (given itself, by its voxel or by its cell) that is not phased out.</summary>
+    public virtual bool CibleValide(object o) {
+        Brixtron x = o is Voxel ? ((Voxel) o).brixtron : o is int ? Architecte.GetVoxel((int) o).brixtron : o as Brixtron;
+        return x && x != this && !x.phaseOut && x.Mechant() != Mechant();
+    }
+
+    /// <summary>Whether a unit (alive) or a cell is within reach of this unit.</summary>
+    public virtual bool CheckPortee(object cible) {
+        Brixtron x = cible as Brixtron;
+        if (cible is Brixtron) return x && CheckPortee(x.index, index);
+        return cible != null && CheckPortee(Convert.ToInt32(cible), index);
+    }
+
+    public virtual bool CheckPortee(int a, int b) {
+        return Voxel.GetDistXZ(a, b) <= aptitudes.portee && Voxel.GetDistY(a, b) < 2;
+    }
+
+    /// <summary>Whether the cell can be walked to from here (links up to a climb, at most 4096 cells visited).</summary>
+    public virtual bool JeMeRendTu(int cible) {
+        if (cible == index) return true;
+        int passage = ++PathFinding.pId;
+        var file = new Queue<int>();
+        file.Enqueue(index);
+        Architecte.GetVoxel(index).pId = passage;
+        for (int n = 0; file.Count != 0 && n < 4096; n++) {
+            int[] noeud = PathNode.Load(file.Dequeue());
+            if (noeud == null) continue;
+            for (int k = 0, p = 0; p < PathNode.AUCUNE; ) {
+                if (PathNode.Reload(noeud) == 0 || PathNode.Check(k, (byte) p) == 0) { p++; continue; }
+                k++;
+                if (PathNode.next[0] == cible) return true;
+                Voxel v = Architecte.GetVoxel(PathNode.next[0]);
+                if (v.pId != passage) {
+                    v.pId = passage;
+                    file.Enqueue(v.index);
+                }
+            }
+        }
+        return false;
+    }
+
+    /// <summary>Where this unit believes the target is: enemies go by what their strategy perceived (0: unknown).</summary>
+    public virtual int GetPositionConnue(Brixtron cible) {
+        Strategy strategie;
+        if (!cible) return 0;
+        if (Mechant() && Neo.strategies.TryGetValue(typeof(EnemyStrategy), out strategie)) return ((EnemyStrategy) strategie).GetPosition(cible);
+        return cible.index;
+    }
+
+    /// <summary>
+    /// Corner cutting: nonzero (the cell) when the route's second cell is a diagonal neighbour on the
+    /// same level, reached by a diagonal link (permission 1), and both corner cells (direction and the other) are open.
+    /// </summary>
+    public virtual int CheckDiagonale(int direction) {
+        int suivante = navigateur.parcours[1];
+        if (suivante <= 0 || Voxel.GetY(suivante) != Voxel.GetY(index) || Voxel.GetY(direction) != Voxel.GetY(index)
+            || Mathf.Abs(Voxel.GetX(suivante) - Voxel.GetX(index)) != 1 || Mathf.Abs(Voxel.GetZ(suivante) - Voxel.GetZ(index)) != 1
+            || !Ouverte(direction) || !Ouverte(index + suivante - direction))
+            return 0;
+        PathNode.Load(index);
+        return PathNode.PermissionVers(suivante) == 1 ? suivante : 0;
+    }
+
+    bool Ouverte(int c) {
+        Voxel v = Architecte.GetVoxel(c);
+        return v.Marchable() && v.obstacle == null && (v.brixtron == null || v.brixtron == this);
+    }
+
+    /// <summary>The object in the way of the step from a to b (the obstacle on b), or null.</summary>
+    public virtual object PorteOuObstacle(int a, int b) {
+        ObjetDynamique o = Architecte.GetVoxel(b).obstacle;
+        return o != null && o.Check(b) ? o : null;
+    }
+
+    /// <summary>The door in the way of the step from a to b, or null.</summary>
+    public virtual object JustePorte(int a, int b) {
+        object o = PorteOuObstacle(a, b);
+        return o is Porte || o is VieillePorte ? o : null;
+    }
+
+    /// <summary>An enemy breaks what has hit points.</summary>
+    public virtual bool PeutBriser(ObjetDynamique o) { return o != null && o.pv > 0; }
+
+    /// <summary>A built block an enemy may break: solid, not invincible, not natural ground.</summary>
+    public virtual bool VoxelABriser(Voxel v) { return v != null && v.check && !v.invincible && !v.GetTerrain(); }
+
+    public virtual bool VoxelABriser(int c) { return VoxelABriser(Architecte.GetVoxel(c)); }
+
+    // Interfaces.
+    public virtual int Donne() { return sac.contenu; }
+
+    public virtual Contenant GetContenant() { return sac; }
+
+    public virtual Groupe GetGroupe() { return groupe; }
+
+    public virtual void PopulateObject(string json) { JsonConvert.PopulateObject(json, this); }
+
+    /// <summary>Sets the fields named by the keys (numbers and text converted to the field's type).</summary>
+    public virtual void PopulateObject(Hashtable ht) {
+        foreach (DictionaryEntry e in ht) {
+            var champ = GetType().GetField((string) e.Key);
+            if (champ != null) champ.SetValue(this, e.Value is IConvertible ? Convert.ChangeType(e.Value, champ.FieldType) : e.Value);
+        }
+    }
+}

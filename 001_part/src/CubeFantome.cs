@@ -1121,7 +1121,7 @@ public class CubeFantome : Selectionnable, AvecGroupe
 			if (num != 0)
 			{
 				int[] array2 = new int[array.Length + 1];
-				Array.Copy(array, array2, array.Length);
+				System.Array.Copy(array, array2, array.Length);
 				array2[array2.Length - 1] = num;
 				array = array2;
 				Debug.Log("Echelle dont on as trouve le pied " + Voxel.GetVecteur(a) + " " + Voxel.GetVecteur(num));

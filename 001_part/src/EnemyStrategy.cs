@@ -62,4 +62,36 @@ using Array = UnityScript.Lang.Array;
 	override public void Declarer(object quoi) { /* NOP */ }
 
 	override public void AddSpawnPoint(Vector3 ou) { /* NOP */ }
+
+	// Hooks a siege strategy answers (EnemySiege); the null enemy does nothing and knows no one.
+	public virtual void Update() { /* NOP */ }
+
+	public virtual void OnRound() { /* NOP */ }
+
+	public virtual void OnLevelReady() { /* NOP */ }
+
+	public virtual void GetMonstres(int index, int rayon) { /* NOP */ }
+
+	public virtual void OublisPosition(int qui) { /* NOP */ }
+
+	public virtual void Consulter2(Brixtron qui) { /* NOP */ }
+
+	/// <summary>
+	/// Coroutine that leaves its answer as the single entry of reponse: here always null.
+	/// </summary>
+	public virtual System.Collections.IEnumerator GetPlusProcheOmbre(object[] liste, Array reponse, bool lentement)
+	{
+		reponse.Clear();
+		reponse.Push(null);
+		yield break;
+	}
+
+	public virtual int GetBrixtron(Brixtron qui) { return  0; }
+
+	/// <summary>
+	/// The marker is the siege's own EnemySiege.Marqueur, not the bit-set Marqueur.
+	/// </summary>
+	public virtual void FlagDefoncer(int index, EnemySiege.Marqueur marqueur) { /* NOP */ }
+
+	public virtual void ObjetImportant_Spawn(ObjetImportant o) { /* NOP */ }
 }

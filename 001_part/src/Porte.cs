@@ -4,14 +4,13 @@ using System.Linq;
 using UnityEngine;
 
 [Serializable]
-public class Porte : MonoBehaviour, Passage
+public class Porte : ObjetDynamique, Passage
 {
 	[NonSerialized] public static UnityScript.Lang.Array liste = new();
 
 	public GameObject obj;
 	public int index;
 	public int dir;
-	public int pv;
 	private bool ouverte;
 	private int cross;
 	private int[] cases;
@@ -115,7 +114,7 @@ public class Porte : MonoBehaviour, Passage
 		else Neo.Relais(CheckOccupe, 0.2f); //temps avant de fermer la porte
 	}
 
-	public virtual int[] GetCases()
+	public override int[] GetCases()
 	{
 		return new[]
 		       {
@@ -163,7 +162,7 @@ public class Porte : MonoBehaviour, Passage
 
 	public virtual int Index() => index;
 
-	public virtual bool Check(int scalaire)
+	public override bool Check(int scalaire)
 	{
 		if (scalaire == index || scalaire == index + Calcule.FaceIndexToScalaire(dir + 1)) return true;
 		else return false;

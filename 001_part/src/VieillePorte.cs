@@ -6,14 +6,13 @@ using UnityEngine;
 using System.Collections.Generic;
 
 [Serializable]
-public class VieillePorte : MonoBehaviour, Passage
+public class VieillePorte : ObjetDynamique, Passage
 {
 	[NonSerialized] public static UnityScript.Lang.Array liste = new();
 
 	public GameObject obj;
 	public int index;
 	public int dir;
-	public int pv;
 	private bool ouverte;
 	private int cross;
 	private int[] cases;
@@ -224,7 +223,7 @@ public class VieillePorte : MonoBehaviour, Passage
 		else Neo.Relais(CheckOccupe, 0.2f); //temps avant de fermer la porte
 	}
 
-	public virtual int[] GetCases()
+	public override int[] GetCases()
 	{
 		return new[]
 		       {
@@ -271,7 +270,7 @@ public class VieillePorte : MonoBehaviour, Passage
 
 	public virtual int Index() => index;
 
-	public virtual bool Check(int scalaire)
+	public override bool Check(int scalaire)
 	{
 		if (scalaire == index || scalaire == index + Calcule.FaceIndexToScalaire(dir + 1)) return true;
 		else return false;

@@ -107,6 +107,9 @@ public class IntClasse : IEnumerable, IEnumerable<int>
 		RemoveAt(l); return removed;
 	}
 
+	/// <summary>Plain integer lists carry no tag; Groupe overrides this.</summary>
+	public virtual bool CheckTag(string tag) { return false; }
+
 	public string AuRapport()
 	{
 		var s = string.Empty;

@@ -53,12 +53,12 @@ public class MeshInfoCompact : MeshAbstrait {
     // The fourth short is 0, so a triangle key depends only on a, b and c in that order.
     long h = Donnees.LongFrom4Short((short)a, (short)b, (short)c, 0);
 
+    int n = t2i.Count;
     //assez rapide
     int t = t2i[h];
 
-    // True only when the triangle was just added, assuming the Index returns a new entry at the
-    // end.
-    return t == t2i.Count-1;
+    // True only when the triangle was just added: a new entry takes the next index.
+    return t == n;
   }
 
   public void Compresser() {

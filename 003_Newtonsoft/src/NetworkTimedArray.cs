@@ -375,10 +375,10 @@ public class NetworkTimedArray<T> : IEnumerable, ICollection {
 	/// </summary>
 	/// <param name="operationDelay">Operation delay.</param>
 	public virtual T Pop (double operationDelay = defaultOperationDelay) {
-		// Reads the newest visible entry but leaves it in the list. Popped gets the delay, not an
-		// absolute time.
+		// Takes the newest visible entry out. Popped gets the delay, not an absolute time.
 		if (Count == 0) return Invalid;
 		T popped = this[Count - 1];
+		RemoveAt (Count - 1, 0);
 		if (Popped != null) {
 			Popped (operationDelay, popped);
 		}
@@ -392,6 +392,7 @@ public class NetworkTimedArray<T> : IEnumerable, ICollection {
 	/// <param name="operationDelay">Operation delay.</param>
 	public virtual void Trim (int length, double operationDelay = defaultOperationDelay) {;
 		int newLength = Mathf.Min (Count, length);
+		for (int i = Count - newLength; i > 0; i--) RemoveAt (0, 0);
 		if (Trimmed != null) {
 			Trimmed (operationDelay, length);
 		}

@@ -31,7 +31,7 @@ public abstract class ScriptMaison
 			if (value != null)
 			{
 				if (value is Array)
-					param = (object[])value;
+					param = new System.Collections.ArrayList((Array)value).ToArray();
 				else
 				{
 					param = new object[1];
@@ -89,7 +89,7 @@ public abstract class ScriptMaison
 	/// The driver holds the script, and the script gets the host object, its transform and the
 	/// driver.
 	/// </summary>
-	static Component AddComponent(GameObject g, ScriptMaison s)
+	internal static Component AddComponent(GameObject g, ScriptMaison s)
 	{
 		ScriptMaisonDriver d = g.AddComponent<ScriptMaisonDriver>();
 		d.script = s;
@@ -104,6 +104,6 @@ public static class GameObjectExtender
 {
 	public static Component AddComponent(this GameObject g, ScriptMaison s)
 	{
-		return null;
+		return ScriptMaison.AddComponent(g, s);
 	}
 }

@@ -48,9 +48,9 @@ public class ValeurMolleUpdater : MonoBehaviour
 	void Show()
 	{
 		Classeur<float> noms = new Classeur<float>();
-		foreach (Item<ValeurMolle> v in valeurs)
+		foreach (Item<EntiteMolle> v in valeurs)
 		{
-			noms.Add((float)v.Valeur);
+			if (v.Valeur is ValeurMolle m) noms.Add(m);
 		}
 		liste = noms.ToBuiltin();
 	}
@@ -486,7 +486,7 @@ public class ValeurMolle : EntiteMolle
 		valeurDebut = valeurActuelle;
 		valeurFin = x;
 		duree = t;
-		Lerp = f;
+		if (f != null) Lerp = f;
 		active = true;
 		Done = null;
 

@@ -13,8 +13,7 @@ public struct VoxelMeshInfo {
   byte niveauxDessus;//8
 
   public VoxelMeshInfo(int petitX, int petitY, int petitZ, int type, int variante, int faceConfig, int sommetConfig = -1, int niveauxDessus = -1, int niveauxDessous = -1, int shadowmap = -1) {
-    // The mask 0x2ff keeps bits 0-7 and bit 9 of each coordinate, not all ten bits.
-    xyz = (0x2ff & petitX) | ((0x2ff & petitY) << 10) | ((0x2ff & petitZ) << 20);
+    xyz = (0x3ff & petitX) | ((0x3ff & petitY) << 10) | ((0x3ff & petitZ) << 20);
 
     if (type > 15 || type < 0) Debug.Log("VoxelMeshInfo type overflow");
     if (variante > 15 || variante < 0) Debug.Log("VoxelMeshInfo variante overflow");
@@ -31,11 +30,11 @@ public struct VoxelMeshInfo {
   static int CompacterNiveaux(int niv) {
         // Keeps two bits from each of four 4-bit groups; example: 0x3210 gives 0 | 4 | 32 | 192 =
         // 228.
-        return (niv & 3) | ((niv & (3 << 4)) >> 2) | ((niv & (3 << 8)) >> 2) | ((niv & (3 << 12)) >> 8);
+        return (niv & 3) | ((niv & (3 << 4)) >> 2) | ((niv & (3 << 8)) >> 4) | ((niv & (3 << 12)) >> 6);
     }
 
     static int DecompacterNiveaux(int niv) {
-        return (niv & 3) | ((niv << 2) & (3 << 4)) | ((niv << 2) & (3 << 8)) | ((niv << 8) & (3 << 12));
+        return (niv & 3) | ((niv << 2) & (3 << 4)) | ((niv << 4) & (3 << 8)) | ((niv << 6) & (3 << 12));
   }
 
   /// <summary>
@@ -80,9 +79,9 @@ public struct VoxelMeshInfo {
   public int niveaux { get { return DecompacterNiveaux(niveauxDessus & 0xff); } }
 
   
-  public int x { get { return xyz & 0x2ff; } }
+  public int x { get { return xyz & 0x3ff; } }
 
-  public int y { get { return (xyz >> 10) & 0x2ff; } }
+  public int y { get { return (xyz >> 10) & 0x3ff; } }
 
   /// <summary>
   /// No mask is applied, so this reads every bit above bit 20.

@@ -311,7 +311,7 @@ public class WebSocketClient
         logger.Debug("WebSocketConnect.sendMessage() " + msg);
         // Takes an id from the same counter as acknowledged JSON sends.
         int ackId = ++_msgId;
-        websocket.Send("3:" + ackId + ":");
+        websocket.Send("3:" + ackId + ":/play:" + string.Join(",", msg.ToArray()));
     }
 
     private static Dictionary<int,MessageHandler> ackRegistry = new Dictionary<int,MessageHandler>();

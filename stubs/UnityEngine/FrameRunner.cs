@@ -59,8 +59,8 @@ namespace UnityEngine
 			if (o is GameObject g)
 			{
 				foreach (Transform child in g.transform.Children()) DestroyNow(child.gameObject);
-				foreach (Component c in g.components.ToArray()) DestroyNow(c);
-				g.destroyed = true;
+				foreach (Component c in g.components.ToArray()) if (!(c is Transform)) DestroyNow(c);
+				g.destroyed = g.transform.destroyed = true;
 				g.transform.SetParentRaw(null);
 				Scene.Remove(g);
 			}

@@ -31,10 +31,13 @@ namespace UnityEngine
 		public GUIContent(string text) { this.text = text; }
 	}
 
+	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+
 	public class GUIStyle
 	{
 		public float lineHeight = 16f;
 		public bool richText;
+		public TextAnchor alignment;
 		public Vector2 CalcSize(GUIContent content) { return new Vector2(content.text.Length * 7f, lineHeight); }
 	}
 

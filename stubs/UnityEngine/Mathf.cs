@@ -10,11 +10,13 @@ namespace UnityEngine
 		public const float Deg2Rad = PI / 180f;
 
 		public static float Abs(float f) => Math.Abs(f);
+		public static int Abs(int v) => Math.Abs(v);
 		public static float Sqrt(float f) => (float)Math.Sqrt(f);
 		public static float Pow(float f, float p) => (float)Math.Pow(f, p);
 		public static float Sin(float f) => (float)Math.Sin(f);
 		public static float Cos(float f) => (float)Math.Cos(f);
 		public static float Atan(float f) => (float)Math.Atan(f);
+		public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
 		public static float Tan(float f) => (float)Math.Tan(f);
 		public static float Sign(float f) => f >= 0f ? 1f : -1f;
 		public static float Clamp01(float v) => Clamp(v, 0, 1);
@@ -23,6 +25,7 @@ namespace UnityEngine
 		public static float Max(float a, float b) => a > b ? a : b;
 		public static int Max(int a, int b) => a > b ? a : b;
 		public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
+		public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp(t, 0, 1);
 		public static float Round(float f) => (float)Math.Round(f);
 		public static int RoundToInt(float f) => (int)Math.Round(f);

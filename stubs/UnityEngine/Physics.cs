@@ -143,6 +143,11 @@ namespace UnityEngine
 
 		/// <summary>Hits of a sphere swept along the ray: the ray against each collider grown by the
 		/// radius (a mesh is not grown).</summary>
+		public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction, float distance = float.PositiveInfinity, int layerMask = -1)
+		{
+			return SphereCastAll(new Ray(origin, direction), radius, distance, layerMask);
+		}
+
 		public static RaycastHit[] SphereCastAll(Ray ray, float radius, float distance = float.PositiveInfinity, int layerMask = -1)
 		{
 			return All(ray, radius, distance, layerMask).OrderBy(h => h.distance).ToArray();

@@ -34,6 +34,8 @@ namespace UnityEngine
 		public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; }
 		public void SetTexture(string property, Texture texture) { properties[property] = texture; }
 		public void SetVector(string property, Vector4 vector) { properties[property] = vector; }
+		public void SetColor(string property, Color color) { properties[property] = color; }
+		public void SetFloat(string property, float value) { properties[property] = value; }
 	}
 
 	public class Texture : Object
@@ -122,6 +124,8 @@ namespace UnityEngine
 	{
 		public string name;
 		public AnimationBlendMode blendMode;
+
+		public static implicit operator bool(AnimationState s) { return s != null; }
 	}
 
 	/// <summary>Records the clip playing; a clip plays until stopped or replaced.</summary>
@@ -139,5 +143,6 @@ namespace UnityEngine
 		public bool Play(string clip) { playing = clip; return true; }
 		public void CrossFade(string clip, float fadeLength = 0.3f) { playing = clip; }
 		public void Stop() { playing = null; }
+		public void Stop(string clip) { if (playing == clip) playing = null; }
 	}
 }

@@ -18,6 +18,8 @@ namespace Solmerex.Trigger
         OnHover, // hovering
         OnNever, // never triggers
         OnImpact, // impact with a decently fast object
+        Apply, // values to apply (ClickConfirm: its start values are set)
+        Comment1, // free use (ClickConfirm: its life span is over)
     }
 
     /// <summary>

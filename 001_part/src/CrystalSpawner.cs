@@ -1,0 +1,72 @@
+global using SpawnerCristal = CrystalSpawner;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The players' crystal (SpawnerCristal is the same class under its French name). Once a
+/// second it lets the gameplay strategy feed it from the bags and barrels brought near
+/// (OnCrystalFeed), or gives the strategy its parameterless turn when crystals do not feed.
+/// It stores what it absorbs. The siege marks it as the crystal to break.
+/// </summary>
+public class CrystalSpawner : ObjetImportant
+{
+	/// <summary>Every crystal, by instance id.</summary>
+	public static Dictionary<int, CrystalSpawner> dico = new Dictionary<int, CrystalSpawner>();
+	/// <summary>Enemies appear within this radius of a spawn point.</summary>
+	public static float rayonSpawn = 5;
+
+	/// <summary>Materials it absorbs (mask of Contenants.txt bits): Tron stone, the energy.</summary>
+	public int cherche = 4;
+	public float periode = 1;
+	public Contenant stoque;
+	float prochain;
+
+	void Awake()
+	{
+		gameObject.tag = "Cristal";
+		stoque = new Contenant(cherche, int.MaxValue);
+		dico[GetInstanceID()] = this;
+	}
+
+	void OnDestroy()
+	{
+		dico.Remove(GetInstanceID());
+	}
+
+	void Update()
+	{
+		GameplayStrategy regles = Neo.GetGameplayStrategy();
+		if (Time.time < prochain || regles == null) return;
+		prochain = Time.time + periode;
+		if (regles.DoesCrystalFeeds()) regles.OnCrystalFeed(this);
+		else regles.OnCrystalFeed();
+	}
+
+	public int GetCherche()
+	{
+		return cherche;
+	}
+
+	public void ViderUnSac(Contenant sac, Brixtron qui)
+	{
+		sac.Transvider(stoque);
+	}
+
+	/// <summary>Absorbs the barrel's content and the barrel; its carrier, if any, lets it go.</summary>
+	public void ViderUnBaril(BarilScript baril, Brixtron qui)
+	{
+		baril.stoque.Transvider(stoque);
+		if (qui)
+		{
+			qui.sac.Retrait(Contenant.exception, qui.sac.Quantite(Contenant.exception));
+			qui.sac[Contenant.exception] = null;
+		}
+		Architecte.RemoveComponent(baril.gameObject);
+	}
+
+	/// <summary>A walkable cell near centre, where an enemy can appear.</summary>
+	public static Vector3 PigerUneCase(Vector3 centre)
+	{
+		return Architecte.PigerUneCase(centre, rayonSpawn);
+	}
+}

@@ -1,0 +1,14 @@
+/// <summary>
+/// A level as its load strategy read it: the terrain by column, the trees (cell indices) and the
+/// doodads (name, cell index pairs).
+/// </summary>
+public abstract class Monde
+{
+	public int[] arbresData = new int[0];
+	public int arbresCompte;
+	public string[] doodadsData = new string[0];
+	public int doodadsCompte;
+
+	/// <summary>The column at (x, z): height | body type &lt;&lt; 8 | top type &lt;&lt; 16 (0 for no ground).</summary>
+	public abstract int GetColonne(int x, int z);
+}

@@ -1,0 +1,58 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Base of the objects placed in the world (doors, ladders, pallets, catapults, rocks...): the
+/// voxels they stand on name them as obstacle, units hit them (pv) and take from them.
+/// </summary>
+[Serializable]
+public class ObjetDynamique : MonoBehaviour, AvecReseau
+{
+	public int pv;
+	public Spawn spawn { get; set; }
+
+	/// <summary>The cells the object covers; by default the one at its position.</summary>
+	public virtual int[] GetCases()
+	{
+		return new int[] { Voxel.GetScalaire(transform.position) };
+	}
+
+	/// <summary>True when the object covers the cell.</summary>
+	public virtual bool Check(int scalaire)
+	{
+		return Array.IndexOf(GetCases(), scalaire) >= 0;
+	}
+
+	public virtual bool CheckTag(string tag)
+	{
+		return gameObject.tag == tag;
+	}
+
+	/// <summary>Shows the object's state again after its content changed; nothing to show here.</summary>
+	public virtual void Afficher()
+	{
+	}
+
+	/// <summary>
+	/// Moves into sac the first material of this object's container that sac can take, and
+	/// returns it as (material, quantity), or null when there is nothing to take. Only the
+	/// owner's side (mine) moves the material; the other side only learns what it would be.
+	/// </summary>
+	public virtual object Prendre(Contenant sac, bool mine)
+	{
+		AvecContenant avecContenant = this as AvecContenant;
+		if (avecContenant == null)
+			return null;
+		Contenant source = avecContenant.GetContenant();
+		foreach (Paire paire in source.EspacePourTransvider(sac))
+		{
+			if (mine)
+			{
+				source.Retrait(paire.a, paire.b);
+				sac.Ajout(paire.a, paire.b);
+			}
+			return paire;
+		}
+		return null;
+	}
+}

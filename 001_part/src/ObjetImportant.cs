@@ -1,0 +1,20 @@
+using UnityEngine;
+
+/// <summary>
+/// An object the enemy must know of (a crystal...): on its start it is announced to the enemy
+/// strategy, which tells it apart by its tag.
+/// </summary>
+public class ObjetImportant : GameComponent
+{
+	public virtual bool CheckTag(string tag)
+	{
+		return gameObject.tag == tag;
+	}
+
+	public virtual void Start()
+	{
+		Strategy ennemi;
+		if (Neo.strategies.TryGetValue(typeof(EnemyStrategy), out ennemi))
+			((EnemyStrategy)ennemi).ObjetImportant_Spawn(this);
+	}
+}

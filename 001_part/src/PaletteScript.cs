@@ -1,0 +1,41 @@
+using UnityEngine;
+
+/// <summary>
+/// A pallet: a store of Tron stone that units fill and take from (10 stones make a rock). Its
+/// children show how full it is.
+/// </summary>
+public class PaletteScript : ObjetDynamique, AvecContenant, AvecAcces
+{
+	public int index, dir;
+	public Contenant stoque = new Contenant(4, 100);
+
+	public static PaletteScript Nouvelle(int index, int dir)
+	{
+		var objet = (GameObject)Instantiate(Resources.Load("Prefabs/ObjetsDynamiques/Palette/Palette"), Voxel.GetVecteur(index), Calcule.ConfigToRotation(Calcule.FaceIndexToConfig(dir + 1)));
+		var palette = objet.AddComponent<PaletteScript>();
+		palette.index = index;
+		palette.dir = dir;
+		Architecte.GetVoxel(index).obstacle = palette;
+		palette.Afficher();
+		return palette;
+	}
+
+	/// <summary>Shows as many of its children, in order, as its share of weight held.</summary>
+	public override void Afficher()
+	{
+		for (int i = 0; i < transform.childCount; i++)
+		{
+			Renderer r = transform.GetChild(i).GetComponent<Renderer>();
+			if (r) r.enabled = i * stoque.capacite < stoque.volume * transform.childCount;
+		}
+	}
+
+	public int Donne() { return stoque.contenu; }
+
+	public Contenant GetContenant() { return stoque; }
+
+	public bool Accede(int scalaire)
+	{
+		return Voxel.GetDistXZ(scalaire, index) <= 1 && Voxel.GetDistY(scalaire, index) < 2;
+	}
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Something the player can pick: ghosts and groups. Groupe also derives from IntClasse, hence an
+/// interface.
+/// </summary>
+public interface Selectionnable
+{
+	bool CheckTag(string tag);
+	object GetSelection();
+	bool Persistant();
+}

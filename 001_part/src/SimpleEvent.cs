@@ -1,0 +1,2 @@
+/// <summary>A call with no argument, handed to Neo.Relais.</summary>
+public delegate void SimpleEvent();

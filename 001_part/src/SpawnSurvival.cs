@@ -1,0 +1,6 @@
+/// <summary>
+/// Survival's spawn rules, in the SpawnStrategy category.
+/// </summary>
+public class SpawnSurvival : SpawnStrategy
+{
+}

@@ -1,0 +1,27 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// The in-game hot-corner menu's script: Build() gives UIMenuBuilder1 its entries, which call its
+/// members by name. afficherDropbrix opens the sharing screen that Partage draws (and closes it).
+/// </summary>
+public class MainMenu : MonoBehaviour
+{
+	public static bool afficherDropbrix;
+	/// <summary>The options menu (UIMainMenu1's display), hidden until asked for.</summary>
+	public GameObject menuOptions;
+
+	public Hashtable[] Build()
+	{
+		return new Hashtable[] {
+			new Hashtable { { "position", "HotCorner" }, { "icon", "Menu" }, { "hint", new[] { "Menu", "Options and sharing" } } },
+			new Hashtable { { "click", "AfficherOptions" }, { "icon", "Options" }, { "hint", new[] { "Options", "Settings, volumes, quit" } } },
+			new Hashtable { { "toggle", "afficherDropbrix" }, { "icon", "Partage" }, { "hint", new[] { "DropSolmerex", "Share your world and see the shadows of others", "Medium" } } },
+		};
+	}
+
+	public void AfficherOptions()
+	{
+		if (menuOptions != null) menuOptions.SetActive(true);
+	}
+}
