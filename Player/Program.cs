@@ -9,19 +9,21 @@ using UnityEngine;
 
 public static class Program
 {
-	const string Usage = "usage: dotnet run --project Player -- <scene> [--frames N] [--input FILE] [--gui]";
+	const string Usage = "usage: dotnet run --project Player -- <scene> [--frames N] [--input FILE] [--gui] [--ui] [--params JSON]";
 
 	public static int Main(string[] args)
 	{
-		string scene = null, input = null;
+		string scene = null, input = null, launch = null;
 		int frames = 300;
-		bool gui = false;
+		bool gui = false, ui = false;
 		for (int i = 0; i < args.Length; i++)
 			switch (args[i])
 			{
 				case "--frames": frames = int.Parse(args[++i]); break;
 				case "--input": input = args[++i]; break;
 				case "--gui": gui = true; break;
+				case "--ui": ui = true; break;
+				case "--params": launch = args[++i]; break;
 				default: scene = args[i]; break;
 			}
 		var events = input == null ? new string[0][] : File.ReadAllLines(input)
@@ -29,6 +31,8 @@ public static class Program
 			.Select(l => l.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries)).ToArray();
 		FrameRunner.SceneLoader = Scenes.Build;
 		FrameRunner.Reset();
+		// The launch settings that the menu leaves (PersistentGameParameters' fields, as JSON).
+		if (launch != null) Newtonsoft.Json.JsonConvert.PopulateObject(launch, new GameObject("PersistentGameParameters").AddComponent<PersistentGameParameters>());
 		if (scene == null || !FrameRunner.LoadLevel(scene))
 		{
 			Console.WriteLine(Usage);
@@ -44,6 +48,8 @@ public static class Program
 			string transcript = string.Join("\n", GUI.transcript);
 			if (gui && transcript != shown) Console.WriteLine("-- frame " + frame + " GUI:\n" + transcript);
 			shown = transcript;
+			string labels = ui ? Ui.Changes() : "";
+			if (labels != "") Console.WriteLine("-- frame " + frame + " UI:\n" + labels);
 			if (FrameRunner.LoadedLevel == level) continue;
 			Console.WriteLine("-- frame " + frame + ": scene " + FrameRunner.LoadedLevel);
 			if (!Scenes.Names.Contains(FrameRunner.LoadedLevel))
@@ -52,7 +58,12 @@ public static class Program
 				break;
 			}
 		}
-		if (FrameRunner.QuitRequested) Console.WriteLine("-- quit");
+		if (FrameRunner.QuitRequested)
+		{
+			Console.WriteLine("-- quit");
+			// Quitting closes the scene as Unity does: every object is destroyed (OnDestroy runs).
+			FrameRunner.Reset();
+		}
 		return 0;
 	}
 

@@ -9,7 +9,16 @@ public static class Scenes
 	static readonly Dictionary<string, Action> table = new Dictionary<string, Action>
 	{
 		{ "SceneJeu", Jeu },
+		{ "ScenePlans", Plans },
 		{ "SceneFinDuJeu", FinDuJeu },
+		{ "SceneMenu", Menu },
+		{ "SceneSplashScreen", SplashScreen },
+		{ "ScenePerformance", Performance },
+		{ "SceneNuit", Nuit },
+		{ "testCristaux", Cristaux },
+		{ "testCurseur", Curseur },
+		{ "testDeferred2", Deferred2 },
+		{ "testDeferredLighting", DeferredLighting },
 	};
 
 	public static IEnumerable<string> Names { get { return table.Keys; } }
@@ -24,8 +33,9 @@ public static class Scenes
 	}
 
 	/// <summary>The game: "Jeu" with its logger, the boot, the world and Neo (after BootEngine, so
-	/// Neo.Start sees the launch mode), the main camera and the connection-error dialog. The boot
-	/// starts once every Start has run.</summary>
+	/// Neo.Start sees the launch mode; ProceduralCube before Neo, whose Awake takes it), the day clock
+	/// (6 h, 250 s a day), the zone grid, the main camera, the connection-error dialog (button at
+	/// 512,300) and the leave button (984,748). The boot starts once every Start has run.</summary>
 	static void Jeu()
 	{
 		new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
@@ -33,18 +43,199 @@ public static class Scenes
 		jeu.AddComponent<Log>();
 		BootEngine boot = jeu.AddComponent<BootEngine>();
 		jeu.AddComponent<Architecte>();
+		jeu.AddComponent<ProceduralCube>();
 		jeu.AddComponent<Neo>();
-		var dialog = new GameObject("OkDialog").AddComponent<UIOkDialog1>();
-		var bouton = new GameObject("Bouton").AddComponent<UICommandButton1>();
-		bouton.transform.parent = dialog.transform;
-		dialog.command1 = bouton;
+		// The tools: the mouse and keys in the world, the taskbar, the sharing of planned blocks,
+		// the script console (Shift+F10) and the slice view (off).
+		jeu.AddComponent<Picking>();
+		jeu.AddComponent<TaskbarMenu>();
+		jeu.AddComponent<Partage>();
+		jeu.AddComponent<MiniConsole>();
+		jeu.AddComponent<Slice>();
+		var journee = new GameObject("Journee").AddComponent<Journee>();
+		journee.Heure = 6;
+		journee.Longueur = 250;
+		new GameObject("LimitesDuMonde").AddComponent<LimitesDuMonde>();
+		Transform ui = Ui.Root();
+		var dialog = Ui.Obj("OkDialog", ui, 0, 0).AddComponent<UIOkDialog1>();
+		dialog.uiTitle = Ui.Label("Titre", dialog.transform, 512, 450, "");
+		dialog.command1 = Ui.Button("Bouton", dialog.transform, 512, 300, 300, 60, "").AddComponent<UICommandButton1>();
+		dialog.command1.label = dialog.command1.GetComponentInChildren<UILabel>();
 		OkDialog.Hide();
+		Ui.InGame(jeu, ui);
+		// The in-game menu's leave button, top right.
+		Ui.Call(Ui.Button("Quitter", ui, 984, 748, 80, 40, "Quitter"), boot, "OnLeaveGame");
+		Cinema(jeu);
 		boot.Invoke("OnBootGame", 0);
+	}
+
+	/// <summary>What the cutscenes find in the game scene: the RTS camera, the registry (F4/F5
+	/// keys) with the debug panel host (F2), the debris drainer, the skybox and the animated camera
+	/// rig with its anchor.</summary>
+	static void Cinema(GameObject jeu)
+	{
+		var camera = Camera.main.gameObject.AddComponent<CameraScript>();
+		// Its inspector values: a 45° view, the speeds of the keys and the mouse, ground following's pull.
+		camera.FixCam = 45;
+		camera.VitesseDeplacement = camera.Attenuation = 0.1f;
+		camera.VitesseAjustement = 2;
+		camera.GizmoTarget = new GameObject("GizmoTarget", typeof(MeshRenderer), typeof(LineRenderer));
+		camera.GizmoTarget.GetComponent<LineRenderer>().SetVertexCount(2);
+		camera.GizmoGrid = new GameObject("GizmoGrid");
+		camera.CursorNormal = new GameObject("CursorNormal");
+		camera.CursorMove = new GameObject("CursorMove");
+		camera.CursorRotate = new GameObject("CursorRotate");
+		jeu.AddComponent<Vidangeur>();
+		new GameObject("Cinematiques", typeof(Cinematiques), typeof(DebugMenu));
+		new GameObject("Skybox3d");
+		var rig = new GameObject("CameraCinematique", typeof(Animation));
+		new GameObject("PointAttache").transform.parent = rig.transform;
+	}
+
+	/// <summary>The performance run: the game scene without the boot; PerformanceTester loads the
+	/// default level itself, plays the Demo cutscene, reports every 2 s and quits at its end.</summary>
+	static void Performance()
+	{
+		Jeu();
+		var jeu = GameObject.Find("Jeu");
+		UnityEngine.Object.DestroyImmediate(jeu.GetComponent<BootEngine>());
+		jeu.AddComponent<Authentication>();
+		var testeur = new GameObject("PerformanceTester").AddComponent<PerformanceTester>();
+		testeur.map = "Tit map nombre";
+		testeur.cinematique = "Demo";
+		testeur.autoQuit = testeur.logPerformance = testeur.logTimes = testeur.logTimesReal = true;
+		testeur.delai = 2;
+	}
+
+	/// <summary>The title menu (Player/Ui.cs): the settings, the sound bank and relay, the UI sounds,
+	/// the options' owner (UIMainMenu1), the tooltip, the menus (play, load, options, quit), the hot
+	/// corner built from MainMenu, the welcome disclaimer and a component lister.</summary>
+	static void Menu()
+	{
+		new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
+		Transform ui = Ui.Root();
+		var settings = new GameObject("Settings").AddComponent<UISettings1>();
+		new GameObject("Son").AddComponent<SonEmbiants>();
+		UIPlaySound1 sound = Ui.Sounds();
+		var menu = new GameObject("Menu").AddComponent<UIMainMenu1>();
+		menu.settings = settings;
+		Ui.Tooltip(ui);
+		var source = new GameObject("Listes").AddComponent<SourceDeListes>();
+		menu.objDisplay = Ui.Menus(ui, settings, menu, source, sound);
+		Ui.HotCorner(ui, menu.objDisplay, sound);
+		Ui.Disclaimer(ui, settings, menu, sound);
+		new GameObject("Composants").AddComponent<UIComponentLister1>().target = menu.gameObject;
+	}
+
+	/// <summary>The splash screen: a click anywhere goes on to the menu.</summary>
+	static void SplashScreen()
+	{
+		new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
+		var splash = new GameObject("SplashScreen").AddComponent<UISplashScreen1>();
+		splash.nextScene = "SceneMenu";
+		Ui.Call(Ui.Button("Ecran", Ui.Root(), 512, 384, 1024, 768), splash, "LoadNextScene");
+	}
+
+	/// <summary>The game on the small flat level Plans (16 wide, ground cells y 0 to 3, ten mounds
+	/// that melt into the ground at x 12 z 8), the camera looking down at 60° on its middle.</summary>
+	static void Plans()
+	{
+		var p = new GameObject("PersistentGameParameters").AddComponent<PersistentGameParameters>();
+		p.architecteMap = "Info/Niveaux/Plans";
+		p.architectePartie = "";
+		p.modeDeJeu = "Sandbox";
+		Jeu();
+		Camera.main.GetComponent<CameraScript>().FixCam = 60;
+		CameraScript.Target = new Vector3(8, 4, 8);
 	}
 
 	static void FinDuJeu()
 	{
 		new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
 		new GameObject("SceneFinDuJeu").AddComponent<SceneFinDuJeu>();
+	}
+
+	/// <summary>Dusk on the level Plans: the clock at 16:30 with 24 s days (an hour a second), a lantern
+	/// that lights up from 17 h to 19 h and goes out from 5 h to 7 h, and a firefly emitter over the
+	/// middle whose lights come out as night falls (18 h to 19 h) and go at dawn (4:30 to 5:30).</summary>
+	static void Nuit()
+	{
+		Plans();
+		Journee journee = GameObject.Find("Journee").GetComponent<Journee>();
+		journee.Heure = 16.5f;
+		journee.Longueur = 24;
+		var lanterne = new GameObject("Lanterne", typeof(MeshRenderer)).AddComponent<LanterneScript>();
+		lanterne.transform.position = new Vector3(4, 5, 4);
+		lanterne.pointLight = new GameObject("LumiereLanterne", typeof(Light));
+		lanterne.intensity = 2;
+		lanterne.range = 8;
+		lanterne.LanterneGradient = new Gradient
+		{
+			colorKeys = new[] { new GradientColorKey(new Color(1, 0.7f, 0.3f), 0), new GradientColorKey(new Color(1, 0.7f, 0.3f), 1) },
+			alphaKeys = new[] { new GradientAlphaKey(1, 5 / 24f), new GradientAlphaKey(0, 7 / 24f), new GradientAlphaKey(0, 17 / 24f), new GradientAlphaKey(1, 19 / 24f) },
+		};
+		var emetteur = new GameObject("Lucioles").AddComponent<EmetteurDeLucioles>();
+		emetteur.transform.position = new Vector3(8, 6, 8);
+		emetteur.nombre = 5;
+		emetteur.dureeFondu = 1;
+	}
+
+	/// <summary>A camera looking at the origin from 10 units back, with the script console (Shift+F10).</summary>
+	static GameObject Banc()
+	{
+		var camera = new GameObject("Main Camera", typeof(Camera));
+		camera.tag = "MainCamera";
+		camera.transform.position = new Vector3(0, 1, -10);
+		camera.AddComponent<MiniConsole>();
+		return camera;
+	}
+
+	/// <summary>main.cs's crystal generator on a unit object at the origin, its slider panel top left.</summary>
+	static void Cristaux()
+	{
+		Banc();
+		new GameObject("Cristal").AddComponent<testCristaux>();
+	}
+
+	/// <summary>main.cs's ring cursor, which spins one degree per physics step.</summary>
+	static void Curseur()
+	{
+		Banc();
+		new GameObject("Curseur").AddComponent<testCurseur>();
+	}
+
+	/// <summary>main.cs's wandering lights: 8 coloured copies of a point light over 9 tiles 4 units
+	/// wide; the camera orbits (0,1,0) and the mouse wheel moves it in and out.</summary>
+	static void Deferred2()
+	{
+		GameObject camera = Banc();
+		camera.AddComponent<MouseOrbit>().target = new GameObject("Centre").transform;
+		camera.GetComponent<MouseOrbit>().target.position = Vector3.up;
+		var test = camera.AddComponent<testDeferred2>();
+		test.lumiere = new GameObject("Lumiere", typeof(Light));
+		test.plan = new GameObject("Plan", typeof(MeshFilter), typeof(MeshRenderer));
+		test.plan.transform.localScale = new Vector3(4, 1, 4);
+		test.n = 8;
+		test.nPlanes = 9;
+		test.speed = 2;
+		test.accel = 4;
+		test.versCentre = 1;
+	}
+
+	/// <summary>main.cs's deferred-lighting test on the main camera: a second camera (off; rendered
+	/// by hand) draws the depth of layer 8 into a texture that the blit hands to the projection
+	/// material; 8 copies of a two-sided quad; the mouse wheel moves the orbiting camera.</summary>
+	static void DeferredLighting()
+	{
+		GameObject camera = Banc();
+		var test = camera.AddComponent<testDeferredLighting>();
+		test.camControl = camera.AddComponent<MouseOrbit>();
+		test.cam2 = new GameObject("Camera2").AddComponent<Camera>();
+		test.cam2.enabled = false;
+		test.depthMaterial = new Material(Shader.Find("Profondeur"));
+		test.projMaterial = new Material(Shader.Find("Projection"));
+		test.material = (Material)Resources.Load("Materials/Briques");
+		test.layer = 8;
+		test.n = 8;
 	}
 }

@@ -19,9 +19,11 @@ public class AccessItterator
 	{
 		get
 		{
-			// Stops at the end or at the first entry that cannot Accede voxel.index; i then stays
-			// put, so later calls keep returning null.
-			if (i >= liste.Length || !((AvecAcces)liste[i]).Accede(voxel.index))
+			// Entries that can no longer Accede voxel.index (moved since) are passed over: stopping
+			// at one hid the entries after it.
+			while (i < liste.Length && !((AvecAcces)liste[i]).Accede(voxel.index))
+				i++;
+			if (i >= liste.Length)
 				return null;
 			ObjetDynamique courant = liste[i];
 			i++;

@@ -74,11 +74,11 @@ public class AfficheurAutomatique : MonoBehaviour
 	protected static Tache Get(object id)
 	{
 		Tache rslt;
-		// The first use of an id creates its entry; GetTop makes sure the component whose
-		// FixedUpdate runs the tasks exists.
+		// GetTop makes sure the component whose FixedUpdate runs the tasks exists, also for an id
+		// used in an earlier scene; the first use of an id creates its entry.
+		GetTop();
 		if (!id2tache.TryGetValue(id, out rslt))
 		{
-			GetTop();
 			rslt = new Tache();
 			rslt.nom = "Aff_" + (nextId++);
 			id2tache.Add(id, rslt);

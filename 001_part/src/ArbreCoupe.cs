@@ -14,10 +14,11 @@ public class ArbreCoupe : ObjetDynamique, AvecContenant, AvecAcces
 	public int index;
 	public Contenant stoque = new Contenant(bois, buches * 20);
 
-	/// <summary>The tree being cut in that cell, made on the first blow.</summary>
+	/// <summary>The tree being cut in that cell, made on the first blow (again after a level change).</summary>
 	public static ArbreCoupe Nouveau(int index)
 	{
-		if (liste.ContainsKey(index)) return liste[index].GetComponent<ArbreCoupe>();
+		GameObject coupe;
+		if (liste.TryGetValue(index, out coupe) && coupe) return coupe.GetComponent<ArbreCoupe>();
 		var objet = (GameObject)Instantiate(Resources.Load("Prefabs/ObjetsDynamiques/Arbre/ArbreCoupe"), Voxel.GetVecteur(index), Quaternion.identity);
 		var arbre = objet.AddComponent<ArbreCoupe>();
 		arbre.index = index;

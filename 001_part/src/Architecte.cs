@@ -21,6 +21,8 @@ public class Architecte : MonoBehaviour
 	/// <summary>By mega-voxel index (Voxel.GetGScalaire); those inside the world exist once a level is loaded.</summary>
 	public static MegaVoxel[] megaVoxels = new MegaVoxel[1 << 18];
 	public static Monde monde;
+	/// <summary>The folder of the level loaded (a saved game's own folder when map was empty).</summary>
+	public static string niveau;
 	public static Log logger;
 	public static Neo neo;
 	public static bool commence, dejaJoue, editorMode, placerPremierBloc;
@@ -61,7 +63,7 @@ public class Architecte : MonoBehaviour
 
 	/// <summary>
 	/// Loads the level at map (a folder) and the saved game at partie (a folder, or empty), builds
-	/// the terrain, then sets commence and signals OnLevelReady.
+	/// the terrain, then sets commence and signals OnLevelReady and OnTerrainReady (the loading screen).
 	/// </summary>
 	public IEnumerator Jouer(string map, string partie)
 	{
@@ -70,7 +72,7 @@ public class Architecte : MonoBehaviour
 		if (Voxel.tableau[0] == null) Conventions.Batire();
 		Neo.AddStrategyIfMissing(typeof(LoadStrategy));
 		LoadStrategy chargeur = (LoadStrategy)Neo.strategies[typeof(LoadStrategy)];
-		chargeur.Uri = Dossier(map != string.Empty ? map : partie);
+		chargeur.Uri = niveau = Dossier(map != string.Empty ? map : partie);
 		Hashtable info = LireInfo(chargeur.Uri + "Monde_Info");
 		chargeur.OnPopulation(info);
 		largeurMonde = Mathf.Min(1024, info["largeur"] == null ? 1024 : (int)info["largeur"]);
@@ -132,10 +134,17 @@ public class Architecte : MonoBehaviour
 		colliderOuvrier.Travailler(Time.realtimeSinceStartup, double.MaxValue);
 		foreach (Ouvrier ouvrier in new Ouvrier[] { paysagiste, jardinier, colliderOuvrier })
 			Contremaitre.AjouterContrat(ouvrier, 1);
+		// The walkable-cell graph, from the surfaces that the meshes found; edits keep it (PathNode.MiseAJour).
+		IntClasse marchables = new IntClasse();
+		foreach (MegaVoxel m in megaVoxels)
+			foreach (int c in m == null ? new int[0] : Cellules.GetMarchable(m) ?? new int[0]) marchables.Add(c);
+		Cellules.Initialiser(marchables);
+		foreach (MegaVoxel m in megaVoxels) Cellules.MapperMegaVoxel(m);
 		commence = true;
 		dejaJoue = true;
 		logger.Info("Architecte.Jouer() terrain pret: " + n + " mega-voxels");
 		Neo.Signal("OnLevelReady");
+		Neo.Signal("OnTerrainReady");
 	}
 
 	/// <summary>Ends the level: its objects leave the scene and the world is emptied.</summary>
@@ -155,6 +164,10 @@ public class Architecte : MonoBehaviour
 		doodads.Clear();
 		if (cubeFantomeAfficheur) cubeFantomeAfficheur.Delete();
 		monde = null;
+		Cellules.i2c.Clear();
+		Cellules.i2n.Clear();
+		Cellules.toutesCellules.Clear();
+		PathNode.Floche();
 		largeurMonde = hauteurMonde = largeurEnMegaVoxel = hauteurEnMegaVoxel = 0;
 		placerPremierBloc = false;
 		startingPoints.Clear();
@@ -212,6 +225,16 @@ public class Architecte : MonoBehaviour
 	{
 		if (authentique) modifies.Remove(index);
 		else if (Dans(index)) modifies.Add(index);
+	}
+
+	/// <summary>The cells changed since the level was made, as Monde_Voxels.json holds them (see LoadStrategy).</summary>
+	public static byte[] GetVoxelsDelta()
+	{
+		var delta = new List<byte> { 1 };
+		foreach (int index in modifies)
+			foreach (int mot in new[] { index, GetVoxelInfo(index) })
+				delta.AddRange(new[] { (byte)(mot >> 24), (byte)(mot >> 16), (byte)(mot >> 8), (byte)mot });
+		return delta.ToArray();
 	}
 
 	/// <summary>A cell changed: its mega-voxel and those it touches are rebuilt, its trees refreshed, its paths updated.</summary>

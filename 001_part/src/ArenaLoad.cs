@@ -48,7 +48,7 @@ public class ArenaLoad : LoadStrategy
 		int[] zonesIndex = new int[64];
 		int zcount = 0;
 		UnityScript.Lang.Array zoneDatas = new UnityScript.Lang.Array();
-		int[] cornerZones = {0,1,8,9};
+		int[] cornerZones = {0,8,1,9};
 		// Row i holds the destination zones of copy i+1, one column per entry of cornerZones.
 		int[][] zoneOccupation = { 
 			new int[] { 27,19,26,18 },
@@ -57,7 +57,7 @@ public class ArenaLoad : LoadStrategy
 		};
 		// Each base zone followed by its copies in push order, so 0,27,24,3 for corner 0. Shift
 		// below hands out blocks in this order, so it must match zoneOccupation.
-		int[] transposeVoxelOrder = {0,27,24,3,1,19,25,2,8,26,16,11,9,18,17,10};
+		int[] transposeVoxelOrder = {0,27,24,3,8,19,25,2,1,26,16,11,9,18,17,10};
 		
 		// Indexed by position in transposeVoxelOrder: every fourth entry is a base zone left as
 		// is, and the others apply rotations 1 to 3.

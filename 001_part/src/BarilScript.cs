@@ -38,6 +38,7 @@ public class BarilScript : Ressource, AvecContenant
 
 	void OnDestroy()
 	{
+		base.OnDestroy();
 		detecteur.Oublier(identifiant);
 		Voxel voxel = Architecte.GetVoxel(GetCases()[0], false);
 		if (voxel != null && voxel.obstacle == this) voxel.obstacle = null;

@@ -715,7 +715,12 @@ public partial class Brixtron {
         Enfant("Biftron_MESH_Skin", brixtron).AddComponent(typeof(Renderer));
         socket = new GameObject[6];
         for (int k = 0; k < socket.Length; k++) socket[k] = Enfant("Socket" + k, brixtron);
-        arc = Enfant("Arc", socket[2]);
+        // The hands, before the unit: the left one (2) tears rocks out of the ground in front.
+        socket[2].transform.localPosition = new Vector3(0.4f, 0.3f, 0.6f);
+        socket[5].transform.localPosition = new Vector3(-0.4f, 0.3f, 0.6f);
+        // The bow hangs by the left hand, not in it: what the left socket holds is a rock torn out.
+        arc = Enfant("Arc", brixtron);
+        arc.transform.localPosition = socket[2].transform.localPosition;
         ((Renderer) Enfant("Fleche", arc).AddComponent(typeof(Renderer))).enabled = false;
         face = Enfant("Face", brixtron);
         charge = Enfant("Chargement", socket[5]);
@@ -742,11 +747,14 @@ public partial class Brixtron {
         transform.position = @base.transform.position = Voxel.GetVecteur(index) - Vector3.up / 2f;
         StartCoroutine(Action());
         StartCoroutine(GestionDuDeplacement());
+        if (Mechant()) StartCoroutine(Reflexion());
     }
 
     // Each frame the unit takes the voxels of its reserved cells that are free, and lets go of the
-    // ones it no longer reserves (only where they still name it).
+    // ones it no longer reserves (only where they still name it). Between steps it stands on its
+    // cell (a teleport moves it there).
     public virtual void Update() {
+        if (!transition && !chuteLibre && !phaseOut) transform.position = Voxel.GetVecteur(index) - Vector3.up / 2f;
         foreach (int c in casesTenues)
             if (System.Array.IndexOf(casesReservees, c) < 0) Liberer(c);
         foreach (int c in casesReservees)
@@ -772,6 +780,7 @@ public partial class Brixtron {
         if (aptitudes.pv <= 0) {
             if (groupe != null) groupe.Retrait(this);
             EnleverDansListe(this);
+            Ame.Nouvelle(titNom, transform.position);
             Architecte.RemoveComponent(gameObject);
             return;
         }
@@ -784,7 +793,8 @@ public partial class Brixtron {
         }
     }
 
-    public virtual bool Actif() { return !chuteLibre && !phaseOut; }
+    /// <summary>Whether the unit carries out its orders: not while it tumbles; phased out, it only hears the order that brings it back.</summary>
+    public virtual bool Actif() { return !chuteLibre && (!phaseOut || instruction == "PhaseIn"); }
 
     public virtual bool Mechant() { return type == 1; }
 
@@ -1012,8 +1022,10 @@ public partial class Brixtron {
         return v.Marchable() && v.obstacle == null && (v.brixtron == null || v.brixtron == this);
     }
 
-    /// <summary>The object in the way of the step from a to b (the obstacle on b), or null.</summary>
+    /// <summary>The object in the way of the step from a to b: the ladder taken at a toward b, or the obstacle on b; or null.</summary>
     public virtual object PorteOuObstacle(int a, int b) {
+        Echelle echelle;
+        if (Echelle.cases.TryGetValue(a, out echelle) && (b == echelle.Entree || b == echelle.Sortie)) return echelle;
         ObjetDynamique o = Architecte.GetVoxel(b).obstacle;
         return o != null && o.Check(b) ? o : null;
     }
@@ -1046,6 +1058,48 @@ public partial class Brixtron {
         foreach (DictionaryEntry e in ht) {
             var champ = GetType().GetField((string) e.Key);
             if (champ != null) champ.SetValue(this, e.Value is IConvertible ? Convert.ChangeType(e.Value, champ.FieldType) : e.Value);
+        }
+    }
+}
+
+// The enemy's thinking (units of type 1), once a second: the player units in sight are reported to
+// the enemy strategy (which keeps where each was last seen), which is then asked whom to hunt
+// (Consulter answers a unit in concept["Reponse"], kept as concept["Cible"]; Consulter2 sets the
+// mode "Chasser" or "Explorer"). A hunter chases its target (Poursuivre) and attacks it in reach; a
+// unit with no target and no orders takes the strategy's answer to ConsulterRelax as its order
+// (Errer, Evaluer or Defoncer).
+public partial class Brixtron {
+
+    /// <summary>How far an enemy sees player units, in cells.</summary>
+    public static int vue = 20;
+
+    public virtual IEnumerator Reflexion() {
+        while (true) {
+            yield return new WaitForSeconds(1);
+            Strategy s;
+            if (!Actif() || !Neo.strategies.TryGetValue(typeof(EnemyStrategy), out s)) continue;
+            EnemyStrategy strategie = (EnemyStrategy) s;
+            Detective.Contraindre(x => CibleValide(x));
+            foreach (Brixtron x in Detective.CheckSphere(index, vue))
+                if (!strategie.UpToDate(x)) strategie.UpdatePosition(x);
+            Brixtron cible = concept["Cible"] as Brixtron;
+            if (!cible || strategie.GetPosition(cible) == 0) concept.Remove("Cible");
+            concept.Remove("Reponse");
+            strategie.Consulter(this);
+            if (concept["Reponse"] is Brixtron) concept["Cible"] = concept["Reponse"];
+            strategie.Consulter2(this);
+            cible = concept["Cible"] as Brixtron;
+            if (mode == "Chasser" && cible) {
+                if (CheckPortee(cible)) {
+                    if (instruction != "Attaquer") SetInstruction(new UnityScript.Lang.Array("Attaquer", cible, true));
+                }
+                else if (instruction != "Poursuivre" || !Equals(ArgumentInstruction(1), cible))
+                    SetInstruction(new UnityScript.Lang.Array("Poursuivre", cible, 0, 0));
+            }
+            else if (instructions.length == 0) {
+                strategie.ConsulterRelax(this);
+                if (concept["Reponse"] is UnityScript.Lang.Array) SetInstruction((UnityScript.Lang.Array) concept["Reponse"]);
+            }
         }
     }
 }

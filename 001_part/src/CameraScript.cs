@@ -315,7 +315,6 @@ public class CameraScript : UnityEngine.MonoBehaviour
 			Eloignement = UnityEngine.Mathf.Clamp(Eloignement, LimitesDistance.x, LimitesDistance.y);
 			if (FreeCam)
 			{
-				AngleDeVue += RotVitesse.y;
 				AngleDeVue = UnityEngine.Mathf.Clamp(AngleDeVue, Limites.x, Limites.y);
 			}
 			else

@@ -20,6 +20,9 @@ public class Cellules : MonoBehaviour
 
     [System.NonSerialized]
     public static bool printed;
+    /// <summary>True while MapperMegaVoxel numbers voxels: merges then move no links, none is counted yet.</summary>
+    [System.NonSerialized]
+    public static bool mappage;
 
     //rendu des nombreurs
     [System.NonSerialized]
@@ -120,7 +123,7 @@ public class Cellules : MonoBehaviour
     /// <summary>
     /// Each walkable voxel's permission-0 neighbours are pulled into its cell. Unnumbered ones join
     /// the cell, and ones in another cell get merged. Permissions 1 to 3 then record links to other
-    /// cells. Last, neighbours pointing back gain a permission toward this cell.
+    /// cells.
     /// </summary>
     public static void MapperMegaVoxel(MegaVoxel mega)
     {
@@ -130,7 +133,7 @@ public class Cellules : MonoBehaviour
         }
         int[] marchables = GetMarchable(mega);
 
-        
+        mappage = true;
         foreach (int i in marchables)
         {
             Voxel voxel = Architecte.GetVoxel(i);
@@ -156,9 +159,20 @@ public class Cellules : MonoBehaviour
                 }
                 precedent++;
             }
+        }
+        mappage = false;
 
+        // Links are read once every voxel has its cell: read before, they named cells that a later
+        // merge removed. Permission 0 links stay inside a cell, so nothing is added for them. Each
+        // link is counted once, by its source (the links into this mega-voxel are counted when the
+        // mega-voxel they leave is mapped; reading them here as well counted them twice).
+        foreach (int i in marchables)
+        {
+            Cellule cellule = ParVoxel(i);
+            int[] startNode = PathNode.Load(i);
+            int precedent = default(int);
             int k = default(int);
-            k = 1;
+            k = 0;
             while (k < 4)
             {
                 while (PathNode.Reload(startNode) != 0 && PathNode.Check(precedent, ((byte) k)) != 0)
@@ -170,14 +184,6 @@ public class Cellules : MonoBehaviour
                     precedent++;
                 }
                 k++;
-            }
-
-            foreach (int voisin in PathNode.LoadInverse(i))
-            {
-                PathNode.Load(voisin);
-                Cellule celluleVoisine = ParVoxel(voisin);
-                int permission = PathNode.PermissionVers(i);
-                celluleVoisine.AjouterPermission(cellule.numeroCellule, permission, 1);
             }
         }
     }
@@ -219,6 +225,8 @@ public class Cellules : MonoBehaviour
         {
             c = new Cellule(v.index);
             v.numeroCellule = c.numeroCellule;
+            // The voxel that seeds the cell is its first one.
+            c.count = 1;
         }
         return c;
     }
@@ -244,13 +252,13 @@ public class Cellules : MonoBehaviour
             
             if (nouvelleP >= 4 && PathNode.Load(dst) == null)
             {
-                // src and dst are in the same cell, so a split happens only when the cell has no
-                // internal path between them.
+                // dst is no longer walkable: src's side of the cell is flooded into a new cell
+                // (from src, as said above), so the sides that it no longer joins split apart.
                 if (a.numeroCellule == b.numeroCellule)
                 {
                     if (!a.ExisteCheminInterne(src, dst))
                     {
-                        Cellule tempC = new Cellule(dst, true);
+                        Cellule tempC = new Cellule(src, true);
                     }
                 }
                 else
@@ -363,6 +371,10 @@ public class Cellules : MonoBehaviour
     public static void MaintenantBloquee(int index)
     {
         Voxel v = Architecte.GetVoxel(index);
+        // The voxel leaves its cell, which is forgotten once it has none left.
+        Cellule c;
+        if (i2c.TryGetValue(v.numeroCellule, out c) && --c.count <= 0)
+            i2c.Remove(c.numeroCellule);
         // Reset to 0 so that a later ParVoxel on this voxel seeds a new cell.
         v.numeroCellule = 0;
         toutesCellules.Remove(index);

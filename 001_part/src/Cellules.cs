@@ -181,7 +181,7 @@ public class Cellule
 				;
 			}
 			;
-			if (faireLiens)
+			if (faireLiens && !Cellules.mappage)
 			{
 				// i is not reset here, so each permission level continues from the index the
 				// previous loop reached.
@@ -193,19 +193,27 @@ public class Cellule
 					{
 						Cellule autre = Cellules.ParVoxel(voisin);
 						ancienne.EnleverPermission(autre.numeroCellule, permission, 1);
-						AjouterPermission(autre.numeroCellule, permission, 1);
-						PathNode.Load(voisin.index);
-						int retour = PathNode.PermissionVers(voxel.index);
-						if (retour < 4)
-						{
-							autre.EnleverPermission(ancienne.numeroCellule, retour, 1);
-							autre.AjouterPermission(numeroCellule, retour, 1);
-						}
-						;
+						// A link to a voxel already in this cell is no link between cells.
+						if (autre != this)
+							AjouterPermission(autre.numeroCellule, permission, 1);
 					}
 					;
 				}
 				;
+				// Every link into the voxel follows it, one-way ones too (a drop, a ladder): reading
+				// back only the voxel's own links left those on the old cell.
+				foreach (int source in PathNode.LoadInverse(voxel.index))
+				{
+					voisin = Architecte.GetVoxel(source);
+					if (ancienne.Contient(voisin))
+						continue;
+					Cellule autre = Cellules.ParVoxel(voisin);
+					PathNode.Load(source);
+					int retour = PathNode.PermissionVers(voxel.index);
+					autre.EnleverPermission(ancienne.numeroCellule, retour, 1);
+					if (autre != this)
+						autre.AjouterPermission(numeroCellule, retour, 1);
+				}
 			}
 			;
 		};
@@ -273,7 +281,7 @@ public class Cellule
 		int position = depart;
 		int fin = iDebut;
 		// The walk alternates between du and dv to move diagonally, allowing one level up or down.
-		// The starting axis comes from bits of the index. chemin has 32 entries.
+		// The starting axis comes from bits of the index.
 		int direction = (((depart & 1) == 0 ? 0 : 1) ^ ((depart & Voxel.forward) == 0 ? 0 : 1)) == 0 ? dv : du;
 		chemin[fin++] = position;
 		for (; ; )
@@ -331,7 +339,9 @@ public class Cellule
 			;
 		}
 		;
-		int[] chemin = new int[32];
+		// A walk takes at most one step per column crossed on each axis (32 entries were too few
+		// for a cell wider than 16).
+		int[] chemin = new int[2 * Architecte.largeurMonde];
 		int longueur = 0;
 		Vector3 somme = Vector3.zero;
 		for (i = 0; i < 4; i++)

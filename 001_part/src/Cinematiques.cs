@@ -58,8 +58,8 @@ public class Cinematiques : MonoBehaviour
 			return;
 		string data = File.ReadAllText("Info/Cinematiques.txt");
 		// With no line starting with "SEQUENCE ", IndexOf gives -1 and the whole file is kept;
-		// otherwise text before that line is dropped.
-		data = data.Substring(data.IndexOf("\nSEQUENCE ")+1);
+		// otherwise text before that line is dropped (a file that starts with it keeps it).
+		data = ("\n" + data).Substring(("\n" + data).IndexOf("\nSEQUENCE ")+1);
 		string[] infos = data.Split(new string[] { "SEQUENCE " }, StringSplitOptions.RemoveEmptyEntries);
 		
 		Donnees.Log("Il y a " + infos.Length + " sequences de prevues");

@@ -6,7 +6,8 @@ using UnityEngine;
 /// The players' crystal (SpawnerCristal is the same class under its French name). Once a
 /// second it lets the gameplay strategy feed it from the bags and barrels brought near
 /// (OnCrystalFeed), or gives the strategy its parameterless turn when crystals do not feed.
-/// It stores what it absorbs. The siege marks it as the crystal to break.
+/// It stores what it absorbs, and it draws the souls of the dead. The siege marks it as the crystal
+/// to break.
 /// </summary>
 public class CrystalSpawner : ObjetImportant
 {
@@ -19,6 +20,8 @@ public class CrystalSpawner : ObjetImportant
 	public int cherche = 4;
 	public float periode = 1;
 	public Contenant stoque;
+	/// <summary>The souls taken in, by name (the fireflies that bring them send "AddAme").</summary>
+	public HashSet<string> ames = new HashSet<string>();
 	float prochain;
 
 	void Awake()
@@ -26,11 +29,18 @@ public class CrystalSpawner : ObjetImportant
 		gameObject.tag = "Cristal";
 		stoque = new Contenant(cherche, int.MaxValue);
 		dico[GetInstanceID()] = this;
+		Luciole.pointsAttirants.Add(this);
 	}
 
 	void OnDestroy()
 	{
 		dico.Remove(GetInstanceID());
+		Luciole.pointsAttirants.Remove(this);
+	}
+
+	void AddAme(GameObject luciole)
+	{
+		if (ames.Add(luciole.name)) Architecte.logger.Info("CrystalSpawner: l'ame de " + luciole.name + " absorbee");
 	}
 
 	void Update()
@@ -50,6 +60,7 @@ public class CrystalSpawner : ObjetImportant
 	public void ViderUnSac(Contenant sac, Brixtron qui)
 	{
 		sac.Transvider(stoque);
+		Architecte.logger.Info("CrystalSpawner: le sac de " + qui.titNom + " absorbe, stock " + stoque.Quantite(cherche));
 	}
 
 	/// <summary>Absorbs the barrel's content and the barrel; its carrier, if any, lets it go.</summary>
@@ -62,6 +73,7 @@ public class CrystalSpawner : ObjetImportant
 			qui.sac[Contenant.exception] = null;
 		}
 		Architecte.RemoveComponent(baril.gameObject);
+		Architecte.logger.Info("CrystalSpawner: un baril absorbe, stock " + stoque.Quantite(cherche));
 	}
 
 	/// <summary>A walkable cell near centre, where an enemy can appear.</summary>

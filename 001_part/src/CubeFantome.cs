@@ -739,11 +739,10 @@ public class CubeFantome : Selectionnable, AvecGroupe
 			// Anti ghosts dig: each call adds damage to every cell, and the cells break only once
 			// all of them reach the cap of 7.
 			int num = (Architecte.GetVoxel(cases[0]).GetTypeBloc() >= 8) ? 3 : 7;
-			if (cases.Length >= 1)
+			if (cases.Length > 1)
 			{
-				// num / 2 is integer division before CeilToInt, so 7 gives 3 and 3 gives 1;
-				// nothing is rounded up.
-				num = Mathf.CeilToInt(num / 2);
+				// Ghosts of several cells take half a hit per cell, rounded up: 7 gives 4, 3 gives 2.
+				num = Mathf.CeilToInt(num / 2f);
 			}
 			bool flag = true;
 			Voxel voxel = null;
@@ -884,7 +883,7 @@ public class CubeFantome : Selectionnable, AvecGroupe
 		{
 			Architecte.changeMegaVoxel_1.Ajout(Voxel.GetGScalaire(index) - 1);
 		}
-		else if (Voxel.GetPX(index) == Architecte.largeurMegaVoxel - 1 && Voxel.GetGX(index) > Architecte.largeurEnMegaVoxel)
+		else if (Voxel.GetPX(index) == Architecte.largeurMegaVoxel - 1 && Voxel.GetGX(index) < Architecte.largeurEnMegaVoxel - 1)
 		{
 			Architecte.changeMegaVoxel_1.Ajout(Voxel.GetGScalaire(index) + 1);
 		}
@@ -892,7 +891,7 @@ public class CubeFantome : Selectionnable, AvecGroupe
 		{
 			Architecte.changeMegaVoxel_1.Ajout(Voxel.GetGScalaire(index) - Voxel.gUp);
 		}
-		else if (Voxel.GetPY(index) == Architecte.largeurMegaVoxel - 1 && Voxel.GetGY(index) > Architecte.hauteurEnMegaVoxel)
+		else if (Voxel.GetPY(index) == Architecte.largeurMegaVoxel - 1 && Voxel.GetGY(index) < Architecte.hauteurEnMegaVoxel - 1)
 		{
 			Architecte.changeMegaVoxel_1.Ajout(Voxel.GetGScalaire(index) + Voxel.gUp);
 		}
@@ -900,7 +899,7 @@ public class CubeFantome : Selectionnable, AvecGroupe
 		{
 			Architecte.changeMegaVoxel_1.Ajout(Voxel.GetGScalaire(index) - Voxel.gForward);
 		}
-		else if (Voxel.GetPZ(index) == Architecte.largeurMegaVoxel - 1 && Voxel.GetGZ(index) > Architecte.largeurEnMegaVoxel)
+		else if (Voxel.GetPZ(index) == Architecte.largeurMegaVoxel - 1 && Voxel.GetGZ(index) < Architecte.largeurEnMegaVoxel - 1)
 		{
 			Architecte.changeMegaVoxel_1.Ajout(Voxel.GetGScalaire(index) + Voxel.gForward);
 		}
@@ -953,7 +952,10 @@ public class CubeFantome : Selectionnable, AvecGroupe
 			int num4 = num2;
 			int num5 = num3;
 			int num6 = typeBloc;
-			premierJoueur.cubeFantome.Unshift(new CubeFantome(num4, num5, num6, premierJoueur));
+			CubeFantome fantome = new CubeFantome(num4, num5, num6, premierJoueur);
+			premierJoueur.cubeFantome.Unshift(fantome);
+			// The ghost joins a build group like any planned block (Enlever and the redraws need one).
+			AjoutStandard(fantome);
 		}
 		else if (!RuntimeServices.EqualityOperator(voxel.cubeFantome, null))
 		{

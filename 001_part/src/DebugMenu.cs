@@ -4,10 +4,24 @@ using UnityEngine;
 /// Immediate-mode helpers for the debug panels, called from OnGUI. A panel (Boite) is a grid of
 /// cells, a cell being one button (tailleBouton) and a margin (marge, pixels); the other helpers
 /// take x, y and widths in cells from the panel's top-left cell, or from the content's inside a
-/// scroll area.
+/// scroll area. As a component it is the panels' host: F2 opens and closes the cutscene panel.
 /// </summary>
-public static class DebugMenu
+public class DebugMenu : MonoBehaviour
 {
+	public bool ouvert;
+
+	void Update()
+	{
+		if (!Input.GetKeyDown(KeyCode.F2) || !Cinematiques.Moi) return;
+		ouvert = !ouvert;
+		if (!ouvert) Cinematiques.Moi.MenuClose();
+	}
+
+	void OnGUI()
+	{
+		if (ouvert && Cinematiques.sequences != null) Cinematiques.Moi.Menu();
+	}
+
 	public static Vector2 tailleBouton = new Vector2(120, 24);
 	public static float marge = 4;
 	/// <summary>Width of a checkbox, in cells.</summary>

@@ -84,7 +84,7 @@ public class EnemySiege : EnemyStrategy
 			get
 			{
 				float re = -Calcule.GetDistance(referent.index, index);
-				if (re < 30 && Random.value < 0.5) { re -= Random.value * 70; }
+				if (-re < 30 && Random.value < 0.5) { re -= Random.value * 70; }
 				
 				if (Brixtron.Get(prenom).classe != "Ouvrier") { re += 30; }
 				if (referent.CheckPortee(index)) { re += 100; }
@@ -189,7 +189,7 @@ public class EnemySiege : EnemyStrategy
 		public static int cristal = 0;
 		public int index;
 		public int identifiant;
-		public Dictionary<int, int> alentour;
+		public Dictionary<int, int> alentour = new Dictionary<int, int>();
 		public int interet = 0;
 		public IEnumerator<int> evaluateur;
 		public int intention;
@@ -281,7 +281,7 @@ public class EnemySiege : EnemyStrategy
 			return re;
 		}
 		
-		public virtual bool QuesTenPense(int index) { return  alentour[index] == 1; }
+		public virtual bool QuesTenPense(int index) { int v; return  alentour.TryGetValue(index, out v) && v == 1; }
 		
 		/// <summary>
 		/// Does one step per call and returns true while work remains. At 0 it scans a concentric
@@ -421,6 +421,12 @@ public class EnemySiege : EnemyStrategy
 
 	override public void Start()
 	{
+		// A new game forgets the shadows and markers of the last one (statics outlive a level).
+		Ombre.repertoire.Clear();
+		Ombre.detective = new PlaneTreeDetecteur();
+		Marqueur.liste.Clear();
+		Marqueur.detective = new PlaneTreeDetecteur();
+		Marqueur.cristal = 0;
 		spawnPoint = new Classeur<Vector3>();
 		monstres = new HashSet<Brixtron>();
 		flag = new HashSet<Brixtron>();
@@ -510,7 +516,7 @@ public class EnemySiege : EnemyStrategy
 		if (o == null) { return; }
 		
 		Ombre o2 = null;
-		if (qui.concept["cible"] as Brixtron) { Ombre.repertoire.TryGetValue((qui.concept["cible"] as Brixtron).prenom, out o2); }
+		if (qui.concept["Cible"] as Brixtron) { Ombre.repertoire.TryGetValue((qui.concept["Cible"] as Brixtron).prenom, out o2); }
 		
 		if (o2 == null || o2.index == 0 || (Calcule.GetDistance(o.index, qui.index) < 20 && Calcule.IsPlusProche(qui.index, o.index, o2.index))) { qui.concept["Reponse"] = Brixtron.Get(o.prenom); }
 	}
@@ -530,7 +536,7 @@ public class EnemySiege : EnemyStrategy
 			string s = m.Consulter();
 			if (s == "Evaluer") { qui.concept["Reponse"] = new Array(new object[]{"Evaluer", m.index, m}); }
 			else if (s == "Regarder") { qui.concept["Reponse"] = new Array(new object[]{"Evaluer", m.intention, m}); }
-			else if (s == "Chercher") { qui.concept["Reponse"] = new Array(new object[]{"Defoncer", m.intention, m});
+			else if (s == "Defoncer") { qui.concept["Reponse"] = new Array(new object[]{"Defoncer", m.intention, m.index});
 										if (!m.QuesTenPense(m.intention)) { Debug.Log("Bin voyon, c'est pas une bonne case, ca!"); } }
 			else { qui.concept["Reponse"] = new Array(new object[]{"Errer", m.index}); }
 		}
@@ -685,8 +691,7 @@ public class EnemySiege : EnemyStrategy
 	override public void FlagInconnu(int index) { /* NOP */ }
 
 	/// <summary>
-	/// The marker's alentour must exist and must not already hold index, because Add throws on a
-	/// duplicate.
+	/// The marker's alentour must not already hold index, because Add throws on a duplicate.
 	/// </summary>
 	override public void FlagDefoncer(int index, Marqueur marqueur) { marqueur.alentour.Add(index, 3); }
 

@@ -287,6 +287,8 @@ public class Groupe : IntClasse,
 			{
 				Donnees.LogWarning(e);
 			}
+			// The loop guard counts the calls of one destroy chain; the next chain starts afresh.
+			furtifLoop = 0;
 		}
 
 		// detruit is set before anything else is torn down. From here on Exists(groupe) is false,
@@ -587,8 +589,8 @@ public class Groupe : IntClasse,
 
 	public static void MettreAuNeutre(Brixtron qui)
 	{
-		// This expects the Attendre group with id 0 to exist. FindID returns null otherwise.
-		FindID(0).Ajout(qui);
+		// The Attendre group (id 0) is made the first time a worker is sent to it.
+		(FindID(0) ?? Nouveau("Attendre")).Ajout(qui);
 	}
 	
 	// Fonctions d'instance

@@ -554,6 +554,7 @@ public class IleDistante : MonoBehaviour
                         v.configVersGros = v.configVersGros | (1 << i);
                 }
             }
+            return;
         }
         v.configVersPetit = 0;
         v.configVersGros = 0;
@@ -582,7 +583,7 @@ public class IleDistante : MonoBehaviour
                 dcen = GetSommet_8(RoundVecteur(v.centre, scale), scale, sommetIndice);
                 // Samples the finer level just past each corner of face i; one empty finer cell
                 // marks a transition toward smaller cells.
-                r2 = GetCentre(dcen + Cubeur.Dirs[i] * 2 * scale / Base_1, v.r - 1);
+                r2 = GetCentre(dcen + Cubeur.Dirs[i] * 2 * scale / Base_1, scale / Base_1);
                 vd = GetVoxelDistant(r2, v.r - 1);
                 vd.Preparer(VoxelDistant.EtapeCalculerEtatInitial);
                 if (vd.etat == 1)

@@ -12,10 +12,10 @@ public class Journee : MonoBehaviour
     public static Journee instance;
     public virtual void Update()
     {
+        Longueur = Mathf.Clamp(Longueur, 1, 10000);
         if (!(Pause))
             Heure = Heure + 24 * Time.deltaTime / Longueur;
         Heure = Mathf.Repeat(Heure, 24);
-        Longueur = Mathf.Clamp(Longueur, 1, 10000);
     }
     public virtual void Start()
     {

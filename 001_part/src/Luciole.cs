@@ -266,7 +266,7 @@ public class Luciole : MonoBehaviour
                     RuntimeServices.op_Addition(
                         "rappatriment de la luciole de ",
                         (object) this.gameObject.name));
-                this.rappatriment = true;
+                this.Fonce(this.centre);
             }
 
             if (Vector3.Distance(

@@ -389,7 +389,8 @@ public class MenuOutils
 		public virtual void Div(Contenu_dlg contenu) //sub traceur permet d'overwriter partout ex en while
 		{
 			var buff = t;
-			t = (Traceur)MemberwiseClone();
+			t = (Traceur)t.MemberwiseClone();
+			t.size.y = 0;
 			if(!t.draw) Mesurer(contenu);
 			else
 			{
@@ -413,7 +414,7 @@ public class MenuOutils
 		public virtual void Mesurer(Contenu_dlg contenu)
 		{
 			var buff = t;
-			t = (Traceur)MemberwiseClone();
+			t = (Traceur)t.MemberwiseClone();
 			t.draw = false;
 			t.changed=false;
 			t.size.y=0;
@@ -441,6 +442,7 @@ public class MenuOutils
 		/// </summary>
 		public virtual void Tracer(Contenu_dlg tout)
 		{
+			size.y = 0;
 			Mesurer(tout);
 			rec = new Rect(trans.x,trans.y,size.x,size.y);
 			GUI.Box(rec,string.Empty);

@@ -20,12 +20,11 @@ public class MiniConsole : MonoBehaviour, IEvaluationDomainProvider
 	}
 
 	/// <summary>
-	/// OnGUI only runs while the component is enabled, so Shift+F10 goes unheard until something
-	/// enables it.
+	/// The console stays enabled (OnGUI only runs while it is, and nothing else enables it); it is
+	/// hidden until Shift+F10 sets actif.
 	/// </summary>
 	public virtual void Start()
 	{
-		enabled =  false;
 	}
 
 	

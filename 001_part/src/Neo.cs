@@ -36,6 +36,8 @@ public class Neo : MonoBehaviour
 	void Awake()
 	{
 		instance = this;
+		// A game is solo until its boot connects (the flag would outlive a networked game).
+		modeMP = false;
 		strategies.Clear();
 		relais.Clear();
 		architecte = GetComponent<Architecte>();
@@ -51,7 +53,8 @@ public class Neo : MonoBehaviour
 	void Update()
 	{
 		// Calls relayed while these run wait for a later frame.
-		foreach (var r in relais.FindAll(r => r.Key <= Time.time))
+		// Float sums put a time due on this frame a hair after it: 1e-4 s absorbs that.
+		foreach (var r in relais.FindAll(r => r.Key <= Time.time + 1e-4f))
 		{
 			relais.Remove(r);
 			r.Value();

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -10,6 +11,36 @@ public class ObjetDynamique : MonoBehaviour, AvecReseau
 {
 	public int pv;
 	public Spawn spawn { get; set; }
+	int[] acces = new int[0];
+
+	/// <summary>
+	/// An object that units act on from nearby cells (AvecAcces) is listed in the listeAcces of the
+	/// voxels it can be reached from, which AccessItterator walks; it leaves them when destroyed.
+	/// </summary>
+	public virtual void Start()
+	{
+		AvecAcces avecAcces = this as AvecAcces;
+		if (avecAcces == null)
+			return;
+		List<int> cases = new List<int>();
+		foreach (int c in GetCases())
+			foreach (int d in Voxel.rubikIndexToScalaire)
+				if (!cases.Contains(c + d) && avecAcces.Accede(c + d))
+					cases.Add(c + d);
+		acces = cases.ToArray();
+		foreach (int c in acces)
+			Architecte.GetVoxel(c).listeAcces.Add(this);
+	}
+
+	public virtual void OnDestroy()
+	{
+		foreach (int c in acces)
+		{
+			Voxel voxel = Architecte.GetVoxel(c, false);
+			if (voxel != null)
+				voxel.listeAcces.Remove(this);
+		}
+	}
 
 	/// <summary>The cells the object covers; by default the one at its position.</summary>
 	public virtual int[] GetCases()

@@ -146,13 +146,13 @@ public class ObjetDynamiques
 
 	/// <summary>
 	/// A tree of the object: its type name, its public fields in p, or its elements in items
-	/// when it is a list or array. Strings and numbers stay as values.
+	/// when it is a collection (array, list, Classeur, IntClasse). Strings and numbers stay as values.
 	/// </summary>
 	public static DataNode GetData(object objet)
 	{
 		var noeud = new DataNode();
 		noeud.type = objet.GetType().AssemblyQualifiedName;
-		if (objet is IList liste)
+		if (objet is IEnumerable liste)
 			foreach (object x in liste) noeud.items.Add(Valeur(x));
 		else
 			foreach (FieldInfo champ in objet.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
@@ -169,21 +169,24 @@ public class ObjetDynamiques
 	public static object LoadData(DataNode noeud)
 	{
 		Type type = Type.GetType(noeud.type);
-		if (type.IsArray)
+		Type element = type.IsArray ? type.GetElementType() : type.GetInterface("IEnumerable`1")?.GetGenericArguments()[0];
+		if (element != null)
 		{
-			var tableau = System.Array.CreateInstance(type.GetElementType(), noeud.items.length);
-			for (int i = 0; i < tableau.Length; i++) tableau.SetValue(Lire(noeud.items[i], type.GetElementType()), i);
-			return tableau;
+			var tableau = System.Array.CreateInstance(element, noeud.items.length);
+			for (int i = 0; i < tableau.Length; i++) tableau.SetValue(Lire(noeud.items[i], element), i);
+			if (type.IsArray) return tableau;
+			// A list takes the elements one by one; Classeur and IntClasse take them all at once.
+			if (!typeof(IList).IsAssignableFrom(type)) return Activator.CreateInstance(type, new object[] { tableau });
+			var liste = (IList)Activator.CreateInstance(type);
+			foreach (object x in tableau) liste.Add(x);
+			return liste;
 		}
 		object objet = Activator.CreateInstance(type);
-		if (objet is IList liste)
-			foreach (object x in noeud.items) liste.Add(Lire(x, type.GetGenericArguments()[0]));
-		else
-			foreach (DictionaryEntry e in noeud.p)
-			{
-				FieldInfo champ = type.GetField((string)e.Key);
-				if (champ != null) champ.SetValue(objet, Lire(e.Value, champ.FieldType));
-			}
+		foreach (DictionaryEntry e in noeud.p)
+		{
+			FieldInfo champ = type.GetField((string)e.Key);
+			if (champ != null) champ.SetValue(objet, Lire(e.Value, champ.FieldType));
+		}
 		return objet;
 	}
 

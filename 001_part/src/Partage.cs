@@ -58,7 +58,10 @@ public class Partage : MonoBehaviour
 			File.WriteAllText("Info/Partage/Sharing Path.txt",sharingPath);
 		}
 		
+		// A new level: its own sectors and changes (changements indexes sections), its own folder.
 		sections = new System.Collections.Generic.Dictionary<int, Classeur<Trio>>();
+		changements.Clear();
+		pathCode = string.Empty;
 		sectionsUpdates = new System.Collections.Generic.Dictionary<int, int>();
 		sectionsUpdatesAutres = new System.Collections.Generic.Dictionary<string, int>();
 		blocs = new Classeur<Trio>();
@@ -79,10 +82,10 @@ public class Partage : MonoBehaviour
 				// other when their worlds give the same hash.
 				niveau=Architecte.monde.GetHashCode()+string.Empty;
 				pathCode = niveau + "/";
-				EffacerLesTraces();
-				
 				if(!Directory.Exists(sharingPath+pathCode))
 					Directory.CreateDirectory(sharingPath+pathCode);
+				
+				EffacerLesTraces();
 			}
 
 		if(!Architecte.commence || timer >= Time.time) return;
@@ -137,7 +140,8 @@ public class Partage : MonoBehaviour
 			File.WriteAllText(sharingPath+pathCode+sharingID,text);
 		}
 
-		if(Directory.Exists(sharingPath+pathCode))
+		// Others are read in the level folder only (not in the sharing folder itself before it is known).
+		if(pathCode != string.Empty && Directory.Exists(sharingPath+pathCode))
 		{
 			CheckAutres();
 			string path;
@@ -426,7 +430,7 @@ public class Partage : MonoBehaviour
 				GUI.Label(new Rect(l.x,l.y,200,25),"Mr or Mss "+text);
 				GUI.Label(new Rect(l.x+250,l.y,200,25),approuves.Contains(text)? "Currently read." : "Not currently read.");
 				// At four read players, unread ones get no button.
-				if(!approuves.Contains(text) && approuves.Count >= 4) continue;
+				if(!approuves.Contains(text) && approuves.Count >= 4) { l.y = l.y + 40; continue; }
 				if(GUI.Button(new Rect(l.x+500,l.y,200,25),(approuves.Contains(text) || approuves.Count >= 4) ? "Stop reading" : "Start reading"))
 					if(approuves.Contains(text) || approuves.Count > 4)
 					{

@@ -105,24 +105,30 @@ public static class PathNode
 
 	/// <summary>
 	/// Something changed at index (a block, a door or ladder link): the cell graph learns each link
-	/// of the nodes around it whose permission is not the one it knew.
+	/// of the nodes around it whose permission is not the one it knew (a voxel that becomes walkable
+	/// gets a cell there), then the column's voxels that are no longer walkable leave their cell.
 	/// </summary>
 	public static void MiseAJour(int index)
 	{
+		// Every node is read before the graph changes: its merges read nodes (Load), which must
+		// not take as known the links of a node that is still to be published.
+		List<int[]> changements = new List<int[]>();
 		for (int k = -2; k <= 3; k++)
 			for (int dx = -1; dx <= 1; dx++)
 				for (int dz = -1; dz <= 1; dz++)
-					Publier(index + k * Voxel.up + dx + dz * Voxel.forward);
+					Publier(index + k * Voxel.up + dx + dz * Voxel.forward, changements);
+		foreach (int[] c in changements)
+			Cellules.ChangerPermission(c[0], c[1], c[2], c[3]);
+		Cellules.Reassigner(index);
 	}
 
-	static void Publier(int index)
+	static void Publier(int index, List<int[]> changements)
 	{
-		int[] ancien, nouveau;
+		int[] ancien, nouveau = Construire(index);
 		publies.TryGetValue(index, out ancien);
 		publies.Remove(index);
-		if (!DansUneCellule(index))
+		if (ancien == null && nouveau == null)
 			return;
-		nouveau = Construire(index);
 		if (nouveau != null)
 			publies[index] = nouveau;
 		HashSet<int> destinations = new HashSet<int>();
@@ -133,8 +139,8 @@ public static class PathNode
 		foreach (int d in destinations)
 		{
 			int avant = Permission(ancien, d), apres = Permission(nouveau, d);
-			if (avant != apres && DansUneCellule(d))
-				Cellules.ChangerPermission(index, d, avant, apres);
+			if (avant != apres && (DansUneCellule(d) || Marchable(d)))
+				changements.Add(new[] { index, d, avant, apres });
 		}
 	}
 

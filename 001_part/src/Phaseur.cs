@@ -18,7 +18,7 @@ public class Phaseur : MonoBehaviour
 	public void PhaseIn(Brixtron unite)
 	{
 		dedans.Remove(unite);
-		unite.transform.position = Voxel.GetVecteur(unite.index);
+		unite.transform.position = Voxel.GetVecteur(unite.index) - Vector3.up / 2;
 		Montrer(unite, true);
 	}
 

@@ -39,6 +39,8 @@ public class Porte : ObjetDynamique, Passage
 		porte.index             = i;
 		// Face indices travel one-based, hence the +1 and -1; dir is the face opposite d.
 		porte.dir               = Calcule.InvertFaceIndex(d + 1) - 1;
+		// The axis across the door: GetCases names the cells on either side of it with it.
+		porte.cross             = Voxel.GetScalaire(Vector3.Cross(Calcule.FaceIndexToVecteur(porte.dir + 1), Vector3.up));
 		// Both cells the door covers point to it as their obstacle; OnDestroy clears them.
 		Architecte.GetVoxel(porte.index).obstacle = porte;
 		Architecte.GetVoxel(porte.index + Calcule.FaceIndexToScalaire(porte.dir + 1)).obstacle = porte;

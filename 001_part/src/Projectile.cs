@@ -61,22 +61,30 @@ public class Projectile : MonoBehaviour
 	}
 
 	/// <summary>
-	/// One tick of flight. True when it stops: on a unit (touche) more than a cell from the start,
-	/// on a filled cell, or below the world.
+	/// One tick of flight, looked at every half unit of its way. True when it stops: on a unit
+	/// (touche) more than a cell from the start, on a filled cell, or below the world.
 	/// </summary>
 	static bool Pas(ref Vector3 position, ref Vector3 vitesse, Vector3 depart, out Brixtron touche)
 	{
+		Vector3 avant = position;
 		position += vitesse * Time.fixedDeltaTime;
 		vitesse += Vector3.down * gravite * Time.fixedDeltaTime;
 		touche = null;
-		if ((position - depart).magnitude > 1)
-			foreach (Brixtron b in Brixtron.liste)
-				if (b && (b.transform.position + Vector3.up / 2 - position).magnitude < 0.7f)
-				{
-					touche = b;
-					return true;
-				}
-		return position.y < 0 || Architecte.GetVoxel(Voxel.GetScalaire(Calcule.RoundVecteur(position))).check;
+		int n = Mathf.Max(1, Mathf.CeilToInt((position - avant).magnitude * 2));
+		for (int i = 1; i <= n; i++)
+		{
+			Vector3 p = Vector3.Lerp(avant, position, (float)i / n);
+			if ((p - depart).magnitude > 1)
+				foreach (Brixtron b in Brixtron.liste)
+					if (b && (b.transform.position + Vector3.up / 2 - p).magnitude < 0.7f)
+						touche = b;
+			if (touche || p.y < 0 || Architecte.GetVoxel(Voxel.GetScalaire(Calcule.RoundVecteur(p))).check)
+			{
+				position = p;
+				return true;
+			}
+		}
+		return false;
 	}
 
 	/// <summary>The unit a shot would hit, flown ahead for at most 10 seconds.</summary>

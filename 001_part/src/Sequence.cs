@@ -744,12 +744,13 @@ public partial class Sequence
 						case "ATTACK":
 							object cible = GetActeur(paquet[ligne].arguments[0]);
 							// A name that is not an actor is read as a position. The character
-							// then hunts toward that spot instead of receiving an attack order.
+							// then hunts toward that spot instead of receiving an attack order. An
+							// actor already destroyed is not attacked.
 							if (cible == null) {
 								v = GetVecteur(paquet[ligne].arguments[0]);
-								Personnage.Concept["Move&Attaque"] = Voxel.GetScalaire(v);
+								Personnage.concept["Move&Attaque"] = Voxel.GetScalaire(v);
 								Personnage.mode = "Chasser";
-							} else Personnage.instructions.Push(new UnityScript.Lang.Array(new object[] { "Attaquer", EstVrai(cible) ? cible : Voxel.GetScalaire(v), true }));
+							} else if (EstVrai(cible)) Personnage.instructions.Push(new UnityScript.Lang.Array(new object[] { "Attaquer", cible, true }));
 							ligne++;
 							break;
 						case "ROCK":
@@ -978,6 +979,7 @@ public partial class Sequence
 									v = GetVecteur(paquet[ligne].arguments[3]);
 									catap.Viser(v);
 									ligne++;
+									info["Delais"] = null;
 								}
 							}
 							break;
@@ -991,6 +993,7 @@ public partial class Sequence
 									catap = (Catapulte)(Architecte.GetVoxel(Voxel.GetScalaire(v)).obstacle);
 									catap.Declancher();
 									ligne++;
+									info["Delais"] = null;
 								}
 							}
 							break;
@@ -1017,6 +1020,7 @@ public partial class Sequence
 								for (int k = 0; k < 100 && !((bool)((dynamic)catap).Rotation(Voxel.GetScalaire(v))); k++) { }
 								NouvelActeur(GetNom(string.Empty), catap);
 								ligne++;
+								info["Delais"] = null;
 							}
 							break;
 						case "SPAWNPROJECTILE":
@@ -1048,6 +1052,7 @@ public partial class Sequence
 							}
 								NouvelActeur(GetNom(string.Empty), oo);
 								ligne++;
+								info["Delais"] = null;
 							}
 							break;
 						case "SPAWNPORTE":
@@ -1081,6 +1086,7 @@ public partial class Sequence
 									oo = Architecte.GetVoxel(Voxel.GetScalaire(v)).obstacle;
 									((dynamic)oo).gameObject.GetComponent(typeof(Explosifs)).Clique();
 									ligne++;
+									info["Delais"] = null;
 								}
 							}
 							break;
@@ -1146,6 +1152,7 @@ public partial class Sequence
 									f = paquet[ligne].arguments.Length > 3 ? float.Parse(paquet[ligne].arguments[3]) : 4;
 									Architecte.ExplosionSimple(Voxel.GetScalaire(v), f);
 									ligne++;
+									info["Delais"] = null;
 								}
 							}
 							break;

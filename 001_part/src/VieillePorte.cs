@@ -19,7 +19,7 @@ public class VieillePorte : ObjetDynamique, Passage
 
 	private IntClasse passages;
 
-	public static Porte Nouvelle(int i, int d)
+	public static VieillePorte Nouvelle(int i, int d)
 	{
 		Donnees.Log("Tentative de faire une porte");
 
@@ -29,7 +29,8 @@ public class VieillePorte : ObjetDynamique, Passage
 			Calcule.ConfigToRotation(Calcule.FaceIndexToConfig(d + 1))
 		);
 
-		var porte = (Porte)obj.AddComponent(typeof(Porte));
+		// The old door itself (not a Porte, which has neither CreerPassage nor SetCases).
+		var porte = (VieillePorte)obj.AddComponent(typeof(VieillePorte));
 		porte.obj               = obj;
 		porte.obj.transform.position
 			= Voxel.GetVecteur(i) - Vector3.up / 2.0f -

@@ -157,7 +157,7 @@ public partial class Brixtron : MonoBehaviour
 							sac.accepte = -1;
 						}
 						if (retirer)
-							instructions.RemoveAt(0);
+							Oublie("Prendre");
 					}
 					else if (ordre == "Poser")
 					{
@@ -200,7 +200,7 @@ public partial class Brixtron : MonoBehaviour
 						}
 						// Removed whether or not placement happened; a failed check drops the
 						// order instead of retrying it.
-						instructions.RemoveAt(0);
+						Oublie("Poser");
 					}
 					else if (ordre == "Briser")
 					{
@@ -305,14 +305,15 @@ public partial class Brixtron : MonoBehaviour
 							{
 								contexte.valeur = (int)ArgumentInstruction(1);
 								logger.Info(Voxel.GetVecteur(contexte.valeur) + " " + Voxel.GetVecteur(index));
-								while (instructions.length != 0 && object.Equals(ArgumentInstruction(0), "Deposer") && !Rotation(contexte.valeur))
+								// Argument 0 drops the load where the unit stands: no cell to face.
+								while (contexte.valeur != 0 && instructions.length != 0 && object.Equals(ArgumentInstruction(0), "Deposer") && !Rotation(contexte.valeur))
 									yield return new WaitForSeconds(0);
 								Deposer();
 							}
-							// When the bag is empty or the target invalid, the order is not
-							// removed and the check runs again on the next tick.
-							instructions.RemoveAt(0);
 						}
+						// Removed even when the bag is empty or the target invalid, unless the
+						// queue changed meanwhile.
+						Oublie("Deposer");
 					}
 					else if (ordre == "Patrouille")
 					{
@@ -338,7 +339,8 @@ public partial class Brixtron : MonoBehaviour
 							else
 							{
 								yield return StartCoroutine(Deplacement(liberte, "walk"));
-								ChangerArgumentInstruction(2, (int)ArgumentInstruction(2) - 1);
+								if (instruction == "Patrouille")
+									ChangerArgumentInstruction(2, (int)ArgumentInstruction(2) - 1);
 							}
 						}
 					}
@@ -414,7 +416,7 @@ public partial class Brixtron : MonoBehaviour
 							// When another unit already felled the tree, the order is left in
 							// place and on the next tick the arbre == 0 check removes it.
 							if (!dejaCoupe && instructions.length != 0)
-								instructions.RemoveAt(0);
+								Oublie("Couper");
 						}
 					}
 					else if (ordre == "Creuser")
@@ -493,7 +495,7 @@ public partial class Brixtron : MonoBehaviour
 							}
 						}
 						if (instructions.length != 0)
-							instructions.RemoveAt(0);
+							Oublie("Creuser");
 					}
 					else if (ordre == "Enfoncer")
 					{
@@ -590,7 +592,7 @@ public partial class Brixtron : MonoBehaviour
 					else if (ordre == "Attaquer")
 					{
 						bool finCombat = false;
-						if (ArgumentInstruction(1) == null)
+						if (!Vrai(ArgumentInstruction(1)))
 						{
 							ClearInstructions();
 						}
@@ -620,11 +622,11 @@ public partial class Brixtron : MonoBehaviour
 						if (!tirer)
 						{
 							// Si l'instruction n'a pas d'argument, ou en as un nul, on oublie la cible
-							if (ArgumentInstruction(1) == null)
-								contexte.cible = null;
-							else if (ArgumentInstruction(1).GetType() == typeof(Brixtron))
+							// (as for a cell: the unit aimed at before is forgotten)
+							contexte.cible = null;
+							if (ArgumentInstruction(1) is Brixtron)
 								contexte.cible = (Brixtron)ArgumentInstruction(1);
-							else if (ArgumentInstruction(1).GetType() == typeof(int))
+							else if (ArgumentInstruction(1) is int)
 								point = Voxel.GetVecteur((int)ArgumentInstruction(1));
 							if (contexte.cible != null)
 								point = contexte.cible.transform.position;
@@ -689,6 +691,7 @@ public partial class Brixtron : MonoBehaviour
 							}
 							else
 							{
+								contexte.cible = null;
 								if (ArgumentInstruction(1).GetType() == typeof(Brixtron))
 								{
 									contexte.cible = (Brixtron)ArgumentInstruction(1);
@@ -790,11 +793,10 @@ public partial class Brixtron : MonoBehaviour
 								roche = (Roche)socket[2].transform.GetChild(0).GetComponent(typeof(Roche));
 							if (roche != null)
 							{
-								if (ArgumentInstruction(1) == null)
-									contexte.cible = null;
-								else if (ArgumentInstruction(1).GetType() == typeof(Brixtron))
+								contexte.cible = null;
+								if (ArgumentInstruction(1) is Brixtron)
 									contexte.cible = (Brixtron)ArgumentInstruction(1);
-								else if (ArgumentInstruction(1).GetType() == typeof(int))
+								else if (ArgumentInstruction(1) is int)
 									point = Voxel.GetVecteur((int)ArgumentInstruction(1));
 								if (contexte.cible != null)
 									point = contexte.cible.transform.position;
@@ -814,15 +816,16 @@ public partial class Brixtron : MonoBehaviour
 							if (socket[2].transform.childCount != 0)
 								roche = (Roche)socket[2].transform.GetChild(0).GetComponent(typeof(Roche));
 							bool cibleValide = false;
-							// Tirer roche needs a non-zero cell or a non-zero vector; a Brixtron
-							// target never sets cibleValide, so that path below is unreachable
-							// from this check.
-							if (ArgumentInstruction(1).GetType() == typeof(int) && !object.Equals(ArgumentInstruction(1), 0))
+							// Tirer roche needs a unit, a non-zero cell or a non-zero vector.
+							if (ArgumentInstruction(1) is Brixtron)
+								cibleValide = true;
+							else if (ArgumentInstruction(1).GetType() == typeof(int) && !object.Equals(ArgumentInstruction(1), 0))
 								cibleValide = true;
 							else if (ArgumentInstruction(1).GetType() == typeof(Vector3) && !object.Equals(ArgumentInstruction(1), Vector3.zero))
 								cibleValide = true;
 							if (cibleValide && roche != null)
 							{
+								contexte.cible = null;
 								if (ArgumentInstruction(1).GetType() == typeof(Brixtron))
 								{
 									contexte.cible = (Brixtron)ArgumentInstruction(1);
@@ -1064,7 +1067,7 @@ public partial class Brixtron : MonoBehaviour
 								SetMeshChargement(chargement);
 							}
 						}
-						instructions.RemoveAt(0);
+						Oublie("Armer");
 					}
 					else if (ordre == "Desarmer")
 					{
@@ -1097,7 +1100,7 @@ public partial class Brixtron : MonoBehaviour
 								}
 							}
 						}
-						instructions.RemoveAt(0);
+						Oublie("Desarmer");
 					}
 					else if (ordre == "Piloter")
 					{

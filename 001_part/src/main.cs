@@ -281,6 +281,7 @@ public class testCurseur : UnityEngine.MonoBehaviour {
             this.obj = new UnityEngine.GameObject("Obj", new System.Type[]{typeof(UnityEngine.MeshFilter), typeof(UnityEngine.MeshRenderer)});
             this.obj.renderer.material = (UnityEngine.Material) UnityEngine.Resources.Load("Materials/Briques");
         }
+        meshInfo.Rendre(((UnityEngine.MeshFilter) this.obj.GetComponent(typeof(UnityEngine.MeshFilter))).mesh);
     }
     public virtual void FixedUpdate() {
         // Turns by -1 degree about z each physics step, so the spin rate follows the fixed

@@ -41,6 +41,12 @@ public class SourceDeListes : MonoBehaviour
 		((Hashtable)options["settings"])[options["command"]] = item["title"];
 	}
 
+	/// <summary>Whether there is a saved game to load (the condition that shows the load button).</summary>
+	public bool ADesParties()
+	{
+		return Directory.Exists("Info/Sauvegarde") && Directory.GetDirectories("Info/Sauvegarde").Length > 0;
+	}
+
 	static List<string> Entrees(string dossier, Func<string, string[]> lister)
 	{
 		Directory.CreateDirectory(dossier);

@@ -15,10 +15,6 @@ public class UICallbackButton1 : MonoBehaviour
 		if(disabledTweener!=null) disabledTweener.Play(disabled);
 	}
 
-	public void OnPress() {
-		Go();
-	}
-	
 	public void OnClick() {
 		GoSound();
 		Go();

@@ -142,7 +142,7 @@ public class UIMenuPopulator1 : MonoBehaviour
 		{
 			var len = grid.maxPerLine;
 			// Fillers complete the last row. Example: maxPerLine 4 and 10 items give 2 fillers.
-			var want = len > 0 ? len - (n % len) : 0;
+			var want = len > 0 ? (len - (n % len)) % len : 0;
 			
 			for(var i = 0; i < want; i++)
 				AddFiller(n++);

@@ -1,6 +1,7 @@
-// Stand-in for UnityEngine.Camera (engine not rebuilt): renders nothing; projects between the screen
-// and the world with a real perspective.
+// Stand-in for UnityEngine.Camera (engine not rebuilt): renders nothing (its scripts' OnRenderImage
+// still runs each frame); projects between the screen and the world with a real perspective.
 using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -34,6 +35,20 @@ namespace UnityEngine
 		}
 
 		public void RenderWithShader(Shader shader, string replacementTag) { }
+
+		/// <summary>After LateUpdate: each enabled camera hands the image it rendered (a blank screen-sized
+		/// texture) and its destination (its target texture; null is the screen) to its scripts' OnRenderImage.</summary>
+		internal static void RenderAll()
+		{
+			foreach (Camera camera in allCameras)
+				foreach (MonoBehaviour b in camera.GetComponents<MonoBehaviour>())
+				{
+					MethodInfo m = b.GetType().GetMethod("OnRenderImage", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+					if (m == null || !b.enabled || !b.started) continue;
+					try { m.Invoke(b, new object[] { new RenderTexture(Screen.width, Screen.height, 24, RenderTextureFormat.Default, RenderTextureReadWrite.Default), camera.targetTexture }); }
+					catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+				}
+		}
 
 		float Tan { get { return Mathf.Tan(fieldOfView * Mathf.Deg2Rad / 2); } }
 

@@ -25,7 +25,7 @@ namespace UnityEngine
 			Scene.Add(g);
 		}
 
-		/// <summary>Empties the scene and restarts the clock and the input.</summary>
+		/// <summary>Empties the scene and restarts the clock, the input and the random draws.</summary>
 		public static void Reset()
 		{
 			foreach (GameObject g in Scene.ToArray()) DestroyNow(g);
@@ -35,6 +35,7 @@ namespace UnityEngine
 			QuitRequested = false;
 			Time.Reset();
 			Input.Reset();
+			Random.seed = 0;
 		}
 
 		/// <summary>Replaces the scene with the named one at the end of this frame.</summary>
@@ -105,7 +106,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>One frame: Start for new scripts, FixedUpdate, Update, coroutines, Invoke,
-		/// LateUpdate, OnGUI, end-of-frame coroutines, then destruction and level loading.</summary>
+		/// LateUpdate, the cameras' OnRenderImage, OnGUI, end-of-frame coroutines, then destruction and
+		/// level loading.</summary>
 		public static void Step()
 		{
 			Time.Advance();
@@ -126,10 +128,12 @@ namespace UnityEngine
 					Messages.Call(b, due.Value);
 				}
 			Each("LateUpdate");
+			Camera.RenderAll();
 			GUI.BeginFrame();
 			Each("OnGUI");
 			Resume(typeof(WaitForEndOfFrame));
-			foreach (var d in doomed.Where(d => d.Key <= Time.time).ToArray())
+			// Float sums put a time due on this frame a hair after it: 1e-4 s absorbs that.
+			foreach (var d in doomed.Where(d => d.Key <= Time.time + 1e-4f).ToArray())
 			{
 				doomed.Remove(d);
 				DestroyNow(d.Value);

@@ -120,7 +120,9 @@ namespace UnityEngine
 		{
 			int id = Control(kind, r, text);
 			if (Input.GetMouseButtonDown(0)) { if (Over(r)) focused = id; else if (focused == id) focused = -1; }
-			return focused == id ? text + Input.inputString : text;
+			if (focused != id) return text;
+			// A text area also takes the Return key as a new line.
+			return text + Input.inputString + (kind == "TextArea" && Input.GetKeyDown(KeyCode.Return) ? "\n" : "");
 		}
 
 		public static string TextField(Rect r, string text) { return Text("TextField", r, text); }

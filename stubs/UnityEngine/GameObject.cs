@@ -31,6 +31,7 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return (Transform)components[0]; } }
+		public GameObject gameObject { get { return this; } }
 
 		public bool activeSelf { get { return activeOwn; } }
 

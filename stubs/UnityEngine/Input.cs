@@ -6,9 +6,9 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None = 0, Return = 13, Space = 32, A = 97, C = 99, D = 100, E = 101, Q = 113, S = 115, W = 119, X = 120, Z = 122,
-		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, F4 = 285, F5 = 286, F10 = 291,
-		RightShift = 303, LeftShift = 304, LeftAlt = 308,
+		None = 0, Return = 13, Space = 32, A = 97, C = 99, D = 100, E = 101, Q = 113, S = 115, T = 116, W = 119, X = 120, Y = 121, Z = 122,
+		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, F2 = 283, F4 = 285, F5 = 286, F10 = 291,
+		RightShift = 303, LeftShift = 304, LeftControl = 306, LeftAlt = 308,
 	}
 
 	public static class Input

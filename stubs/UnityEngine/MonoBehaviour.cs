@@ -25,6 +25,7 @@ namespace UnityEngine
 		readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object waitFor;
 		internal float resumeAt;
+		internal int yieldFrame;
 		internal bool done;
 
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
@@ -38,8 +39,9 @@ namespace UnityEngine
 		{
 			switch (waitFor)
 			{
-				case null: return phase == null;
-				case WaitForSeconds _: return phase == null && Time.time >= resumeAt;
+				// Not again in the frame it yielded in, as Unity resumes it a frame later at the earliest.
+				case null: return phase == null && Time.frameCount != yieldFrame;
+				case WaitForSeconds _: return phase == null && Time.frameCount != yieldFrame && Time.time >= resumeAt;
 				case Coroutine c: return phase == null && c.done;
 				default: return waitFor.GetType() == phase as Type;
 			}
@@ -65,6 +67,7 @@ namespace UnityEngine
 				}
 				waitFor = y is WaitForSeconds w ? w : y is YieldInstruction ? y : null;
 				if (y is WaitForSeconds s) resumeAt = Time.time + s.seconds;
+				yieldFrame = Time.frameCount;
 				return;
 			}
 		}

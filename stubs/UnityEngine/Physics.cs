@@ -84,12 +84,25 @@ namespace UnityEngine
 			distance = float.PositiveInfinity; normal = Vector3.zero;
 			Mesh m = sharedMesh ?? GetComponent<MeshFilter>()?.mesh;
 			if (m == null) return false;
-			Vector3[] v = m.vertices;
+			// Rays that miss the world box of the mesh's bounds miss every triangle.
+			Bounds bo = m.bounds;
+			Vector3[] v = Enumerable.Range(0, 8).Select(c => transform.TransformPoint(bo.center + Vector3.Scale(bo.extents, new Vector3(c & 1, c >> 1 & 1, c >> 2) * 2 - Vector3.one))).ToArray();
+			float t0 = 0, t1 = float.PositiveInfinity;
+			for (int k = 0; k < 3; k++)
+			{
+				float o = k == 0 ? ray.origin.x : k == 1 ? ray.origin.y : ray.origin.z, d = k == 0 ? ray.direction.x : k == 1 ? ray.direction.y : ray.direction.z;
+				float lo = v.Min(p => k == 0 ? p.x : k == 1 ? p.y : p.z) - 1e-4f, hi = v.Max(p => k == 0 ? p.x : k == 1 ? p.y : p.z) + 1e-4f;
+				if (Mathf.Abs(d) < 1e-9f) { if (o < lo || o > hi) return false; continue; }
+				t0 = Mathf.Max(t0, Mathf.Min((lo - o) / d, (hi - o) / d));
+				t1 = Mathf.Min(t1, Mathf.Max((lo - o) / d, (hi - o) / d));
+				if (t0 > t1) return false;
+			}
+			v = m.vertices.Select(transform.TransformPoint).ToArray();
 			int[] tri = m.triangles;
 			for (int i = 0; i + 2 < tri.Length; i += 3)
 			{
 				// Möller–Trumbore on the world-space triangle, both faces.
-				Vector3 a = transform.TransformPoint(v[tri[i]]), e1 = transform.TransformPoint(v[tri[i + 1]]) - a, e2 = transform.TransformPoint(v[tri[i + 2]]) - a;
+				Vector3 a = v[tri[i]], e1 = v[tri[i + 1]] - a, e2 = v[tri[i + 2]] - a;
 				Vector3 p = Vector3.Cross(ray.direction, e2);
 				float det = Vector3.Dot(e1, p);
 				if (Mathf.Abs(det) < 1e-9f) continue;

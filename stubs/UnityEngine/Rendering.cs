@@ -124,24 +124,27 @@ namespace UnityEngine
 	{
 		public string name;
 		public AnimationBlendMode blendMode;
+		/// <summary>Seconds; the clip assets are not there, so every clip lasts this default.</summary>
+		public float length = 1;
 
 		public static implicit operator bool(AnimationState s) { return s != null; }
 	}
 
-	/// <summary>Records the clip playing; a clip plays until stopped or replaced.</summary>
+	/// <summary>Records the clip playing; a clip plays for its length unless stopped or replaced.</summary>
 	public class Animation : Behaviour
 	{
 		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 		public string playing;
+		float debut;
 
 		public AnimationState this[string name]
 		{
 			get { return states.TryGetValue(name, out AnimationState s) ? s : states[name] = new AnimationState { name = name }; }
 		}
 
-		public bool isPlaying { get { return playing != null; } }
-		public bool Play(string clip) { playing = clip; return true; }
-		public void CrossFade(string clip, float fadeLength = 0.3f) { playing = clip; }
+		public bool isPlaying { get { return playing != null && Time.time < debut + this[playing].length; } }
+		public bool Play(string clip) { playing = clip; debut = Time.time; return true; }
+		public void CrossFade(string clip, float fadeLength = 0.3f) { playing = clip; debut = Time.time; }
 		public void Stop() { playing = null; }
 		public void Stop(string clip) { if (playing == clip) playing = null; }
 	}

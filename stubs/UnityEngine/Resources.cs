@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Resources (engine not rebuilt): loads placeholder assets from the
 // repository's Resources/ folder; the extension gives the kind (.prefab GameObject, .mat Material,
 // .png Texture2D, .ttf Font, .txt TextAsset). A prefab file lists, one a line, the component types
-// its object carries.
+// its object carries ("Child/Type" for a child's).
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -30,12 +30,24 @@ namespace UnityEngine
 				case ".prefab":
 					var g = new GameObject(name, false);
 					foreach (string line in File.ReadAllLines(file).Select(l => l.Trim()).Where(l => l.Length > 0))
-						g.AddComponent(typeof(GameObject).Assembly.GetType("UnityEngine." + line) ?? GameObject.TypeByName(line));
+					{
+						// "Child/Type" puts the component on the child of that name (made on first mention).
+						GameObject cible = g;
+						string type = line;
+						int s = line.IndexOf('/');
+						if (s >= 0)
+						{
+							cible = g.transform.Find(line.Substring(0, s))?.gameObject;
+							if (cible == null) (cible = new GameObject(line.Substring(0, s), false)).transform.SetParentRaw(g.transform);
+							type = line.Substring(s + 1);
+						}
+						if (type.Length > 0) cible.AddComponent(typeof(GameObject).Assembly.GetType("UnityEngine." + type) ?? GameObject.TypeByName(type));
+					}
 					o = g;
 					break;
 				case ".mat": o = new Material((Shader)null); break;
 				case ".png": o = new Texture2D(1, 1); break;
-				case ".ttf": o = new Font(); break;
+				case ".ttf": o = new Font { material = new Material((Shader)null) }; break;
 				default: o = new TextAsset { text = File.ReadAllText(file) }; break;
 			}
 			o.name = name;

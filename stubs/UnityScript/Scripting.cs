@@ -35,6 +35,37 @@ namespace UnityScript.Scripting
 		public EvaluationContext(IEvaluationDomainProvider provider) { this.provider = provider; }
 	}
 
+	// UnityScript's integer literals are ints: a whole number handed where any object (or a list
+	// of objects) is taken arrives as an int, not as JavaScript's double.
+	class Entiers : DefaultTypeConverter
+	{
+		public Entiers(Engine engine) : base(engine) { }
+
+		static object Entier(object v)
+		{
+			if (v is double d && d == Math.Floor(d) && Math.Abs(d) <= int.MaxValue) return (int)d;
+			return v is object[] a ? Array.ConvertAll(a, Entier) : v;
+		}
+
+		// A type's name stands for the type (System.Type), as in UnityScript: GetComponent(MeshFilter)
+		// (the engine's coercion to string, which would pick GetComponent(string), is off).
+		static object Valeur(object v, Type type)
+		{
+			if (type == typeof(Type) && v is Delegate f && f.Target is TypeReference r) return r.ReferenceType;
+			return type == typeof(object) || type == typeof(object[]) ? Entier(v) : v;
+		}
+
+		public override object Convert(object value, Type type, IFormatProvider formatProvider)
+		{
+			return base.Convert(Valeur(value, type), type, formatProvider);
+		}
+
+		public override bool TryConvert(object value, Type type, IFormatProvider formatProvider, out object converted)
+		{
+			return base.TryConvert(Valeur(value, type), type, formatProvider, out converted);
+		}
+	}
+
 	public static class Evaluator
 	{
 		// Types of the imported namespaces and of the global namespace are reachable by their short names.
@@ -46,7 +77,7 @@ namespace UnityScript.Scripting
 				Assembly[] assemblies = context.provider?.GetAssemblyReferences()
 					?? AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).ToArray();
 				string[] imports = context.provider?.GetImports() ?? new string[0];
-				Engine engine = new Engine(options => options.AllowClr(assemblies));
+				Engine engine = new Engine(options => { options.AllowClr(assemblies).SetTypeConverter(e => new Entiers(e)); options.Interop.ValueCoercion &= ~ValueCoercionType.String; });
 				foreach (Type type in assemblies.Distinct().SelectMany(a => a.GetExportedTypes()))
 					if (!type.IsNested && !type.IsGenericTypeDefinition && (type.Namespace == null || imports.Contains(type.Namespace)))
 						engine.SetValue(type.Name, TypeReference.CreateTypeReference(engine, type));

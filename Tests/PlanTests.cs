@@ -1,0 +1,305 @@
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Planned blocks, task groups, sharing and the game data: the game scene on a flat level
+/// (32 wide, ground cells y 0 to 3), played through the taskbar, the mouse and the keys.</summary>
+public class PlanTests
+{
+	static readonly string niveau = GameScene.FlatLevel(Path.Combine(Path.GetTempPath(), "plan-niveau"));
+
+	static int C(int x, int y, int z) { return Voxel.GetScalaire(x, y, z); }
+
+	/// <summary>The groups and ghosts of an earlier test go, the level loads, the camera looks down on its middle.</summary>
+	static void Charger()
+	{
+		GameScene.Load(niveau, avantBoot: () =>
+		{
+			foreach (Groupe g in Groupe.liste.Clone()) Groupe.Delete(g);
+			CubeFantome.liste.Clear();
+			CubeFantome.toggleDid.Clear();
+			CubeFantome.toggleToDo.Clear();
+		});
+		Camera.main.GetComponent<CameraScript>().FixCam = 60;
+		CameraScript.Target = new Vector3(16, 4, 16);
+		FrameRunner.Step();
+	}
+
+	static void Pas(int n) { for (int i = 0; i < n; i++) FrameRunner.Step(); }
+
+	/// <summary>The mouse on the top face of a cell.</summary>
+	static void Viser(int cellule)
+	{
+		Vector3 p = Camera.main.WorldToScreenPoint(Voxel.GetVecteur(cellule) + Vector3.up / 2);
+		Input.MoveMouse(p.x, p.y);
+	}
+
+	static void Clic(int cellule, int bouton = 0)
+	{
+		Viser(cellule);
+		Input.Click(bouton);
+		Pas(2);
+	}
+
+	static void Touche(KeyCode touche, bool ctrl = false)
+	{
+		if (ctrl) Input.KeyDown(KeyCode.LeftControl);
+		Input.KeyTap(touche);
+		Pas(1);
+		if (ctrl) Input.KeyUp(KeyCode.LeftControl);
+	}
+
+	/// <summary>Clicks the button of that text drawn in the last frame (the taskbar's, the sharing panel's).</summary>
+	static void Bouton(string texte)
+	{
+		Pas(1);
+		string ligne = GUI.transcript.First(l => l.StartsWith("Button") && (l.EndsWith(") " + texte) || l.EndsWith(") " + texte + "*")));
+		float[] r = ligne.Split('(', ')')[1].Split(',').Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+		Input.MoveMouse(r[0] + r[2] / 2, Screen.height - r[1] - r[3] / 2);
+		Input.Click(0);
+		Pas(2);
+	}
+
+	[Fact]
+	public void Batire_BuildsTheGameData()
+	{
+		Charger();
+		Assert.Equal(new[] { "Faces", "MenusGroupe", "PieMenu", "PieMenu_Buttons", "PieMenu_Menus", "Prenom" }, Livre.livres.Keys.OrderBy(k => k));
+		Assert.Equal("StopAllJobs", Groupe.listeMenu["Construire"][0].effet);
+		Assert.Equal(1, Voxel.tableau[14].paire);
+		Assert.Equal("Brick", Contenant.noms[1]);
+		Assert.NotNull(((GameObject[])Garnotte.objets[4])[0]);
+		Assert.Equal(2, ObjetDynamiques.GetOccupees(32, 0, C(16, 4, 16)).Length);
+		Assert.Equal("Menu Bloc", RadialMenu.menuActuel);
+		Assert.Contains(GUI.transcript, l => l.EndsWith(") Creuser"));
+	}
+
+	[Fact]
+	public void Planning_PlaceValidateSelectToggleUndoRedo()
+	{
+		Charger();
+		Bouton("Brique");
+		Clic(C(16, 3, 16));
+		CubeFantome fantome = Architecte.GetVoxel(C(16, 4, 16)).cubeFantome;
+		Assert.Equal(10, fantome.type);
+		Assert.Same(Groupe.actif, fantome.groupe);
+		Assert.Equal(C(16, 4, 16), fantome.groupe.balise.index);
+		Pas(10);
+		Assert.True(fantome.valide);
+		Assert.NotEmpty(fantome.groupe.cubeFantomeAfficheur.GetComponentsInChildren<MeshFilter>()[0].mesh.vertices);
+
+		Bouton("Main");
+		Clic(C(16, 4, 16));
+		Assert.True(fantome.CheckSelection());
+		Pas(8);
+		Assert.Empty(CubeFantome.listeSelection);
+
+		Viser(C(16, 4, 16));
+		Touche(KeyCode.T);
+		Assert.Equal(10, Architecte.GetVoxel(C(16, 4, 16)).GetTypeBloc());
+		Assert.False(CubeFantome.liste.ContainsKey(fantome.id));
+		Touche(KeyCode.Z, true);
+		Assert.NotNull(Architecte.GetVoxel(C(16, 4, 16)).cubeFantome.groupe);
+		Assert.False(Architecte.GetVoxel(C(16, 4, 16)).check);
+		Touche(KeyCode.Y, true);
+		Assert.True(Architecte.GetVoxel(C(16, 4, 16)).check);
+
+		Bouton("Brique double");
+		Clic(C(14, 3, 16));
+		CubeFantome paire = Architecte.GetVoxel(C(14, 4, 16)).cubeFantome;
+		Assert.Equal(new[] { 14, C(15, 4, 16) }, new[] { paire.type, paire.b });
+		Assert.Equal(0, paire.groupe.dernierOutil);
+	}
+
+	static UnityScript.Lang.Array O(params object[] a) { return new UnityScript.Lang.Array(a); }
+
+	[Fact]
+	public void Builder_BuildsTheGhostAndDigsWithAntiGhost()
+	{
+		Charger();
+		Brixtron b = AIGlobal.NouveauBrixtron("Ouvrier", 0, C(15, 4, 16));
+		Pas(2);
+		CubeFantome fantome = new CubeFantome(C(16, 4, 16), C(17, 4, 16), 10, AIGlobal.joueur[0]);
+		CubeFantome.AjoutStandard(fantome);
+		CubeFantome anti = new CubeFantome(C(15, 3, 15), C(16, 3, 15), 42, AIGlobal.joueur[0]);
+		CubeFantome.AjoutStandard(anti);
+		b.chargement = b.sac.contenu = 1;
+		b.AddInstruction(O("Poser", fantome));
+		Pas(30);
+		Assert.Equal(10, Architecte.GetVoxel(C(16, 4, 16)).GetTypeBloc());
+		Assert.False(CubeFantome.liste.ContainsKey(fantome.id));
+		b.AddInstruction(O("Poser", anti));
+		Pas(100);
+		Assert.False(Architecte.GetVoxel(C(15, 3, 15)).check);
+		Assert.NotEmpty(Object.FindObjectsOfType(typeof(Garnotte)));
+	}
+
+	[Fact]
+	public void Arbitration_NearerBuilderWins_FailuresBackOff()
+	{
+		Charger();
+		CubeFantome fantome = new CubeFantome(C(16, 4, 16), C(17, 4, 16), 10, AIGlobal.joueur[0]);
+		CubeFantome.AjoutStandard(fantome);
+		Brixtron loin = AIGlobal.NouveauBrixtron("Ouvrier", 0, C(4, 4, 16)), pres = AIGlobal.NouveauBrixtron("Ouvrier", 0, C(14, 4, 16));
+		Pas(2);
+		fantome.brixtron = loin;
+		loin.AddInstruction(O("Deplacement", C(15, 4, 16), false));
+		loin.AddInstruction(O("Poser", fantome));
+		Pas(3);
+		Assert.True(fantome.Check(pres) > 0);
+		Assert.False(fantome.CheckDisponible());
+		Assert.Equal(-1, fantome.Check(loin));
+		Assert.True(fantome.CheckEstimation(pres));
+		for (int i = 0; i < 3; i++) fantome.SignalerUnEchec();
+		Assert.Equal(new[] { 8f, Time.time + 4 }, new[] { fantome.quarantaine, fantome.timerProbleme });
+		Assert.True(fantome.CheckProbleme());
+		fantome.SignalerUnSucces();
+		fantome.SignalerUnEchec();
+		Assert.Equal(2, fantome.quarantaine);
+	}
+
+	[Fact]
+	public void Groups_CreateSelectFillAssignMenuSaveRecallDelete()
+	{
+		Charger();
+		Bouton("+Miner");
+		Groupe miner = Groupe.actif;
+		Assert.Equal("Miner", miner.description);
+		Bouton("+Construire");
+		Assert.False(Groupe.Exists(miner));
+		Groupe groupe = Groupe.actif;
+		Bouton("Brique");
+		Assert.Contains(GUI.transcript, l => l.EndsWith(" ico_TaskConstruction_Large"));
+		Clic(C(16, 3, 16));
+		Assert.Same(groupe, Architecte.GetVoxel(C(16, 4, 16)).cubeFantome.groupe);
+		Brixtron b = AIGlobal.NouveauBrixtron("Ouvrier", 0, C(13, 4, 16));
+		Pas(2);
+		Bouton("Main");
+		Clic(C(13, 3, 16));
+		Assert.Same(groupe, b.groupe);
+		Pas(1);
+		Assert.Contains(AkSoundEngine.events, e => e.Key == "Bricktron_Action_Build" && e.Value == b.brixtron);
+		Bouton("Arreter");
+		Assert.True(groupe.stop);
+		string ligne = Groupe.GetData(groupe);
+		Assert.Equal("@Groupe Construire " + groupe.id + " BaliseAI " + C(16, 4, 16) + " 0 Bricktron " + b.prenom + " CubeFantome " + C(16, 4, 16) + " -1 10", ligne);
+		Clic(C(16, 3, 16), 1);
+		Assert.Equal(0, b.groupe.id);
+		Bouton("Supprimer");
+		Assert.Null(Architecte.GetVoxel(C(16, 4, 16)).cubeFantome);
+		Groupe.Load(ligne.Split(' '));
+		Assert.Same(Groupe.FindID(groupe.id), Architecte.GetVoxel(C(16, 4, 16)).cubeFantome.groupe);
+		Assert.Equal(groupe.id, b.groupe.id);
+	}
+
+	[Fact]
+	public void FurtifGroup_GivesBackItsBlock_EveryTime()
+	{
+		Charger();
+		Bouton("Brique");
+		Clic(C(16, 3, 16));
+		CubeFantome fantome = Architecte.GetVoxel(C(16, 4, 16)).cubeFantome;
+		Groupe groupe = fantome.groupe;
+		for (int i = 0; i < 60; i++)
+		{
+			Groupe furtif = Groupe.NouveauFurtif("Construire");
+			Groupe.Add(fantome, furtif);
+			Groupe.Delete(furtif);
+		}
+		Assert.Same(groupe, fantome.groupe);
+	}
+
+	[Fact]
+	public void Bloc_OnAChunksUpperBorder_QueuesTheNextChunk()
+	{
+		Charger();
+		CubeFantome.Bloc(C(15, 4, 20), -1, 10, 0, -1);
+		Assert.Contains(Voxel.GetGScalaire(C(15, 4, 20)) + 1, Architecte.changeMegaVoxel_1);
+	}
+
+	[Fact]
+	public void Sharing_CastsOwnSectorsAndReadsAnotherPlayers()
+	{
+		string dossier = Path.Combine(Path.GetTempPath(), "plan-partage") + "/";
+		if (Directory.Exists(dossier)) Directory.Delete(dossier, true);
+		Directory.CreateDirectory(dossier);
+		Charger();
+		int premier = Architecte.monde.GetHashCode();
+		Bouton("Brique");
+		Clic(C(16, 3, 16));
+		Viser(C(16, 4, 16));
+		Touche(KeyCode.T);
+		Charger();
+		Assert.Equal(premier, Architecte.monde.GetHashCode());
+		Partage.sharingPath = dossier;
+		File.WriteAllText(dossier + "Sharing ID.txt", "");
+		MainMenu.afficherDropbrix = true;
+		try
+		{
+			Pas(2);
+			Assert.DoesNotContain(GUI.transcript, l => l.Contains("Mr or Mss"));
+			Bouton("Start casting your shadow.");
+			Pas(260);
+			string niveau = dossier + Architecte.monde.GetHashCode() + "/";
+			Assert.True(File.Exists(niveau + Partage.sharingID));
+			Bouton("Back");
+			Bouton("Brique");
+			Clic(C(16, 3, 16));
+			Viser(C(16, 4, 16));
+			Touche(KeyCode.T);
+			Pas(260);
+			Assert.Equal(C(16, 4, 16) + " -1 10\n", File.ReadAllText(niveau + " - " + Voxel.GetGScalaire(C(16, 4, 16)) + "/" + Partage.sharingID));
+			Directory.CreateDirectory(niveau + " - 0");
+			File.WriteAllText(niveau + " - 0/autre", C(4, 4, 4) + " -1 10\n");
+			File.WriteAllText(niveau + "autre", "0:1/");
+			MainMenu.afficherDropbrix = true;
+			Pas(260);
+			Bouton("Start reading");
+			Pas(260);
+			Assert.Same(Partage.groupesLies["autre"], Architecte.GetVoxel(C(4, 4, 4)).cubeFantome.groupe);
+		}
+		finally
+		{
+			MainMenu.afficherDropbrix = Partage.partage = false;
+			Partage.approuves.Clear();
+			Partage.groupesLies.Clear();
+			Partage.autres.Clear();
+		}
+	}
+
+	[Fact]
+	public void Mounds_KeptByPath_MeltIntoTheGround()
+	{
+		Charger();
+		ObjetPermanent[] tas = Enumerable.Range(0, 10).Select(i => ObjetPermanent.Renouveau("Prefabs/Doodads/Monticule", Voxel.GetVecteur(C(10, 4, 10)) - Vector3.up / 2, Quaternion.identity)).ToArray();
+		Pas(1);
+		Assert.Equal("Prefabs/Doodads/Monticule", tas[0].ressourcePath);
+		Assert.Contains(tas[0], ObjetPermanent.liste.Cast<object>());
+		Pas(45);
+		Assert.False(Architecte.GetVoxel(C(10, 4, 10)).check);
+		Pas(10);
+		Assert.True(Architecte.GetVoxel(C(10, 4, 10)).check);
+		Assert.DoesNotContain(tas[0], ObjetPermanent.liste.Cast<object>());
+	}
+
+	[Fact]
+	public void MinePlan_WorkerDigsItsCells_DeletingTheGroupClearsTheRest()
+	{
+		Charger();
+		Bouton("+Miner");
+		Groupe miner = Groupe.actif;
+		Brixtron b = AIGlobal.NouveauBrixtron("Ouvrier", 0, C(15, 4, 16));
+		Pas(2);
+		miner.Ajout(b);
+		((Groupe.ChefDico)miner.mines).AjoutCase(C(16, 3, 16), 255);
+		((Groupe.ChefDico)miner.mines).AjoutCase(C(17, 3, 16), 255);
+		b.AddInstruction(O("Creuser", 0, C(16, 3, 16)));
+		Pas(100);
+		Assert.False(Architecte.GetVoxel(C(16, 3, 16)).check);
+		Assert.Equal(new[] { C(17, 3, 16) }, miner.mines.GetCases());
+		Groupe.Delete(miner);
+		Assert.Equal(0, Architecte.GetVoxel(C(17, 3, 16)).aCreuser);
+	}
+}

@@ -1,0 +1,216 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+// Issue 4, jobs 1-8: the Player, the boot, multiplayer, leaving, game modes, permissions, the end
+// scene, Neo's delayed calls.
+public class StartTests : IDisposable
+{
+	const string Carte = "Info/Niveaux/Tit map nombre";
+	readonly string racine = Directory.GetCurrentDirectory(), copie = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
+
+	/// <summary>Each test runs in a copy of Info/: the scenes (the menu's settings) write there as they close.</summary>
+	public StartTests()
+	{
+		foreach (string f in Directory.GetFiles("Info", "*", SearchOption.AllDirectories))
+		{
+			Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(copie, f)));
+			File.Copy(f, Path.Combine(copie, f));
+		}
+		Resources.Root = Path.GetFullPath("Resources");
+		Directory.SetCurrentDirectory(copie);
+	}
+
+	public void Dispose()
+	{
+		Sortie(FrameRunner.Reset);
+		Directory.SetCurrentDirectory(racine);
+		Resources.Root = "Resources";
+		Directory.Delete(copie, true);
+	}
+
+	static string Sortie(Action a)
+	{
+		var w = new StringWriter();
+		TextWriter o = Console.Out;
+		Console.SetOut(w);
+		try { a(); } finally { Console.SetOut(o); }
+		return w.ToString();
+	}
+
+	/// <summary>The game scene loaded as after the menu (launch settings when mode is given), run
+	/// for some frames; returns the log.</summary>
+	static string Jeu(int frames, string mode = null, bool multiplayer = false, string map = Carte, string partie = "")
+	{
+		Sortie(FrameRunner.Reset);
+		FrameRunner.SceneLoader = Scenes.Build;
+		if (mode != null)
+		{
+			var p = new GameObject("PersistentGameParameters").AddComponent<PersistentGameParameters>();
+			(p.architecteMap, p.architectePartie, p.modeDeJeu, p.multiplayer) = (map, partie, mode, multiplayer);
+		}
+		return Sortie(() => { FrameRunner.LoadLevel("SceneJeu"); FrameRunner.Run(frames); });
+	}
+
+	/// <summary>A click at screen x, y (from the bottom left), then frames.</summary>
+	static void Clic(float x, float y, int frames)
+	{
+		Input.MoveMouse(x, y);
+		Input.Click(0);
+		Sortie(() => FrameRunner.Run(frames));
+	}
+
+	/// <summary>A listener on BootEngine's fixed port 3000; null when something else holds it here.</summary>
+	static TcpListener Port3000()
+	{
+		var ecoute = new TcpListener(IPAddress.Loopback, 3000);
+		try { ecoute.Start(); return ecoute; } catch (SocketException) { return null; }
+	}
+
+	// Job 1
+	[Fact]
+	public void Player_RunsEachSceneForTheFramesAsked_UsageForAnUnknownOne()
+	{
+		foreach (string scene in Scenes.Names)
+		{
+			int code = -1;
+			Sortie(() => code = Program.Main(new[] { scene, "--frames", "3" }));
+			Assert.Equal((scene, 0, 3), (scene, code, Time.frameCount));
+		}
+		int rc = 0;
+		string sortie = Sortie(() => rc = Program.Main(new[] { "SceneNulle" }));
+		Assert.Equal(2, rc);
+		Assert.StartsWith("usage: dotnet run --project Player -- <scene>", sortie);
+	}
+
+	// Job 2: without launch settings the default map in Neo's mode; with them their map, saved game and mode.
+	[Fact]
+	public void Boot_WithAndWithoutLaunchSettings()
+	{
+		string log = Jeu(1);
+		Assert.Contains("Architecte.Jouer(" + Carte + ", )", log);
+		Assert.Equal(typeof(GameMode), Neo.gameMode.GetType());
+		string map = Path.GetFullPath(Carte), partie = "Info/Sauvegarde/StartTests/";
+		log = Jeu(1, "Survival", map: map, partie: partie);
+		Assert.Contains("Architecte.Jouer(" + map + ", " + partie + ")", log);
+		Assert.Equal("Survival", Neo.instance.modeDeJeu);
+		Assert.IsType<SurvivalMode>(Neo.gameMode);
+	}
+
+	// Job 3: the boot connects to 127.0.0.1:3000; refused, the dialog's button (512,300) leads to the menu.
+	[Fact]
+	public void MultiplayerBoot_Connects_RefusedShowsTheDialog()
+	{
+		TcpListener ecoute = Port3000();
+		if (ecoute == null) return; // port 3000 is taken on this machine: neither case can be run
+		try
+		{
+			string log = Jeu(1, "Sandbox", true);
+			Assert.True(Neo.modeMP && Network.connected && ecoute.Pending());
+			Assert.Contains("Architecte.Jouer(", log);
+		}
+		finally { ecoute.Stop(); }
+		Assert.DoesNotContain("Architecte.Jouer(", Jeu(2, "Sandbox", true));
+		var dialog = (UIOkDialog1)UnityEngine.Object.FindObjectOfType(typeof(UIOkDialog1));
+		Assert.Equal((true, "Connection Error"), (dialog.gameObject.activeSelf, dialog.title));
+		Clic(512, 300, 2);
+		Assert.Equal("SceneMenu", FrameRunner.LoadedLevel);
+	}
+
+	// Job 4: the leave button (top right); the next game, solo, is not networked.
+	[Fact]
+	public void LeavingTheGame_DisconnectsWhenNetworked_BackToMenu()
+	{
+		TcpListener ecoute = Port3000();
+		if (ecoute == null) return; // port 3000 is taken on this machine
+		try { Jeu(6, "Sandbox", true); } finally { ecoute.Stop(); }
+		Assert.True(Network.connected && Architecte.commence);
+		Clic(984, 748, 4);
+		Assert.Equal((false, false, "SceneMenu"), (Network.connected, Architecte.commence, FrameRunner.LoadedLevel));
+		PersistentGameParameters.Find().multiplayer = false;
+		Sortie(() => { FrameRunner.LoadLevel("SceneJeu"); FrameRunner.Step(); });
+		Assert.False(Neo.modeMP);
+	}
+
+	static readonly Type[] Categories = { typeof(SpawnStrategy), typeof(BuildStrategy), typeof(RoundStrategy), typeof(EnemyStrategy), typeof(GameplayStrategy), typeof(EndStrategy) };
+
+	static Type[] Registered() { return Categories.Select(c => Neo.strategies[c].GetType()).ToArray(); }
+
+	// Job 5: defaults registered by category, the mode cue, the settings saved as JSON.
+	[Fact]
+	public void GameModes_RegisterDefaults_SendTheirCue_SaveTheirSettings()
+	{
+		AkSoundEngine.events.Clear();
+		Jeu(2);
+		Assert.Equal(11, Neo.strategies.Count);
+		Assert.Equal(Categories, Registered());
+		Assert.Contains(AkSoundEngine.events, e => e.Key == "Sandbox" && e.Value == Camera.main.gameObject);
+		Neo.gameMode.OnSave();
+		Neo.gameMode.OnSave();
+		JObject json = JObject.Parse(JsonConvert.SerializeObject(Neo.gameMode));
+		Assert.Equal(14, json.Count);
+		Assert.Equal((1200, 11), ((int)json["firstRoundLength"], ((JArray)json["strategies"]).Count));
+
+		AkSoundEngine.events.Clear();
+		Jeu(2, "Survival");
+		Assert.Equal(11, Neo.strategies.Count);
+		Assert.Equal(new[] { typeof(SpawnSurvival), typeof(BuildCreusePas), typeof(SurvivalRound), typeof(EnemySiege), typeof(SurvivalGameplay), typeof(LoseStrategy) }, Registered());
+		Assert.Contains(AkSoundEngine.events, e => e.Key == "Survival");
+		json = JObject.Parse(JsonConvert.SerializeObject(Neo.gameMode));
+		Assert.Equal((900, 2, 0f), ((int)json["firstRoundLength"], (int)json["wallResistence"], (float)json["rockGenerationFactor"]));
+	}
+
+	// Job 6: survival digs only the crust; the sandbox digs and cuts all; the catapult is free.
+	[Fact]
+	public void BuildAndCatapultPermissions()
+	{
+		Sortie(() => GameScene.Load(mode: "Survival"));
+		int y = Architecte.hauteurMonde - 1;
+		while (Architecte.GetVoxel(Voxel.GetScalaire(32, y, 32)).GetTypeBloc() == 0) y--;
+		int croute = Voxel.GetScalaire(32, y, 32), terre = Voxel.GetScalaire(32, y - 1, 32);
+		Assert.True(Voxel.tableau[Architecte.GetVoxel(croute).GetTypeBloc()].croute != 0 && Voxel.tableau[Architecte.GetVoxel(terre).GetTypeBloc()].croute == 0);
+		var build = (BuildStrategy)Neo.strategies[typeof(BuildStrategy)];
+		Assert.Equal((false, true), (build.PeutCreuser(), build.PeutCouper()));
+		Assert.Equal((true, false, true), (build.GetPermission(croute, 0), build.GetPermission(terre, 0), build.GetPermission(terre, 10)));
+		BuildStrategy sansCoupe = BuildCreusePasCoupePas.Instantiate();
+		Assert.Equal((false, false, false), (sansCoupe.PeutCreuser(), sansCoupe.PeutCouper(), sansCoupe.GetPermission(terre, 0)));
+		BuildStrategy bac = BuildStrategy.Instantiate();
+		Assert.Same(bac, Neo.strategies[typeof(BuildStrategy)]);
+		Assert.True(bac.PeutCreuser() && bac.PeutCouper() && bac.GetPermission(terre, 0));
+		var combat = (CombatStrategy)Neo.strategies[typeof(CombatStrategy)];
+		Assert.True(combat.CanOperateCatapult() && combat.CanLoadCatapult() && combat.CanAimCatapult() && combat.CanFireCatapult());
+	}
+
+	// Job 7
+	[Fact]
+	public void FinDuJeu_ButtonLeadsToTheSplashScreen()
+	{
+		Sortie(FrameRunner.Reset);
+		FrameRunner.SceneLoader = Scenes.Build;
+		FrameRunner.LoadLevel("SceneFinDuJeu");
+		FrameRunner.Step();
+		Clic(250, 768 - 150, 2);
+		Assert.Equal("SceneSplashScreen", FrameRunner.LoadedLevel);
+	}
+
+	// Job 8: due 0.1 s (5 frames) on, and a call relayed by a relayed call waits for the next frame.
+	[Fact]
+	public void Neo_RelaisAndEfface_OnTheFrameDue()
+	{
+		Jeu(3);
+		int debut = Time.frameCount, quand = 0, ensuite = 0;
+		Neo.Relais(() => { quand = Time.frameCount; Neo.Relais(() => ensuite = Time.frameCount, 0); }, 0.1f);
+		var objet = new GameObject("Efface");
+		Neo.Efface(objet, 0.1f);
+		FrameRunner.Run(4);
+		Assert.True(quand == 0 && objet);
+		FrameRunner.Run(2);
+		Assert.Equal((debut + 5, debut + 6, false), (quand, ensuite, (bool)objet));
+	}
+}
