@@ -9,12 +9,10 @@ public static class Scenes
 	static readonly Dictionary<string, Action> table = new Dictionary<string, Action>
 	{
 		{ "SceneJeu", Jeu },
-		{ "ScenePlans", Plans },
 		{ "SceneFinDuJeu", FinDuJeu },
 		{ "SceneMenu", Menu },
 		{ "SceneSplashScreen", SplashScreen },
 		{ "ScenePerformance", Performance },
-		{ "SceneNuit", Nuit },
 		{ "testCristaux", Cristaux },
 		{ "testCurseur", Curseur },
 		{ "testDeferred2", Deferred2 },
@@ -35,7 +33,9 @@ public static class Scenes
 	/// <summary>The game: "Jeu" with its logger, the boot, the world and Neo (after BootEngine, so
 	/// Neo.Start sees the launch mode; ProceduralCube before Neo, whose Awake takes it), the day clock
 	/// (6 h, 250 s a day), the zone grid, the main camera, the connection-error dialog (button at
-	/// 512,300) and the leave button (984,748). The boot starts once every Start has run.</summary>
+	/// 512,300), the leave button (984,748) and beside it the debug switches of the script console
+	/// (904,748; then Shift+F10 opens it) and of the slice view (829,748). The boot starts once every
+	/// Start has run.</summary>
 	static void Jeu()
 	{
 		new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
@@ -46,7 +46,7 @@ public static class Scenes
 		jeu.AddComponent<ProceduralCube>();
 		jeu.AddComponent<Neo>();
 		// The tools: the mouse and keys in the world, the taskbar, the sharing of planned blocks,
-		// the script console (Shift+F10) and the slice view (off).
+		// the script console (it turns itself off at Start) and the slice view (off).
 		jeu.AddComponent<Picking>();
 		jeu.AddComponent<TaskbarMenu>();
 		jeu.AddComponent<Partage>();
@@ -63,8 +63,10 @@ public static class Scenes
 		dialog.command1.label = dialog.command1.GetComponentInChildren<UILabel>();
 		OkDialog.Hide();
 		Ui.InGame(jeu, ui);
-		// The in-game menu's leave button, top right.
+		// The in-game menu's leave button, top right, and the debug switches left of it.
 		Ui.Call(Ui.Button("Quitter", ui, 984, 748, 80, 40, "Quitter"), boot, "OnLeaveGame");
+		Ui.Toggle("Console", ui, 904, 748, jeu.GetComponent<MiniConsole>(), "enabled");
+		Ui.Toggle("Coupe", ui, 829, 748, jeu.GetComponent<Slice>(), "actif");
 		Cinema(jeu);
 		boot.Invoke("OnBootGame", 0);
 	}
@@ -136,57 +138,20 @@ public static class Scenes
 		Ui.Call(Ui.Button("Ecran", Ui.Root(), 512, 384, 1024, 768), splash, "LoadNextScene");
 	}
 
-	/// <summary>The game on the small flat level Plans (16 wide, ground cells y 0 to 3, ten mounds
-	/// that melt into the ground at x 12 z 8), the camera looking down at 60° on its middle.</summary>
-	static void Plans()
-	{
-		var p = new GameObject("PersistentGameParameters").AddComponent<PersistentGameParameters>();
-		p.architecteMap = "Info/Niveaux/Plans";
-		p.architectePartie = "";
-		p.modeDeJeu = "Sandbox";
-		Jeu();
-		Camera.main.GetComponent<CameraScript>().FixCam = 60;
-		CameraScript.Target = new Vector3(8, 4, 8);
-	}
-
 	static void FinDuJeu()
 	{
 		new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
 		new GameObject("SceneFinDuJeu").AddComponent<SceneFinDuJeu>();
 	}
 
-	/// <summary>Dusk on the level Plans: the clock at 16:30 with 24 s days (an hour a second), a lantern
-	/// that lights up from 17 h to 19 h and goes out from 5 h to 7 h, and a firefly emitter over the
-	/// middle whose lights come out as night falls (18 h to 19 h) and go at dawn (4:30 to 5:30).</summary>
-	static void Nuit()
-	{
-		Plans();
-		Journee journee = GameObject.Find("Journee").GetComponent<Journee>();
-		journee.Heure = 16.5f;
-		journee.Longueur = 24;
-		var lanterne = new GameObject("Lanterne", typeof(MeshRenderer)).AddComponent<LanterneScript>();
-		lanterne.transform.position = new Vector3(4, 5, 4);
-		lanterne.pointLight = new GameObject("LumiereLanterne", typeof(Light));
-		lanterne.intensity = 2;
-		lanterne.range = 8;
-		lanterne.LanterneGradient = new Gradient
-		{
-			colorKeys = new[] { new GradientColorKey(new Color(1, 0.7f, 0.3f), 0), new GradientColorKey(new Color(1, 0.7f, 0.3f), 1) },
-			alphaKeys = new[] { new GradientAlphaKey(1, 5 / 24f), new GradientAlphaKey(0, 7 / 24f), new GradientAlphaKey(0, 17 / 24f), new GradientAlphaKey(1, 19 / 24f) },
-		};
-		var emetteur = new GameObject("Lucioles").AddComponent<EmetteurDeLucioles>();
-		emetteur.transform.position = new Vector3(8, 6, 8);
-		emetteur.nombre = 5;
-		emetteur.dureeFondu = 1;
-	}
-
-	/// <summary>A camera looking at the origin from 10 units back, with the script console (Shift+F10).</summary>
+	/// <summary>A camera looking at the origin from 10 units back, with the script console and its
+	/// switch (904,748).</summary>
 	static GameObject Banc()
 	{
 		var camera = new GameObject("Main Camera", typeof(Camera));
 		camera.tag = "MainCamera";
 		camera.transform.position = new Vector3(0, 1, -10);
-		camera.AddComponent<MiniConsole>();
+		Ui.Toggle("Console", Ui.Root(), 904, 748, camera.AddComponent<MiniConsole>(), "enabled");
 		return camera;
 	}
 

@@ -79,6 +79,17 @@ public static class Ui
 		return button;
 	}
 
+	/// <summary>A debug switch (the menus' UIButtonToggle1): a click flips target's bool named member.</summary>
+	public static GameObject Toggle(string name, Transform parent, float x, float y, MonoBehaviour target, string member)
+	{
+		GameObject b = Button(name, parent, x, y, 70, 40, name);
+		var property = b.AddComponent<UIPropertyVariable1>();
+		property.target = target;
+		property.name = member;
+		b.AddComponent<UIButtonToggle1>().property = property;
+		return b;
+	}
+
 	/// <summary>The UI sounds: a sound player for each of select, rollover, slide in and slide out.</summary>
 	public static UIPlaySound1 Sounds()
 	{

@@ -9,14 +9,34 @@ public class AmbienceTests
 {
 	static readonly string Plat = Path.Combine(Path.GetTempPath(), "plat_ambiance");
 
-	/// <summary>The Player's dusk scene (SceneNuit), stepped until its level is loaded.</summary>
+	/// <summary>A night run: the level Plans with the clock at 16:30 and 24 s days (an hour a second),
+	/// and what the run's console lines make: a lantern that lights up from 17 h to 19 h and goes out
+	/// from 5 h to 7 h, and a firefly emitter over the middle whose lights come out as night falls
+	/// (18 h to 19 h) and go at dawn (4:30 to 5:30).</summary>
 	static EmetteurDeLucioles Nuit()
 	{
-		FrameRunner.Reset();
-		Scenes.Build("SceneNuit");
-		GameObject.Find("Jeu").GetComponent<Architecte>().Terminer();
-		for (int i = 0; i < 100 && !Architecte.commence; i++) FrameRunner.Step();
-		return GameObject.Find("Lucioles").GetComponent<EmetteurDeLucioles>();
+		EmetteurDeLucioles emetteur = null;
+		GameScene.Load("Info/Niveaux/Plans", avantBoot: () =>
+		{
+			Journee journee = GameObject.Find("Journee").GetComponent<Journee>();
+			journee.Heure = 16.5f;
+			journee.Longueur = 24;
+			var lanterne = new GameObject("Lanterne", typeof(MeshRenderer)).AddComponent<LanterneScript>();
+			lanterne.transform.position = new Vector3(4, 5, 4);
+			lanterne.pointLight = new GameObject("LumiereLanterne", typeof(Light));
+			lanterne.intensity = 2;
+			lanterne.range = 8;
+			lanterne.LanterneGradient = new Gradient
+			{
+				colorKeys = new[] { new GradientColorKey(new Color(1, 0.7f, 0.3f), 0), new GradientColorKey(new Color(1, 0.7f, 0.3f), 1) },
+				alphaKeys = new[] { new GradientAlphaKey(1, 5 / 24f), new GradientAlphaKey(0, 7 / 24f), new GradientAlphaKey(0, 17 / 24f), new GradientAlphaKey(1, 19 / 24f) },
+			};
+			emetteur = new GameObject("Lucioles").AddComponent<EmetteurDeLucioles>();
+			emetteur.transform.position = new Vector3(8, 6, 8);
+			emetteur.nombre = 5;
+			emetteur.dureeFondu = 1;
+		});
+		return emetteur;
 	}
 
 	static void Jusqua(float heure)

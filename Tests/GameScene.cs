@@ -37,6 +37,38 @@ public static class GameScene
 		if (!Architecte.commence) throw new Exception("the level did not load in " + maxFrames + " frames");
 	}
 
+	/// <summary>A key tapped while Shift is held, a frame each.</summary>
+	public static void Shift(KeyCode touche)
+	{
+		Input.KeyDown(KeyCode.LeftShift);
+		FrameRunner.Step();
+		Input.KeyTap(touche);
+		FrameRunner.Step();
+		Input.KeyUp(KeyCode.LeftShift);
+		FrameRunner.Step();
+	}
+
+	/// <summary>The script console as a player uses it: a click on its switch (904,748) when it is
+	/// off, Shift+F10 when it is hidden, then the line typed and Return. Returns what the line added
+	/// to the console's output.</summary>
+	public static string Console(string line)
+	{
+		var console = (MiniConsole)UnityEngine.Object.FindObjectOfType(typeof(MiniConsole));
+		if (!console.enabled)
+		{
+			Input.MoveMouse(904, 748);
+			Input.Click(0);
+			FrameRunner.Run(2);
+		}
+		if (!console.actif) Shift(KeyCode.F10);
+		int avant = console.@out.Length;
+		Input.Type(line);
+		FrameRunner.Step();
+		Input.KeyTap(KeyCode.Return);
+		FrameRunner.Step();
+		return console.@out.Substring(avant);
+	}
+
 	/// <summary>Writes a tiny level into dossier (made empty first): largeur² columns of sol cells of the given type, hauteur cells high.</summary>
 	public static string FlatLevel(string dossier, int largeur = 32, int hauteur = 16, int sol = 4, int type = 2)
 	{

@@ -113,51 +113,59 @@ public class PlanTests
 		Assert.Equal(0, paire.groupe.dernierOutil);
 	}
 
-	static UnityScript.Lang.Array O(params object[] a) { return new UnityScript.Lang.Array(a); }
+	static void Jusqua(System.Func<bool> fin, int max) { for (int i = 0; i < max && !fin(); i++) FrameRunner.Step(); }
 
+	/// <summary>Workers take their groups' jobs: a woodcutter fells the tree of its area, a builder
+	/// fetches the wood twice from the felled tree and builds the door planned with the mouse.</summary>
 	[Fact]
-	public void Builder_BuildsTheGhostAndDigsWithAntiGhost()
+	public void Workers_CutTheirAreaFetchWoodAndBuildTheDoor()
 	{
 		Charger();
-		Brixtron b = AIGlobal.NouveauBrixtron("Ouvrier", 0, C(15, 4, 16));
+		int arbre = C(10, 4, 16);
+		Architecte.megaVoxels[Voxel.GetGScalaire(arbre)].Arbre(arbre);
+		Architecte.arbresListe.Add(arbre);
+		Brixtron bucheron = AIGlobal.NouveauBrixtron("Ouvrier", 0, C(6, 4, 16)), macon = AIGlobal.NouveauBrixtron("Ouvrier", 0, C(13, 4, 18));
 		Pas(2);
-		CubeFantome fantome = new CubeFantome(C(16, 4, 16), C(17, 4, 16), 10, AIGlobal.joueur[0]);
-		CubeFantome.AjoutStandard(fantome);
-		CubeFantome anti = new CubeFantome(C(15, 3, 15), C(16, 3, 15), 42, AIGlobal.joueur[0]);
-		CubeFantome.AjoutStandard(anti);
-		b.chargement = b.sac.contenu = 1;
-		b.AddInstruction(O("Poser", fantome));
-		Pas(30);
-		Assert.Equal(10, Architecte.GetVoxel(C(16, 4, 16)).GetTypeBloc());
-		Assert.False(CubeFantome.liste.ContainsKey(fantome.id));
-		b.AddInstruction(O("Poser", anti));
-		Pas(100);
-		Assert.False(Architecte.GetVoxel(C(15, 3, 15)).check);
-		Assert.NotEmpty(Object.FindObjectsOfType(typeof(Garnotte)));
+		Groupe bucher = Groupe.Nouveau("Bucher");
+		ZoneDeCoupe.Nouvelle(arbre, 3, bucher);
+		bucher.Ajout(bucheron);
+		Bouton("Porte");
+		Clic(C(16, 3, 16));
+		Bouton("Main");
+		Clic(C(13, 3, 18));
+		Assert.Same(Architecte.GetVoxel(C(16, 4, 16)).cubeFantome.groupe, macon.groupe);
+		Jusqua(() => Architecte.GetVoxel(C(16, 4, 16)).obstacle is Porte, 2000);
+		Assert.IsType<Porte>(Architecte.GetVoxel(C(16, 4, 16)).obstacle);
+		Assert.Equal(1, ArbreCoupe.liste[arbre].GetComponent<ArbreCoupe>().stoque.Quantite(2));
 	}
 
+	/// <summary>The worker walking to a ghost loses it to a nearer one and drops its orders; a ghost
+	/// no route reaches goes into quarantine, twice as long after each failure.</summary>
 	[Fact]
-	public void Arbitration_NearerBuilderWins_FailuresBackOff()
+	public void Arbitration_NearerWorkerTakesTheGhost_UnreachableOneBacksOff()
 	{
 		Charger();
-		CubeFantome fantome = new CubeFantome(C(16, 4, 16), C(17, 4, 16), 10, AIGlobal.joueur[0]);
-		CubeFantome.AjoutStandard(fantome);
 		Brixtron loin = AIGlobal.NouveauBrixtron("Ouvrier", 0, C(4, 4, 16)), pres = AIGlobal.NouveauBrixtron("Ouvrier", 0, C(14, 4, 16));
 		Pas(2);
-		fantome.brixtron = loin;
-		loin.AddInstruction(O("Deplacement", C(15, 4, 16), false));
-		loin.AddInstruction(O("Poser", fantome));
-		Pas(3);
-		Assert.True(fantome.Check(pres) > 0);
-		Assert.False(fantome.CheckDisponible());
-		Assert.Equal(-1, fantome.Check(loin));
-		Assert.True(fantome.CheckEstimation(pres));
-		for (int i = 0; i < 3; i++) fantome.SignalerUnEchec();
-		Assert.Equal(new[] { 8f, Time.time + 4 }, new[] { fantome.quarantaine, fantome.timerProbleme });
-		Assert.True(fantome.CheckProbleme());
-		fantome.SignalerUnSucces();
-		fantome.SignalerUnEchec();
-		Assert.Equal(2, fantome.quarantaine);
+		Bouton("Creuser");
+		Clic(C(16, 3, 16));
+		CubeFantome fantome = Architecte.GetVoxel(C(16, 3, 16)).cubeFantome;
+		fantome.groupe.Ajout(loin);
+		Pas(30);
+		Assert.Same(loin, fantome.brixtron);
+		fantome.groupe.Ajout(pres);
+		Pas(30);
+		Assert.Same(pres, fantome.brixtron);
+		Assert.Equal(0, loin.instructions.length);
+		Jusqua(() => !Architecte.GetVoxel(C(16, 3, 16)).check, 200);
+		Assert.False(Architecte.GetVoxel(C(16, 3, 16)).check);
+		for (int y = 4; y < 7; y++) CubeFantome.Bloc(C(20, y, 16), -1, 10, 0, -1);
+		CubeFantome haut = new CubeFantome(C(20, 6, 16), -1, 42, AIGlobal.joueur[0]);
+		CubeFantome.AjoutStandard(haut, fantome.groupe);
+		Jusqua(() => haut.derniereQuarantaine == 2, 50);
+		Assert.Equal(Time.time + 1, haut.timerProbleme, 3);
+		Jusqua(() => haut.derniereQuarantaine == 4, 200);
+		Assert.Equal(Time.time + 2, haut.timerProbleme, 3);
 	}
 
 	[Fact]
@@ -295,7 +303,6 @@ public class PlanTests
 		miner.Ajout(b);
 		((Groupe.ChefDico)miner.mines).AjoutCase(C(16, 3, 16), 255);
 		((Groupe.ChefDico)miner.mines).AjoutCase(C(17, 3, 16), 255);
-		b.AddInstruction(O("Creuser", 0, C(16, 3, 16)));
 		Pas(100);
 		Assert.False(Architecte.GetVoxel(C(16, 3, 16)).check);
 		Assert.Equal(new[] { C(17, 3, 16) }, miner.mines.GetCases());

@@ -68,7 +68,10 @@ public class ToolTests
 		Tenir(KeyCode.E, 10, shift: true);
 		Assert.Equal(45 - cam.CamOrientation, cam.AngleDeVue, 3);
 		// The slice view: pitch held at 45, distance at most 35.
-		Neo.slice.actif = true;
+		Input.MoveMouse(829, 748); // its switch
+		Input.Click(0);
+		Pas(2);
+		Assert.True(Neo.slice.actif);
 		Input.SetAxis("Mouse ScrollWheel", -5);
 		Input.KeyDown(KeyCode.LeftShift);
 		Pas(1);
@@ -82,41 +85,22 @@ public class ToolTests
 		Assert.Equal(new Vector3(16, 4, 16), CameraScript.Target);
 	}
 
-	static void Ligne(string texte)
-	{
-		Input.Type(texte);
-		Pas(1);
-		Input.KeyTap(KeyCode.Return);
-		Pas(1);
-	}
-
-	static void Shift(KeyCode touche)
-	{
-		Input.KeyDown(KeyCode.LeftShift);
-		Pas(1);
-		Input.KeyTap(touche);
-		Pas(1);
-		Input.KeyUp(KeyCode.LeftShift);
-		Pas(1);
-	}
-
 	[Fact]
-	public void ConsoleOpensWithShiftF10EvaluatesLinesAndRecallsThem()
+	public void ConsoleOnItsSwitchOpensWithShiftF10EvaluatesLinesAndRecallsThem()
 	{
 		Charger();
 		MiniConsole console = GameObject.Find("Jeu").GetComponent<MiniConsole>();
-		Ligne("Neo.slice.actif = true");
-		Assert.Equal("", console.@out);
-		Shift(KeyCode.F10);
-		Ligne("Neo.slice.actif = true");
-		Ligne("Camera.main.GetComponent(CameraScript).Eloignement + Camera.main.GetComponent(Camera).fieldOfView");
+		GameScene.Shift(KeyCode.F10); // unheard: the console turned itself off at Start
+		Assert.Equal((false, false), (console.enabled, console.actif));
+		Assert.Equal("> Neo.slice.actif = true\n<color=#c0ff80ff>True</color>\n\n", GameScene.Console("Neo.slice.actif = true"));
 		Assert.True(Neo.slice.actif);
-		Assert.Equal("> Neo.slice.actif = true\n<color=#c0ff80ff>True</color>\n\n> Camera.main.GetComponent(CameraScript).Eloignement + Camera.main.GetComponent(Camera).fieldOfView\n<color=#c0ff80ff>80</color>\n\n", console.@out);
-		Shift(KeyCode.UpArrow);
-		Shift(KeyCode.UpArrow);
+		string ligne = "Camera.main.GetComponent(CameraScript).Eloignement + Camera.main.GetComponent(Camera).fieldOfView";
+		Assert.Equal("> " + ligne + "\n<color=#c0ff80ff>80</color>\n\n", GameScene.Console(ligne));
+		GameScene.Shift(KeyCode.UpArrow);
+		GameScene.Shift(KeyCode.UpArrow);
 		Assert.Equal("Neo.slice.actif = true", console.text);
-		Shift(KeyCode.DownArrow);
-		Assert.Equal("Camera.main.GetComponent(CameraScript).Eloignement + Camera.main.GetComponent(Camera).fieldOfView", console.text);
+		GameScene.Shift(KeyCode.DownArrow);
+		Assert.Equal(ligne, console.text);
 	}
 
 	[Fact]
@@ -124,19 +108,20 @@ public class ToolTests
 	{
 		Charger();
 		MiniConsole console = GameObject.Find("Jeu").GetComponent<MiniConsole>();
-		Shift(KeyCode.F10);
-		Ligne("nimporte.quoi(");
-		Ligne("6 * 7");
-		Assert.Equal("> nimporte.quoi(\n<color=#ffc080ff>Error.</color>\n\n> 6 * 7\n<color=#c0ff80ff>42</color>\n\n", console.@out);
+		Assert.Equal("> nimporte.quoi(\n<color=#ffc080ff>Error.</color>\n\n", GameScene.Console("nimporte.quoi("));
+		Assert.Equal("> 6 * 7\n<color=#c0ff80ff>42</color>\n\n", GameScene.Console("6 * 7"));
 		Input.Type("1 + 1");
 		Pas(1);
-		Shift(KeyCode.Return);
+		GameScene.Shift(KeyCode.Return);
 		Assert.Equal("1 + 1\n", console.text);
-		for (int i = 0; i < 4; i++) Shift(KeyCode.UpArrow);
+		for (int i = 0; i < 4; i++) GameScene.Shift(KeyCode.UpArrow);
 		Assert.Equal("", console.text);
 		Assert.Equal(0, console.prevFocus);
-		Shift(KeyCode.F10);
-		Ligne("2");
+		GameScene.Shift(KeyCode.F10);
+		Input.Type("2");
+		Pas(1);
+		Input.KeyTap(KeyCode.Return);
+		Pas(1);
 		Assert.DoesNotContain("> 2", console.@out);
 	}
 

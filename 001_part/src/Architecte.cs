@@ -67,6 +67,8 @@ public class Architecte : MonoBehaviour
 	/// </summary>
 	public IEnumerator Jouer(string map, string partie)
 	{
+		map = map ?? string.Empty; // the launch settings may leave either unset
+		partie = partie ?? string.Empty;
 		logger.Info("Architecte.Jouer(" + map + ", " + partie + ")");
 		neo = GetComponent<Neo>();
 		if (Voxel.tableau[0] == null) Conventions.Batire();

@@ -748,6 +748,7 @@ public partial class Brixtron {
         StartCoroutine(Action());
         StartCoroutine(GestionDuDeplacement());
         if (Mechant()) StartCoroutine(Reflexion());
+        else StartCoroutine(Travail());
     }
 
     // Each frame the unit takes the voxels of its reserved cells that are free, and lets go of the
@@ -1101,5 +1102,89 @@ public partial class Brixtron {
                 if (concept["Reponse"] is UnityScript.Lang.Array) SetInstruction((UnityScript.Lang.Array) concept["Reponse"]);
             }
         }
+    }
+}
+
+// A worker's jobs. Twice a second a unit of a group that has no orders asks its group for the next
+// job. A build group gives the nearest of its ghost blocks that the Poser order would lay, that is
+// out of quarantine and that no other worker holds (one at it, or walking to it from nearer); the
+// worker claims it, takes the material from the nearest container that has it when its hands lack
+// it (Prendre), walks up and lays it. A route that fails puts the ghost in quarantine, longer each
+// time (SignalerUnEchec); one that arrives ends it (SignalerUnSucces); a worker whose ghost a nearer
+// one took drops its orders. A mine group gives the nearest cell of its plan (Creuser, from a cell
+// beside it), a cutting group the nearest standing tree of its area (Couper).
+public partial class Brixtron {
+
+    public virtual IEnumerator Travail() {
+        while (true) {
+            yield return new WaitForSeconds(0.5f);
+            if (!Actif() || instructions.length != 0 || !Groupe.Exists(groupe) || groupe.stop || !groupe.Permission()) continue;
+            CubeFantome fantome = ProchainFantome();
+            if (fantome != null) {
+                fantome.brixtron = this;
+                int besoin = fantome.GetRessource();
+                if (!fantome.anti && (chargement & besoin) == 0) {
+                    ObjetDynamique source = Source(besoin);
+                    AddInstruction(new UnityScript.Lang.Array("Deplacement", Abord(source.GetCases()[0], (AvecAcces) source), false));
+                    AddInstruction(new UnityScript.Lang.Array("Prendre", besoin, source, source.GetCases()[0]));
+                }
+                AddInstruction(new UnityScript.Lang.Array("Deplacement", fantome.a, false));
+                AddInstruction(new UnityScript.Lang.Array("Poser", fantome));
+                while (fantome.brixtron == this && CheckIntentions(fantome)) yield return null;
+                if (fantome.brixtron != this) ClearInstructions();
+                else if (fantome.Placable(index)) fantome.SignalerUnSucces();
+                else {
+                    fantome.SignalerUnEchec();
+                    fantome.groupe.SignalerUnEchec();
+                }
+                continue;
+            }
+            int cellule = PlusProche(groupe.mines.GetCases(), c => Architecte.GetVoxel(c).check && Abord(c, null) != 0);
+            if (cellule != 0) {
+                AddInstruction(new UnityScript.Lang.Array("Deplacement", Abord(cellule, null), false));
+                AddInstruction(new UnityScript.Lang.Array("Creuser", null, cellule));
+            }
+            else if (groupe.zoneDeCoupe != null) {
+                ChefDeCoupe zone = groupe.zoneDeCoupe;
+                cellule = PlusProche(Architecte.arbresListe, c => Architecte.GetVoxel(c).arbre != 0 && Calcule.GetDistance(c, zone.Index()) <= zone.GetRayon());
+                if (cellule != 0) AddInstruction(new UnityScript.Lang.Array("Couper", cellule));
+            }
+        }
+    }
+
+    CubeFantome ProchainFantome() {
+        CubeFantome choisi = null;
+        foreach (int id in groupe.cubeFantomes) {
+            CubeFantome f = CubeFantome.liste[id];
+            if (f.CheckProbleme() || !(f.CheckDisponible() || f.Check(this) >= 0 && f.CheckEstimation(this))
+                || !f.CheckValide() || !f.CheckStable() || !f.CheckSupportFantome()
+                || (f.anti ? chargement != 0 : (chargement & f.GetRessource()) == 0 && (chargement != 0 || Source(f.GetRessource()) == null)))
+                continue;
+            if (choisi == null || Calcule.IsPlusProche(index, f.a, choisi.a)) choisi = f;
+        }
+        return choisi;
+    }
+
+    /// <summary>The nearest container holding some of the materials besoin that a unit can stand by.</summary>
+    ObjetDynamique Source(int besoin) {
+        ObjetDynamique choisi = null;
+        foreach (ObjetDynamique o in FindObjectsOfType(typeof(ObjetDynamique)))
+            if (o is AvecContenant && o is AvecAcces && (((AvecContenant) o).GetContenant().contenu & besoin) != 0 && Abord(o.GetCases()[0], (AvecAcces) o) != 0
+                && (choisi == null || Calcule.IsPlusProche(index, o.GetCases()[0], choisi.GetCases()[0])))
+                choisi = o;
+        return choisi;
+    }
+
+    /// <summary>The walkable cell beside cellule (not over it) nearest this unit, from which objet (when given) is reached; 0 for none.</summary>
+    int Abord(int cellule, AvecAcces objet) {
+        return PlusProche(Voxel.rubikIndexToScalaire.Select(d => cellule + d), c => Voxel.GetDistXZ(c, cellule) == 1 && Voxel.Placable(c, cellule)
+            && Architecte.GetVoxel(c).Marchable() && (objet == null || objet.Accede(c)));
+    }
+
+    int PlusProche(IEnumerable<int> cases, Func<int, bool> retenue) {
+        int choisie = 0;
+        foreach (int c in cases)
+            if (retenue(c) && (choisie == 0 || Calcule.IsPlusProche(index, c, choisie))) choisie = c;
+        return choisie;
     }
 }

@@ -540,7 +540,7 @@ public class Groupe : IntClasse,
 		return !(echecs.Count != 0 && echecs[echecs.Count - 1] > Time.time - 1);
 	}
 	
-	public virtual void SignalerUnEchec() {}
+	public virtual void SignalerUnEchec() { echecs.Add(Time.time); }
 		
 	public virtual bool Contains(Brixtron qui)
 	{

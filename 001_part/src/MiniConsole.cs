@@ -20,11 +20,12 @@ public class MiniConsole : MonoBehaviour, IEvaluationDomainProvider
 	}
 
 	/// <summary>
-	/// The console stays enabled (OnGUI only runs while it is, and nothing else enables it); it is
-	/// hidden until Shift+F10 sets actif.
+	/// OnGUI only runs while the component is enabled, so Shift+F10 goes unheard until something
+	/// enables it.
 	/// </summary>
 	public virtual void Start()
 	{
+		enabled =  false;
 	}
 
 	

@@ -54,7 +54,9 @@ namespace UnityEngine
 		/// <summary>The controls drawn in the last frame's OnGUI calls, one line each.</summary>
 		public static readonly List<string> transcript = new List<string>();
 		static int control, focused = -1;
-		static string nextName;
+		// A control focused by name (FocusControl) keeps the focus in later frames wherever it comes
+		// in the order, as Unity's do: it is found again by its kind and rect.
+		static string nextName, focusedByName;
 		static readonly Dictionary<string, int> named = new Dictionary<string, int>();
 		static Vector2 scroll;
 
@@ -63,6 +65,7 @@ namespace UnityEngine
 			transcript.Clear();
 			control = 0;
 			named.Clear();
+			if (focusedByName != null) focused = -1;
 			KeyCode k = Input.FirstDown();
 			Event.current = new Event
 			{
@@ -119,7 +122,12 @@ namespace UnityEngine
 		static string Text(string kind, Rect r, string text)
 		{
 			int id = Control(kind, r, text);
-			if (Input.GetMouseButtonDown(0)) { if (Over(r)) focused = id; else if (focused == id) focused = -1; }
+			if (focusedByName != null && transcript[id].StartsWith(focusedByName)) focused = id;
+			if (Input.GetMouseButtonDown(0) && (Over(r) || focused == id))
+			{
+				focused = Over(r) ? id : -1;
+				focusedByName = null;
+			}
 			if (focused != id) return text;
 			// A text area also takes the Return key as a new line.
 			return text + Input.inputString + (kind == "TextArea" && Input.GetKeyDown(KeyCode.Return) ? "\n" : "");
@@ -130,7 +138,12 @@ namespace UnityEngine
 
 		public static void SetNextControlName(string name) { nextName = name; }
 
-		public static void FocusControl(string name) { if (named.TryGetValue(name, out int id)) focused = id; }
+		public static void FocusControl(string name)
+		{
+			if (!named.TryGetValue(name, out int id)) return;
+			focused = id;
+			focusedByName = transcript[id].Substring(0, transcript[id].IndexOf(')') + 1);
+		}
 
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect)
 		{
