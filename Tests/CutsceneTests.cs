@@ -28,7 +28,7 @@ public class CutsceneTests
 		Pas(1);
 		Assert.Equal(new[] { "Court", "Demo" }, Cinematiques.sequences.Keys.OrderBy(k => k));
 		Sequence demo = Cinematiques.sequences["Demo"];
-		Assert.Equal(new[] { "Demo", "CAMERA", "BALISE", "SPAWN", "SPAWN", "SPAWN", "SELECT", "LIGHT", "PREFAB", "EVENEMENT CUSTOM" }, demo.paquets.Select(p => p[0].entete));
+		Assert.Equal(new[] { "Demo", "CAMERA", "BALISE", "SPAWN", "SPAWN", "SPAWN", "SPAWN", "SELECT", "LIGHT", "PREFAB", "EVENEMENT CUSTOM" }, demo.paquets.Select(p => p[0].entete));
 		Assert.Equal(new[] { "1,0", "0,0,1", "Bob", "Ouvrier", "Normal" }, demo.paquets[3][0].arguments);
 		// Markers stand on the ground (y 0 in the script) and keep their colour.
 		var chemin = demo.balises[1];
@@ -97,13 +97,17 @@ public class CutsceneTests
 	static string Chemin = "BALISE : 1 / 30,0,30\nBALISE : 1 / 34,0,30\nBALISE : 1 / 34,0,34\n\n";
 	static object[] Ordre(Brixtron b, int i) { return ((IList)b.instructions[i]).Cast<object>().ToArray(); }
 
+	static string[] Visage(Brixtron b) { return b.face.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name).ToArray(); }
+
 	[Fact]
-	public void ACharacterSpawnsOnAMarkerCarriesAToolAndAnItemTakesDamageAndFollowsThePath()
+	public void CharactersSpawnOnAMarkerCarryToolsAndItemsTakeDamageFollowThePathEmotePickUpAndDig()
 	{
-		var s = Scene("T : 5\n\n" + Chemin + "SPAWN : 1,0 / 0,0,1 / Bob / Ouvrier / Normal\nITEM : BRICK\nTOOL : BOW\nSET HP : 5\nDAMAGE : 2\nFOLLOW PATH : 2");
+		var s = Scene("T : 5\n\n" + Chemin + "SPAWN : 1,0 / 0,0,1 / Bob / Ouvrier / Normal\nITEM : BRICK\nTOOL : BOW\nSET HP : 5\nDAMAGE : 2\nFOLLOW PATH : 2\n\n" +
+			"EVENEMENT CUSTOM : SPAWNPROJECTILE / 24,8,24 / BAREL\n\nSPAWN : 23,8,24 / 0,0,1 / Max / Ouvrier / Normal\nEMOTE : Fache / 0.5\nORDRE CUSTOM : RAMASSER / 24,8,24\nMINE : 22,7,24");
 		s.Play();
 		Pas(8);
-		Brixtron bob = (Brixtron)s.acteurs["Bob"];
+		Brixtron bob = (Brixtron)s.acteurs["Bob"], max = (Brixtron)s.acteurs["Max"];
+		Assert.Equal(new[] { "Fache" }, Visage(max));
 		var chemin = s.balises[1];
 		Assert.Equal(C(chemin[0].pos), bob.index);
 		Assert.Equal(1, bob.sac.Quantite(1));
@@ -113,6 +117,11 @@ public class CutsceneTests
 		Assert.Equal(new object[] { "Deplacement", C(chemin[2].pos), false, 2 }, Ordre(bob, bob.instructions.length - 1));
 		Pas(60);
 		Assert.True(bob.transform.position.x > 30.5f);
+		// The expression lasts its time; the barrel is in Max's hand; the cell is dug (a worker waits in group 0).
+		Assert.Equal(new[] { "Normal" }, Visage(max));
+		Assert.Equal(max.socket[5].transform, s.acteurs.Values.OfType<BarilScript>().Single().transform.parent);
+		Assert.Equal(0, Architecte.GetVoxelInfo(Voxel.GetScalaire(22, 7, 24)));
+		Assert.Same(Groupe.FindID(0), max.groupe);
 	}
 
 	[Fact]

@@ -24,11 +24,12 @@ public class EnemyTests
 	static CrystalSpawner Cristal() { return CrystalSpawner.dico.Values.Single(); }
 
 	// Job 1: survival installs its strategies; the rounds come on the round clock, as many as the
-	// mode allows; the game is lost with the last crystal (the end-of-game scene follows).
+	// mode allows; the wave forces the ring's door, breaks the crystal (the obstacle filling its
+	// cell, the wall its Defoncer search finds) and the game is lost: the end-of-game scene follows.
 	[Fact]
 	public void SurvivalGame_StrategiesRoundsAndLoss()
 	{
-		Survie();
+		EnemySiege siege = Survie();
 		Assert.IsType<SurvivalMode>(Neo.gameMode);
 		foreach (var t in new[] { typeof(SpawnSurvival), typeof(BuildCreusePas), typeof(SurvivalRound), typeof(EnemySiege), typeof(SurvivalGameplay), typeof(LoseStrategy), typeof(CombatStrategy) })
 			Assert.Contains(Neo.strategies.Values, s => s.GetType() == t);
@@ -39,7 +40,11 @@ public class EnemyTests
 		Assert.Equal(1, Neo.GetRoundStrategy().number);
 		FrameRunner.Run(150);
 		Assert.Equal(2, Neo.GetRoundStrategy().number);
-		Neo.Message(Cristal(), "Dommage", new Hashtable { { "qte", 1 } });
+		CrystalSpawner cristal = Cristal();
+		for (int i = 0; i < 1500 && cristal; i++) FrameRunner.Step();
+		Assert.False(cristal);
+		Assert.Null(Architecte.GetVoxel(C(10, 4, 12)).obstacle);
+		Assert.Contains(siege.monstres, m => m && Voxel.GetDistXZ(m.index, C(12, 4, 12)) == 1);
 		FrameRunner.Run(2);
 		Assert.Equal("SceneFinDuJeu", FrameRunner.LoadedLevel);
 	}
@@ -62,7 +67,7 @@ public class EnemyTests
 
 	// Job 3: the wave sees the worker by the crystal (its shadow), hunts it, forces the ring's door
 	// and kills it; the shadow keeps where it was last seen. With no one in sight the units explore:
-	// the crystal's marker evaluates its surroundings and they are ordered to break toward it.
+	// the crystal's marker orders them to break toward it.
 	[Fact]
 	public void Siege_HuntsForcesTheDoorThenBesiegesTheCrystal()
 	{
@@ -84,7 +89,6 @@ public class EnemyTests
 		FrameRunner.Run(300);
 		Assert.Equal(0, EnemySiege.Ombre.repertoire[prenom].index);
 		Assert.All(siege.monstres, m => Assert.True(m.mode == "Explorer" && m.instruction != "Attaquer"));
-		Assert.NotEqual(0, EnemySiege.Marqueur.liste[C(12, 4, 12)].interet);
 		Brixtron e = siege.monstres.First();
 		siege.ConsulterRelax(e);
 		Assert.Equal(new object[] { "Defoncer", C(12, 4, 12), C(12, 4, 12) }, ((UnityScript.Lang.Array)e.concept["Reponse"]).Cast<object>());

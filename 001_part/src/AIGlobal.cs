@@ -29,6 +29,8 @@ public class AIGlobal
 		int noms = Livre.livres.TryGetValue("Prenom", out livre) ? livre.pages.Sum(p => p.phrases.Count) : 0;
 		b.titNom = noms == 0 ? classe + " " + b.prenom : livre.pages.SelectMany(p => p.phrases).ElementAt((b.prenom - 1) % noms).entete;
 		b.gameObject.name = b.titNom;
+		// A worker starts in the waiting group (Attendre), the home the recall also sends it to.
+		if (type != 1) Groupe.MettreAuNeutre(b);
 		return b;
 	}
 }

@@ -723,6 +723,8 @@ public partial class Brixtron {
         arc.transform.localPosition = socket[2].transform.localPosition;
         ((Renderer) Enfant("Fleche", arc).AddComponent(typeof(Renderer))).enabled = false;
         face = Enfant("Face", brixtron);
+        // The expressions (Visagiste shows one child of the face); Normal is worn at first.
+        foreach (string e in new[] { "Normal", "Content", "Fache" }) Enfant(e, face).SetActive(e == "Normal");
         charge = Enfant("Chargement", socket[5]);
         charge.SetActive(false);
         @base = new GameObject("Base");

@@ -250,22 +250,29 @@ public class Cellules : MonoBehaviour
             b = Cellules.ParVoxel(dst);
             //on doit séparer une cellule à partrir d'un voxel appelé src
             
-            if (nouvelleP >= 4 && PathNode.Load(dst) == null)
+            // A link between two cells that gets worse or goes is counted at its new permission
+            // (only those to a voxel that is gone were, and the flood below no longer recounts).
+            if (a.numeroCellule != b.numeroCellule)
             {
-                // dst is no longer walkable: src's side of the cell is flooded into a new cell
-                // (from src, as said above), so the sides that it no longer joins split apart.
-                if (a.numeroCellule == b.numeroCellule)
+                a.EnleverPermission(b.numeroCellule, ancienneP, 1);
+                a.AjouterPermission(b.numeroCellule, nouvelleP, 1);
+            }
+            else if (ancienneP == 0 && PathNode.Load(dst) == null)
+            {
+                // dst is no longer walkable. No path reaches it any more, so asking for one flooded
+                // the whole cell at every removed voxel: src's side splits off (flooded from src,
+                // as said above) only when src no longer reaches the first voxel of the cell beside
+                // dst, which stays in the cell and becomes its sample.
+                int reste = -1;
+                foreach (int d in new int[] { 1, -1, Voxel.forward, -Voxel.forward })
+                    if (reste < 0 && a.Contient(dst + d) && PathNode.Load(dst + d) != null)
+                        reste = dst + d;
+                if (reste >= 0 && !a.ExisteCheminInterne(src, reste))
                 {
-                    if (!a.ExisteCheminInterne(src, dst))
-                    {
-                        Cellule tempC = new Cellule(src, true);
-                    }
+                    Cellule tempC = new Cellule(src, true);
                 }
-                else
-                {
-                    a.EnleverPermission(b.numeroCellule, ancienneP, 1);
-                    a.AjouterPermission(b.numeroCellule, nouvelleP, 1);
-                }
+                if (reste >= 0)
+                    a.indexEchantillon = reste;
             }
         }
         else if (ancienneP > nouvelleP)

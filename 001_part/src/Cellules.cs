@@ -224,28 +224,33 @@ public class Cellule
 	{
 		Voxel courant = null;
 		Voxel voisin = null;
-		// A fresh pass number marks visited voxels, so old marks need no clearing.
+		// A fresh pass number marks visited voxels, so old marks need no clearing. Breadth first:
+		// dst is a few steps away, and the depth-first walk went round the whole cell first.
 		int passage = PathFinding.pId = PathFinding.pId + 1;
-		System.Func<int, bool> chercher = null;
-		chercher = delegate(int index)
+		System.Collections.Generic.Queue<int> file = new System.Collections.Generic.Queue<int>();
+		file.Enqueue(src);
+		Architecte.GetVoxel(src).pId = passage;
+		while (file.Count > 0)
 		{
+			int index = file.Dequeue();
 			if (index == dst)
 				return true;
 			courant = Architecte.GetVoxel(index);
-			courant.pId = passage;
 			int[] noeud = PathNode.Load(courant.index);
 			int i;
 			for (i = 0; PathNode.Reload(noeud) != 0 && PathNode.Check(i, 0) != 0; i++)
 			{
 				voisin = Architecte.GetVoxel(PathNode.next[0]);
-				if (voisin.pId != passage && Contient(voisin) && chercher(voisin.index))
-					return true;
+				if (voisin.pId != passage && Contient(voisin))
+				{
+					voisin.pId = passage;
+					file.Enqueue(voisin.index);
+				}
 				;
 			}
 			;
-			return false;
-		};
-		return chercher(src);
+		}
+		return false;
 	}
 	
 	public virtual int Temoin

@@ -6,6 +6,7 @@ public interface ChefDeMine
 {
 	/// <summary>CaseCreusable.neutre (operation 0) for a cell that is not in the plan.</summary>
 	Groupe.CaseCreusable CheckCase(int index);
+	void AjoutCase(int index, int operation);
 	void RetraitCase(int index);
 	void RetraitReper(int index);
 	int[] GetCases();

@@ -30,6 +30,12 @@ public class CrystalSpawner : ObjetImportant
 		stoque = new Contenant(cherche, int.MaxValue);
 		dico[GetInstanceID()] = this;
 		Luciole.pointsAttirants.Add(this);
+		// It fills its cell as that cell's obstacle: the siege's search for a wall to break toward
+		// it (Defoncer) ends at it, and Briser hits it ("Dommage") until its life is gone.
+		Voxel cellule = Architecte.GetVoxel(GetCases()[0]);
+		cellule.check = true;
+		cellule.obstacle = this;
+		vie = 5;
 	}
 
 	void OnDestroy()

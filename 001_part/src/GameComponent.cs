@@ -4,9 +4,10 @@ using UnityEngine;
 
 /// <summary>
 /// Base of the game's scripted objects that have a life (vie) and take messages, such as the
-/// points that attract fireflies.
+/// points that attract fireflies. It is a world object, so a cell can name it as its obstacle, which
+/// a unit's Briser hits ("Dommage") while it has a life.
 /// </summary>
-public class GameComponent : MonoBehaviour
+public class GameComponent : ObjetDynamique
 {
 	public int vie;
 

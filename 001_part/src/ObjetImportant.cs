@@ -6,12 +6,7 @@ using UnityEngine;
 /// </summary>
 public class ObjetImportant : GameComponent
 {
-	public virtual bool CheckTag(string tag)
-	{
-		return gameObject.tag == tag;
-	}
-
-	public virtual void Start()
+	public override void Start()
 	{
 		Strategy ennemi;
 		if (Neo.strategies.TryGetValue(typeof(EnemyStrategy), out ennemi))

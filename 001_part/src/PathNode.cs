@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 /// <summary>
 /// The links between walkable voxels. A node is read from the voxels around a cell, plus the extra
@@ -117,7 +118,13 @@ public static class PathNode
 			for (int dx = -1; dx <= 1; dx++)
 				for (int dz = -1; dz <= 1; dz++)
 					Publier(index + k * Voxel.up + dx + dz * Voxel.forward, changements);
-		foreach (int[] c in changements)
+		// A ladder's far end links to index too.
+		foreach (KeyValuePair<int, EnsembleQuatuor> porte in portes)
+			if (porte.Value.Exists(q => q.b == index || q.b == index + Voxel.up))
+				Publier(porte.Key, changements);
+		// Splits and merges flood cells and count the links as they now are: the links that only
+		// change are counted first, then those to a voxel that is gone (splits), the merges last.
+		foreach (int[] c in changements.OrderBy(x => x[3] == 0 ? 2 : Marchable(x[1]) ? 0 : 1))
 			Cellules.ChangerPermission(c[0], c[1], c[2], c[3]);
 		Cellules.Reassigner(index);
 	}

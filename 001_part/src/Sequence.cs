@@ -712,7 +712,7 @@ public partial class Sequence
 								v = GetVecteur(paquet[ligne].arguments[1]);
 								Personnage.mode = string.Empty;
 								Personnage.instructions.Push(new UnityScript.Lang.Array(new object[] { "Deplacement", Voxel.GetScalaire(v), false, 2 }));
-								Personnage.instructions.Push(new UnityScript.Lang.Array(new object[] { "Prendre", 32, Voxel.GetScalaire(v) }));
+								Personnage.instructions.Push(new UnityScript.Lang.Array(new object[] { "Prendre", 32, Architecte.GetVoxel(Voxel.GetScalaire(v)).obstacle, Voxel.GetScalaire(v) }));
 							} else if ("CHARGER" == paquet[ligne].arguments[0]) {
 								v = GetVecteur(paquet[ligne].arguments[1]);
 								Personnage.mode = string.Empty;
@@ -779,7 +779,7 @@ public partial class Sequence
 							break;
 						case "MINE":
 							v = GetVecteur(paquet[ligne].arguments[0]);
-							Architecte.GetVoxel(Voxel.GetScalaire(v)).aCreuser = 255;
+							Personnage.groupe.mines.AjoutCase(Voxel.GetScalaire(v), 255);
 							Personnage.instructions.Push(new UnityScript.Lang.Array(new object[] { "Deplacement", Voxel.GetScalaire(v), false, 2 }));
 							Personnage.instructions.Push(new UnityScript.Lang.Array(new object[] { "Creuser", null, Voxel.GetScalaire(v) }));
 							ligne++;
