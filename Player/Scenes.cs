@@ -38,7 +38,7 @@ public static class Scenes
 	/// Start has run.</summary>
 	static void Jeu()
 	{
-		new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
+		MainCamera();
 		var jeu = new GameObject("Jeu");
 		jeu.AddComponent<Log>();
 		BootEngine boot = jeu.AddComponent<BootEngine>();
@@ -114,7 +114,7 @@ public static class Scenes
 	/// corner built from MainMenu, the welcome disclaimer and a component lister.</summary>
 	static void Menu()
 	{
-		new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
+		MainCamera();
 		Transform ui = Ui.Root();
 		var settings = new GameObject("Settings").AddComponent<UISettings1>();
 		new GameObject("Son").AddComponent<SonEmbiants>();
@@ -132,7 +132,7 @@ public static class Scenes
 	/// <summary>The splash screen: a click anywhere goes on to the menu.</summary>
 	static void SplashScreen()
 	{
-		new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
+		MainCamera();
 		var splash = new GameObject("SplashScreen").AddComponent<UISplashScreen1>();
 		splash.nextScene = "SceneMenu";
 		Ui.Call(Ui.Button("Ecran", Ui.Root(), 512, 384, 1024, 768), splash, "LoadNextScene");
@@ -140,16 +140,17 @@ public static class Scenes
 
 	static void FinDuJeu()
 	{
-		new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
+		MainCamera();
 		new GameObject("SceneFinDuJeu").AddComponent<SceneFinDuJeu>();
 	}
+
+	static GameObject MainCamera() { return new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" }; }
 
 	/// <summary>A camera looking at the origin from 10 units back, with the script console and its
 	/// switch (904,748).</summary>
 	static GameObject Banc()
 	{
-		var camera = new GameObject("Main Camera", typeof(Camera));
-		camera.tag = "MainCamera";
+		GameObject camera = MainCamera();
 		camera.transform.position = new Vector3(0, 1, -10);
 		Ui.Toggle("Console", Ui.Root(), 904, 748, camera.AddComponent<MiniConsole>(), "enabled");
 		return camera;

@@ -17,7 +17,6 @@ public class CutsceneTests
 		return Cinematiques.sequenceEnCoure = new Sequence(script);
 	}
 
-	static void Pas(int n) { FrameRunner.Run(n); }
 	static int C(Vector3 v) { return Voxel.GetScalaire(v); }
 	static Vector3 Pres(Vector3 v) { return new Vector3(Mathf.Round(v.x * 10), Mathf.Round(v.y * 10), Mathf.Round(v.z * 10)) / 10; }
 
@@ -25,7 +24,7 @@ public class CutsceneTests
 	public void CinematiquesLoadsEveryScriptOfTheFileIntoBlocksMarkersAndCurves()
 	{
 		GameScene.Load();
-		Pas(1);
+		FrameRunner.Run(1);
 		Assert.Equal(new[] { "Court", "Demo" }, Cinematiques.sequences.Keys.OrderBy(k => k));
 		Sequence demo = Cinematiques.sequences["Demo"];
 		Assert.Equal(new[] { "Demo", "CAMERA", "BALISE", "SPAWN", "SPAWN", "SPAWN", "SPAWN", "SELECT", "LIGHT", "PREFAB", "EVENEMENT CUSTOM" }, demo.paquets.Select(p => p[0].entete));
@@ -48,7 +47,7 @@ public class CutsceneTests
 		Vector3 camera = Camera.main.transform.position;
 		float heure = Journee.instance.Heure, fov = Camera.main.fieldOfView;
 		s.Play();
-		Pas(3);
+		FrameRunner.Run(3);
 		Assert.True(s.enCoure);
 		Assert.All(s.paquets, p => Assert.NotNull(p.execution));
 		Assert.False(Vidangeur.instance.existe);
@@ -57,7 +56,7 @@ public class CutsceneTests
 		var acteurs = s.acteurs.Values.Cast<Object>().ToArray();
 		Brixtron bob = (Brixtron)s.acteurs["Bob"];
 		Assert.Contains(bob, Brixtron.liste);
-		Pas(55);
+		FrameRunner.Run(55);
 		Assert.False(s.enCoure);
 		Assert.All(s.paquets, p => Assert.Null(p.execution));
 		Assert.True(Vidangeur.instance.existe);
@@ -74,19 +73,19 @@ public class CutsceneTests
 		var s = Scene("T : 5\n\nBALISE : 1 / 10,20,10\nBALISE : 1 / 20,26,10\nBALISE : 1 / 30,20,10\n\n" +
 			"CAMERA : 10,20,10 / 30,0,0 / 20\nBEZIER : 0.5 / 1,0 / 1,1 / 1,2\nFOV : 30 / 0.5\nWAIT : 0.6\nANIMATION : Survol\nHEURE : 21\nSKYBOX : 90\nTIMESCALE : 0.5");
 		s.Play();
-		Pas(20);
+		FrameRunner.Run(20);
 		// On the way, the camera is on the curve that the middle marker pulls up.
 		Vector3 p = Camera.main.transform.position;
 		float u = (p.x - 10) / 20;
 		Assert.InRange(u, 0.2f, 0.8f);
 		Assert.Equal(20 + 12 * u * (1 - u), p.y, 3);
-		Pas(20);
+		FrameRunner.Run(20);
 		Assert.Equal(new Vector3(30, 20, 10), Pres(Camera.main.transform.position));
 		Assert.Equal(30, Camera.main.fieldOfView, 3);
 		Transform ancre = GameObject.Find("PointAttache").transform;
 		Assert.Equal(ancre, Camera.main.transform.parent);
 		Assert.True(GameObject.Find("CameraCinematique").animation.isPlaying);
-		Pas(50);
+		FrameRunner.Run(50);
 		Assert.Null(Camera.main.transform.parent);
 		Assert.Equal(21, Journee.instance.Heure, 1);
 		Assert.Equal(90, GameObject.Find("Skybox3d").transform.eulerAngles.y, 3);
@@ -105,7 +104,7 @@ public class CutsceneTests
 		var s = Scene("T : 5\n\n" + Chemin + "SPAWN : 1,0 / 0,0,1 / Bob / Ouvrier / Normal\nITEM : BRICK\nTOOL : BOW\nSET HP : 5\nDAMAGE : 2\nFOLLOW PATH : 2\n\n" +
 			"EVENEMENT CUSTOM : SPAWNPROJECTILE / 24,8,24 / BAREL\n\nSPAWN : 23,8,24 / 0,0,1 / Max / Ouvrier / Normal\nEMOTE : Fache / 0.5\nORDRE CUSTOM : RAMASSER / 24,8,24\nMINE : 22,7,24");
 		s.Play();
-		Pas(8);
+		FrameRunner.Run(8);
 		Brixtron bob = (Brixtron)s.acteurs["Bob"], max = (Brixtron)s.acteurs["Max"];
 		Assert.Equal(new[] { "Fache" }, Visage(max));
 		var chemin = s.balises[1];
@@ -115,7 +114,7 @@ public class CutsceneTests
 		Assert.True(bob.arc.activeSelf);
 		Assert.Equal(3, bob.aptitudes.pv);
 		Assert.Equal(new object[] { "Deplacement", C(chemin[2].pos), false, 2 }, Ordre(bob, bob.instructions.length - 1));
-		Pas(60);
+		FrameRunner.Run(60);
 		Assert.True(bob.transform.position.x > 30.5f);
 		// The expression lasts its time; the barrel is in Max's hand; the cell is dug (a worker waits in group 0).
 		Assert.Equal(new[] { "Normal" }, Visage(max));
@@ -130,7 +129,7 @@ public class CutsceneTests
 		var s = Scene("T : 5\n\nSPAWN : 30,0,30 / 0,0,1 / Bob / Ouvrier / Normal\nWEAK\nDAMAGE : 1\n\n" +
 			"SPAWN : 26,0,26 / 0,0,1 / Zed / Corruptron / Normal / 0.2\nGOTO : 20,8,20\nATTACK : Bob\nATTACK : 28,9,28\nSET HP : 7");
 		s.Play();
-		Pas(20);
+		FrameRunner.Run(20);
 		Assert.False((Brixtron)s.acteurs["Bob"]);
 		Brixtron zed = (Brixtron)s.acteurs["Zed"];
 		Assert.DoesNotContain(Enumerable.Range(0, zed.instructions.length), i => Equals(Ordre(zed, i)[0], "Attaquer"));
@@ -145,7 +144,7 @@ public class CutsceneTests
 		var s = Scene("T : 5\n\nLIGHT : SPOT\nPOSITION : 5,12,5\nROTATION : 90,0,0\nCOLOR : 1,0.5,0\nRANGE : 10\nINTENSITY : 1\nINCREASE : 0.5 / 2\n\n" +
 			"PREFAB : Prefabs.Lumieres.Lumiere / Lampe\nPOSITION : 30,9,30\nROTATION : 0,45,0\nSCALE : 2,2,2");
 		s.Play();
-		Pas(45);
+		FrameRunner.Run(45);
 		Light lumiere = ((GameObject)s.acteurs.Values.Cast<object>().Single(a => a != s.acteurs["Lampe"])).light;
 		Assert.Equal(LightType.Spot, lumiere.type);
 		Assert.Equal(new Vector3(5, 12, 5), lumiere.transform.position);
@@ -166,7 +165,7 @@ public class CutsceneTests
 			"EVENEMENT CUSTOM : SPAWNPROJECTILE / 2,8,0 / ROCK\nEVENEMENT CUSTOM : SPAWNPROJECTILE / 4,8,0 / CRYSTAL\nEVENEMENT CUSTOM : SPAWNPROJECTILE / 6,20,0 / BAREL\nEVENEMENT CUSTOM : BARILEXPLOSE / 0 / 6,20,0\n" +
 			"EVENEMENT CUSTOM : SPAWNPORTE / 0,8,4 / 0\nEVENEMENT CUSTOM : SPAWNARBRE / 3,8,4\nEVENEMENT CUSTOM : CREUSABLE / 5,7,4\nEVENEMENT CUSTOM : BLOC / 7,8,4 / 3\nEVENEMENT CUSTOM : DEBLOC / 9,7,4\nEVENEMENT CUSTOM : EXPLOSION / 0 / 0,7,8 / 0.5");
 		s.Play();
-		Pas(30);
+		FrameRunner.Run(30);
 		Assert.Equal(new Vector3(10, 0, 10), s.trans);
 		var acteurs = s.acteurs.Values.Cast<Object>().ToArray();
 		Catapulte catapulte = acteurs.OfType<Catapulte>().Single();
@@ -188,20 +187,11 @@ public class CutsceneTests
 		int a = Voxel.GetScalaire(2, 7, 2), b = Voxel.GetScalaire(4, 7, 2);
 		var s = Scene("T : 5\n\nEVENEMENT CUSTOM : EXPLOSION / 0.2 / 2,7,2 / 0.5\nEVENEMENT CUSTOM : EXPLOSION / 0.4 / 4,7,2 / 0.5");
 		s.Play();
-		Pas(20);
+		FrameRunner.Run(20);
 		Assert.Equal(0, Architecte.GetVoxelInfo(a));
 		Assert.NotEqual(0, Architecte.GetVoxelInfo(b));
-		Pas(20);
+		FrameRunner.Run(20);
 		Assert.Equal(0, Architecte.GetVoxelInfo(b));
-	}
-
-	/// <summary>Clicks the middle of the control on that line of the last frame's GUI transcript.</summary>
-	static void Cliquer(int ligne)
-	{
-		float[] r = GUI.transcript[ligne].Split('(', ')')[1].Split(',').Select(float.Parse).ToArray();
-		Input.MoveMouse(r[0] + r[2] / 2, Screen.height - r[1] - r[3] / 2);
-		Input.Click(0);
-		Pas(3);
 	}
 
 	[Fact]
@@ -209,31 +199,31 @@ public class CutsceneTests
 	{
 		GameScene.Load();
 		Input.KeyTap(KeyCode.F2);
-		Pas(2);
+		FrameRunner.Run(2);
 		int demo = GUI.transcript.FindIndex(t => t.StartsWith("Button") && t.EndsWith(" Demo"));
-		Cliquer(demo - 1);
+		GameScene.Cliquer(demo - 1, 3);
 		Assert.Equal("Demo", Cinematiques.sequenceBalises);
 		var balises = Cinematiques.sequences["Demo"].balises[1];
 		Assert.Equal(balises.Select(b => b.pos), Cinematiques.balisesCubes.Select(c => c.transform.position));
 		Assert.All(Cinematiques.balisesCubes.Concat(Cinematiques.balisesLignes).Concat(Cinematiques.courbesLignes), c => Assert.True(c.renderer.enabled));
 		Assert.Equal(2, Cinematiques.courbesLignes.Count);
-		Cliquer(demo);
+		GameScene.Cliquer(demo, 3);
 		Sequence s = Cinematiques.sequenceEnCoure;
 		Assert.True(s.enCoure);
-		Pas(10);
+		FrameRunner.Run(10);
 		Assert.InRange(Cinematiques.delaiCommence, 4, 5);
 		Assert.Equal(1, s.paquets[1].execution.ligne);
 		Input.KeyTap(KeyCode.F4);
-		Pas(10);
+		FrameRunner.Run(10);
 		Assert.Equal(0, Cinematiques.delaiCommence);
 		Assert.True(s.paquets[1].execution.ligne > 1);
 		Input.KeyTap(KeyCode.F5);
-		Pas(1);
+		FrameRunner.Run(1);
 		Assert.False(s.enCoure);
 		Assert.Null(Cinematiques.sequenceEnCoure);
 		Assert.NotSame(s, Cinematiques.sequences["Demo"]);
 		Input.KeyTap(KeyCode.F2);
-		Pas(1);
+		FrameRunner.Run(1);
 		Assert.All(Cinematiques.balisesCubes, c => Assert.False(c.renderer.enabled));
 	}
 
@@ -243,12 +233,12 @@ public class CutsceneTests
 		var s = Scene("T : 9\n\nSPAWN : 10,0,10 / 1,0,0 / Rok / Biftron / Normal / 0.1\nROCK");
 		s.Play();
 		int n = 0;
-		while (!GameObject.Find("PeteBlocRoche(Clone)") && n++ < 100) Pas(1);
+		while (!GameObject.Find("PeteBlocRoche(Clone)") && n++ < 100) FrameRunner.Run(1);
 		GameObject eclat = GameObject.Find("PeteBlocRoche(Clone)");
 		Assert.InRange(Vector3.Distance(eclat.transform.position, ((Brixtron)s.acteurs["Rok"]).transform.position), 0, 1.5f);
-		Pas(145);
+		FrameRunner.Run(145);
 		Assert.True(eclat);
-		Pas(10);
+		FrameRunner.Run(10);
 		Assert.False(eclat);
 	}
 
@@ -260,7 +250,7 @@ public class CutsceneTests
 		var testeur = (PerformanceTester)Object.FindObjectOfType(typeof(PerformanceTester));
 		testeur.cinematique = "Court";
 		testeur.delai = 1;
-		for (int i = 0; i < 200 && !FrameRunner.QuitRequested; i++) Pas(1);
+		for (int i = 0; i < 200 && !FrameRunner.QuitRequested; i++) FrameRunner.Run(1);
 		Assert.True(FrameRunner.QuitRequested);
 		Assert.False(Cinematiques.sequences["Court"].enCoure);
 		FrameRunner.Reset();
@@ -281,7 +271,7 @@ public class CutsceneTests
 		ProfilerDeConstruction.Log("Brique");
 		ProfilerDeConstruction.Log("Brique");
 		ProfilerDeConstruction.LogPathFinding(0.01f);
-		Pas(60);
+		FrameRunner.Run(60);
 		var seconde = ProfilerDeConstruction.ensemble[0];
 		Assert.True(ProfilerDeConstruction.ensemble.Count > 1);
 		Assert.Equal(2, seconde.ensemble["Brique"]);

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameScene;
 
 // Issue 10, the survival game, on Info/Niveaux/Siege: 24×24, ground up to y 3; the crystal at
 // 12,4,12 inside a ring of bricks (x and z 10..14, three high) with a door at 10,4,11-12; the
@@ -10,7 +11,6 @@ using Xunit;
 public class EnemyTests
 {
 	const string Siege = "Info/Niveaux/Siege";
-	static int C(int x, int y, int z) { return Voxel.GetScalaire(x, y, z); }
 
 	/// <summary>The game scene in survival mode on the level, as the menu launches it.</summary>
 	static EnemySiege Survie(string map = Siege)

@@ -1,6 +1,8 @@
 // Test helper: the game scene as the Player builds it, stepped until its level is loaded.
 using System;
+using System.Globalization;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 
 public static class GameScene
@@ -24,17 +26,39 @@ public static class GameScene
 	{
 		FrameRunner.Reset();
 		if (map != null || partie != null || mode != "Sandbox")
-		{
-			var p = new GameObject("PersistentGameParameters").AddComponent<PersistentGameParameters>();
-			p.architecteMap = map ?? (partie == null ? "Info/Niveaux/Tit map nombre" : "");
-			p.architectePartie = partie ?? "";
-			p.modeDeJeu = mode;
-		}
+			Parametres(map ?? (partie == null ? "Info/Niveaux/Tit map nombre" : ""), partie ?? "", mode);
 		Scenes.Build("SceneJeu");
 		GameObject.Find("Jeu").GetComponent<Architecte>().Terminer(); // the world of an earlier test
 		avantBoot?.Invoke();
 		for (int i = 0; i < maxFrames && !Architecte.commence; i++) FrameRunner.Step();
 		if (!Architecte.commence) throw new Exception("the level did not load in " + maxFrames + " frames");
+	}
+
+	/// <summary>The launch settings that the menu leaves for the game scene.</summary>
+	public static void Parametres(string map, string partie, string mode, bool multiplayer = false)
+	{
+		var p = new GameObject("PersistentGameParameters").AddComponent<PersistentGameParameters>();
+		(p.architecteMap, p.architectePartie, p.modeDeJeu, p.multiplayer) = (map, partie, mode, multiplayer);
+	}
+
+	public static int C(int x, int y, int z) { return Voxel.GetScalaire(x, y, z); }
+
+	/// <summary>A unit of that class and side made on cellule and started (a frame); with a cible (not 0), ordered to walk there.</summary>
+	public static Brixtron Unite(string classe, int type, int cellule, int cible = 0)
+	{
+		Brixtron b = AIGlobal.NouveauBrixtron(classe, type, cellule);
+		FrameRunner.Step();
+		if (cible != 0) b.AddInstruction(new UnityScript.Lang.Array("Deplacement", cible, false));
+		return b;
+	}
+
+	/// <summary>Clicks the middle of the control on that line of the last frame's GUI transcript, then steps frames.</summary>
+	public static void Cliquer(int ligne, int frames)
+	{
+		float[] r = GUI.transcript[ligne].Split('(', ')')[1].Split(',').Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+		Input.MoveMouse(r[0] + r[2] / 2, Screen.height - r[1] - r[3] / 2);
+		Input.Click(0);
+		FrameRunner.Run(frames);
 	}
 
 	/// <summary>A key tapped while Shift is held, a frame each.</summary>
@@ -84,5 +108,34 @@ public static class GameScene
 			}
 		File.WriteAllBytes(Path.Combine(dossier, "Monde_0"), zone);
 		return dossier;
+	}
+}
+
+/// <summary>Base of the tests that run in a temporary folder of their own (holding a copy of Info/
+/// when asked), so that what the scenes write leaves the repository alone; Resources/ stays found.</summary>
+public abstract class DossierTemporaire : IDisposable
+{
+	readonly string racine = Directory.GetCurrentDirectory();
+	protected readonly string dossier = Path.Combine(Path.GetTempPath(), "tests-" + Guid.NewGuid().ToString("N"));
+
+	protected DossierTemporaire(bool copierInfo)
+	{
+		FrameRunner.Reset();
+		Directory.CreateDirectory(dossier);
+		foreach (string f in copierInfo ? Directory.GetFiles("Info", "*", SearchOption.AllDirectories) : new string[0])
+		{
+			Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(dossier, f)));
+			File.Copy(f, Path.Combine(dossier, f));
+		}
+		Resources.Root = Path.GetFullPath("Resources");
+		Directory.SetCurrentDirectory(dossier);
+	}
+
+	public virtual void Dispose()
+	{
+		FrameRunner.Reset();
+		Directory.SetCurrentDirectory(racine);
+		Resources.Root = "Resources";
+		Directory.Delete(dossier, true);
 	}
 }

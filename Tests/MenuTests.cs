@@ -9,29 +9,20 @@ using Xunit;
 // Issue 6: the menus, through the Player's SceneMenu and SceneSplashScreen; the mouse goes through
 // the NGUI stand-in's UI camera as the Player's input does. Each test runs in a folder of its own
 // (Info/Settings.txt, Info/Niveaux, Info/Sauvegarde), so the repository's files are left alone.
-public class MenuTests : IDisposable
+public class MenuTests : DossierTemporaire
 {
-	readonly string racine = Directory.GetCurrentDirectory(), ressources = Resources.Root;
-	readonly string dossier = Path.Combine(Path.GetTempPath(), "menus-" + Guid.NewGuid().ToString("N"));
-
-	public MenuTests()
+	public MenuTests() : base(false)
 	{
-		FrameRunner.Reset();
 		Directory.CreateDirectory(Path.Combine(dossier, "Info/Niveaux/Plaine"));
 		Directory.CreateDirectory(Path.Combine(dossier, "Info/Sauvegarde"));
 		File.WriteAllText(Path.Combine(dossier, "Info/Settings.txt"), "{\"volumeUI\":0.5,\"volumeMute\":false,\"modeDeJeu\":\"Sandbox\"}");
-		Resources.Root = Path.GetFullPath(ressources);
-		Directory.SetCurrentDirectory(dossier);
 		FrameRunner.SceneLoader = Scenes.Build;
 		MainMenu.afficherDropbrix = false;
 	}
 
-	public void Dispose()
+	public override void Dispose()
 	{
-		FrameRunner.Reset();
-		Directory.SetCurrentDirectory(racine);
-		Resources.Root = ressources;
-		Directory.Delete(dossier, true);
+		base.Dispose();
 		MainMenu.afficherDropbrix = false;
 	}
 

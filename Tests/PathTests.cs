@@ -6,23 +6,13 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameScene;
 
 public class PathTests
 {
 	const string Chemins = "Info/Niveaux/Chemins";
 
-	static int C(int x, int y, int z) { return Voxel.GetScalaire(x, y, z); }
-
 	static Cellule Cell(int x, int y, int z) { return Cellules.ParVoxel(C(x, y, z)); }
-
-	/// <summary>A unit of that class and side, started, ordered to walk to cible.</summary>
-	static Brixtron Unite(string classe, int type, int depart, int cible)
-	{
-		Brixtron b = AIGlobal.NouveauBrixtron(classe, type, depart);
-		FrameRunner.Step();
-		b.AddInstruction(new UnityScript.Lang.Array("Deplacement", cible, false));
-		return b;
-	}
 
 	/// <summary>Steps until the unit stands on cible (false after max frames); pendant runs each frame.</summary>
 	static bool Arrive(Brixtron b, int cible, int max, Action pendant = null)
@@ -38,8 +28,7 @@ public class PathTests
 	/// <summary>The route that a unit standing on depart finds to cible.</summary>
 	static Navigateur Route(int depart, int cible, int choix = 0)
 	{
-		Brixtron b = AIGlobal.NouveauBrixtron("Ouvrier", 0, depart);
-		FrameRunner.Step();
+		Brixtron b = Unite("Ouvrier", 0, depart);
 		b.navigateur.Option(new System.Collections.Hashtable { { "OptionChoix", choix } });
 		b.navigateur.Evaluer(cible, 3);
 		return b.navigateur;
@@ -82,14 +71,18 @@ public class PathTests
 	}
 
 	// The centre walks diagonally across the cell: a cell wider than 16 overran a 32-entry buffer.
+	// A row of blocks across the level: its top links down to the ground (permission 2) once per
+	// wall voxel; the path-graph update counted one link twice (33 for 32).
 	[Fact]
-	public void Cellule_CentreOfAWideCell()
+	public void Cellule_CentreOfAWideCellAndTheLinksOfAWall()
 	{
 		GameScene.Load(GameScene.FlatLevel("Info/Niveaux/_plat_chemins", 32, 8, 2));
 		try
 		{
 			Vector3 centre = Cell(0, 2, 0).Centre;
 			Assert.True(centre.x > 8 && centre.x < 24 && centre.z > 8 && centre.z < 24, centre.ToString());
+			for (int x = 0; x < 32; x++) CubeFantome.Bloc(C(x, 2, 16), C(x, 2, 16), 10, 0, -1);
+			Assert.Equal(32, Cell(5, 3, 16).GetPermission(Cell(5, 2, 0).numeroCellule, 2));
 		}
 		finally { System.IO.Directory.Delete("Info/Niveaux/_plat_chemins", true); }
 	}

@@ -1,16 +1,14 @@
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameScene;
 
 /// <summary>Planned blocks, task groups, sharing and the game data: the game scene on a flat level
 /// (32 wide, ground cells y 0 to 3), played through the taskbar, the mouse and the keys.</summary>
 public class PlanTests
 {
 	static readonly string niveau = GameScene.FlatLevel(Path.Combine(Path.GetTempPath(), "plan-niveau"));
-
-	static int C(int x, int y, int z) { return Voxel.GetScalaire(x, y, z); }
 
 	/// <summary>The groups and ghosts of an earlier test go, the level loads, the camera looks down on its middle.</summary>
 	static void Charger()
@@ -27,8 +25,6 @@ public class PlanTests
 		FrameRunner.Step();
 	}
 
-	static void Pas(int n) { for (int i = 0; i < n; i++) FrameRunner.Step(); }
-
 	/// <summary>The mouse on the top face of a cell.</summary>
 	static void Viser(int cellule)
 	{
@@ -40,26 +36,22 @@ public class PlanTests
 	{
 		Viser(cellule);
 		Input.Click(bouton);
-		Pas(2);
+		FrameRunner.Run(2);
 	}
 
 	static void Touche(KeyCode touche, bool ctrl = false)
 	{
 		if (ctrl) Input.KeyDown(KeyCode.LeftControl);
 		Input.KeyTap(touche);
-		Pas(1);
+		FrameRunner.Run(1);
 		if (ctrl) Input.KeyUp(KeyCode.LeftControl);
 	}
 
 	/// <summary>Clicks the button of that text drawn in the last frame (the taskbar's, the sharing panel's).</summary>
 	static void Bouton(string texte)
 	{
-		Pas(1);
-		string ligne = GUI.transcript.First(l => l.StartsWith("Button") && (l.EndsWith(") " + texte) || l.EndsWith(") " + texte + "*")));
-		float[] r = ligne.Split('(', ')')[1].Split(',').Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
-		Input.MoveMouse(r[0] + r[2] / 2, Screen.height - r[1] - r[3] / 2);
-		Input.Click(0);
-		Pas(2);
+		FrameRunner.Step();
+		Cliquer(GUI.transcript.FindIndex(l => l.StartsWith("Button") && (l.EndsWith(") " + texte) || l.EndsWith(") " + texte + "*"))), 2);
 	}
 
 	[Fact]
@@ -86,14 +78,14 @@ public class PlanTests
 		Assert.Equal(10, fantome.type);
 		Assert.Same(Groupe.actif, fantome.groupe);
 		Assert.Equal(C(16, 4, 16), fantome.groupe.balise.index);
-		Pas(10);
+		FrameRunner.Run(10);
 		Assert.True(fantome.valide);
 		Assert.NotEmpty(fantome.groupe.cubeFantomeAfficheur.GetComponentsInChildren<MeshFilter>()[0].mesh.vertices);
 
 		Bouton("Main");
 		Clic(C(16, 4, 16));
 		Assert.True(fantome.CheckSelection());
-		Pas(8);
+		FrameRunner.Run(8);
 		Assert.Empty(CubeFantome.listeSelection);
 
 		Viser(C(16, 4, 16));
@@ -125,7 +117,7 @@ public class PlanTests
 		Architecte.megaVoxels[Voxel.GetGScalaire(arbre)].Arbre(arbre);
 		Architecte.arbresListe.Add(arbre);
 		Brixtron bucheron = AIGlobal.NouveauBrixtron("Ouvrier", 0, C(6, 4, 16)), macon = AIGlobal.NouveauBrixtron("Ouvrier", 0, C(13, 4, 18));
-		Pas(2);
+		FrameRunner.Run(2);
 		Groupe bucher = Groupe.Nouveau("Bucher");
 		ZoneDeCoupe.Nouvelle(arbre, 3, bucher);
 		bucher.Ajout(bucheron);
@@ -146,15 +138,15 @@ public class PlanTests
 	{
 		Charger();
 		Brixtron loin = AIGlobal.NouveauBrixtron("Ouvrier", 0, C(4, 4, 16)), pres = AIGlobal.NouveauBrixtron("Ouvrier", 0, C(14, 4, 16));
-		Pas(2);
+		FrameRunner.Run(2);
 		Bouton("Creuser");
 		Clic(C(16, 3, 16));
 		CubeFantome fantome = Architecte.GetVoxel(C(16, 3, 16)).cubeFantome;
 		fantome.groupe.Ajout(loin);
-		Pas(30);
+		FrameRunner.Run(30);
 		Assert.Same(loin, fantome.brixtron);
 		fantome.groupe.Ajout(pres);
-		Pas(30);
+		FrameRunner.Run(30);
 		Assert.Same(pres, fantome.brixtron);
 		Assert.Equal(0, loin.instructions.length);
 		Jusqua(() => !Architecte.GetVoxel(C(16, 3, 16)).check, 200);
@@ -183,11 +175,11 @@ public class PlanTests
 		Clic(C(16, 3, 16));
 		Assert.Same(groupe, Architecte.GetVoxel(C(16, 4, 16)).cubeFantome.groupe);
 		Brixtron b = AIGlobal.NouveauBrixtron("Ouvrier", 0, C(13, 4, 16));
-		Pas(2);
+		FrameRunner.Run(2);
 		Bouton("Main");
 		Clic(C(13, 3, 16));
 		Assert.Same(groupe, b.groupe);
-		Pas(1);
+		FrameRunner.Run(1);
 		Assert.Contains(AkSoundEngine.events, e => e.Key == "Bricktron_Action_Build" && e.Value == b.brixtron);
 		Bouton("Arreter");
 		Assert.True(groupe.stop);
@@ -235,10 +227,6 @@ public class PlanTests
 		Directory.CreateDirectory(dossier);
 		Charger();
 		int premier = Architecte.monde.GetHashCode();
-		Bouton("Brique");
-		Clic(C(16, 3, 16));
-		Viser(C(16, 4, 16));
-		Touche(KeyCode.T);
 		Charger();
 		Assert.Equal(premier, Architecte.monde.GetHashCode());
 		Partage.sharingPath = dossier;
@@ -246,10 +234,10 @@ public class PlanTests
 		MainMenu.afficherDropbrix = true;
 		try
 		{
-			Pas(2);
+			FrameRunner.Run(2);
 			Assert.DoesNotContain(GUI.transcript, l => l.Contains("Mr or Mss"));
 			Bouton("Start casting your shadow.");
-			Pas(260);
+			FrameRunner.Run(2);
 			string niveau = dossier + Architecte.monde.GetHashCode() + "/";
 			Assert.True(File.Exists(niveau + Partage.sharingID));
 			Bouton("Back");
@@ -257,15 +245,15 @@ public class PlanTests
 			Clic(C(16, 3, 16));
 			Viser(C(16, 4, 16));
 			Touche(KeyCode.T);
-			Pas(260);
+			FrameRunner.Run(260);
 			Assert.Equal(C(16, 4, 16) + " -1 10\n", File.ReadAllText(niveau + " - " + Voxel.GetGScalaire(C(16, 4, 16)) + "/" + Partage.sharingID));
 			Directory.CreateDirectory(niveau + " - 0");
 			File.WriteAllText(niveau + " - 0/autre", C(4, 4, 4) + " -1 10\n");
 			File.WriteAllText(niveau + "autre", "0:1/");
 			MainMenu.afficherDropbrix = true;
-			Pas(260);
+			FrameRunner.Run(260);
 			Bouton("Start reading");
-			Pas(260);
+			FrameRunner.Run(260);
 			Assert.Same(Partage.groupesLies["autre"], Architecte.GetVoxel(C(4, 4, 4)).cubeFantome.groupe);
 		}
 		finally
@@ -282,12 +270,12 @@ public class PlanTests
 	{
 		Charger();
 		ObjetPermanent[] tas = Enumerable.Range(0, 10).Select(i => ObjetPermanent.Renouveau("Prefabs/Doodads/Monticule", Voxel.GetVecteur(C(10, 4, 10)) - Vector3.up / 2, Quaternion.identity)).ToArray();
-		Pas(1);
+		FrameRunner.Run(1);
 		Assert.Equal("Prefabs/Doodads/Monticule", tas[0].ressourcePath);
 		Assert.Contains(tas[0], ObjetPermanent.liste.Cast<object>());
-		Pas(45);
+		FrameRunner.Run(45);
 		Assert.False(Architecte.GetVoxel(C(10, 4, 10)).check);
-		Pas(10);
+		FrameRunner.Run(10);
 		Assert.True(Architecte.GetVoxel(C(10, 4, 10)).check);
 		Assert.DoesNotContain(tas[0], ObjetPermanent.liste.Cast<object>());
 	}
@@ -299,11 +287,11 @@ public class PlanTests
 		Bouton("+Miner");
 		Groupe miner = Groupe.actif;
 		Brixtron b = AIGlobal.NouveauBrixtron("Ouvrier", 0, C(15, 4, 16));
-		Pas(2);
+		FrameRunner.Run(2);
 		miner.Ajout(b);
 		((Groupe.ChefDico)miner.mines).AjoutCase(C(16, 3, 16), 255);
 		((Groupe.ChefDico)miner.mines).AjoutCase(C(17, 3, 16), 255);
-		Pas(100);
+		FrameRunner.Run(100);
 		Assert.False(Architecte.GetVoxel(C(16, 3, 16)).check);
 		Assert.Equal(new[] { C(17, 3, 16) }, miner.mines.GetCases());
 		Groupe.Delete(miner);

@@ -10,30 +10,14 @@ using Xunit;
 
 // Issue 4, jobs 1-8: the Player, the boot, multiplayer, leaving, game modes, permissions, the end
 // scene, Neo's delayed calls.
-public class StartTests : IDisposable
+public class StartTests : DossierTemporaire
 {
 	const string Carte = "Info/Niveaux/Tit map nombre";
-	readonly string racine = Directory.GetCurrentDirectory(), copie = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
 
 	/// <summary>Each test runs in a copy of Info/: the scenes (the menu's settings) write there as they close.</summary>
-	public StartTests()
-	{
-		foreach (string f in Directory.GetFiles("Info", "*", SearchOption.AllDirectories))
-		{
-			Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(copie, f)));
-			File.Copy(f, Path.Combine(copie, f));
-		}
-		Resources.Root = Path.GetFullPath("Resources");
-		Directory.SetCurrentDirectory(copie);
-	}
+	public StartTests() : base(true) { }
 
-	public void Dispose()
-	{
-		Sortie(FrameRunner.Reset);
-		Directory.SetCurrentDirectory(racine);
-		Resources.Root = "Resources";
-		Directory.Delete(copie, true);
-	}
+	public override void Dispose() { Sortie(base.Dispose); }
 
 	static string Sortie(Action a)
 	{
@@ -50,11 +34,7 @@ public class StartTests : IDisposable
 	{
 		Sortie(FrameRunner.Reset);
 		FrameRunner.SceneLoader = Scenes.Build;
-		if (mode != null)
-		{
-			var p = new GameObject("PersistentGameParameters").AddComponent<PersistentGameParameters>();
-			(p.architecteMap, p.architectePartie, p.modeDeJeu, p.multiplayer) = (map, partie, mode, multiplayer);
-		}
+		if (mode != null) GameScene.Parametres(map, partie, mode, multiplayer);
 		return Sortie(() => { FrameRunner.LoadLevel("SceneJeu"); FrameRunner.Run(frames); });
 	}
 

@@ -11,7 +11,6 @@ public class ToolTests
 {
 	static readonly string niveau = GameScene.FlatLevel(Path.Combine(Path.GetTempPath(), "outils-niveau"));
 
-	static void Pas(int n) { FrameRunner.Run(n); }
 
 	/// <summary>The level (32 wide, ground cells y 0 to 3) and the camera looking at (16, 4, 16).</summary>
 	static CameraScript Charger()
@@ -25,10 +24,10 @@ public class ToolTests
 	{
 		if (shift) Input.KeyDown(KeyCode.LeftShift);
 		Input.KeyDown(touche);
-		Pas(frames);
+		FrameRunner.Run(frames);
 		Input.KeyUp(touche);
 		if (shift) Input.KeyUp(KeyCode.LeftShift);
-		Pas(40);
+		FrameRunner.Run(40);
 	}
 
 	[Fact]
@@ -47,14 +46,14 @@ public class ToolTests
 		Tenir(KeyCode.X, 10);
 		Assert.InRange(CameraScript.Target.y, 6, 7);
 		Input.KeyTap(KeyCode.LeftAlt);
-		Pas(120);
+		FrameRunner.Run(120);
 		Assert.True(cam.Ajustement);
 		Assert.InRange(CameraScript.Target.y, 3.6f, 3.65f);
 		Assert.InRange((cam.transform.position - (CameraScript.Target - cam.transform.forward * cam.Eloignement)).magnitude, 0, 0.01f);
 		int cellule = Voxel.GetScalaire(20, 3, 22);
 		Vector3 p = Camera.main.WorldToScreenPoint(Voxel.GetVecteur(cellule) + Vector3.up / 2);
 		Input.MoveMouse(p.x, p.y);
-		Pas(1);
+		FrameRunner.Run(1);
 		Assert.Equal(cellule, Picking.cible);
 		Assert.Equal(cellule + Voxel.up, Picking.devant);
 	}
@@ -70,11 +69,11 @@ public class ToolTests
 		// The slice view: pitch held at 45, distance at most 35.
 		Input.MoveMouse(829, 748); // its switch
 		Input.Click(0);
-		Pas(2);
+		FrameRunner.Run(2);
 		Assert.True(Neo.slice.actif);
 		Input.SetAxis("Mouse ScrollWheel", -5);
 		Input.KeyDown(KeyCode.LeftShift);
-		Pas(1);
+		FrameRunner.Run(1);
 		Input.KeyUp(KeyCode.LeftShift);
 		Tenir(KeyCode.E, 10, shift: true);
 		Assert.Equal(45, cam.AngleDeVue);
@@ -111,7 +110,7 @@ public class ToolTests
 		Assert.Equal("> nimporte.quoi(\n<color=#ffc080ff>Error.</color>\n\n", GameScene.Console("nimporte.quoi("));
 		Assert.Equal("> 6 * 7\n<color=#c0ff80ff>42</color>\n\n", GameScene.Console("6 * 7"));
 		Input.Type("1 + 1");
-		Pas(1);
+		FrameRunner.Run(1);
 		GameScene.Shift(KeyCode.Return);
 		Assert.Equal("1 + 1\n", console.text);
 		for (int i = 0; i < 4; i++) GameScene.Shift(KeyCode.UpArrow);
@@ -119,9 +118,9 @@ public class ToolTests
 		Assert.Equal(0, console.prevFocus);
 		GameScene.Shift(KeyCode.F10);
 		Input.Type("2");
-		Pas(1);
+		FrameRunner.Run(1);
 		Input.KeyTap(KeyCode.Return);
-		Pas(1);
+		FrameRunner.Run(1);
 		Assert.DoesNotContain("> 2", console.@out);
 	}
 
@@ -154,25 +153,25 @@ public class ToolTests
 		clic.epaisseurStart = 0.2f;
 		clic.epaisseurEnd = 0.1f;
 		clic.lifeSpan = 0.5f;
-		Pas(1);
+		FrameRunner.Run(1);
 		float debut = Time.time;
 		Assert.True(rayon.enabled && epaisseur.enabled);
 		Assert.Equal(0.2f, cercle.rayon);
 		Assert.Equal(0.4f, cercle.GetComponent<MeshFilter>().mesh.bounds.size.x, 3);
-		Pas(1);
+		FrameRunner.Run(1);
 		Assert.Equal(new[] { (Trigger.Apply, 0.2f, debut + 0.02f) }, sonde.recus);
-		Pas(12);
+		FrameRunner.Run(12);
 		// Half way: the eased radius is past the middle, the thickness (unknown curve: linear) at it.
 		Assert.InRange(cercle.rayon, 1.3f, 1.9f);
 		Assert.Equal(0.15f, cercle.epaisseur, 2);
-		for (int i = 0; i < 20 && sonde.recus.Count < 2; i++) Pas(1);
+		for (int i = 0; i < 20 && sonde.recus.Count < 2; i++) FrameRunner.Run(1);
 		Assert.Equal(Trigger.Comment1, sonde.recus[1].Item1);
 		Assert.InRange(sonde.recus[1].rayon, 1.9f, 2);
 		Assert.InRange(sonde.recus[1].temps - sonde.recus[0].temps, 0.5f, 0.53f);
 		Assert.Equal(2, cercle.rayon);
 		Assert.Equal(0.1f, cercle.epaisseur);
 		Assert.True(o);
-		Pas(1);
+		FrameRunner.Run(1);
 		Assert.False(o);
 	}
 
@@ -184,31 +183,31 @@ public class ToolTests
 	public void OverlaysShowCellsPathsAndLabelsAndLapseHalfASecondAfterTheLastRequest()
 	{
 		Charger();
-		Pas(25); // a first request waits for half a second of game
+		FrameRunner.Run(25); // a first request waits for half a second of game
 		int a = Voxel.GetScalaire(4, 4, 4), b = Voxel.GetScalaire(5, 4, 4);
 		AfficheurAutomatique.Voxels("k-cellules", new[] { a, b });
 		AfficheurAutomatique.Parcours("k-chemin", new object[] { a, new Vector3(8, 4, 4) });
 		AfficheurAutomatique.Etiquettes("k-noms", new[] { a, b }, new[] { "un", "deux" });
-		Pas(1);
+		FrameRunner.Run(1);
 		Transform top = GameObject.Find("Afficheur").transform;
 		Assert.Equal(40, Objet(top, "k-cellules").GetComponent<MeshFilter>().mesh.vertexCount);
 		Assert.Equal(new[] { new Vector3(4, 4, 4), new Vector3(8, 4, 4) }, Objet(top, "k-chemin").GetComponent<LineRenderer>().positions);
 		Transform[] noms = Enfants(Objet(top, "k-noms"));
 		Assert.Equal(new[] { "un", "deux" }, noms.Select(n => n.GetChild(0).GetComponent<TextMesh>().text));
 		Assert.Equal(Voxel.GetVecteur(b), noms[1].position);
-		Pas(1);
+		FrameRunner.Run(1);
 		Vector3 versCamera = (Camera.main.transform.position - noms[1].position).normalized;
 		Assert.InRange((versCamera - noms[1].forward).magnitude, 0, 1e-4f);
 		// Kept alive by Conserver; the others lapse.
 		for (int i = 0; i < 4; i++)
 		{
 			AfficheurAutomatique.Conserver("k-cellules");
-			Pas(15);
+			FrameRunner.Run(15);
 		}
 		Assert.Equal(new[] { AfficheurAutomatique.id2tache["k-cellules"].nom }, Enfants(top).Select(t => t.name));
 		Assert.False(AfficheurAutomatique.id2tache.ContainsKey("k-chemin"));
 		AfficheurAutomatique.Vide("k-cellules");
-		Pas(30);
+		FrameRunner.Run(30);
 		Assert.Empty(Enfants(top));
 	}
 
@@ -216,12 +215,12 @@ public class ToolTests
 	public void OverlayIdsOfAnEarlierSceneShowInTheNextOne()
 	{
 		Charger();
-		Pas(25);
+		FrameRunner.Run(25);
 		AfficheurAutomatique.Voxels("k-scene", new[] { 1 });
-		Pas(1);
+		FrameRunner.Run(1);
 		Charger();
 		AfficheurAutomatique.Voxels("k-scene", new[] { 1 });
-		Pas(60);
+		FrameRunner.Run(60);
 		Assert.Equal(24, GameObject.Find(AfficheurAutomatique.id2tache["k-scene"].nom).GetComponent<MeshFilter>().mesh.vertexCount);
 	}
 
@@ -259,13 +258,13 @@ public class ToolTests
 		volume.CoinInferieur = new Vector3(13, 12, 13);
 		volume.CoinSuperieur = new Vector3(19, 18, 19);
 		volume.Limites = new Vector2(0, 19);
-		Pas(1);
+		FrameRunner.Run(1);
 		void Clic(int face, int bouton)
 		{
 			Vector3 e = Camera.main.WorldToScreenPoint(faces[face].transform.position);
 			Input.MoveMouse(e.x, e.y);
 			Input.Click(bouton);
-			Pas(2);
+			FrameRunner.Run(2);
 		}
 		Clic(0, 0);
 		Clic(0, 0);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameScene;
 
 // Issue 8, jobs 1-7: units (Brixtron), their orders, and what they carry, cut and throw, on the
 // level Info/Niveaux/Unites (32 wide, ground cells y 0-3; a terrace x 20-25 z 0-6 one then two
@@ -10,18 +11,9 @@ using Xunit;
 // with its door at z 14; a pallet at 6,4,6, a catapult at 6,4,12, trees at 6,4,24 and 3,4,28).
 public class UnitTests
 {
-	static int C(int x, int y, int z) { return Voxel.GetScalaire(x, y, z); }
-
 	static UnityScript.Lang.Array O(params object[] a) { return new UnityScript.Lang.Array(a); }
 
 	static void Niveau() { GameScene.Load("Info/Niveaux/Unites"); }
-
-	static Brixtron Unite(string classe, int type, int x, int y, int z)
-	{
-		Brixtron b = AIGlobal.NouveauBrixtron(classe, type, C(x, y, z));
-		FrameRunner.Step();
-		return b;
-	}
 
 	/// <summary>Steps until fin holds (at most max frames); the clips the unit played meanwhile.</summary>
 	static HashSet<string> Jusqua(Func<bool> fin, int max, Brixtron b = null)
@@ -41,7 +33,7 @@ public class UnitTests
 	public void Job1_UnitStartsAndRunsItsTwoLoops()
 	{
 		Niveau();
-		Brixtron b = Unite("Ouvrier", 0, 16, 4, 2);
+		Brixtron b = Unite("Ouvrier", 0, C(16, 4, 2));
 		Assert.Contains(b, Brixtron.liste);
 		Assert.Contains(b.titNom, Livre.livres["Prenom"].pages.SelectMany(p => p.phrases).Select(p => p.entete));
 		Assert.Equal(new Vector3(16, 3.5f, 2), b.transform.position);
@@ -59,7 +51,7 @@ public class UnitTests
 	public void Job2_WalksClimbsDropsTakesLadderAndDoor()
 	{
 		Niveau();
-		Brixtron b = Unite("Ouvrier", 0, 16, 4, 2);
+		Brixtron b = Unite("Ouvrier", 0, C(16, 4, 2));
 		b.AddInstruction(O("Deplacement", C(29, 8, 2), false));
 		var clips = Jusqua(() => b.instructions.length == 0, 1500, b);
 		Assert.Equal(C(29, 8, 2), b.index);
@@ -77,8 +69,8 @@ public class UnitTests
 	public void Job2_ChasesFleesWandersPatrolsPhasesAndRecovers()
 	{
 		Niveau();
-		Brixtron b = Unite("Ouvrier", 0, 14, 4, 20);
-		Brixtron m = Unite("Ouvrier", 0, 20, 4, 26);
+		Brixtron b = Unite("Ouvrier", 0, C(14, 4, 20));
+		Brixtron m = Unite("Ouvrier", 0, C(20, 4, 26));
 		b.AddInstruction(O("Poursuivre", m, 0, 0));
 		Jusqua(() => b.instructions.length == 0, 600);
 		Assert.True(b.CheckPortee(m));
@@ -112,7 +104,7 @@ public class UnitTests
 	public void Job3_TakesPutsBuildsCutsDigsAndBreaks()
 	{
 		Niveau();
-		Brixtron b = Unite("Ouvrier", 0, 7, 4, 6);
+		Brixtron b = Unite("Ouvrier", 0, C(7, 4, 6));
 		var palette = (PaletteScript)Architecte.GetVoxel(C(6, 4, 6)).obstacle;
 		palette.stoque.Ajout(4, 30);
 		b.AddInstruction(O("Prendre", 4, palette, C(6, 4, 6)));
@@ -164,26 +156,26 @@ public class UnitTests
 	}
 
 	// Job 4: a melee duel to the death, an arrow and a thrown rock that hit, a catapult loaded,
-	// unloaded and driven.
+	// unloaded and driven; then a shot and a throw at cells, which spare the unit aimed at before.
 	[Fact]
 	public void Job4_DuelsShootsThrowsAndWorksTheCatapult()
 	{
 		Niveau();
-		Brixtron b = Unite("Ouvrier", 0, 16, 4, 16);
-		Brixtron m = Unite("Corruptron", 1, 17, 4, 16);
+		Brixtron b = Unite("Ouvrier", 0, C(16, 4, 16));
+		Brixtron m = Unite("Corruptron", 1, C(17, 4, 16));
 		b.AddInstruction(O("Attaquer", m, true));
 		m.AddInstruction(O("Attaquer", b, true));
 		Jusqua(() => !b || !m, 3000);
 		Assert.True(!b || !m);
 
-		Brixtron archer = Unite("Ouvrier", 0, 16, 4, 20);
-		Brixtron cible = Unite("Ouvrier", 0, 22, 4, 20);
+		Brixtron archer = Unite("Ouvrier", 0, C(16, 4, 20));
+		Brixtron cible = Unite("Ouvrier", 0, C(22, 4, 20));
 		archer.AddInstruction(O("Viser", cible));
 		archer.AddInstruction(O("Tirer", cible));
 		Jusqua(() => cible.aptitudes.pv < 10, 300);
 		Assert.Equal(8, cible.aptitudes.pv);
 
-		Brixtron biftron = Unite("Biftron", 0, 16, 4, 24);
+		Brixtron biftron = Unite("Biftron", 0, C(16, 4, 24));
 		biftron.AddInstruction(O("Arracher roche"));
 		biftron.AddInstruction(O("Viser roche", cible));
 		biftron.AddInstruction(O("Tirer roche", cible));
@@ -192,7 +184,7 @@ public class UnitTests
 		Assert.False(Architecte.GetVoxel(C(16, 3, 25)).check);
 
 		var catapulte = (Catapulte)Architecte.GetVoxel(C(6, 4, 12)).obstacle;
-		Brixtron servant = Unite("Ouvrier", 0, 7, 4, 12);
+		Brixtron servant = Unite("Ouvrier", 0, C(7, 4, 12));
 		var roche = Roche.Nouvelle(C(8, 4, 12));
 		servant.AddInstruction(O("Prendre", Contenant.exception, roche, C(8, 4, 12)));
 		Jusqua(() => servant.instructions.length == 0, 20);
@@ -209,6 +201,17 @@ public class UnitTests
 		Jusqua(() => servant.instructions.length == 0, 200);
 		Assert.Same(servant.gameObject, catapulte.pilote);
 		Assert.Same(catapulte.groupe, servant.groupe);
+
+		biftron.AddInstruction(O("Arracher roche"));
+		biftron.AddInstruction(O("Viser roche", C(26, 4, 27)));
+		biftron.AddInstruction(O("Tirer roche", C(26, 4, 27)));
+		archer.AddInstruction(O("Viser", C(22, 4, 12)));
+		archer.AddInstruction(O("Tirer", new Vector3(22, 4, 12)));
+		Jusqua(() => biftron.instructions.length + archer.instructions.length == 0, 300);
+		Roche pierre = UnityEngine.Object.FindObjectsOfType(typeof(Roche)).Cast<Roche>().Last();
+		Jusqua(() => !pierre.GetComponent<Projectile>(), 200);
+		Assert.Equal(6, cible.aptitudes.pv);
+		Assert.True(Vector3.Distance(pierre.transform.position, new Vector3(26, 4, 27)) < 2);
 	}
 
 	// Job 5: a bag handed to a worker (SacInfo, on the next relay) gives what fits its weight;
@@ -218,7 +221,7 @@ public class UnitTests
 	public void Job5_BagsAndDebris()
 	{
 		Niveau();
-		Brixtron b = Unite("Ouvrier", 0, 16, 4, 16);
+		Brixtron b = Unite("Ouvrier", 0, C(16, 4, 16));
 		var sac = new Contenant(-1, 100);
 		sac.Ajout(4, 30);
 		sac.Ajout(2, 2);
@@ -302,14 +305,14 @@ public class UnitTests
 	public void Job7_FacesAndFindsTheNearestEnemy()
 	{
 		Niveau();
-		Brixtron b = Unite("Ouvrier", 0, 16, 4, 16);
+		Brixtron b = Unite("Ouvrier", 0, C(16, 4, 16));
 		Jusqua(() => b.Rotation2(new Vector3(16, 4, 10)), 40);
 		Assert.True(Vector3.Angle(b.transform.forward, -Vector3.forward) < 1);
 		Jusqua(() => b.Rotation(C(17, 4, 16)), 40);
 		Assert.True(b.transform.forward.x > 0.9f);
-		Brixtron loin = Unite("Corruptron", 1, 16, 4, 26);
-		Brixtron pres = Unite("Corruptron", 1, 19, 4, 19);
-		Unite("Ouvrier", 0, 17, 4, 17);
+		Brixtron loin = Unite("Corruptron", 1, C(16, 4, 26));
+		Brixtron pres = Unite("Corruptron", 1, C(19, 4, 19));
+		Unite("Ouvrier", 0, C(17, 4, 17));
 		Assert.Same(pres, b.EnnemiLePlusProche(10));
 		Assert.Null(b.EnnemiLePlusProche(3));
 		Assert.Same(loin, b.EnnemiLePlusProche(20, x => x != pres));
@@ -322,7 +325,7 @@ public class UnitTests
 	public void Orders_LeaveANewerOrderAndTheLoopAlone()
 	{
 		Niveau();
-		Brixtron b = Unite("Ouvrier", 0, 16, 4, 16);
+		Brixtron b = Unite("Ouvrier", 0, C(16, 4, 16));
 		b.AddInstruction(O("Deposer", C(17, 4, 16)));
 		b.AddInstruction(O("Mode", "A"));
 		Jusqua(() => b.mode == "A", 20);
@@ -348,31 +351,5 @@ public class UnitTests
 		b.SetInstruction(O("Mode", "B"));
 		Jusqua(() => b.mode == "B", 400);
 		Assert.Equal("B", b.mode);
-	}
-
-	// Slip: a throw or a shot at a cell forgets the unit aimed at before.
-	[Fact]
-	public void AimAtACell_ForgetsTheUnitAimedBefore()
-	{
-		Niveau();
-		Brixtron biftron = Unite("Biftron", 0, 16, 4, 24);
-		Brixtron archer = Unite("Ouvrier", 0, 16, 4, 16);
-		Brixtron cible = Unite("Ouvrier", 0, 22, 4, 20);
-		biftron.AddInstruction(O("Arracher roche"));
-		biftron.AddInstruction(O("Viser roche", cible));
-		biftron.AddInstruction(O("Tirer roche", cible));
-		archer.AddInstruction(O("Viser", cible));
-		archer.AddInstruction(O("Tirer", cible));
-		Jusqua(() => cible.aptitudes.pv < 8, 300);
-		biftron.AddInstruction(O("Arracher roche"));
-		biftron.AddInstruction(O("Viser roche", C(26, 4, 27)));
-		biftron.AddInstruction(O("Tirer roche", C(26, 4, 27)));
-		archer.AddInstruction(O("Viser", C(22, 4, 12)));
-		archer.AddInstruction(O("Tirer", new Vector3(22, 4, 12)));
-		Jusqua(() => biftron.instructions.length + archer.instructions.length == 0, 300);
-		Roche roche = UnityEngine.Object.FindObjectsOfType(typeof(Roche)).Cast<Roche>().Last();
-		Jusqua(() => !roche.GetComponent<Projectile>(), 200);
-		Assert.Equal(6, cible.aptitudes.pv);
-		Assert.True(Vector3.Distance(roche.transform.position, new Vector3(26, 4, 27)) < 2);
 	}
 }

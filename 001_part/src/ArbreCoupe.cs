@@ -6,13 +6,12 @@ using UnityEngine;
 /// its cell, falls away from the cutter and lies as a trunk that units take wood from, and it is
 /// removed once emptied.
 /// </summary>
-public class ArbreCoupe : ObjetDynamique, AvecContenant, AvecAcces
+public class ArbreCoupe : Reserve
 {
 	public static Dictionary<int, GameObject> liste = new Dictionary<int, GameObject>();
 	const int bois = 2, buches = 3;
 
 	public int index;
-	public Contenant stoque = new Contenant(bois, buches * 20);
 
 	/// <summary>The tree being cut in that cell, made on the first blow (again after a level change).</summary>
 	public static ArbreCoupe Nouveau(int index)
@@ -22,6 +21,7 @@ public class ArbreCoupe : ObjetDynamique, AvecContenant, AvecAcces
 		var objet = (GameObject)Instantiate(Resources.Load("Prefabs/ObjetsDynamiques/Arbre/ArbreCoupe"), Voxel.GetVecteur(index), Quaternion.identity);
 		var arbre = objet.AddComponent<ArbreCoupe>();
 		arbre.index = index;
+		arbre.stoque = new Contenant(bois, buches * 20);
 		arbre.pv = 3;
 		liste[index] = objet;
 		return arbre;
@@ -37,15 +37,6 @@ public class ArbreCoupe : ObjetDynamique, AvecContenant, AvecAcces
 		transform.rotation = Quaternion.AngleAxis(90, Vector3.Cross(Vector3.up, chute)) * transform.rotation;
 		Architecte.GetVoxel(index).arbre = 0;
 		stoque.Ajout(bois, buches);
-	}
-
-	public int Donne() { return stoque.contenu; }
-
-	public Contenant GetContenant() { return stoque; }
-
-	public bool Accede(int scalaire)
-	{
-		return Voxel.GetDistXZ(scalaire, index) <= 1 && Voxel.GetDistY(scalaire, index) < 2;
 	}
 
 	public override object Prendre(Contenant sac, bool mine)

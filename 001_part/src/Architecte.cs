@@ -15,7 +15,6 @@ using UnityEngine;
 public class Architecte : MonoBehaviour
 {
 	public const int largeurMegaVoxel = 16;
-	internal const int PLEIN = 1 << 17;
 
 	public static int largeurMonde, hauteurMonde, largeurEnMegaVoxel, hauteurEnMegaVoxel;
 	/// <summary>By mega-voxel index (Voxel.GetGScalaire); those inside the world exist once a level is loaded.</summary>
@@ -94,7 +93,7 @@ public class Architecte : MonoBehaviour
 				int colonne = monde.GetColonne(x, z), hauteur = Mathf.Min(colonne & 255, hauteurMonde);
 				int type = (colonne >> 8) & 255, dessus = (colonne >> 16) & 255;
 				for (int y = 0; y < hauteur; y++)
-					SetVoxelInfo(Voxel.GetScalaire(x, y, z), PLEIN | (y == hauteur - 1 && dessus != 0 ? dessus : type));
+					SetVoxelInfo(Voxel.GetScalaire(x, y, z), Voxel.PLEIN | (y == hauteur - 1 && dessus != 0 ? dessus : type));
 			}
 		startingPoints.Add(Surface(largeurMonde / 2, largeurMonde / 2));
 		for (int i = 0; i < monde.arbresCompte; i++)
@@ -312,7 +311,7 @@ public class Architecte : MonoBehaviour
 		total += valeur;
 		for (; total >= 1 && Dans(index); total--, index += Voxel.up)
 		{
-			SetVoxelInfo(index, PLEIN | Voxel.GetTypeBloc(GetVoxelInfo(index - Voxel.up)));
+			SetVoxelInfo(index, Voxel.PLEIN | Voxel.GetTypeBloc(GetVoxelInfo(index - Voxel.up)));
 			SetAuthentique(index, false);
 			Changement(index);
 		}

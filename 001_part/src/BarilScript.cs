@@ -5,11 +5,10 @@ using UnityEngine;
 /// (Explosifs). Barrels lying loose (no unit above them in the hierarchy) are kept in detecteur
 /// at their cell; a carried one is at cell 0, where no query finds it.
 /// </summary>
-public class BarilScript : Ressource, AvecContenant
+public class BarilScript : Reserve
 {
 	public static Detecteur detecteur = new PlaneTreeDetecteur();
 
-	public Contenant stoque = new Contenant(4, 100);
 	int identifiant, cellule;
 
 	public static BarilScript Nouveau(int index)
@@ -43,8 +42,4 @@ public class BarilScript : Ressource, AvecContenant
 		Voxel voxel = Architecte.GetVoxel(GetCases()[0], false);
 		if (voxel != null && voxel.obstacle == this) voxel.obstacle = null;
 	}
-
-	public int Donne() { return stoque.contenu; }
-
-	public Contenant GetContenant() { return stoque; }
 }

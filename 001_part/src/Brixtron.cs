@@ -657,7 +657,7 @@ public partial class Brixtron {
 
     /// <summary>Identity: prenom is the unit's number (groups and saves hold it), type 1 is the enemy side.</summary>
     public int prenom, type;
-    public string titNom, classe = "Ouvrier", mode = "", marche = "walk", philactere = "", equipement;
+    public string titNom, classe = "Ouvrier", mode = "", marche = "walk", philactere = "";
     /// <summary>What the player asked for (ChangerIntention), and the name of its move ("Deplacement").</summary>
     public UnityScript.Lang.Array intention;
     public string contexte;
@@ -668,7 +668,7 @@ public partial class Brixtron {
     public UnityScript.Lang.Array instructions = new UnityScript.Lang.Array();
     public Hashtable concept = new Hashtable();
     public Navigateur navigateur;
-    public Contenant sac;
+    public Contenant sac = new Contenant(-1, 20);
     /// <summary>The material mask carried, as shown on the model.</summary>
     public int chargement;
     public Groupe groupe;
@@ -743,7 +743,6 @@ public partial class Brixtron {
         neo = Architecte.neo;
         logger = (Log) gameObject.AddComponent(typeof(Log));
         if (aptitudes == null) aptitudes = Aptitudes.Pour(classe);
-        if (sac == null) sac = new Contenant(-1, 20);
         navigateur = new Navigateur(this);
         BuildDialogue();
         transform.position = @base.transform.position = Voxel.GetVecteur(index) - Vector3.up / 2f;
@@ -926,7 +925,6 @@ public partial class Brixtron {
     }
 
     public virtual void SetEquipement(string outil) {
-        equipement = outil;
         arc.SetActive(outil == "BOW" || outil == "ARC");
     }
 
@@ -1051,8 +1049,6 @@ public partial class Brixtron {
     public virtual int Donne() { return sac.contenu; }
 
     public virtual Contenant GetContenant() { return sac; }
-
-    public virtual Groupe GetGroupe() { return groupe; }
 
     public virtual void PopulateObject(string json) { JsonConvert.PopulateObject(json, this); }
 

@@ -76,15 +76,7 @@ using Array = UnityScript.Lang.Array;
 
 	public virtual void Consulter2(Brixtron qui) { /* NOP */ }
 
-	/// <summary>
-	/// Coroutine that leaves its answer as the single entry of reponse: here always null.
-	/// </summary>
-	public virtual System.Collections.IEnumerator GetPlusProcheOmbre(object[] liste, Array reponse, bool lentement)
-	{
-		reponse.Clear();
-		reponse.Push(null);
-		yield break;
-	}
+	public virtual System.Collections.IEnumerator GetPlusProcheOmbre(object[] liste, Array reponse, bool lentement) { yield break; }
 
 	public virtual int GetBrixtron(Brixtron qui) { return  0; }
 

@@ -98,7 +98,7 @@ public class LoadStrategy : Strategy
 	public virtual string transposeDoodads1(int index) { return index.ToString(); }
 	public virtual string transposeDoodads2(int index) { return index.ToString(); }
 	public virtual string transposeDoodads3(int index) { return index.ToString(); }
-	public virtual void swap_index(int i, int j, byte[] mondeData, byte[] original) { Array.Copy(original, i, mondeData, j, 4); }
+	public virtual void swap_index(int i, int j, byte[] mondeData, byte[] original) {}
 	public virtual void transposeObjet1(object obj) {}
 	public virtual void transposeObjet2(object obj) {}
 	public virtual void transposeObjet3(object obj) {}

@@ -4,10 +4,9 @@ using UnityEngine;
 /// A pallet: a store of Tron stone that units fill and take from (10 stones make a rock). Its
 /// children show how full it is.
 /// </summary>
-public class PaletteScript : ObjetDynamique, AvecContenant, AvecAcces
+public class PaletteScript : Reserve
 {
 	public int index, dir;
-	public Contenant stoque = new Contenant(4, 100);
 
 	public static PaletteScript Nouvelle(int index, int dir)
 	{
@@ -28,14 +27,5 @@ public class PaletteScript : ObjetDynamique, AvecContenant, AvecAcces
 			Renderer r = transform.GetChild(i).GetComponent<Renderer>();
 			if (r) r.enabled = i * stoque.capacite < stoque.volume * transform.childCount;
 		}
-	}
-
-	public int Donne() { return stoque.contenu; }
-
-	public Contenant GetContenant() { return stoque; }
-
-	public bool Accede(int scalaire)
-	{
-		return Voxel.GetDistXZ(scalaire, index) <= 1 && Voxel.GetDistY(scalaire, index) < 2;
 	}
 }

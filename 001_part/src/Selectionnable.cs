@@ -4,7 +4,4 @@
 /// </summary>
 public interface Selectionnable
 {
-	bool CheckTag(string tag);
-	object GetSelection();
-	bool Persistant();
 }

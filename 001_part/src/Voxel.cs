@@ -13,7 +13,7 @@ using UnityEngine;
 public class Voxel
 {
 	public const int up = 1 << 20, forward = 1 << 10, gUp = 1 << 12, gForward = 1 << 6;
-	const int PLEIN = 1 << 17;
+	internal const int PLEIN = 1 << 17;
 
 	/// <summary>Block types by type | variante &lt;&lt; 7 | dir &lt;&lt; 11 (filled by TypeDeBloc.Batire).</summary>
 	public static TypeDeBloc[] tableau = new TypeDeBloc[1 << 13];

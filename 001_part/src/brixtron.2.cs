@@ -622,11 +622,12 @@ public partial class Brixtron : MonoBehaviour
 						if (!tirer)
 						{
 							// Si l'instruction n'a pas d'argument, ou en as un nul, on oublie la cible
-							// (as for a cell: the unit aimed at before is forgotten)
 							contexte.cible = null;
-							if (ArgumentInstruction(1) is Brixtron)
+							if (ArgumentInstruction(1) == null)
+								contexte.cible = null;
+							else if (ArgumentInstruction(1).GetType() == typeof(Brixtron))
 								contexte.cible = (Brixtron)ArgumentInstruction(1);
-							else if (ArgumentInstruction(1) is int)
+							else if (ArgumentInstruction(1).GetType() == typeof(int))
 								point = Voxel.GetVecteur((int)ArgumentInstruction(1));
 							if (contexte.cible != null)
 								point = contexte.cible.transform.position;
@@ -794,9 +795,11 @@ public partial class Brixtron : MonoBehaviour
 							if (roche != null)
 							{
 								contexte.cible = null;
-								if (ArgumentInstruction(1) is Brixtron)
+								if (ArgumentInstruction(1) == null)
+									contexte.cible = null;
+								else if (ArgumentInstruction(1).GetType() == typeof(Brixtron))
 									contexte.cible = (Brixtron)ArgumentInstruction(1);
-								else if (ArgumentInstruction(1) is int)
+								else if (ArgumentInstruction(1).GetType() == typeof(int))
 									point = Voxel.GetVecteur((int)ArgumentInstruction(1));
 								if (contexte.cible != null)
 									point = contexte.cible.transform.position;

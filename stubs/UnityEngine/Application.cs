@@ -12,7 +12,6 @@ namespace UnityEngine
 		public static bool isEditor { get { return false; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 		public static string dataPath { get { return System.IO.Directory.GetCurrentDirectory(); } }
-		public static string loadedLevelName { get { return FrameRunner.LoadedLevel; } }
 
 		public static void LoadLevel(string name) { FrameRunner.RequestLevel(name); }
 

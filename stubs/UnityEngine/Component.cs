@@ -18,7 +18,6 @@ namespace UnityEngine
 		public Component GetComponent(string type) { return owner.GetComponent(type); }
 		public Component[] GetComponents(Type type) { return owner.GetComponents(type); }
 		public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
-		public Component GetComponentInChildren(Type type) { return owner.GetComponentInChildren(type); }
 		public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return owner.GetComponentsInChildren(type, includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
@@ -33,7 +32,6 @@ namespace UnityEngine
 		public Collider collider { get { return owner.collider; } }
 		public Light light { get { return owner.light; } }
 		public Rigidbody rigidbody { get { return owner.rigidbody; } }
-		public Camera camera { get { return owner.camera; } }
 
 		internal virtual Component CopyComponent()
 		{

@@ -6,7 +6,7 @@ using System.Globalization;
 
 namespace UnityEngine
 {
-	public enum EventType { MouseDown = 0, MouseUp = 1, KeyDown = 4, KeyUp = 5, Repaint = 7, Layout = 8 }
+	public enum EventType { MouseDown = 0, MouseUp = 1, KeyDown = 4, Repaint = 7 }
 
 	public class Event
 	{
@@ -17,7 +17,7 @@ namespace UnityEngine
 
 		public static Event KeyboardEvent(string key)
 		{
-			return new Event { type = EventType.KeyDown, keyCode = key == "return" ? KeyCode.Return : (KeyCode)System.Enum.Parse(typeof(KeyCode), key, true) };
+			return new Event { type = EventType.KeyDown, keyCode = (KeyCode)System.Enum.Parse(typeof(KeyCode), key, true) };
 		}
 
 		public override bool Equals(object o) { return o is Event e && e.type == type && e.keyCode == keyCode; }
@@ -31,7 +31,7 @@ namespace UnityEngine
 		public GUIContent(string text) { this.text = text; }
 	}
 
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAnchor { MiddleRight = 5 }
 
 	public class GUIStyle
 	{
@@ -94,7 +94,6 @@ namespace UnityEngine
 
 		public static void Label(Rect r, string text) { Control("Label", r, text); }
 		public static void Label(Rect r, string text, string style) { Control("Label", r, text); }
-		public static void Label(Rect r, string text, GUIStyle style) { Control("Label", r, text); }
 		public static void Box(Rect r, string text) { Control("Box", r, text); }
 		public static void Box(Rect r, string text, string style) { Control("Box", r, text); }
 		public static void DrawTexture(Rect r, Texture image) { Control("Texture", r, image == null ? "" : image.name); }

@@ -13,8 +13,6 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name) : this(name, true) { }
 
 		public GameObject(string name, params Type[] types) : this(name, true)
@@ -106,8 +104,6 @@ namespace UnityEngine
 				foreach (GameObject g in child.gameObject.Tree(includeInactive)) yield return g;
 		}
 
-		public Component GetComponentInChildren(Type type) { return Tree(false).Select(g => g.GetComponent(type)).FirstOrDefault(c => c != null); }
-
 		public T GetComponentInChildren<T>() { return Tree(false).SelectMany(g => g.GetComponents<T>()).FirstOrDefault(); }
 
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return Tree(includeInactive).SelectMany(g => g.GetComponents(type)).ToArray(); }
@@ -127,8 +123,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-
-		public static GameObject FindWithTag(string tag) { return FrameRunner.Scene.FirstOrDefault(g => g.activeInHierarchy && g.tag == tag); }
 
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
@@ -151,7 +145,6 @@ namespace UnityEngine
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Light light { get { return GetComponent<Light>(); } }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
 
 		/// <summary>Copies this object, its components' fields and its children; references inside
 		/// the copied tree are pointed at their copies.</summary>

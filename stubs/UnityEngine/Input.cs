@@ -13,7 +13,7 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>(), taps = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), taps = new HashSet<KeyCode>();
 		static readonly bool[] button = new bool[3], buttonDown = new bool[3], buttonUp = new bool[3], clicks = new bool[3];
 		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 		static Vector3 mouse;
@@ -33,7 +33,7 @@ namespace UnityEngine
 		// The host's side: what the player does, applied before the frame runs.
 
 		public static void KeyDown(KeyCode key) { if (held.Add(key)) down.Add(key); }
-		public static void KeyUp(KeyCode key) { if (held.Remove(key)) up.Add(key); }
+		public static void KeyUp(KeyCode key) { held.Remove(key); }
 		/// <summary>Down this frame, up the next.</summary>
 		public static void KeyTap(KeyCode key) { KeyDown(key); taps.Add(key); }
 		public static void MouseDown(int b) { if (!button[b]) buttonDown[b] = button[b] = true; }
@@ -54,7 +54,6 @@ namespace UnityEngine
 		internal static void EndFrame()
 		{
 			down.Clear();
-			up.Clear();
 			foreach (KeyCode k in taps) KeyUp(k);
 			taps.Clear();
 			for (int b = 0; b < 3; b++)
@@ -71,7 +70,7 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			held.Clear(); down.Clear(); up.Clear(); taps.Clear();
+			held.Clear(); down.Clear(); taps.Clear();
 			for (int b = 0; b < 3; b++) button[b] = buttonDown[b] = buttonUp[b] = clicks[b] = false;
 			axes.Clear();
 			mouse = Vector3.zero;

@@ -86,11 +86,6 @@ namespace UnityEngine
 			return c;
 		}
 
-		public Coroutine StartCoroutine(string methodName, object value = null)
-		{
-			return StartCoroutine((IEnumerator)Messages.Invoke(this, methodName, value));
-		}
-
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine c in coroutines) c.done = true;
@@ -98,7 +93,5 @@ namespace UnityEngine
 		}
 
 		public void Invoke(string methodName, float time) { invokes.Add(new KeyValuePair<float, string>(Time.time + time, methodName)); }
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

@@ -31,7 +31,6 @@ namespace UnityEngine
 		readonly Dictionary<string, object> properties = new Dictionary<string, object>();
 
 		public Material(Shader shader) { this.shader = shader; }
-		public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; }
 		public void SetTexture(string property, Texture texture) { properties[property] = texture; }
 		public void SetVector(string property, Vector4 vector) { properties[property] = vector; }
 		public void SetColor(string property, Color color) { properties[property] = color; }
@@ -61,7 +60,7 @@ namespace UnityEngine
 	}
 
 	public enum RenderTextureFormat { Default = 7 }
-	public enum RenderTextureReadWrite { Default = 0, Linear = 1, sRGB = 2 }
+	public enum RenderTextureReadWrite { Default = 0, sRGB = 2 }
 
 	public class RenderTexture : Texture
 	{
@@ -114,11 +113,10 @@ namespace UnityEngine
 
 	public static class Graphics
 	{
-		public static void Blit(Texture source, RenderTexture dest) { }
 		public static void Blit(Texture source, RenderTexture dest, Material mat) { }
 	}
 
-	public enum AnimationBlendMode { Blend = 0, Additive = 1 }
+	public enum AnimationBlendMode { Additive = 1 }
 
 	public class AnimationState
 	{

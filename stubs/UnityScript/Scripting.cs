@@ -52,6 +52,8 @@ namespace UnityScript.Scripting
 		static object Valeur(object v, Type type)
 		{
 			if (type == typeof(Type) && v is Delegate f && f.Target is TypeReference r) return r.ReferenceType;
+			// An array literal handed where any object is taken is UnityScript's Array, as in UnityScript.
+			if (type == typeof(object) && v is object[] a) return new UnityScript.Lang.Array((object[])Entier(a));
 			return type == typeof(object) || type == typeof(object[]) ? Entier(v) : v;
 		}
 
@@ -71,12 +73,11 @@ namespace UnityScript.Scripting
 		// Types of the imported namespaces and of the global namespace are reachable by their short names.
 		public static object Eval(EvaluationContext context, string code)
 		{
-			EvaluationDomain domain = context.provider?.GetEvaluationDomain() ?? new EvaluationDomain();
+			EvaluationDomain domain = context.provider.GetEvaluationDomain();
 			if (domain.engine == null)
 			{
-				Assembly[] assemblies = context.provider?.GetAssemblyReferences()
-					?? AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).ToArray();
-				string[] imports = context.provider?.GetImports() ?? new string[0];
+				Assembly[] assemblies = context.provider.GetAssemblyReferences();
+				string[] imports = context.provider.GetImports();
 				Engine engine = new Engine(options => { options.AllowClr(assemblies).SetTypeConverter(e => new Entiers(e)); options.Interop.ValueCoercion &= ~ValueCoercionType.String; });
 				foreach (Type type in assemblies.Distinct().SelectMany(a => a.GetExportedTypes()))
 					if (!type.IsNested && !type.IsGenericTypeDefinition && (type.Namespace == null || imports.Contains(type.Namespace)))
