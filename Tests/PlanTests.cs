@@ -10,10 +10,10 @@ public class PlanTests
 {
 	static readonly string niveau = GameScene.FlatLevel(Path.Combine(Path.GetTempPath(), "plan-niveau"));
 
-	/// <summary>The groups and ghosts of an earlier test go, the level loads, the camera looks down on its middle.</summary>
-	static void Charger()
+	/// <summary>The groups and ghosts of an earlier test go, the level loads (in that game mode), the camera looks down on its middle.</summary>
+	static void Charger(string mode = "Sandbox")
 	{
-		GameScene.Load(niveau, avantBoot: () =>
+		GameScene.Load(niveau, mode: mode, avantBoot: () =>
 		{
 			foreach (Groupe g in Groupe.liste.Clone()) Groupe.Delete(g);
 			CubeFantome.liste.Clear();
@@ -129,6 +129,34 @@ public class PlanTests
 		Jusqua(() => Architecte.GetVoxel(C(16, 4, 16)).obstacle is Porte, 2000);
 		Assert.IsType<Porte>(Architecte.GetVoxel(C(16, 4, 16)).obstacle);
 		Assert.Equal(1, ArbreCoupe.liste[arbre].GetComponent<ArbreCoupe>().stoque.Quantite(2));
+	}
+
+	/// <summary>Survival digs the crust but not the earth under it and builds; the sandbox digs all;
+	/// where trees may not be cut, a woodcutter leaves its area's tree.</summary>
+	[Fact]
+	public void BuildStrategy_PermitsTheDigsTheBlocksAndTheCuts()
+	{
+		Charger("Survival");
+		Architecte.GetVoxel(C(16, 3, 16)).SetTypeBloc(1);
+		Bouton("Creuser");
+		Clic(C(16, 3, 16));
+		Clic(C(18, 3, 16));
+		Bouton("Brique");
+		Clic(C(14, 3, 16));
+		Assert.Equal(new[] { false, true, true }, new[] { C(16, 3, 16), C(18, 3, 16), C(14, 4, 16) }.Select(c => Architecte.GetVoxel(c).cubeFantome != null));
+		BuildStrategy.Instantiate();
+		Bouton("Creuser");
+		Clic(C(16, 3, 16));
+		Assert.NotNull(Architecte.GetVoxel(C(16, 3, 16)).cubeFantome);
+
+		BuildCreusePasCoupePas.Instantiate();
+		int arbre = C(10, 4, 20);
+		Architecte.megaVoxels[Voxel.GetGScalaire(arbre)].Arbre(arbre);
+		Architecte.arbresListe.Add(arbre);
+		Brixtron bucheron = GameScene.Unite("Ouvrier", 0, C(6, 4, 20));
+		ZoneDeCoupe.Nouvelle(arbre, 3, Groupe.Nouveau("Bucher")).groupe.Ajout(bucheron);
+		FrameRunner.Run(60);
+		Assert.Equal(0, bucheron.instructions.length);
 	}
 
 	/// <summary>The worker walking to a ghost loses it to a nearer one and drops its orders; a ghost

@@ -1110,7 +1110,8 @@ public partial class Brixtron {
 // it (Prendre), walks up and lays it. A route that fails puts the ghost in quarantine, longer each
 // time (SignalerUnEchec); one that arrives ends it (SignalerUnSucces); a worker whose ghost a nearer
 // one took drops its orders. A mine group gives the nearest cell of its plan (Creuser, from a cell
-// beside it), a cutting group the nearest standing tree of its area (Couper).
+// beside it), a cutting group the nearest standing tree of its area (Couper) when Neo's build
+// strategy lets trees be cut.
 public partial class Brixtron {
 
     public virtual IEnumerator Travail() {
@@ -1142,7 +1143,7 @@ public partial class Brixtron {
                 AddInstruction(new UnityScript.Lang.Array("Deplacement", Abord(cellule, null), false));
                 AddInstruction(new UnityScript.Lang.Array("Creuser", null, cellule));
             }
-            else if (groupe.zoneDeCoupe != null) {
+            else if (groupe.zoneDeCoupe != null && Neo.GetBuildStrategy().PeutCouper()) {
                 ChefDeCoupe zone = groupe.zoneDeCoupe;
                 cellule = PlusProche(Architecte.arbresListe, c => Architecte.GetVoxel(c).arbre != 0 && Calcule.GetDistance(c, zone.Index()) <= zone.GetRayon());
                 if (cellule != 0) AddInstruction(new UnityScript.Lang.Array("Couper", cellule));

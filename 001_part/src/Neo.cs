@@ -171,6 +171,8 @@ public class Neo : MonoBehaviour
 
 	public static RoundStrategy GetRoundStrategy() { return Get(typeof(RoundStrategy)) as RoundStrategy; }
 
+	public static BuildStrategy GetBuildStrategy() { return Get(typeof(BuildStrategy)) as BuildStrategy; }
+
 	public static void BeginSample(string nom)
 	{
 		echantillons.Push(new KeyValuePair<string, long>(nom, Stopwatch.GetTimestamp()));

@@ -7,7 +7,8 @@ using UnityEngine;
 /// Each frame the ray under the mouse is walked cell by cell up to the first cell that is filled,
 /// holds a ghost or a unit (cible), the empty cell before it being devant. Then:
 ///   left click, block tool (BoutonOutil.OutilActif): a ghost of its type at devant (a digging
-///   ghost at cible), its pair or structure laid along the camera's right, put in a build group;
+///   ghost at cible) when Neo's build strategy permits it there (a dig asks for type 0), its pair
+///   or structure laid along the camera's right, put in a build group;
 ///   left click, other tool: a unit joins the active group, a ghost is selected with its group, a
 ///   group's beacon selects the group; right click on a beacon recalls the workers to it;
 ///   T toggles the block or ghost at cible; Ctrl+Z / Ctrl+Y undo and redo the toggles.
@@ -47,7 +48,7 @@ public class Picking : MonoBehaviour
 		{
 			bool anti = Voxel.tableau[type].anti == 1;
 			int a = anti ? cible : devant;
-			if (a < 0 || Architecte.GetVoxel(a).cubeFantome != null || anti && !voxel.check) return;
+			if (a < 0 || Architecte.GetVoxel(a).cubeFantome != null || anti && !voxel.check || !Neo.GetBuildStrategy().GetPermission(a, anti ? 0 : type)) return;
 			Vector3 droite = Camera.main.transform.right;
 			int b = a + (Mathf.Abs(droite.x) >= Mathf.Abs(droite.z) ? (droite.x < 0 ? -1 : 1) : (droite.z < 0 ? -Voxel.forward : Voxel.forward));
 			Joueur joueur = AIGlobal.joueur[0];
