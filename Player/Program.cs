@@ -58,12 +58,9 @@ public static class Program
 				break;
 			}
 		}
-		if (FrameRunner.QuitRequested)
-		{
-			Console.WriteLine("-- quit");
-			// Quitting closes the scene as Unity does: every object is destroyed (OnDestroy runs).
-			FrameRunner.Reset();
-		}
+		if (FrameRunner.QuitRequested) Console.WriteLine("-- quit");
+		// The run ends, on quit or at its last frame, as Unity's does: the scene closes.
+		FrameRunner.Close();
 		return 0;
 	}
 

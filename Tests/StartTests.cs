@@ -9,7 +9,7 @@ using UnityEngine;
 using Xunit;
 
 // Issue 4, jobs 1-8: the Player, the boot, multiplayer, leaving, game modes, permissions, the end
-// scene, Neo's delayed calls.
+// scene, Neo's delayed calls; issue 19, job 4: the end of a run.
 public class StartTests : DossierTemporaire
 {
 	const string Carte = "Info/Niveaux/Tit map nombre";
@@ -67,6 +67,17 @@ public class StartTests : DossierTemporaire
 		string sortie = Sortie(() => rc = Program.Main(new[] { "SceneNulle" }));
 		Assert.Equal(2, rc);
 		Assert.StartsWith("usage: dotnet run --project Player -- <scene>", sortie);
+	}
+
+	// Issue 19, job 4: a performance run cut short by its frame count closes its scene, which writes the reports.
+	[Fact]
+	public void PerformanceRunCutShort_WritesItsReports()
+	{
+		File.Delete("Info/Performance.txt"); // one a run from the repository may have left
+		Sortie(() => Program.Main(new[] { "ScenePerformance", "--frames", "150" }));
+		string rapport = File.ReadAllText("Info/Performance.txt");
+		Assert.Contains("FPS: ", rapport);
+		Assert.DoesNotContain("--- End of Log ---", rapport);
 	}
 
 	// Job 2: without launch settings the default map in Neo's mode; with them their map, saved game and mode.

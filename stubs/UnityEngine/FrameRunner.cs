@@ -25,12 +25,18 @@ namespace UnityEngine
 			Scene.Add(g);
 		}
 
-		/// <summary>Empties the scene and restarts the clock, the input and the random draws.</summary>
-		public static void Reset()
+		/// <summary>Closes the scene as the engine does at exit: every object is destroyed (OnDestroy runs).</summary>
+		public static void Close()
 		{
 			foreach (GameObject g in Scene.ToArray()) DestroyNow(g);
 			Scene.Clear();
 			doomed.Clear();
+		}
+
+		/// <summary>Empties the scene and restarts the clock, the input and the random draws.</summary>
+		public static void Reset()
+		{
+			Close();
 			levelToLoad = null;
 			QuitRequested = false;
 			Time.Reset();
