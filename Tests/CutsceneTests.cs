@@ -263,19 +263,17 @@ public class CutsceneTests
 		Assert.Equal(2, temps.Split('\n', System.StringSplitOptions.RemoveEmptyEntries).Length);
 	}
 
+	/// <summary>A unit's route search fills the build profiler's bucket of the real second: its time, the cells it explored, its kind.</summary>
 	[Fact]
-	public void TheBuildProfilerCountsEachSecondAndItsFrameRate()
+	public void TheBuildProfilerCountsEachSecondTheRouteSearchesAndTheFrameRate()
 	{
-		GameScene.Load();
+		GameScene.Load("Info/Niveaux/Unites");
 		ProfilerDeConstruction.ensemble = null;
-		ProfilerDeConstruction.Log("Brique");
-		ProfilerDeConstruction.Log("Brique");
-		ProfilerDeConstruction.LogPathFinding(0.01f);
-		FrameRunner.Run(60);
+		GameScene.Unite("Ouvrier", 0, C(new Vector3(16, 4, 2)), C(new Vector3(18, 4, 3)));
+		for (float fin = Time.realtimeSinceStartup + 3; Time.realtimeSinceStartup < fin && (ProfilerDeConstruction.ensemble?.Count ?? 0) < 2; ) FrameRunner.Step();
 		var seconde = ProfilerDeConstruction.ensemble[0];
-		Assert.True(ProfilerDeConstruction.ensemble.Count > 1);
-		Assert.Equal(2, seconde.ensemble["Brique"]);
-		Assert.Equal(0.01f, seconde.tempsPathFinding);
+		Assert.True(seconde.tempsPathFinding > 0 && seconde.tempsAutre > 0);
+		Assert.True(seconde.ensemble["Dessus"] > 0);
 		Assert.Equal(50, seconde.frameRateInGame, 1);
 	}
 }

@@ -6,7 +6,8 @@ using UnityEngine;
 /// <summary>
 /// A unit's route finder (Brixtron.navigateur): Option sets how the next search judges its
 /// target, Evaluer searches a route over the PathNode links (A*, within a number of explored
-/// cells), and Pop hands out the route's steps one by one as the unit walks.
+/// cells) and logs to ProfilerDeConstruction its time, the cells it explored and its kind, and Pop
+/// hands out the route's steps one by one as the unit walks.
 /// </summary>
 public class Navigateur
 {
@@ -71,6 +72,7 @@ public class Navigateur
 	public void Evaluer(int[] cibles, int permission)
 	{
 		feuVert = false;
+		float debut = Time.realtimeSinceStartup;
 		Reinitialiser();
 		this.cibles = cibles;
 		this.permission = permission;
@@ -143,6 +145,9 @@ public class Navigateur
 			for (int w = fin; w != depart; w = parent[w])
 				chemin.Insert(0, w);
 		Actualiser();
+		if (ProfilerDeConstruction.checkPathFinding) ProfilerDeConstruction.LogPathFinding(Time.realtimeSinceStartup - debut);
+		ProfilerDeConstruction.LogAutre(fermes.Count);
+		ProfilerDeConstruction.Log(inverse ? "Fuite" : (acces == TouchOption.PLACABLE ? "Placable" : "Dessus") + (choix == TouchOption.TROUVER_MUR ? ", mur" : choix == TouchOption.INEXACTE ? ", inexacte" : ""));
 		timer2 = Time.time;
 		feuVert = true;
 	}
