@@ -257,7 +257,8 @@ public class CutsceneTests
 		string rapport = File.ReadAllText("Info/Performance.txt"), temps = File.ReadAllText("Info/Times.txt");
 		foreach (string f in new[] { "Info/Performance.txt", "Info/Times.txt", "Info/TimesReal.txt" }) File.Delete(f);
 		Assert.Equal(2, rapport.Split("FPS: ").Length - 1);
-		Assert.Contains("FPS: 50 (real=50; ", rapport);
+		Assert.Matches(@"FPS: 50 \(real=[\d.,]+; ", rapport);
+		Assert.DoesNotContain("(real=50;", rapport); // real frames take their real time
 		Assert.Contains("Contremaitre.Progresser:", rapport);
 		Assert.EndsWith("--- End of Log ---\n", rapport);
 		Assert.Equal(2, temps.Split('\n', System.StringSplitOptions.RemoveEmptyEntries).Length);

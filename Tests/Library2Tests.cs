@@ -37,7 +37,7 @@ public class Library2Tests
 
 	class Meca : Mecanique { public static int G(int x, int y, int z) { return Voxel.GetScalaire(x, y, z); } }
 
-	// Job 2: the benchmark times every case (the clock does not move between frames) and its Voxel packs like Scalaire.
+	// Job 2: the benchmark times every case on the real clock and its Voxel packs like Scalaire.
 	[Fact]
 	public void Mecanique_TimesEachCase()
 	{
@@ -47,7 +47,8 @@ public class Library2Tests
 		try { Mecanique.TestScalaire(); } finally { Console.SetOut(stdout); }
 		string[] lines = output.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries);
 		Assert.Equal(21, lines.Length);
-		Assert.Equal("SplitScalaire x=y+z : 0", lines[18]);
+		Assert.True(float.Parse(lines[0].Substring("Vide : ".Length)) > 0);
+		Assert.StartsWith("SplitScalaire x=y+z : ", lines[18]);
 		Assert.Equal("3627.Inv32() = 1184165", lines[20]);
 		Assert.Equal(new Vector3(3, 1000, 17), (Vector3)new Scalaire(Meca.G(3, 1000, 17)));
 	}

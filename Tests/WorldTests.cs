@@ -123,11 +123,11 @@ public class WorldTests
 		GameScene.Load(Plat("edits_test"));
 		int bord = Voxel.GetScalaire(15, 3, 5), a = Sommets(0), b = Sommets(1);
 		Architecte.DeBloc(Voxel.GetVecteur(bord), false);
-		FrameRunner.Step();
+		FrameRunner.Run(2); // a chunk a frame at least, within the real-time budget
 		Assert.False(Voxel.NonVide(bord));
 		Assert.True(Sommets(1) > b); // the neighbour's side now shows
 		CubeFantome.Bloc(bord, bord, 2, 0, -1);
-		FrameRunner.Step();
+		FrameRunner.Run(2);
 		Assert.Equal((a, b), (Sommets(0), Sommets(1)));
 
 		Architecte.AugmenterLeTerrain(new Vector3(3, 4, 3), 1.5f);
