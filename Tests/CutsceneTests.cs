@@ -257,25 +257,24 @@ public class CutsceneTests
 		string rapport = File.ReadAllText("Info/Performance.txt"), temps = File.ReadAllText("Info/Times.txt");
 		foreach (string f in new[] { "Info/Performance.txt", "Info/Times.txt", "Info/TimesReal.txt" }) File.Delete(f);
 		Assert.Equal(2, rapport.Split("FPS: ").Length - 1);
-		Assert.Contains("FPS: 50 (real=50; ", rapport);
+		Assert.Matches(@"FPS: 50 \(real=[\d.,]+; ", rapport);
+		Assert.DoesNotContain("(real=50;", rapport); // real frames take their real time
 		Assert.Contains("Contremaitre.Progresser:", rapport);
 		Assert.EndsWith("--- End of Log ---\n", rapport);
 		Assert.Equal(2, temps.Split('\n', System.StringSplitOptions.RemoveEmptyEntries).Length);
 	}
 
+	/// <summary>A unit's route search fills the build profiler's bucket of the real second: its time, the cells it explored, its kind.</summary>
 	[Fact]
-	public void TheBuildProfilerCountsEachSecondAndItsFrameRate()
+	public void TheBuildProfilerCountsEachSecondTheRouteSearchesAndTheFrameRate()
 	{
-		GameScene.Load();
+		GameScene.Load("Info/Niveaux/Unites");
 		ProfilerDeConstruction.ensemble = null;
-		ProfilerDeConstruction.Log("Brique");
-		ProfilerDeConstruction.Log("Brique");
-		ProfilerDeConstruction.LogPathFinding(0.01f);
-		FrameRunner.Run(60);
+		GameScene.Unite("Ouvrier", 0, C(new Vector3(16, 4, 2)), C(new Vector3(18, 4, 3)));
+		for (float fin = Time.realtimeSinceStartup + 3; Time.realtimeSinceStartup < fin && (ProfilerDeConstruction.ensemble?.Count ?? 0) < 2; ) FrameRunner.Step();
 		var seconde = ProfilerDeConstruction.ensemble[0];
-		Assert.True(ProfilerDeConstruction.ensemble.Count > 1);
-		Assert.Equal(2, seconde.ensemble["Brique"]);
-		Assert.Equal(0.01f, seconde.tempsPathFinding);
+		Assert.True(seconde.tempsPathFinding > 0 && seconde.tempsAutre > 0);
+		Assert.True(seconde.ensemble["Dessus"] > 0);
 		Assert.Equal(50, seconde.frameRateInGame, 1);
 	}
 }
