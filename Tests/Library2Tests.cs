@@ -114,6 +114,18 @@ public class Library2Tests
 		Assert.Equal((4f, false), (b.Get(), b.EstActive()));
 	}
 
+	// Issue 20: a zero-duration move made in the frame the value was made lands and ends at once (both kinds).
+	[Fact]
+	public void ValeurMolle_ZeroDurationMoveInItsFirstFrame()
+	{
+		FrameRunner.Reset();
+		var a = new ValeurMolle(0);
+		var g = new ValeurMolle<string>("x");
+		a.Demenage(5, 0);
+		g.Demenage("y", 0);
+		Assert.Equal((5f, false, "y", false), (a.Get(), a.EstActive(), g.Get(), g.EstActive()));
+	}
+
 	class Maison : ScriptMaison
 	{
 		public List<string> log = new List<string>();

@@ -287,6 +287,17 @@ public class LibraryTests
 		Assert.Equal(3, circuit.Noeud("d", 5));
 	}
 
+	// Issue 20: every object stored at one point comes back, not only the first found.
+	[Fact]
+	public void PlaneTree_GivesEveryObjectAtAPoint()
+	{
+		var tree = new PlaneTree();
+		foreach (string o in new[] { "a", "b", "c" }) tree.AddPoint(new Vector3(1, 2, 3), o);
+		var objs = new Classeur<object>();
+		Assert.Equal(3, tree.GetObjectsAtPoint(new Vector3(1, 2, 3), objs));
+		Assert.Equal(new object[] { "a", "b", "c" }, objs.OrderBy(o => o));
+	}
+
 	// Job 10: Marqueur bits; IntMask; Scalaire fields (p and g too); Operator; string and int extenders.
 	[Fact]
 	public void Bits_Scalaire_Operators_Extenders()

@@ -126,9 +126,8 @@ public class PlaneTree {
 			int n;
 			if (plane.FirstHalf(point) && layers.Intersects(a.layers)) {
 				n = a.GetObjectsAtPoint(point, objects, layers);
-				// Only falls through to b when nothing was found in a, because points on the plane
-				// may have been stored on either side.
-				if (n == 0 && plane.SecondHalf(point)) {
+				// Points on the plane may have been stored on either side, so b is searched too.
+				if (plane.SecondHalf(point)) {
 					n += b.GetObjectsAtPoint(point, objects, layers);
 				}
 				return n;

@@ -158,9 +158,9 @@ public class ValeurMolle<T> : EntiteMolle
 	public void Update()
 	{
 		if (!active) return;
-		// A repeated call with the same Time.time returns early, so the value advances at most
-		// once per frame.
-		if (tempsActuel >= Time.time) return;
+		// A repeated call with the same Time.time returns early, so a timed move advances at most
+		// once per frame; a zero-duration move always lands.
+		if (duree > 0 && tempsActuel >= Time.time) return;
 
 		tempsActuel = Time.time;
 		// Progress runs from 0 to 1: started at 2 s, lasting 0.5 s, at 2.25 s f is 0.5. A zero or
@@ -466,7 +466,7 @@ public class ValeurMolle : EntiteMolle
 	public void Update()
 	{
 		if (!active) return;
-		if (tempsActuel >= Time.time) return;
+		if (duree > 0 && tempsActuel >= Time.time) return;
 
 		tempsActuel = Time.time;
 		float f = duree > 0 ? Mathf.Clamp((tempsActuel - tempsDebut) / duree, 0, 1) : 1;
