@@ -246,6 +246,26 @@ public class ToolTests
 		}
 	}
 
+	// Issue 20: a horizontal Div lays its buttons side by side inside the panel; a row drawn at the
+	// root leaves the next frame's panel vertical.
+	[Fact]
+	public void TraceurLaysAHorizontalDivSideBySideAndForgetsItNextFrame()
+	{
+		var p = new MenuOutils.Traceur(new Vector2(20, 20), 200);
+		MenuOutils.Traceur.Contenu_dlg rangee = () => { p.Horizontal(); p.Bouton("A"); p.Bouton("B"); };
+		GUI.transcript.Clear();
+		p.Tracer(() => { p.Titre("Outils"); p.Div(rangee); p.LineBreak(); });
+		Assert.Equal(new[]
+		{
+			"Box (20,20,200,76) ", "Label (20,20,200,16) OUTILS", "Box (36,40,16,40) ", "Label (36,34,16,40) A",
+			"Box (84,40,16,40) ", "Label (84,34,16,40) B", "Box (20,88,200,4) ",
+		}, GUI.transcript);
+		p.Tracer(rangee);
+		GUI.transcript.Clear();
+		p.Tracer(() => p.Titre("Outils"));
+		Assert.Equal(new[] { "Box (20,20,200,16) ", "Label (20,20,200,16) OUTILS" }, GUI.transcript);
+	}
+
 	[Fact]
 	public void SelectionVolumeFacesFollowClicksWithinItsLimits()
 	{

@@ -203,15 +203,16 @@ public class MenuOutils
 		public virtual void Grow(int d)
 		{
 			
-			if(direction==0) t.size.y += d;
-			else			t.size.x += d;		
+			if(t.direction==0) t.size.y += d;
+			// A row keeps its block's width and is as high as its highest control.
+			else			t.recGrow.height = t.size.y = Mathf.Max(t.size.y, d);
 
 			
 			if(!t.draw) return;
 			
 			// Each drawing call moves recGrow to a new strip of length d after the previous one
 			// and resets rec to it, so a control may shift rec freely.
-			t.recGrow = direction==0?MenuOutils.RectBottom(t.recGrow,d):RectRight(t.recGrow,d);
+			t.recGrow = t.direction==0?MenuOutils.RectBottom(t.recGrow,d):RectRight(t.recGrow,d);
 			t.rec = t.recGrow;
 				
 				
@@ -235,7 +236,7 @@ public class MenuOutils
 		/// </summary>
 		public virtual bool Draw(int d)
 		{
-			t.grow((int)(direction==0?t._padding.y:t._padding.x)); ///padding au d√©but de chaque control
+			t.grow((int)(t.direction==0?t._padding.y:t._padding.x)); ///padding au d√©but de chaque control
 			t.grow(d);
 			if(t.draw) 
 			{
@@ -247,16 +248,17 @@ public class MenuOutils
 		
 		public virtual void Padding(int d)
 		{
-			if(direction==0) t._padding.y = d;
+			if(t.direction==0) t._padding.y = d;
 			else			t._padding.x = d;			
 		}
 		public virtual void Margin(int d)
 		{	
-			if(direction==0) t._margin.y = d;
+			if(t.direction==0) t._margin.y = d;
 			else			t._margin.x = d;
 		}
 		public virtual void Vertical() => t.direction = 0;
-		public virtual void Horizontal() => t.direction = 1;
+		// A row starts at the block's left edge, under the last strip.
+		public virtual void Horizontal() { t.direction = 1; t.recGrow = new Rect(t.recGrow.x, t.recGrow.y + t.recGrow.height, 0, 0); }
 		
 		//Controls
 		
@@ -443,10 +445,12 @@ public class MenuOutils
 		public virtual void Tracer(Contenu_dlg tout)
 		{
 			size.y = 0;
+			int sens = direction;
 			Mesurer(tout);
 			rec = new Rect(trans.x,trans.y,size.x,size.y);
 			GUI.Box(rec,string.Empty);
 			Rendre(tout);
+			direction = sens;
 		}
 	}
 }
