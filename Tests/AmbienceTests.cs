@@ -114,6 +114,20 @@ public class AmbienceTests
 			Assert.InRange(new Vector2(i.transform.position.x, i.transform.position.z).magnitude, 2500, 10000);
 	}
 
+	// Issue 20: a summary cell of the default level whose corner 3 is missing draws the faces at
+	// that corner as triangles on the corners it has, not through its centre.
+	[Fact]
+	public void DistantCell_WithAMissingCornerIsNotDrawnThroughItsCentre()
+	{
+		GameScene.Load();
+		VoxelDistant cellule = IleDistante.GetVoxelDistant(new Vector3(54.5f, 8.5f, 18.5f), 1);
+		var mesh = new MeshInfoClasse();
+		IleDistante.RendreVoxelDistant(cellule, false, false, mesh, false);
+		Assert.Equal(Vector3.zero, cellule.sommets[3]);
+		Assert.DoesNotContain(cellule.centre, mesh.GetVertices());
+		Assert.Equal(3, mesh.GetTriangleCount());
+	}
+
 	// Job 4: a carpet over the top faces of a 3×3 patch (the middle one continues on its four
 	// sides: the last of 16 patterns) and a number tile over a cell (37: column 7, row 6).
 	[Fact]

@@ -623,8 +623,9 @@ public class IleDistante : MonoBehaviour
         }
         else
         {
+            // A missing corner stays zero, so the faces below leave it out.
             for (j = 0; (j < 8); j++)
-                pos2[j] = v.sommets[j] + pos;
+                pos2[j] = v.sommets[j] == Vector3.zero ? Vector3.zero : v.sommets[j] + pos;
         }
         RenduFace RendreFace = delegate(int iConfig, Vector3[] s, int a, int b, int c, int d)
         {
