@@ -67,6 +67,17 @@ public class CutsceneTests
 		Assert.DoesNotContain(bob, Brixtron.liste);
 	}
 
+	// Issue 20: the camera holds the pose that the CAMERA line writes.
+	[Fact]
+	public void TheCameraHoldsItsOpeningPose()
+	{
+		var s = Scene("T : 3\n\nCAMERA : 20,18,4 / 40,0,0 / 20\nWAIT : 2");
+		s.Play();
+		FrameRunner.Run(10);
+		Assert.Equal(new Vector3(20, 18, 4), Pres(Camera.main.transform.position));
+		Assert.Equal(40, Camera.main.transform.eulerAngles.x, 3);
+	}
+
 	[Fact]
 	public void TheCameraFollowsACurveThroughMarkersPlaysItsClipAndSetsViewTimeAndSky()
 	{

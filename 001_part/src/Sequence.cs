@@ -346,6 +346,8 @@ public partial class Sequence
 							if (Cinematiques.forcerManuelle)
 								paquet.Insert(1, new Ligne(new Ligne("CONTROL : MANUAL", sequence),paquet));
 							sequence.cinematique = true;
+							// Handed over at once, so that the camera script does not re-place the pose below.
+							((CameraScript)Camera.main.GetComponent(typeof(CameraScript))).cinematique = true;
 							if (paquet[ligne].arguments.Length > 1) 
 							{
 								v = GetVecteur(paquet[ligne].arguments[0]);
