@@ -122,7 +122,8 @@ public class CutsceneTests
 		Assert.Equal(C(chemin[0].pos), bob.index);
 		Assert.Equal(1, bob.sac.Quantite(1));
 		Assert.Equal(1, bob.chargement);
-		Assert.True(bob.arc.activeSelf);
+		// Only the one given the bow shows it.
+		Assert.Equal((true, false), (bob.arc.activeSelf, max.arc.activeSelf));
 		Assert.Equal(3, bob.aptitudes.pv);
 		Assert.Equal(new object[] { "Deplacement", C(chemin[2].pos), false, 2 }, Ordre(bob, bob.instructions.length - 1));
 		FrameRunner.Run(60);

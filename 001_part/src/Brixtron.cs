@@ -719,9 +719,11 @@ public partial class Brixtron {
         socket[2].transform.localPosition = new Vector3(0.4f, 0.3f, 0.6f);
         socket[5].transform.localPosition = new Vector3(-0.4f, 0.3f, 0.6f);
         // The bow hangs by the left hand, not in it: what the left socket holds is a rock torn out.
+        // It is hidden until the unit is equipped with it (SetEquipement).
         arc = Enfant("Arc", brixtron);
         arc.transform.localPosition = socket[2].transform.localPosition;
         ((Renderer) Enfant("Fleche", arc).AddComponent(typeof(Renderer))).enabled = false;
+        arc.SetActive(false);
         face = Enfant("Face", brixtron);
         // The expressions (Visagiste shows one child of the face); Normal is worn at first.
         foreach (string e in new[] { "Normal", "Content", "Fache" }) Enfant(e, face).SetActive(e == "Normal");
