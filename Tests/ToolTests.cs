@@ -102,6 +102,20 @@ public class ToolTests
 		Assert.Equal(ligne, console.text);
 	}
 
+	// Issue 20: an array literal typed in the console is an order that a unit takes, added or set.
+	[Fact]
+	public void ConsoleArrayLiteralsAreOrdersThatAUnitTakes()
+	{
+		Charger();
+		Brixtron b = GameScene.Unite("Ouvrier", 0, GameScene.C(10, 4, 10));
+		GameScene.Console("Brixtron.Get(" + b.prenom + ").AddInstruction(['Teleport', Voxel.GetScalaire(20, 4, 20)])");
+		FrameRunner.Run(10);
+		Assert.Equal(GameScene.C(20, 4, 20), b.index);
+		GameScene.Console("Brixtron.Get(" + b.prenom + ").SetInstruction(['Teleport', Voxel.GetScalaire(12, 4, 12)])");
+		FrameRunner.Run(10);
+		Assert.Equal(GameScene.C(12, 4, 12), b.index);
+	}
+
 	[Fact]
 	public void ConsoleShowsErrorsKeepsShiftReturnAndClampsTheHistory()
 	{

@@ -52,8 +52,8 @@ namespace UnityScript.Scripting
 		static object Valeur(object v, Type type)
 		{
 			if (type == typeof(Type) && v is Delegate f && f.Target is TypeReference r) return r.ReferenceType;
-			// An array literal handed where any object is taken is UnityScript's Array, as in UnityScript.
-			if (type == typeof(object) && v is object[] a) return new UnityScript.Lang.Array((object[])Entier(a));
+			// An array literal handed where any object or an Array is taken is UnityScript's Array, as in UnityScript.
+			if ((type == typeof(object) || type == typeof(UnityScript.Lang.Array)) && v is object[] a) return new UnityScript.Lang.Array((object[])Entier(a));
 			return type == typeof(object) || type == typeof(object[]) ? Entier(v) : v;
 		}
 
