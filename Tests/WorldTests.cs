@@ -117,6 +117,14 @@ public class WorldTests
 		Assert.Equal(0, Voxel.tableau[100].texture); // unknown: the defaults of type 0
 	}
 
+	// Issue 20: standalone odd types (Terre 1, Roche 3, Cristal bleu 5) keep their own textures.
+	[Fact]
+	public void OddBlockTypesKeepTheirOwnTextures()
+	{
+		GameScene.Load(Plat("types_test"));
+		Assert.Equal((1, 3, 5), (Voxel.tableau[1].texture, Voxel.tableau[3].texture, Voxel.tableau[5].texture));
+	}
+
 	[Fact]
 	public void WorldEditsRebuildTheChunksTheyTouch()
 	{

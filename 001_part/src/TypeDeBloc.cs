@@ -165,9 +165,9 @@ public class TypeDeBloc
 		else
 			paireIndex = 0;
 
-		// Odd types take ressource and texture from their even partner, so this needs an entry at
-		// type & 254 as well.
-		if ((type & 1) != 0 && hache != neutre)
+		// The odd half of a paired block takes ressource and texture from its even partner, so this
+		// needs an entry at type & 254 as well; a standalone odd type keeps its own.
+		if ((type & 1) != 0 && paire != 0)
 		{
 			ressource = (int)((Hashtable)table[type & 254])["ressource"];
 			texture = (int)((Hashtable)table[type & 254])["texture"];
