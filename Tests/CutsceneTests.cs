@@ -67,6 +67,17 @@ public class CutsceneTests
 		Assert.DoesNotContain(bob, Brixtron.liste);
 	}
 
+	// Issue 20: the camera holds the pose that the CAMERA line writes.
+	[Fact]
+	public void TheCameraHoldsItsOpeningPose()
+	{
+		var s = Scene("T : 3\n\nCAMERA : 20,18,4 / 40,0,0 / 20\nWAIT : 2");
+		s.Play();
+		FrameRunner.Run(10);
+		Assert.Equal(new Vector3(20, 18, 4), Pres(Camera.main.transform.position));
+		Assert.Equal(40, Camera.main.transform.eulerAngles.x, 3);
+	}
+
 	[Fact]
 	public void TheCameraFollowsACurveThroughMarkersPlaysItsClipAndSetsViewTimeAndSky()
 	{
@@ -111,7 +122,8 @@ public class CutsceneTests
 		Assert.Equal(C(chemin[0].pos), bob.index);
 		Assert.Equal(1, bob.sac.Quantite(1));
 		Assert.Equal(1, bob.chargement);
-		Assert.True(bob.arc.activeSelf);
+		// Only the one given the bow shows it.
+		Assert.Equal((true, false), (bob.arc.activeSelf, max.arc.activeSelf));
 		Assert.Equal(3, bob.aptitudes.pv);
 		Assert.Equal(new object[] { "Deplacement", C(chemin[2].pos), false, 2 }, Ordre(bob, bob.instructions.length - 1));
 		FrameRunner.Run(60);

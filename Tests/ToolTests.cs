@@ -102,6 +102,20 @@ public class ToolTests
 		Assert.Equal(ligne, console.text);
 	}
 
+	// Issue 20: an array literal typed in the console is an order that a unit takes, added or set.
+	[Fact]
+	public void ConsoleArrayLiteralsAreOrdersThatAUnitTakes()
+	{
+		Charger();
+		Brixtron b = GameScene.Unite("Ouvrier", 0, GameScene.C(10, 4, 10));
+		GameScene.Console("Brixtron.Get(" + b.prenom + ").AddInstruction(['Teleport', Voxel.GetScalaire(20, 4, 20)])");
+		FrameRunner.Run(10);
+		Assert.Equal(GameScene.C(20, 4, 20), b.index);
+		GameScene.Console("Brixtron.Get(" + b.prenom + ").SetInstruction(['Teleport', Voxel.GetScalaire(12, 4, 12)])");
+		FrameRunner.Run(10);
+		Assert.Equal(GameScene.C(12, 4, 12), b.index);
+	}
+
 	[Fact]
 	public void ConsoleShowsErrorsKeepsShiftReturnAndClampsTheHistory()
 	{
@@ -244,6 +258,26 @@ public class ToolTests
 				"Label (20,84,200,16) SOUS-BLOC", "Box (20,104,200,4) ",
 			}, GUI.transcript);
 		}
+	}
+
+	// Issue 20: a horizontal Div lays its buttons side by side inside the panel; a row drawn at the
+	// root leaves the next frame's panel vertical.
+	[Fact]
+	public void TraceurLaysAHorizontalDivSideBySideAndForgetsItNextFrame()
+	{
+		var p = new MenuOutils.Traceur(new Vector2(20, 20), 200);
+		MenuOutils.Traceur.Contenu_dlg rangee = () => { p.Horizontal(); p.Bouton("A"); p.Bouton("B"); };
+		GUI.transcript.Clear();
+		p.Tracer(() => { p.Titre("Outils"); p.Div(rangee); p.LineBreak(); });
+		Assert.Equal(new[]
+		{
+			"Box (20,20,200,76) ", "Label (20,20,200,16) OUTILS", "Box (36,40,16,40) ", "Label (36,34,16,40) A",
+			"Box (84,40,16,40) ", "Label (84,34,16,40) B", "Box (20,88,200,4) ",
+		}, GUI.transcript);
+		p.Tracer(rangee);
+		GUI.transcript.Clear();
+		p.Tracer(() => p.Titre("Outils"));
+		Assert.Equal(new[] { "Box (20,20,200,16) ", "Label (20,20,200,16) OUTILS" }, GUI.transcript);
 	}
 
 	[Fact]
