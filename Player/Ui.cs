@@ -340,11 +340,12 @@ public static class Ui
 		return c.gameObject;
 	}
 
-	/// <summary>The welcome disclaimer: "OK" closes it, "Ne plus afficher" also stores
-	/// welcomeDisclaimers false (the scene asset's handlers).</summary>
+	/// <summary>The welcome disclaimer (hidden until the options' owner shows it): "OK" closes it,
+	/// "Ne plus afficher" also stores welcomeDisclaimers false (the scene asset's handlers).</summary>
 	public static void Disclaimer(Transform ui, UISettings1 settings, UIMainMenu1 menu, UIPlaySound1 sound)
 	{
-		var dialog = Obj("Avertissement", ui, 512, 384).AddComponent<UIDisclaimerDialog1>();
+		var dialog = Obj("Avertissement", ui, 512, 384, false).AddComponent<UIDisclaimerDialog1>();
+		menu.objDisclaimer = dialog.gameObject;
 		Widget<UISprite>("Fond", dialog.transform, 0, 0, 400, 200);
 		Label("Texte", dialog.transform, 0, 40, "Prototype : sauvegardez souvent.");
 		dialog.command1 = CommandButton("OK", dialog.transform, -80, "OK", sound);

@@ -202,6 +202,30 @@ public class MenuTests : DossierTemporaire
 		Assert.Equal(-50f, GameObject.Find("Principal/Options").transform.localPosition.y);
 	}
 
+	// Issue 17, job 1: Retour closes the options through their submenu, so that Jouer then opens the
+	// browser and Options shows the options on the first click; the hot corner's Options the same.
+	[Fact]
+	public void Retour_LeavesTheSubmenusWorking()
+	{
+		Menu();
+		var navigateur = GameObject.Find("Navigateur").GetComponent<UISubmenu1>();
+		Click("Principal/Options");
+		Click("Retour");
+		Click("Principal/Jouer");
+		Assert.True(navigateur.opened);
+		Click("Principal/Options");
+		Click("Retour");
+		Click("Principal/Options");
+		Assert.True(GameObject.Find("Options/Contenu"));
+		Click("Retour");
+		Move(GameObject.Find("Coin"), 20);
+		Click(GameObject.Find("Outils").transform.GetChild(0).gameObject);
+		Click("Retour");
+		Assert.Null(GameObject.Find("Options/Contenu"));
+		Click("Principal/Jouer");
+		Assert.True(navigateur.opened);
+	}
+
 	// Job 8: the saved games listed, one renamed to the typed name, one deleted; a level loaded.
 	[Fact]
 	public void Browser_RenamesDeletesAndLoads()
@@ -250,7 +274,8 @@ public class MenuTests : DossierTemporaire
 		Assert.Equal(new[] { "B", "C" }, Parties());
 	}
 
-	// Job 9: the disclaimer's second button stores that it is not to be shown again and closes it.
+	// Job 9: the disclaimer's second button stores that it is not to be shown again and closes it;
+	// (issue 17, job 2) after quitting, the next start shows none.
 	[Fact]
 	public void Disclaimer_ButtonRunsItsAction()
 	{
@@ -258,6 +283,10 @@ public class MenuTests : DossierTemporaire
 		Assert.Equal("Ne plus afficher", GameObject.Find("Avertissement/Masquer/Label").GetComponent<UILabel>().text);
 		Click("Avertissement/Masquer");
 		Assert.Equal((false, "Menu_Select"), (settings.p["welcomeDisclaimers"], AkSoundEngine.events.Last().Key));
+		Assert.Null(GameObject.Find("Avertissement"));
+		Click("Principal/Quitter");
+		FrameRunner.Reset();
+		Menu(false);
 		Assert.Null(GameObject.Find("Avertissement"));
 	}
 

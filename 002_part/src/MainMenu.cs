@@ -8,7 +8,7 @@ using UnityEngine;
 public class MainMenu : MonoBehaviour
 {
 	public static bool afficherDropbrix;
-	/// <summary>The options menu (UIMainMenu1's display), hidden until asked for.</summary>
+	/// <summary>The options menu (UIMainMenu1's display, a submenu's content), hidden until asked for.</summary>
 	public GameObject menuOptions;
 
 	public Hashtable[] Build()
@@ -22,6 +22,6 @@ public class MainMenu : MonoBehaviour
 
 	public void AfficherOptions()
 	{
-		if (menuOptions != null) menuOptions.SetActive(true);
+		if (menuOptions != null) menuOptions.transform.parent.GetComponent<UISubmenu1>().Open();
 	}
 }

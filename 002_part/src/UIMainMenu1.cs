@@ -5,6 +5,8 @@ public class UIMainMenu1 : MonoBehaviour
 {
 	public UISettings1 settings;
 	public GameObject objDisplay;
+	/// <summary>The welcome disclaimer: shown at start only while welcomeDisclaimers is true.</summary>
+	public GameObject objDisclaimer;
 	
 	bool mute = false;
 	
@@ -21,8 +23,9 @@ public class UIMainMenu1 : MonoBehaviour
 	
 	public void ReturnToGame()
 	{
+		// The display is a submenu's content: it closes through the submenu, whose state follows.
 		if(objDisplay!=null) 
-			objDisplay.SetActive(false);
+			objDisplay.transform.parent.GetComponent<UISubmenu1>().Close();
 	}
 	
 	public IEnumerator Start()
@@ -40,6 +43,8 @@ public class UIMainMenu1 : MonoBehaviour
 		// Defaults to showing the disclaimers only when no value is stored yet.
 		if(!settings.p.ContainsKey("welcomeDisclaimers"))
 			settings.p["welcomeDisclaimers"] = true;
+		if(objDisclaimer!=null)
+			objDisclaimer.SetActive(bool.Parse(settings.p["welcomeDisclaimers"].ToString()));
 		
 	}
 	
