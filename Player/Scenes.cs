@@ -33,9 +33,10 @@ public static class Scenes
 	/// <summary>The game: "Jeu" with its logger, the boot, the world and Neo (after BootEngine, so
 	/// Neo.Start sees the launch mode; ProceduralCube before Neo, whose Awake takes it), the day clock
 	/// (6 h, 250 s a day), the zone grid, the main camera, the connection-error dialog (button at
-	/// 512,300), the leave button (984,748) and beside it the debug switches of the script console
-	/// (904,748; then Shift+F10 opens it) and of the slice view (829,748). The boot starts once every
-	/// Start has run.</summary>
+	/// 512,300), the settings and the options with their owner, the hot corner (top left) built from
+	/// MainMenu (options, sharing, save), the leave button (984,748) and beside it the debug switches
+	/// of the script console (904,748; then Shift+F10 opens it) and of the slice view (829,748). The
+	/// boot starts once every Start has run.</summary>
 	static void Jeu()
 	{
 		MainCamera();
@@ -63,6 +64,7 @@ public static class Scenes
 		dialog.command1.label = dialog.command1.GetComponentInChildren<UILabel>();
 		OkDialog.Hide();
 		Ui.InGame(jeu, ui);
+		Ui.Reglages(ui, false);
 		// The in-game menu's leave button, top right, and the debug switches left of it.
 		Ui.Call(Ui.Button("Quitter", ui, 984, 748, 80, 40, "Quitter"), boot, "OnLeaveGame");
 		Ui.Toggle("Console", ui, 904, 748, jeu.GetComponent<MiniConsole>(), "enabled");
@@ -109,23 +111,15 @@ public static class Scenes
 		testeur.delai = 2;
 	}
 
-	/// <summary>The title menu (Player/Ui.cs): the settings, the sound bank and relay, the UI sounds,
-	/// the options' owner (UIMainMenu1), the tooltip, the menus (play, load, options, quit), the hot
-	/// corner built from MainMenu, the welcome disclaimer and a component lister.</summary>
+	/// <summary>The title menu (Player/Ui.cs): the sound bank and relay, the settings with the
+	/// options' owner (UIMainMenu1), the UI sounds, the tooltip, the menus (play, load, options,
+	/// quit), the hot corner built from MainMenu, the welcome disclaimer and a component lister.</summary>
 	static void Menu()
 	{
 		MainCamera();
 		Transform ui = Ui.Root();
-		var settings = new GameObject("Settings").AddComponent<UISettings1>();
 		new GameObject("Son").AddComponent<SonEmbiants>();
-		UIPlaySound1 sound = Ui.Sounds();
-		var menu = new GameObject("Menu").AddComponent<UIMainMenu1>();
-		menu.settings = settings;
-		Ui.Tooltip(ui);
-		var source = new GameObject("Listes").AddComponent<SourceDeListes>();
-		menu.objDisplay = Ui.Menus(ui, settings, menu, source, sound);
-		Ui.HotCorner(ui, menu.objDisplay, sound);
-		Ui.Disclaimer(ui, settings, menu, sound);
+		UIMainMenu1 menu = Ui.Reglages(ui, true);
 		new GameObject("Composants").AddComponent<UIComponentLister1>().target = menu.gameObject;
 	}
 

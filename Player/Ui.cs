@@ -125,10 +125,11 @@ public static class Ui
 
 	/// <summary>The hot corner (top left) whose hover slides in the tool row built from MainMenu's
 	/// entries; the row is laid out, and kept open while hovered, by its organizer.</summary>
-	public static void HotCorner(Transform ui, GameObject options, UIPlaySound1 sound)
+	static void HotCorner(Transform ui, GameObject options, UIPlaySound1 sound)
 	{
 		GameObject prefabs = Obj("Prefabs", ui, 0, 0, false);
 		GameObject bouton = IconButton("Bouton", prefabs.transform, 0, 0);
+		bouton.AddComponent<UICallCondition1>();
 		GameObject coin = IconButton("Coin", ui, 20, 748);
 		GameObject outils = Obj("Outils", ui, -400, 748);
 		outils.layer = Layer;
@@ -169,15 +170,41 @@ public static class Ui
 		return b;
 	}
 
-	/// <summary>The title menus under "Menus" (kept inside the screen's margins): Principal (play; load,
-	/// shown when there are saved games; options; quit), the browser of levels and saved games, and
-	/// the options. Returns the options' display.</summary>
-	public static GameObject Menus(Transform ui, UISettings1 settings, UIMainMenu1 menu, SourceDeListes source, UIPlaySound1 sound)
+	/// <summary>The settings ("Settings") and their owner UIMainMenu1 ("Menu"), which applies the stored
+	/// volumes at start and on Apply; the UI sounds, the tooltip, the list source; the menus (in the
+	/// title scene the title menus and the welcome disclaimer, in the game only the options) and the
+	/// hot corner, whose Options entry opens those options. Returns the owner.</summary>
+	public static UIMainMenu1 Reglages(Transform ui, bool titre)
+	{
+		var settings = new GameObject("Settings").AddComponent<UISettings1>();
+		UIPlaySound1 sound = Sounds();
+		var menu = new GameObject("Menu").AddComponent<UIMainMenu1>();
+		menu.settings = settings;
+		Tooltip(ui);
+		var source = new GameObject("Listes").AddComponent<SourceDeListes>();
+		UISubmenu1 principal = Principal(ui);
+		menu.objDisplay = titre ? Menus(principal, settings, menu, source, sound)
+			: Options(Submenu("Options", principal.root, principal, 300, 560), principal.root, settings, menu, source, sound);
+		HotCorner(ui, menu.objDisplay, sound);
+		if (titre) Disclaimer(ui, settings, menu, sound);
+		return menu;
+	}
+
+	/// <summary>"Menus" (kept inside the screen's margins) and its top submenu, Principal.</summary>
+	static UISubmenu1 Principal(Transform ui)
 	{
 		Transform menus = Obj("Menus", ui, 0, 0).transform;
 		menus.gameObject.AddComponent<UIAutoMove1>();
 		var principal = Obj("Principal", menus, 180, 560).AddComponent<UISubmenu1>();
 		principal.root = menus;
+		return principal;
+	}
+
+	/// <summary>The title menus: Principal (play; load, shown when there are saved games; options;
+	/// quit), the browser of levels and saved games, and the options. Returns the options' display.</summary>
+	static GameObject Menus(UISubmenu1 principal, UISettings1 settings, UIMainMenu1 menu, SourceDeListes source, UIPlaySound1 sound)
+	{
+		Transform menus = principal.root;
 		var grille = principal.gameObject.AddComponent<UIGrid>();
 		grille.maxPerLine = 1;
 		grille.cellHeight = 50;
@@ -342,7 +369,7 @@ public static class Ui
 
 	/// <summary>The welcome disclaimer (hidden until the options' owner shows it): "OK" closes it,
 	/// "Ne plus afficher" also stores welcomeDisclaimers false (the scene asset's handlers).</summary>
-	public static void Disclaimer(Transform ui, UISettings1 settings, UIMainMenu1 menu, UIPlaySound1 sound)
+	static void Disclaimer(Transform ui, UISettings1 settings, UIMainMenu1 menu, UIPlaySound1 sound)
 	{
 		var dialog = Obj("Avertissement", ui, 512, 384, false).AddComponent<UIDisclaimerDialog1>();
 		menu.objDisclaimer = dialog.gameObject;

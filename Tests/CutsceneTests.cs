@@ -246,7 +246,7 @@ public class CutsceneTests
 	public void ThePerformanceRunLoadsTheLevelPlaysItsCutsceneReportsAndQuits()
 	{
 		FrameRunner.Reset();
-		Scenes.Build("ScenePerformance");
+		GameScene.Scene("ScenePerformance");
 		var testeur = (PerformanceTester)Object.FindObjectOfType(typeof(PerformanceTester));
 		testeur.cinematique = "Court";
 		testeur.delai = 1;

@@ -17,7 +17,7 @@ public static class GameScene
 	}
 
 	/// <summary>
-	/// FrameRunner.Reset(), then Scenes.Build("SceneJeu") with the launch settings map/partie/mode
+	/// FrameRunner.Reset(), then Scene("SceneJeu") with the launch settings map/partie/mode
 	/// (null map and partie: the default level), empties the world of an earlier test, runs
 	/// avantBoot (e.g. to register strategies) and steps frames until Architecte.commence (the
 	/// level is loaded; OnLevelReady was signalled). Throws when it never comes.
@@ -27,11 +27,22 @@ public static class GameScene
 		FrameRunner.Reset();
 		if (map != null || partie != null || mode != "Sandbox")
 			Parametres(map ?? (partie == null ? "Info/Niveaux/Tit map nombre" : ""), partie ?? "", mode);
-		Scenes.Build("SceneJeu");
+		Scene("SceneJeu");
 		GameObject.Find("Jeu").GetComponent<Architecte>().Terminer(); // the world of an earlier test
 		avantBoot?.Invoke();
 		for (int i = 0; i < maxFrames && !Architecte.commence; i++) FrameRunner.Step();
 		if (!Architecte.commence) throw new Exception("the level did not load in " + maxFrames + " frames");
+	}
+
+	/// <summary>The tests' settings file: the game scenes that the tests build read and write it, not
+	/// the repository's Info/Settings.txt.</summary>
+	public static readonly string Reglages = Path.Combine(Path.GetTempPath(), "tests-settings.txt");
+
+	/// <summary>Scenes.Build(nom) for a game scene, its settings pointed at Reglages.</summary>
+	public static void Scene(string nom)
+	{
+		Scenes.Build(nom);
+		GameObject.Find("Settings").GetComponent<UISettings1>().path = Reglages;
 	}
 
 	/// <summary>The launch settings that the menu leaves for the game scene.</summary>

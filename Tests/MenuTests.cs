@@ -27,7 +27,7 @@ public class MenuTests : DossierTemporaire
 	}
 
 	/// <summary>SceneMenu, its first frames run, and the welcome disclaimer closed.</summary>
-	static UISettings1 Menu(bool fermer = true)
+	internal static UISettings1 Menu(bool fermer = true)
 	{
 		Scenes.Build("SceneMenu");
 		FrameRunner.Run(5);
@@ -35,9 +35,9 @@ public class MenuTests : DossierTemporaire
 		return GameObject.Find("Settings").GetComponent<UISettings1>();
 	}
 
-	static Vector3 At(GameObject g) { return GameObject.Find("UI Root").transform.InverseTransformPoint(g.transform.position); }
+	internal static Vector3 At(GameObject g) { return GameObject.Find("UI Root").transform.InverseTransformPoint(g.transform.position); }
 
-	static void Move(GameObject g, int frames = 1)
+	internal static void Move(GameObject g, int frames = 1)
 	{
 		Vector3 p = At(g);
 		Input.MoveMouse(p.x, p.y);
@@ -45,7 +45,7 @@ public class MenuTests : DossierTemporaire
 	}
 
 	/// <summary>A click dx pixels right of the object's centre, then frames for the menus to move.</summary>
-	static void Click(GameObject g, float dx = 0, int frames = 30)
+	internal static void Click(GameObject g, float dx = 0, int frames = 30)
 	{
 		Vector3 p = At(g);
 		Input.MoveMouse(p.x + dx, p.y);
@@ -53,7 +53,7 @@ public class MenuTests : DossierTemporaire
 		FrameRunner.Run(frames);
 	}
 
-	static void Click(string path, float dx = 0, int frames = 30) { Click(GameObject.Find(path), dx, frames); }
+	internal static void Click(string path, float dx = 0, int frames = 30) { Click(GameObject.Find(path), dx, frames); }
 
 	static void Type(string text)
 	{
@@ -140,15 +140,15 @@ public class MenuTests : DossierTemporaire
 		Assert.False(son);
 	}
 
-	// Job 5: hovering the corner slides in the row built from MainMenu (laid out); click and toggle
-	// entries call MainMenu; the row slides out a while after the mouse leaves.
+	// Job 5: hovering the corner slides in the row built from MainMenu (laid out; the save entry shows
+	// only in the game); click and toggle entries call MainMenu; the row slides out a while after the mouse leaves.
 	[Fact]
 	public void ToolMenu_BuiltFromData_OpensOnHover()
 	{
 		Menu();
 		Transform outils = GameObject.Find("Outils").transform;
 		Move(GameObject.Find("Coin"), 20);
-		Assert.Equal((2, 60f, 40f), (outils.childCount, outils.localPosition.x, outils.GetChild(1).localPosition.x));
+		Assert.Equal((3, false, 60f, 40f), (outils.childCount, outils.GetChild(2).gameObject.activeSelf, outils.localPosition.x, outils.GetChild(1).localPosition.x));
 		Assert.Equal(80f, outils.GetComponent<BoxCollider>().size.x);
 		Click(outils.GetChild(1).gameObject);
 		Assert.True(MainMenu.afficherDropbrix);
@@ -328,6 +328,38 @@ public class InGameMenuTests
 		scores.SetTimerInfo("Round 2", 9);
 		FrameRunner.Step();
 		Assert.Equal(("00:09", Color.red), (timer.Find("Time").GetComponent<UILabel>().text, timer.Find("Time").GetComponent<UILabel>().color));
+	}
+
+	// Issue 16, job 1: the game's hot corner opens the sharing screen, whose Back closes it, and the options.
+	[Fact]
+	public void HotCorner_OpensSharingAndOptions()
+	{
+		GameScene.Load();
+		Transform outils = GameObject.Find("Outils").transform;
+		MenuTests.Move(GameObject.Find("Coin"), 20);
+		MenuTests.Click(outils.GetChild(1).gameObject, 0, 2);
+		Assert.Contains(GUI.transcript, l => l == "Box (50,50,924,668) DropSolmerex");
+		GameScene.Cliquer(GUI.transcript.FindIndex(l => l.EndsWith(") Back")), 3);
+		Assert.DoesNotContain(GUI.transcript, l => l.EndsWith(" DropSolmerex"));
+		MenuTests.Click(outils.GetChild(0).gameObject);
+		Assert.True(GameObject.Find("Options/Contenu"));
+	}
+
+	// Issue 16, job 2: the stored volumes apply in the game at its start, and mute ticked there applies.
+	[Fact]
+	public void Volumes_ApplyInTheGame_AtStartAndOnChange()
+	{
+		File.WriteAllText(GameScene.Reglages, "{\"volumeUI\":0.5,\"volumeMute\":false}");
+		GameScene.Load();
+		FrameRunner.Run(2);
+		GameObject camera = Camera.main.gameObject;
+		Assert.Equal(50f, AkSoundEngine.rtpc[("UI_Volume", camera)]);
+		MenuTests.Move(GameObject.Find("Coin"), 20);
+		MenuTests.Click(GameObject.Find("Outils").transform.GetChild(0).gameObject);
+		MenuTests.Click("volumeMute/Champ");
+		MenuTests.Click("Appliquer");
+		Assert.Equal(0f, AkSoundEngine.rtpc[("UI_Volume", camera)]);
+		File.Delete(GameScene.Reglages);
 	}
 
 	// Job 11: the loading screen is up until Architecte.Jouer has the terrain ready, then fades out.

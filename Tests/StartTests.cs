@@ -118,6 +118,37 @@ public class StartTests : DossierTemporaire
 		Assert.False(Neo.modeMP);
 	}
 
+	static int C(int x, int y, int z) { return Voxel.GetScalaire(x, y, z); }
+
+	// Issue 16, job 3: saved from the game's hot corner, left, loaded from the menu's "Charger": the
+	// dug and placed cells, the debris, the door, the task group with its planned block and the
+	// mode's settings come back, once each.
+	[Fact]
+	public void SaveFromTheGameMenu_LoadFromCharger_AllComesBack()
+	{
+		Jeu(10, "Sandbox", map: GameScene.FlatLevel("Info/Niveaux/Petit"));
+		Architecte.DeBloc(Voxel.GetVecteur(C(5, 3, 5)), true);
+		CubeFantome.Bloc(C(8, 4, 8), -1, 10, 0, -1);
+		ObjetDynamiques.Nouveau(32, 2, C(12, 4, 12));
+		Groupe groupe = Groupe.Nouveau("Construire");
+		CubeFantome.AjoutStandard(new CubeFantome(C(16, 4, 16), -1, 10, AIGlobal.joueur[0]), groupe);
+		string ligne = Groupe.GetData(groupe);
+		Neo.gameMode.roundLength = 100;
+		MenuTests.Move(GameObject.Find("Coin"), 20);
+		MenuTests.Click(GameObject.Find("Outils").transform.GetChild(2).gameObject, 0, 5);
+		Clic(984, 748, 4);
+		Sortie(() =>
+		{
+			MenuTests.Click("Principal/Charger");
+			MenuTests.Click("Grille/Item 0");
+			MenuTests.Click("Cadre/Charger", 0, 40);
+		});
+		Assert.Equal(("", "Info/Sauvegarde/Petit/", true), (PersistentGameParameters.Find().architecteMap, PersistentGameParameters.Find().architectePartie, Architecte.commence));
+		Assert.Equal((0, 10, 5), (Architecte.GetVoxelInfo(C(5, 3, 5)), Architecte.GetVoxel(C(8, 4, 8)).GetTypeBloc(), Garnotte.GetDataList().length));
+		Assert.IsType<Porte>(Architecte.GetVoxel(C(12, 4, 12)).obstacle);
+		Assert.Equal((1, ligne, 100f), (Groupe.liste.Count, Groupe.GetData(Groupe.liste[0]), Neo.gameMode.roundLength));
+	}
+
 	static readonly Type[] Categories = { typeof(SpawnStrategy), typeof(BuildStrategy), typeof(RoundStrategy), typeof(EnemyStrategy), typeof(GameplayStrategy), typeof(EndStrategy) };
 
 	static Type[] Registered() { return Categories.Select(c => Neo.strategies[c].GetType()).ToArray(); }

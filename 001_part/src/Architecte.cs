@@ -10,7 +10,8 @@ using UnityEngine;
 /// colliders a little each frame.
 /// A level is a folder: Monde_Info ("key value" lines: largeur, hauteur, max), the zone files
 /// Monde_&lt;zone&gt;, Monde_Arbre, Monde_Doodads, Monde_Objets.json and Monde_Voxels.json (see
-/// LoadStrategy). A saved game is a folder whose Monde_Voxels.json and Monde_Objets.json replace the level's.
+/// LoadStrategy). A saved game is a folder whose Monde_Voxels.json and Monde_Objets.json replace the
+/// level's, with its task groups, debris and game mode's settings (LoadStrategy.LoadPartie).
 /// </summary>
 public class Architecte : MonoBehaviour
 {
@@ -123,6 +124,7 @@ public class Architecte : MonoBehaviour
 		chargeur.LoadObjetsDataEx();
 		chargeur.GetBaliseHighests();
 		cubeFantomeAfficheur = CubeFantomeAfficheur.Nouveau(null);
+		chargeur.LoadPartie();
 
 		int n = 0;
 		foreach (MegaVoxel m in megaVoxels)
@@ -148,7 +150,7 @@ public class Architecte : MonoBehaviour
 		Neo.Signal("OnTerrainReady");
 	}
 
-	/// <summary>Ends the level: its objects leave the scene and the world is emptied.</summary>
+	/// <summary>Ends the level: its objects leave the scene, the world is emptied, its groups and plans go.</summary>
 	public void Terminer()
 	{
 		StopAllCoroutines();
@@ -176,6 +178,11 @@ public class Architecte : MonoBehaviour
 		changeMegaVoxel_1.Clear();
 		modifies.Clear();
 		surplus.Clear();
+		// The level's task groups and planned blocks go with it (a saved game brings its own back).
+		foreach (Groupe g in Groupe.liste.Clone()) Groupe.Delete(g);
+		CubeFantome.liste.Clear();
+		CubeFantome.toggleDid.Clear();
+		CubeFantome.toggleToDo.Clear();
 	}
 
 	static string Dossier(string chemin) { return chemin.EndsWith("/") ? chemin : chemin + "/"; }

@@ -1,16 +1,18 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using Newtonsoft.Json;
+using UnityEngine;
 
 /// <summary>
 /// Reads a level for Architecte.Jouer from the folder Uri: the zone files Monde_&lt;zone&gt; (see
 /// MondeTexte; a zone file may stop early, the rest of it is empty), Monde_Arbre (little-endian
 /// int32 cell indices), Monde_Doodads (lines "name index"), Monde_Objets.json (dynamic objects)
 /// and Monde_Voxels.json (despite its name binary: one header byte, then 8-byte records of a
-/// big-endian cell index and the cell's big-endian info word). Arena variants override the hooks
-/// to copy and turn the corners for each player.
+/// big-endian cell index and the cell's big-endian info word); a saved game adds the files that
+/// LoadPartie reads. Arena variants override the hooks to copy and turn the corners for each player.
 /// </summary>
 [Serializable]
 [JsonObject(MemberSerialization.OptIn)]
@@ -77,6 +79,21 @@ public class LoadStrategy : Strategy
 	{
 		if (File.Exists(Uri + "Monde_Objets.json")) ObjetDynamiques.Chargement(Uri + "Monde_Objets.json", 2);
 	}
+
+	/// <summary>What a saved game adds (see SaveStrategy): the game mode's settings, the debris and
+	/// the task groups with their planned blocks.</summary>
+	public virtual void LoadPartie()
+	{
+		if (File.Exists(Uri + "Monde_Mode.json")) JsonConvert.PopulateObject(File.ReadAllText(Uri + "Monde_Mode.json"), Neo.gameMode);
+		foreach (string ligne in Lignes("Monde_Garnottes"))
+		{
+			float[] v = Array.ConvertAll(ligne.Split(' '), m => float.Parse(m, CultureInfo.InvariantCulture));
+			Garnotte.CreerSilencieusement((int)v[0], new Vector3(v[1], v[2], v[3]));
+		}
+		foreach (string ligne in Lignes("Monde_Groupes")) Groupe.Load(ligne.Split(' '));
+	}
+
+	string[] Lignes(string fichier) { return File.Exists(Uri + fichier) ? File.ReadAllLines(Uri + fichier) : new string[0]; }
 
 	/// <summary>Markers for the other players' bases; a level for one player has none.</summary>
 	public virtual void GetBaliseHighests() {}

@@ -11,7 +11,7 @@ using UnityEngine;
 /// Catalogue of the structures that ghost blocks build (doors, pallets, catapults...), keyed by
 /// the exception id of their block type (Voxel.tableau[type].exception), read from
 /// Info/ObjetsDynamiques.txt. Plain blocks (exception 0) are answered from their block type. Also
-/// loads saved objects and turns plain objects into DataNode trees and back.
+/// lists the structures standing, loads saved ones and turns plain objects into DataNode trees and back.
 /// </summary>
 public class ObjetDynamiques
 {
@@ -114,11 +114,23 @@ public class ObjetDynamiques
 		return CheckSupport(exception, fantome);
 	}
 
+	/// <summary>The structures built, with their type, anchor cell and direction.</summary>
+	static readonly List<KeyValuePair<Component, int[]>> construits = new List<KeyValuePair<Component, int[]>>();
+
 	/// <summary>Builds the structure through its class's static Nouvelle(int index, int dir).</summary>
 	public static object Nouveau(int type, int dir, int index)
 	{
 		MethodInfo nouvelle = Type.GetType(Get(type).classe).GetMethod("Nouvelle", new[] { typeof(int), typeof(int) });
-		return nouvelle.Invoke(null, new object[] { index, dir });
+		object objet = nouvelle.Invoke(null, new object[] { index, dir });
+		construits.Add(new KeyValuePair<Component, int[]>((Component)objet, new[] { type, index, dir }));
+		return objet;
+	}
+
+	/// <summary>The structures still standing, in the form that Chargement reads.</summary>
+	public static string GetDataList()
+	{
+		construits.RemoveAll(c => !c.Key);
+		return new JArray(construits.Select(c => new JObject { { "type", c.Value[0] }, { "index", c.Value[1] }, { "dir", c.Value[2] } })).ToString(Newtonsoft.Json.Formatting.None);
 	}
 
 	/// <summary>A ghost that has received part of its materials is drawn with the intermediate material.</summary>
