@@ -121,8 +121,8 @@ public class StartTests : DossierTemporaire
 	static int C(int x, int y, int z) { return Voxel.GetScalaire(x, y, z); }
 
 	// Issue 16, job 3: saved from the game's hot corner, left, loaded from the menu's "Charger": the
-	// dug and placed cells, the debris, the door, the task group with its planned block and the
-	// mode's settings come back, once each.
+	// dug and placed cells, the debris, the door, the task group with its planned block (without its
+	// worker) and the mode's settings come back, once each.
 	[Fact]
 	public void SaveFromTheGameMenu_LoadFromCharger_AllComesBack()
 	{
@@ -133,6 +133,7 @@ public class StartTests : DossierTemporaire
 		Groupe groupe = Groupe.Nouveau("Construire");
 		CubeFantome.AjoutStandard(new CubeFantome(C(16, 4, 16), -1, 10, AIGlobal.joueur[0]), groupe);
 		string ligne = Groupe.GetData(groupe);
+		groupe.Ajout(GameScene.Unite("Ouvrier", 0, C(13, 4, 16))); // a worker, whom the save leaves out (units are not saved)
 		Neo.gameMode.roundLength = 100;
 		MenuTests.Move(GameObject.Find("Coin"), 20);
 		MenuTests.Click(GameObject.Find("Outils").transform.GetChild(2).gameObject, 0, 5);
