@@ -349,6 +349,7 @@ public class InGameMenuTests
 	[Fact]
 	public void Volumes_ApplyInTheGame_AtStartAndOnChange()
 	{
+		FrameRunner.Reset(); // an earlier game scene writes its settings as it closes
 		File.WriteAllText(GameScene.Reglages, "{\"volumeUI\":0.5,\"volumeMute\":false}");
 		GameScene.Load();
 		FrameRunner.Run(2);
@@ -359,7 +360,6 @@ public class InGameMenuTests
 		MenuTests.Click("volumeMute/Champ");
 		MenuTests.Click("Appliquer");
 		Assert.Equal(0f, AkSoundEngine.rtpc[("UI_Volume", camera)]);
-		File.Delete(GameScene.Reglages);
 	}
 
 	// Job 11: the loading screen is up until Architecte.Jouer has the terrain ready, then fades out.
