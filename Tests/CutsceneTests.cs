@@ -258,7 +258,7 @@ public class CutsceneTests
 	public void ThePerformanceRunLoadsTheLevelPlaysItsCutsceneReportsAndQuits()
 	{
 		FrameRunner.Reset();
-		Scenes.Build("ScenePerformance");
+		GameScene.Scene("ScenePerformance");
 		var testeur = (PerformanceTester)Object.FindObjectOfType(typeof(PerformanceTester));
 		testeur.cinematique = "Court";
 		testeur.delai = 1;
