@@ -329,7 +329,7 @@ public static class Ui
 		ligneModele.AddComponent<UITextItem1>().title = Label("Titre", ligneModele.transform, 0, 0, "");
 		choix.populator = List(liste, ligneModele, null, 1, 120, 30, settings, source);
 		choix.populator.command = "modeDeJeu";
-		choix.populator.mode = "Sandbox,Survival";
+		choix.populator.mode = "Sandbox,Survival,Arena";
 		widgets.Add(choix);
 		GameObject appliquer = Button("Appliquer", c, 80, -320, 120, 30, "Appliquer");
 		var apply = appliquer.AddComponent<UIApplyButton1>();

@@ -27,7 +27,7 @@ public class WorldTests
 				Assert.Equal(m.utile, m.terrainRenderer != null && m.terrainRenderer.GetComponent<MeshFilter>().mesh.vertexCount > 0);
 	}
 
-	/// <summary>An arena corner: zones 0 and 1 with a few columns, a tree and a doodad, for four players.</summary>
+	/// <summary>An arena corner: zones 0 and 1 with a few columns (their files stop there), a tree and a doodad, for four players.</summary>
 	static string Arene()
 	{
 		string d = Path.Combine(Path.GetTempPath(), "arene_test") + "/";
@@ -35,7 +35,7 @@ public class WorldTests
 		File.WriteAllText(d + "Monde_Info", "largeur 1024\nhauteur 16\nmax 4\n");
 		foreach (int zone in new[] { 0, 1 })
 		{
-			byte[] z = new byte[2 + 4 * 256 * 256];
+			byte[] z = new byte[2 + 4 * (11 + 256 * 20)];
 			z[2 + 4 * (10 + 256 * 20)] = (byte)(3 + zone); // column (10 + 256 zone, 20): 3 or 4 high
 			z[3 + 4 * (10 + 256 * 20)] = 3;
 			File.WriteAllBytes(d + "Monde_" + zone, z);
@@ -49,7 +49,7 @@ public class WorldTests
 	[Fact]
 	public void ArenaBuildsFourTurnedCornersAndFightsInCombatRoundsOnly()
 	{
-		GameScene.Load(Arene(), avantBoot: () => { ArenaLoad.Instantiate(); ArenaGameplay.Instantiate(); Neo.AddStrategy(typeof(ArenaRound)); ArenaCombat.Instantiate(); });
+		GameScene.Load(Arene(), mode: "Arena");
 		foreach (int x0 in new[] { 10, 266 })
 		{
 			int h = x0 == 10 ? 3 : 4;

@@ -89,6 +89,7 @@ public class ArenaLoad : LoadStrategy
 			{
 				zonesOccupees[cornerZones[z]] = true;
 				byte[] zoneData = File.ReadAllBytes(filepath + cornerZones[z]);
+				Array.Resize(ref zoneData, MondeTexte.tailleZone);
 				zoneDatas.Push(zoneData);
 				zcount += (zoneDatas[zoneDatas.length - 1] as byte[]).Length;
 				// The same byte array is pushed once per extra player; it is copied into mondeData

@@ -28,7 +28,7 @@ public class Neo : MonoBehaviour
 	static readonly List<KeyValuePair<float, Action>> relais = new List<KeyValuePair<float, Action>>();
 	static readonly Stack<KeyValuePair<string, long>> echantillons = new Stack<KeyValuePair<string, long>>();
 
-	/// <summary>"Survival" or "Sandbox"; BootEngine writes the launch mode back here.</summary>
+	/// <summary>"Survival", "Arena" or "Sandbox"; BootEngine writes the launch mode back here.</summary>
 	public string modeDeJeu = "Sandbox";
 	public Architecte architecte;
 	public ProceduralCube proceduralCube;
@@ -47,7 +47,7 @@ public class Neo : MonoBehaviour
 	void Start()
 	{
 		// Runs after BootEngine.Start (added before Neo on "Jeu"), so the launch mode is known.
-		gameMode = modeDeJeu == "Survival" ? SurvivalMode.Instantiate() : GameMode.Instantiate();
+		gameMode = modeDeJeu == "Survival" ? SurvivalMode.Instantiate() : modeDeJeu == "Arena" ? ArenaMode.Instantiate() : GameMode.Instantiate();
 	}
 
 	void Update()

@@ -11,7 +11,7 @@ using UnityEngine;
 /// games (folders) of Info/Sauvegarde, with onLoad, onDelete and onRename (to the text of the
 /// options["newName"] label). A game starts in the mode of the "modeDeJeu" setting. Any other
 /// command is a settings key: its choices are options["mode"] split on commas (for "modeDeJeu":
-/// "Sandbox,Survival"), and the current one is the value stored under the key.
+/// "Sandbox,Survival,Arena"), and the current one is the value stored under the key.
 /// </summary>
 public class SourceDeListes : MonoBehaviour
 {
