@@ -59,6 +59,7 @@ public static class Scenes
 		Transform ui = Ui.Root();
 		var dialog = Ui.Obj("OkDialog", ui, 0, 0).AddComponent<UIOkDialog1>();
 		dialog.uiTitle = Ui.Label("Titre", dialog.transform, 512, 450, "");
+		dialog.uiDescription = Ui.Label("Message", dialog.transform, 512, 380, "");
 		dialog.command1 = Ui.Button("Bouton", dialog.transform, 512, 300, 300, 60, "").AddComponent<UICommandButton1>();
 		dialog.command1.label = dialog.command1.GetComponentInChildren<UILabel>();
 		OkDialog.Hide();

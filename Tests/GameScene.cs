@@ -17,16 +17,16 @@ public static class GameScene
 	}
 
 	/// <summary>
-	/// FrameRunner.Reset(), then Scenes.Build("SceneJeu") with the launch settings map/partie/mode
-	/// (null map and partie: the default level), empties the world of an earlier test, runs
+	/// FrameRunner.Reset(), then Scenes.Build("SceneJeu") with the launch settings map/partie/mode/
+	/// multiplayer (null map and partie: the default level), empties the world of an earlier test, runs
 	/// avantBoot (e.g. to register strategies) and steps frames until Architecte.commence (the
 	/// level is loaded; OnLevelReady was signalled). Throws when it never comes.
 	/// </summary>
-	public static void Load(string map = null, string partie = null, string mode = "Sandbox", Action avantBoot = null, int maxFrames = 100)
+	public static void Load(string map = null, string partie = null, string mode = "Sandbox", Action avantBoot = null, int maxFrames = 100, bool multiplayer = false)
 	{
 		FrameRunner.Reset();
-		if (map != null || partie != null || mode != "Sandbox")
-			Parametres(map ?? (partie == null ? "Info/Niveaux/Tit map nombre" : ""), partie ?? "", mode);
+		if (map != null || partie != null || mode != "Sandbox" || multiplayer)
+			Parametres(map ?? (partie == null ? "Info/Niveaux/Tit map nombre" : ""), partie ?? "", mode, multiplayer);
 		Scenes.Build("SceneJeu");
 		GameObject.Find("Jeu").GetComponent<Architecte>().Terminer(); // the world of an earlier test
 		avantBoot?.Invoke();

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -46,11 +45,13 @@ public class StartTests : DossierTemporaire
 		Sortie(() => FrameRunner.Run(frames));
 	}
 
-	/// <summary>A listener on BootEngine's fixed port 3000; null when something else holds it here.</summary>
-	static TcpListener Port3000()
+	/// <summary>The game's server (its stand-in) on BootEngine's port 3000 at 127.0.0.2, this
+	/// machine's second loopback address, where the stored options point the boot; it throws when
+	/// the port is taken.</summary>
+	static MultiplayerServer Serveur()
 	{
-		var ecoute = new TcpListener(IPAddress.Loopback, 3000);
-		try { ecoute.Start(); return ecoute; } catch (SocketException) { return null; }
+		File.WriteAllText("Info/Settings.txt", "{\"multiplayerIP\":\"127.0.0.2\"}");
+		return new MultiplayerServer(IPAddress.Parse("127.0.0.2"), 3000);
 	}
 
 	// Job 1
@@ -83,35 +84,38 @@ public class StartTests : DossierTemporaire
 		Assert.IsType<SurvivalMode>(Neo.gameMode);
 	}
 
-	// Job 3: the boot connects to 127.0.0.1:3000; refused, the dialog's button (512,300) leads to the menu.
+	// Job 3 (and issue 17's jobs 3 and 4): the boot connects to the address stored in the options
+	// (this machine when none is); refused, the dialog's button (512,300) leads to the menu.
 	[Fact]
-	public void MultiplayerBoot_Connects_RefusedShowsTheDialog()
+	public void MultiplayerBoot_ConnectsToTheStoredAddress_RefusedShowsTheDialog()
 	{
-		TcpListener ecoute = Port3000();
-		if (ecoute == null) return; // port 3000 is taken on this machine: neither case can be run
-		try
+		using (Serveur())
 		{
 			string log = Jeu(1, "Sandbox", true);
-			Assert.True(Neo.modeMP && Network.connected && ecoute.Pending());
+			Assert.True(Neo.modeMP && Network.connected);
+			Assert.Contains("booting multiplayer game IP: 127.0.0.2", log);
 			Assert.Contains("Architecte.Jouer(", log);
 		}
-		finally { ecoute.Stop(); }
 		Assert.DoesNotContain("Architecte.Jouer(", Jeu(2, "Sandbox", true));
 		var dialog = (UIOkDialog1)UnityEngine.Object.FindObjectOfType(typeof(UIOkDialog1));
-		Assert.Equal((true, "Connection Error"), (dialog.gameObject.activeSelf, dialog.title));
+		Assert.Equal((true, "Connection Error", "We could not connect to the server.\nPlease verify your server is running and try again.", "Return to Main Menu"),
+			(dialog.gameObject.activeSelf, dialog.uiTitle.text, dialog.uiDescription.text, dialog.command1.label.text));
 		Clic(512, 300, 2);
 		Assert.Equal("SceneMenu", FrameRunner.LoadedLevel);
+		File.Delete("Info/Settings.txt");
+		Assert.Contains("booting multiplayer game IP: 127.0.0.1", Jeu(1, "Sandbox", true));
 	}
 
 	// Job 4: the leave button (top right); the next game, solo, is not networked.
 	[Fact]
 	public void LeavingTheGame_DisconnectsWhenNetworked_BackToMenu()
 	{
-		TcpListener ecoute = Port3000();
-		if (ecoute == null) return; // port 3000 is taken on this machine
-		try { Jeu(6, "Sandbox", true); } finally { ecoute.Stop(); }
-		Assert.True(Network.connected && Architecte.commence);
-		Clic(984, 748, 4);
+		using (Serveur())
+		{
+			Jeu(6, "Sandbox", true);
+			Assert.True(Network.connected && Architecte.commence);
+			Clic(984, 748, 4);
+		}
 		Assert.Equal((false, false, "SceneMenu"), (Network.connected, Architecte.commence, FrameRunner.LoadedLevel));
 		PersistentGameParameters.Find().multiplayer = false;
 		Sortie(() => { FrameRunner.LoadLevel("SceneJeu"); FrameRunner.Step(); });

@@ -74,6 +74,9 @@ public class WorldTests
 		FrameRunner.Step(); // the first round: combat
 		catapulte.Declancher();
 		Assert.Null(catapulte.boulet);
+		GameScene.Load(Arene(), mode: "Arena", avantBoot: () => Reseau.player.index = 1); // the second player's map
+		Assert.Equal(10, Voxel.GetTypeBloc(Architecte.GetVoxelInfo(Voxel.GetScalaire(1011, 0, 1003))));
+		Assert.Equal(new Vector3(1013, 2.5f, 1003), GameObject.Find("Jeu").transform.Find("Doodads").GetChild(0).position);
 	}
 
 	static string Plat(string nom) { return GameScene.FlatLevel(Path.Combine(Path.GetTempPath(), nom)) + "/"; }

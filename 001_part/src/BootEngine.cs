@@ -1,6 +1,8 @@
 using UnityEngine;
 using System;
 using System.IO;
+using System.Collections;
+using Newtonsoft.Json;
 
 [Serializable]
 public class BootEngine : MonoBehaviour 
@@ -38,6 +40,9 @@ public class BootEngine : MonoBehaviour
 		if (multiplayer)
 		{
 			Neo.modeMP = true;
+			// The server address stored in the options (UISettings1's file), else this machine.
+			Hashtable reglages = File.Exists("Info/Settings.txt") ? JsonConvert.DeserializeObject<Hashtable>(File.ReadAllText("Info/Settings.txt")) : new Hashtable();
+			Neo.multiplayerIP = reglages["multiplayerIP"] as string ?? "127.0.0.1";
 			Architecte.logger.Info("BootEngine.OnBootGame() booting multiplayer game IP: " + Neo.multiplayerIP);
 			// Port 3000; on failure the dialog leads back to the menu and the game never starts.
 			if (Reseau.Connect(""+Neo.multiplayerIP, 3000)!=NetworkConnectionError.NoError )

@@ -36,8 +36,10 @@ public class Neo : MonoBehaviour
 	void Awake()
 	{
 		instance = this;
-		// A game is solo until its boot connects (the flag would outlive a networked game).
+		// A game is solo until its boot connects (the flag, the slot and the changes still to send
+		// would outlive a networked game).
 		modeMP = false;
+		Reseau.player = new Reseau.JoueurReseau();
 		strategies.Clear();
 		relais.Clear();
 		architecte = GetComponent<Architecte>();

@@ -9,9 +9,18 @@ public static class Reseau
 	/// <summary>The local player; slot 0 in solo play.</summary>
 	public static JoueurReseau player = new JoueurReseau();
 
+	/// <summary>Connected, the local player takes the slot that the server gives, and "Jeu" gets
+	/// the view that carries the block changes (ReseauVue).</summary>
 	public static NetworkConnectionError Connect(string ip, int port)
 	{
-		return Network.Connect(ip, port);
+		NetworkConnectionError erreur = Network.Connect(ip, port);
+		if (erreur == NetworkConnectionError.NoError)
+		{
+			player.index = int.Parse(Network.player.ToString());
+			Neo.instance.gameObject.AddComponent<NetworkView>();
+			Neo.instance.gameObject.AddComponent<ReseauVue>();
+		}
+		return erreur;
 	}
 
 	public static void Disconnect()
@@ -23,7 +32,7 @@ public static class Reseau
 	{
 		/// <summary>Slot 0..3 of the local player.</summary>
 		public int index;
-		/// <summary>Block changes to send to the other players, oldest first.</summary>
+		/// <summary>Block changes to send to the other players, oldest first (ReseauVue sends them).</summary>
 		public readonly Queue<int[]> envois = new Queue<int[]>();
 
 		public void Bloc(int index, int paire, int type, int variante, int niveaux)

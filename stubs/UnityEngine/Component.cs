@@ -32,6 +32,7 @@ namespace UnityEngine
 		public Collider collider { get { return owner.collider; } }
 		public Light light { get { return owner.light; } }
 		public Rigidbody rigidbody { get { return owner.rigidbody; } }
+		public NetworkView networkView { get { return owner.GetComponent<NetworkView>(); } }
 
 		internal virtual Component CopyComponent()
 		{

@@ -105,7 +105,7 @@ namespace UnityEngine
 				}
 		}
 
-		/// <summary>One frame: Start for new scripts, FixedUpdate, Update, coroutines, Invoke,
+		/// <summary>One frame: Start for new scripts, the network's calls, FixedUpdate, Update, coroutines, Invoke,
 		/// LateUpdate, the cameras' OnRenderImage, OnGUI, end-of-frame coroutines, then destruction and
 		/// level loading.</summary>
 		public static void Step()
@@ -117,6 +117,7 @@ namespace UnityEngine
 					b.started = true;
 					Messages.Call(b, "Start");
 				}
+			Network.Deliver();
 			Each("FixedUpdate");
 			Resume(typeof(WaitForFixedUpdate));
 			Each("Update");
