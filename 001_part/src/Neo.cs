@@ -28,7 +28,7 @@ public class Neo : MonoBehaviour
 	static readonly List<KeyValuePair<float, Action>> relais = new List<KeyValuePair<float, Action>>();
 	static readonly Stack<KeyValuePair<string, long>> echantillons = new Stack<KeyValuePair<string, long>>();
 
-	/// <summary>"Survival" or "Sandbox"; BootEngine writes the launch mode back here.</summary>
+	/// <summary>"Survival", "Arena" or "Sandbox"; BootEngine writes the launch mode back here.</summary>
 	public string modeDeJeu = "Sandbox";
 	public Architecte architecte;
 	public ProceduralCube proceduralCube;
@@ -36,8 +36,10 @@ public class Neo : MonoBehaviour
 	void Awake()
 	{
 		instance = this;
-		// A game is solo until its boot connects (the flag would outlive a networked game).
+		// A game is solo until its boot connects (the flag, the slot and the changes still to send
+		// would outlive a networked game).
 		modeMP = false;
+		Reseau.player = new Reseau.JoueurReseau();
 		strategies.Clear();
 		relais.Clear();
 		architecte = GetComponent<Architecte>();
@@ -47,7 +49,7 @@ public class Neo : MonoBehaviour
 	void Start()
 	{
 		// Runs after BootEngine.Start (added before Neo on "Jeu"), so the launch mode is known.
-		gameMode = modeDeJeu == "Survival" ? SurvivalMode.Instantiate() : GameMode.Instantiate();
+		gameMode = modeDeJeu == "Survival" ? SurvivalMode.Instantiate() : modeDeJeu == "Arena" ? ArenaMode.Instantiate() : GameMode.Instantiate();
 	}
 
 	void Update()
