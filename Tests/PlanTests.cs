@@ -105,6 +105,22 @@ public class PlanTests
 		Assert.Equal(0, paire.groupe.dernierOutil);
 	}
 
+	/// <summary>A click on a menu widget over the world (the hot corner, top left, over cell 1,3,19
+	/// when looking straight down) is the menu's: no block is planned under it.</summary>
+	[Fact]
+	public void Planning_AClickOnAMenuWidgetPlansNothing()
+	{
+		Charger();
+		Camera.main.GetComponent<CameraScript>().FixCam = 89;
+		CameraScript.Target = new Vector3(16, 4, 8);
+		Bouton("Brique");
+		Input.MoveMouse(20, 748);
+		Input.Click(0);
+		FrameRunner.Run(2);
+		Assert.Empty(CubeFantome.liste);
+		Assert.Equal(C(1, 3, 19), Picking.cible);
+	}
+
 	static void Jusqua(System.Func<bool> fin, int max) { for (int i = 0; i < max && !fin(); i++) FrameRunner.Step(); }
 
 	/// <summary>Workers take their groups' jobs: a woodcutter fells the tree of its area, a builder

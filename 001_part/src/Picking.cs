@@ -12,8 +12,8 @@ using UnityEngine;
 ///   left click, other tool: a unit joins the active group, a ghost is selected with its group, a
 ///   group's beacon selects the group; right click on a beacon recalls the workers to it;
 ///   T toggles the block or ghost at cible; Ctrl+Z / Ctrl+Y undo and redo the toggles.
-/// Clicks below TaskbarMenu.hauteur (the taskbar) are the taskbar's; the sharing screen
-/// (MainMenu.afficherDropbrix) takes them all.
+/// Clicks below TaskbarMenu.hauteur (the taskbar) are the taskbar's, those on a menu widget
+/// (UICamera.hoveredObject) the menu's; the sharing screen (MainMenu.afficherDropbrix) takes them all.
 /// </summary>
 public class Picking : MonoBehaviour
 {
@@ -36,7 +36,7 @@ public class Picking : MonoBehaviour
 		bool ctrl = Input.GetKey(KeyCode.LeftControl);
 		if (ctrl && Input.GetKeyDown(KeyCode.Z) && CubeFantome.toggleDid.Count > 0) CubeFantome.ToggleUndo();
 		if (ctrl && Input.GetKeyDown(KeyCode.Y) && CubeFantome.toggleToDo.Count > 0) CubeFantome.ToggleDo();
-		if (cible < 0 || Input.mousePosition.y < TaskbarMenu.hauteur) return;
+		if (cible < 0 || Input.mousePosition.y < TaskbarMenu.hauteur || UICamera.hoveredObject) return;
 		if (Input.GetKeyDown(KeyCode.T)) CubeFantome.ToggleFantome(cible);
 		Voxel voxel = Architecte.GetVoxel(cible);
 		BaliseAI balise = null;
