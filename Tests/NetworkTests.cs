@@ -15,7 +15,7 @@ public class NetworkTests : DossierTemporaire
 	[Fact]
 	public void SecondPlayerTakesSlot1_BlockChangesReachTheOtherPlayer_NotSentBack()
 	{
-		File.WriteAllText("Info/Settings.txt", "{\"multiplayerIP\":\"127.0.0.2\"}");
+		File.WriteAllText(Reglages, "{\"multiplayerIP\":\"127.0.0.2\"}");
 		using var serveur = new MultiplayerServer(IPAddress.Parse("127.0.0.2"), 3000);
 		using var premier = new TcpClient("127.0.0.2", 3000) { ReceiveTimeout = 5000 };
 		var lecture = new StreamReader(premier.GetStream());

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
 using System.IO;
-using System.Collections;
-using Newtonsoft.Json;
 
 [Serializable]
 public class BootEngine : MonoBehaviour 
@@ -40,9 +38,8 @@ public class BootEngine : MonoBehaviour
 		if (multiplayer)
 		{
 			Neo.modeMP = true;
-			// The server address stored in the options (UISettings1's file), else this machine.
-			Hashtable reglages = File.Exists("Info/Settings.txt") ? JsonConvert.DeserializeObject<Hashtable>(File.ReadAllText("Info/Settings.txt")) : new Hashtable();
-			Neo.multiplayerIP = reglages["multiplayerIP"] as string ?? "127.0.0.1";
+			// The server address stored in the options (the scene's settings, loaded at their Start), else this machine.
+			Neo.multiplayerIP = GameObject.Find("Settings").GetComponent<UISettings1>().p["multiplayerIP"] as string ?? "127.0.0.1";
 			Architecte.logger.Info("BootEngine.OnBootGame() booting multiplayer game IP: " + Neo.multiplayerIP);
 			// Port 3000; on failure the dialog leads back to the menu and the game never starts.
 			if (Reseau.Connect(""+Neo.multiplayerIP, 3000)!=NetworkConnectionError.NoError )
