@@ -7,13 +7,13 @@ using Xunit;
 using static GameScene;
 
 // Issue 18, job 2: a networked game against the server stand-in, the test holding the end of the
-// player who came first.
+// player who came first; what the local game makes (a worker, a pallet, a rock) has its identity.
 public class NetworkTests : DossierTemporaire
 {
 	public NetworkTests() : base(true) { }
 
 	[Fact]
-	public void SecondPlayerTakesSlot1_BlockChangesReachTheOtherPlayer_NotSentBack()
+	public void SecondPlayerTakesSlot1_BlockChangesReachTheOtherPlayer_NotSentBack_WorkersBlocksToo()
 	{
 		File.WriteAllText(Reglages, "{\"multiplayerIP\":\"127.0.0.2\"}");
 		using var serveur = new MultiplayerServer(IPAddress.Parse("127.0.0.2"), 3000);
@@ -33,5 +33,20 @@ public class NetworkTests : DossierTemporaire
 		FrameRunner.Step();
 		Thread.Sleep(200);
 		Assert.Equal(0, premier.Available);
+
+		// A worker lays a planned brick: its block goes out as the tool's; it takes a rock from a pallet.
+		Brixtron b = Unite("Ouvrier", 0, C(7, 4, 6));
+		b.sac.Ajout(1, 1);
+		b.chargement = 1;
+		var brique = new CubeFantome(C(8, 4, 7), -1, 10, AIGlobal.joueur[0]);
+		CubeFantome.AjoutStandard(brique);
+		b.AddInstruction(new UnityScript.Lang.Array("Poser", brique));
+		for (int i = 0; i < 50 && b.instructions.length > 0; i++) FrameRunner.Step();
+		Assert.StartsWith("RPC Jeu Bloc " + C(8, 4, 7) + " -1 10 ", lecture.ReadLine());
+		var palette = (PaletteScript)ObjetDynamiques.Nouveau(33, 0, C(6, 4, 6));
+		palette.stoque.Ajout(4, 10);
+		b.AddInstruction(new UnityScript.Lang.Array("Prendre", Contenant.exception, palette, C(6, 4, 6)));
+		for (int i = 0; i < 50 && b.instructions.length > 0; i++) FrameRunner.Step();
+		Assert.IsType<Roche>(b.sac[Contenant.exception]);
 	}
 }

@@ -743,6 +743,7 @@ public partial class Brixtron {
 
     public virtual void Start() {
         neo = Architecte.neo;
+        spawn = Spawn.Local();
         logger = (Log) gameObject.AddComponent(typeof(Log));
         if (aptitudes == null) aptitudes = Aptitudes.Pour(classe);
         navigateur = new Navigateur(this);

@@ -16,9 +16,11 @@ public class ObjetDynamique : MonoBehaviour, AvecReseau
 	/// <summary>
 	/// An object that units act on from nearby cells (AvecAcces) is listed in the listeAcces of the
 	/// voxels it can be reached from, which AccessItterator walks; it leaves them when destroyed.
+	/// In a networked game the object takes its identity here.
 	/// </summary>
 	public virtual void Start()
 	{
+		spawn = Spawn.Local();
 		AvecAcces avecAcces = this as AvecAcces;
 		if (avecAcces == null)
 			return;
