@@ -43,6 +43,7 @@ public class WorldTests
 		File.WriteAllBytes(d + "Monde_Arbre", System.BitConverter.GetBytes(Voxel.GetScalaire(266, 4, 20)));
 		File.WriteAllText(d + "Monde_Doodads", "Rocher " + Voxel.GetScalaire(10, 3, 20) + "\n");
 		File.WriteAllBytes(d + "Monde_Voxels.json", new byte[] { 1, 0, 0, 0x50, 12, 0, 2, 0, 10 }); // a brick on (12, 0, 20)
+		File.WriteAllText(d + "Monde_Objets.json", "[{\"type\": 34, \"index\": " + Voxel.GetScalaire(10, 0, 10) + ", \"dir\": 0}]"); // a catapult
 		return d;
 	}
 
@@ -77,6 +78,9 @@ public class WorldTests
 		GameScene.Load(Arene(), mode: "Arena", avantBoot: () => Reseau.player.index = 1); // the second player's map
 		Assert.Equal(10, Voxel.GetTypeBloc(Architecte.GetVoxelInfo(Voxel.GetScalaire(1011, 0, 1003))));
 		Assert.Equal(new Vector3(1013, 2.5f, 1003), GameObject.Find("Jeu").transform.Find("Doodads").GetChild(0).position);
+		FrameRunner.Step(); // the catapult starts on its turned cell, facing the turned way
+		var tournee = (Catapulte)Architecte.GetVoxel(Voxel.GetScalaire(1013, 0, 1013)).obstacle;
+		Assert.Equal((new Vector3(1013, 0, 1013), Calcule.ConfigToRotation(Calcule.FaceIndexToConfig(2)), null), (tournee.transform.position, tournee.transform.rotation, Architecte.GetVoxel(Voxel.GetScalaire(10, 0, 10)).obstacle));
 	}
 
 	static string Plat(string nom) { return GameScene.FlatLevel(Path.Combine(Path.GetTempPath(), nom)) + "/"; }

@@ -22,8 +22,13 @@ public class Catapulte : ObjetDynamique
 		catapulte.index = index;
 		catapulte.dir = dir;
 		catapulte.groupe = Groupe.Nouveau("Catapulte");
-		Architecte.GetVoxel(index).obstacle = catapulte;
 		return catapulte;
+	}
+
+	public override void Start()
+	{
+		Placer(index, dir, true);
+		base.Start();
 	}
 
 	static CombatStrategy Regles()

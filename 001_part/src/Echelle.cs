@@ -41,6 +41,7 @@ public class Echelle : ObjetDynamique, Passage
 
 	public virtual void Start()
 	{
+		Placer(index, dir, false);
 		Sortie = TrouverBase(index);
 		Entree = index + Calcule.FaceIndexToScalaire(dir + 1);
 		hauteur = Voxel.GetY(index) - Voxel.GetY(Sortie) + 1;

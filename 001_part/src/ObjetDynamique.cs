@@ -34,6 +34,18 @@ public class ObjetDynamique : MonoBehaviour, AvecReseau
 			Architecte.GetVoxel(c).listeAcces.Add(this);
 	}
 
+	/// <summary>
+	/// A structure stands where its index and dir (a face index minus 1) say at its Start, as the
+	/// arena turns them after Nouvelle (ArenaLoad); an obstacle is named by its cell.
+	/// </summary>
+	protected void Placer(int index, int dir, bool obstacle)
+	{
+		transform.position = Voxel.GetVecteur(index);
+		transform.rotation = Calcule.ConfigToRotation(Calcule.FaceIndexToConfig(dir + 1));
+		if (obstacle)
+			Architecte.GetVoxel(index).obstacle = this;
+	}
+
 	public virtual void OnDestroy()
 	{
 		foreach (int c in acces)

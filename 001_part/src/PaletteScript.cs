@@ -14,9 +14,14 @@ public class PaletteScript : Reserve
 		var palette = objet.AddComponent<PaletteScript>();
 		palette.index = index;
 		palette.dir = dir;
-		Architecte.GetVoxel(index).obstacle = palette;
 		palette.Afficher();
 		return palette;
+	}
+
+	public override void Start()
+	{
+		Placer(index, dir, true);
+		base.Start();
 	}
 
 	/// <summary>Shows as many of its children, in order, as its share of weight held.</summary>
