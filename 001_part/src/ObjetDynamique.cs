@@ -16,9 +16,11 @@ public class ObjetDynamique : MonoBehaviour, AvecReseau
 	/// <summary>
 	/// An object that units act on from nearby cells (AvecAcces) is listed in the listeAcces of the
 	/// voxels it can be reached from, which AccessItterator walks; it leaves them when destroyed.
+	/// In a networked game the object takes its identity here.
 	/// </summary>
 	public virtual void Start()
 	{
+		spawn = Spawn.Local();
 		AvecAcces avecAcces = this as AvecAcces;
 		if (avecAcces == null)
 			return;
@@ -30,6 +32,18 @@ public class ObjetDynamique : MonoBehaviour, AvecReseau
 		acces = cases.ToArray();
 		foreach (int c in acces)
 			Architecte.GetVoxel(c).listeAcces.Add(this);
+	}
+
+	/// <summary>
+	/// A structure stands where its index and dir (a face index minus 1) say at its Start, as the
+	/// arena turns them after Nouvelle (ArenaLoad); an obstacle is named by its cell.
+	/// </summary>
+	protected void Placer(int index, int dir, bool obstacle)
+	{
+		transform.position = Voxel.GetVecteur(index);
+		transform.rotation = Calcule.ConfigToRotation(Calcule.FaceIndexToConfig(dir + 1));
+		if (obstacle)
+			Architecte.GetVoxel(index).obstacle = this;
 	}
 
 	public virtual void OnDestroy()
