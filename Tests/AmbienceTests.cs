@@ -128,6 +128,28 @@ public class AmbienceTests
 		Assert.Equal(3, mesh.GetTriangleCount());
 	}
 
+	// Issue 23, job 4: the default level's distant terrain is prepared at levels 1 and 2 and its
+	// surface cells drawn; a buried block, which shows no face, is solid, not a surface.
+	[Fact]
+	public void DistantTerrain_OfTheDefaultLevel_BuriedCellsAreSolid()
+	{
+		GameScene.Load();
+		var mesh = new MeshInfoClasse();
+		for (int r = 1; r <= 2; r++)
+			for (float x = r - 0.5f; x < 64; x += 1 << r)
+				for (float y = r - 0.5f; y < 32; y += 1 << r)
+					for (float z = r - 0.5f; z < 64; z += 1 << r)
+					{
+						VoxelDistant cellule = IleDistante.GetVoxelDistant(new Vector3(x, y, z), r);
+						cellule.Preparer(VoxelDistant.EtapeRendre);
+						if (cellule.etat == 3) IleDistante.RendreVoxelDistant(cellule, false, false, mesh, false);
+					}
+		Assert.True(mesh.GetTriangleCount() > 0);
+		VoxelDistant enterree = IleDistante.GetVoxelDistant(Voxel.GetScalaire(30, 5, 18), 0);
+		enterree.Preparer(VoxelDistant.EtapeRendre);
+		Assert.Equal((true, 2), (Architecte.GetVoxel(enterree.scalaire).check, enterree.etat));
+	}
+
 	// Job 4: a carpet over the top faces of a 3×3 patch (the middle one continues on its four
 	// sides: the last of 16 patterns) and a number tile over a cell (37: column 7, row 6).
 	[Fact]

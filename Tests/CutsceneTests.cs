@@ -183,6 +183,7 @@ public class CutsceneTests
 		Catapulte catapulte = acteurs.OfType<Catapulte>().Single();
 		Assert.Equal(catapulte, Architecte.GetVoxel(Voxel.GetScalaire(10, 8, 10)).obstacle);
 		Assert.Equal(new Vector3(10, 8, 15), catapulte.visee);
+		Assert.Equal(Vector3.right, Pres(catapulte.transform.forward)); // still toward the aim it was spawned with, after its Start
 		Assert.Equal(new[] { 0, 1 }, acteurs.OfType<Roche>().Select(r => r.type).OrderBy(t => t));
 		Assert.False(acteurs.OfType<BarilScript>().Single());
 		Assert.Equal(acteurs.OfType<Porte>().Single(), Architecte.GetVoxel(Voxel.GetScalaire(10, 8, 14)).obstacle);

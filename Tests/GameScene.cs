@@ -29,6 +29,7 @@ public static class GameScene
 			Parametres(map ?? (partie == null ? "Info/Niveaux/Tit map nombre" : ""), partie ?? "", mode, multiplayer);
 		Scene("SceneJeu");
 		GameObject.Find("Jeu").GetComponent<Architecte>().Terminer(); // the world of an earlier test
+		IleDistante.dicoDistant.Clear(); IleDistante.dicoCoins.Clear(); IleDistante.dicoConfigs.Clear(); // and its distant summary
 		avantBoot?.Invoke();
 		for (int i = 0; i < maxFrames && !Architecte.commence; i++) FrameRunner.Step();
 		if (!Architecte.commence) throw new Exception("the level did not load in " + maxFrames + " frames");

@@ -95,8 +95,8 @@ public class StartTests : DossierTemporaire
 		Assert.IsType<SurvivalMode>(Neo.gameMode);
 	}
 
-	// Job 3 (and issue 17's jobs 3 and 4): the boot connects to the address stored in the options
-	// (this machine when none is); refused, the dialog's button (512,300) leads to the menu.
+	// Job 3 (and issue 17's jobs 3 and 4, issue 23's job 1): the boot connects to the address stored
+	// in the options (this machine when none or an empty one is); refused, the dialog's button (512,300) leads to the menu.
 	[Fact]
 	public void MultiplayerBoot_ConnectsToTheStoredAddress_RefusedShowsTheDialog()
 	{
@@ -113,8 +113,13 @@ public class StartTests : DossierTemporaire
 			(dialog.gameObject.activeSelf, dialog.uiTitle.text, dialog.uiDescription.text, dialog.command1.label.text));
 		Clic(512, 300, 2);
 		Assert.Equal("SceneMenu", FrameRunner.LoadedLevel);
+		foreach (string reglages in new[] { "{}", "{\"multiplayerIP\":\"\"}" }) // none stored, or the options' field left empty
+		{
+			Sortie(FrameRunner.Reset); // the scene's settings save at their end
+			File.WriteAllText("Info/Settings.txt", reglages);
+			Assert.Contains("booting multiplayer game IP: 127.0.0.1", Jeu(1, "Sandbox", true));
+		}
 		File.Delete("Info/Settings.txt");
-		Assert.Contains("booting multiplayer game IP: 127.0.0.1", Jeu(1, "Sandbox", true));
 	}
 
 	// Job 4: the leave button (top right); the next game, solo, is not networked.

@@ -1,6 +1,7 @@
 // Area D (the world): loading levels and saved games, block types, world edits, arena maps,
 // the zone grid and the day clock, through the game scene.
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -43,7 +44,7 @@ public class WorldTests
 		File.WriteAllBytes(d + "Monde_Arbre", System.BitConverter.GetBytes(Voxel.GetScalaire(266, 4, 20)));
 		File.WriteAllText(d + "Monde_Doodads", "Rocher " + Voxel.GetScalaire(10, 3, 20) + "\n");
 		File.WriteAllBytes(d + "Monde_Voxels.json", new byte[] { 1, 0, 0, 0x50, 12, 0, 2, 0, 10 }); // a brick on (12, 0, 20)
-		File.WriteAllText(d + "Monde_Objets.json", "[{\"type\": 34, \"index\": " + Voxel.GetScalaire(10, 0, 10) + ", \"dir\": 0}]"); // a catapult
+		File.WriteAllText(d + "Monde_Objets.json", "[{\"type\": 34, \"index\": " + Voxel.GetScalaire(10, 0, 10) + ", \"dir\": 0}, {\"type\": 32, \"index\": " + Voxel.GetScalaire(14, 0, 10) + ", \"dir\": 2}]"); // a catapult and a door
 		return d;
 	}
 
@@ -65,6 +66,9 @@ public class WorldTests
 		Assert.Equal(1, GameObject.Find("Jeu").transform.Find("Doodads").childCount);
 		Assert.Equal(10, Voxel.GetTypeBloc(Architecte.GetVoxelInfo(Voxel.GetScalaire(12, 0, 20)))); // the edits, for slot 0 as they are
 		Assert.False(Neo.GetGameplayStrategy().DoesCrystalFeeds());
+		FrameRunner.Step(); // the door starts where the level put it
+		Porte porte = Porte.liste.Cast<Porte>().Single();
+		Assert.Equal((Voxel.GetScalaire(14, 0, 10), porte, porte), (porte.index, Architecte.GetVoxel(porte.index).obstacle, Architecte.GetVoxel(porte.index + Calcule.FaceIndexToScalaire(porte.dir + 1)).obstacle));
 		var catapulte = new GameObject("Catapulte").AddComponent<Catapulte>();
 		var boulet = new GameObject("Boulet");
 		catapulte.Armer(boulet);
@@ -81,6 +85,10 @@ public class WorldTests
 		FrameRunner.Step(); // the catapult starts on its turned cell, facing the turned way
 		var tournee = (Catapulte)Architecte.GetVoxel(Voxel.GetScalaire(1013, 0, 1013)).obstacle;
 		Assert.Equal((new Vector3(1013, 0, 1013), Calcule.ConfigToRotation(Calcule.FaceIndexToConfig(2)), null), (tournee.transform.position, tournee.transform.rotation, Architecte.GetVoxel(Voxel.GetScalaire(10, 0, 10)).obstacle));
+		porte = Porte.liste.Cast<Porte>().Single(); // the door too, on its turned cells; its old ones are free
+		int seconde = porte.index + Calcule.FaceIndexToScalaire(porte.dir + 1);
+		Assert.Equal((Voxel.GetScalaire(1009, 0, 1013), porte, porte, null, null), (porte.index, Architecte.GetVoxel(porte.index).obstacle, Architecte.GetVoxel(seconde).obstacle, Architecte.GetVoxel(Voxel.GetScalaire(14, 0, 10)).obstacle, Architecte.GetVoxel(Voxel.GetScalaire(1023 - Voxel.GetX(seconde), 0, 1023 - Voxel.GetZ(seconde))).obstacle));
+		Assert.Equal(Voxel.GetVecteur(porte.index) - Vector3.up / 2 + Calcule.FaceIndexToVecteur(porte.dir + 1) / 2, porte.transform.position);
 	}
 
 	static string Plat(string nom) { return GameScene.FlatLevel(Path.Combine(Path.GetTempPath(), nom)) + "/"; }

@@ -38,8 +38,9 @@ public class BootEngine : MonoBehaviour
 		if (multiplayer)
 		{
 			Neo.modeMP = true;
-			// The server address stored in the options (the scene's settings, loaded at their Start), else this machine.
-			Neo.multiplayerIP = GameObject.Find("Settings").GetComponent<UISettings1>().p["multiplayerIP"] as string ?? "127.0.0.1";
+			// The server address stored in the options (the scene's settings, loaded at their Start); none or an empty one is this machine.
+			string ip = GameObject.Find("Settings").GetComponent<UISettings1>().p["multiplayerIP"] as string;
+			Neo.multiplayerIP = string.IsNullOrEmpty(ip) ? "127.0.0.1" : ip;
 			Architecte.logger.Info("BootEngine.OnBootGame() booting multiplayer game IP: " + Neo.multiplayerIP);
 			// Port 3000; on failure the dialog leads back to the menu and the game never starts.
 			if (Reseau.Connect(""+Neo.multiplayerIP, 3000)!=NetworkConnectionError.NoError )

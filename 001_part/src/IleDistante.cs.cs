@@ -342,6 +342,9 @@ public class IleDistante : MonoBehaviour
                     v.etat = 3;
                     v.config = config;
                 }
+                else
+                    // A buried block shows no face: solid.
+                    v.etat = 2;
             }
             else
                 // on n'empeche pas la géneration du résultat le plus beau ;

@@ -36,12 +36,16 @@ public class ObjetDynamique : MonoBehaviour, AvecReseau
 
 	/// <summary>
 	/// A structure stands where its index and dir (a face index minus 1) say at its Start, as the
-	/// arena turns them after Nouvelle (ArenaLoad); an obstacle is named by its cell.
+	/// arena turns them after Nouvelle (ArenaLoad); one that still stands on its index keeps the
+	/// facing it was given (a cutscene turns its catapult). An obstacle is named by its cell.
 	/// </summary>
 	protected void Placer(int index, int dir, bool obstacle)
 	{
-		transform.position = Voxel.GetVecteur(index);
-		transform.rotation = Calcule.ConfigToRotation(Calcule.FaceIndexToConfig(dir + 1));
+		if (transform.position != Voxel.GetVecteur(index))
+		{
+			transform.position = Voxel.GetVecteur(index);
+			transform.rotation = Calcule.ConfigToRotation(Calcule.FaceIndexToConfig(dir + 1));
+		}
 		if (obstacle)
 			Architecte.GetVoxel(index).obstacle = this;
 	}

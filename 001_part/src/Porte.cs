@@ -31,25 +31,40 @@ public class Porte : ObjetDynamique, Passage
 		// same instance.
 		var porte = (Porte)obj.AddComponent(typeof(Porte));
 		porte.obj               = obj;
-		// Placed half a cell down and half a cell back along the given face, so the door sits on
-		// the boundary instead of the cell centre.
-		porte.obj.transform.position
-			= Voxel.GetVecteur(i) - Vector3.up / 2.0f -
-			  Calcule.FaceIndexToVecteur(d + 1) / 2.0f;
 		porte.index             = i;
 		// Face indices travel one-based, hence the +1 and -1; dir is the face opposite d.
 		porte.dir               = Calcule.InvertFaceIndex(d + 1) - 1;
-		// The axis across the door: GetCases names the cells on either side of it with it.
-		porte.cross             = Voxel.GetScalaire(Vector3.Cross(Calcule.FaceIndexToVecteur(porte.dir + 1), Vector3.up));
-		// Both cells the door covers point to it as their obstacle; OnDestroy clears them.
-		Architecte.GetVoxel(porte.index).obstacle = porte;
-		Architecte.GetVoxel(porte.index + Calcule.FaceIndexToScalaire(porte.dir + 1)).obstacle = porte;
-		porte.cases = porte.GetCases();
+		porte.Placer();
 		return porte;
+	}
+
+	/// <summary>
+	/// The door stands on the cells that index and dir name. Start places it again, as the arena
+	/// turns index and dir after Nouvelle (ArenaLoad): the cells it held are freed.
+	/// </summary>
+	void Placer()
+	{
+		if (cases != null)
+			foreach (var c in cases)
+				if (Architecte.GetVoxel(c).obstacle == this) Architecte.GetVoxel(c).obstacle = null;
+		int d = Calcule.InvertFaceIndex(dir + 1) - 1;
+		// Placed half a cell down and half a cell back along the given face, so the door sits on
+		// the boundary instead of the cell centre.
+		obj.transform.position
+			= Voxel.GetVecteur(index) - Vector3.up / 2.0f -
+			  Calcule.FaceIndexToVecteur(d + 1) / 2.0f;
+		obj.transform.rotation = Calcule.ConfigToRotation(Calcule.FaceIndexToConfig(d + 1));
+		// The axis across the door: GetCases names the cells on either side of it with it.
+		cross             = Voxel.GetScalaire(Vector3.Cross(Calcule.FaceIndexToVecteur(dir + 1), Vector3.up));
+		// Both cells the door covers point to it as their obstacle; OnDestroy clears them.
+		Architecte.GetVoxel(index).obstacle = this;
+		Architecte.GetVoxel(index + Calcule.FaceIndexToScalaire(dir + 1)).obstacle = this;
+		cases = GetCases();
 	}
 
 	public virtual void Start()
 	{
+		Placer();
 		liste.Add(this);
 		// Set on Start, so the game mode's door bonus is read when the component starts, not in
 		// Nouvelle.

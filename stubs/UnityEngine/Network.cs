@@ -68,6 +68,7 @@ namespace UnityEngine
 				new Thread(() => Recevoir(connexion, entree)) { IsBackground = true }.Start();
 				return NetworkConnectionError.NoError;
 			}
+			catch (ArgumentException) { return Failed(); } // an address that is none
 			catch (AggregateException) { return Failed(); }
 			catch (IOException) { return Failed(); }
 			catch (SocketException) { Disconnect(); return NetworkConnectionError.CreateSocketOrThreadFailure; }
