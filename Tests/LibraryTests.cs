@@ -148,6 +148,7 @@ public class LibraryTests
 		Assert.Equal("b", Donnees.Or<string>(null, "b"));
 		Assert.Equal("a%20%E9", Donnees.StringToText("a é"));
 		Assert.Equal("a é", Donnees.TextToString("a%20%E9"));
+		Assert.Equal("5 €", Donnees.TextToString(Donnees.StringToText("5 €")));
 		short p, q, r, s;
 		Donnees.LongTo4Short(Donnees.LongFrom4Short(-1, 2, -3, 4), out p, out q, out r, out s);
 		Assert.Equal(new short[] { -1, 2, -3, 4 }, new[] { p, q, r, s });
@@ -169,7 +170,8 @@ public class LibraryTests
 
 	enum Couleur { }
 
-	// Job 7: Index ids stay dense (removing the last one too); InfoTable; StorageVar defaults; call-site vars.
+	// Job 7: Index ids stay dense (removing the last one too), a value set over another drops it;
+	// InfoTable; StorageVar defaults; call-site vars.
 	[Fact]
 	public void Index_InfoTable_Storage_Vars()
 	{
@@ -187,6 +189,8 @@ public class LibraryTests
 		Assert.Equal("c", idx.RemoveAt(0));
 		Assert.Equal(0, idx.Count);
 		Assert.False(idx.Contains("c"));
+		idx.Add("x"); idx[0] = "y";
+		Assert.False(idx.Contains("x"));
 
 		var t = new InfoTable();
 		t["x"] = 4;
@@ -257,7 +261,8 @@ public class LibraryTests
 		Assert.True(l.Empty);
 	}
 
-	// Job 9: PlaneTree finds by point, box and layer, and removes; a sub-circuit keeps names with their nodes.
+	// Job 9: PlaneTree finds by point, box and layer, and removes; a sub-circuit keeps names with their
+	// nodes; a copy keeps its nodes when its source writes; a node set at a new index counts.
 	[Fact]
 	public void PlaneTree_And_Circuit()
 	{
@@ -285,6 +290,12 @@ public class LibraryTests
 		Assert.Equal(2, sub.Noeud("d", 40));
 		Assert.Equal(2, circuit.Noeud("c", 4));
 		Assert.Equal(3, circuit.Noeud("d", 5));
+		var copie = new Circuit<int>(circuit);
+		circuit.Noeud("e", 6);
+		Assert.Equal(4, copie.Noeud("f", 7));
+		var parIndice = new Circuit<int>();
+		parIndice.Noeud(0, 1);
+		Assert.Equal(1, parIndice.Noeud("a", 2));
 	}
 
 	// Issue 20: every object stored at one point comes back, not only the first found.

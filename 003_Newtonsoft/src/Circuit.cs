@@ -20,13 +20,14 @@ public class Circuit<T>
 	}
 
 	/// <summary>
-	/// original still points to the owner, so this copy clones before its first write.
+	/// Neither this copy nor autre owns the shared tables any more, so each clones before its
+	/// first write.
 	/// </summary>
 	public Circuit(Circuit<T> autre)
 	{
 		noeuds = autre.noeuds;
 		s2i = autre.s2i;
-		original = autre.original;
+		original = autre.original = null;
 	}
 
 	private void Clone()
@@ -60,6 +61,9 @@ public class Circuit<T>
 		if (this != original) Clone();
 		try
 		{
+			// Classeur's indexer reaches its spare capacity past Count, so a new index is sent to the
+			// catch here.
+			if (i >= noeuds.Count) throw new IndexOutOfRangeException();
 			noeuds[i] = o;
 		}
 		catch (Exception e)

@@ -150,6 +150,9 @@ public class Donnees
 			if (c >= '0' && c <= '9' || c >= 'a' && c <= 'z' || c >= 'A' && c <= 'Z') {
 				text += c;
 			}
+			else if (c > 0xFF) {
+				text += "%u" + IntToHex2 (c >> 8) + IntToHex2 (c);
+			}
 			else {
 				text += "%" + IntToHex2 (c);
 			}
@@ -160,7 +163,11 @@ public class Donnees
 	public static string TextToString (string text) {
 		string s = string.Empty;
 		for (int i = 0; i < text.Length; i++) {
-			if (text [i] == '%') {
+			if (text [i] == '%' && text [i + 1] == 'u') {
+				s += (char) (Hex2ToInt (text [i + 2], text [i + 3]) << 8 | Hex2ToInt (text [i + 4], text [i + 5]));
+				i += 5;
+			}
+			else if (text [i] == '%') {
 				int c = Hex2ToInt (text [i + 1], text [i + 2]);
 				s += (char) c;
 				i += 2;

@@ -23,9 +23,10 @@ using System.Collections.Generic;
 				return a[i];
 			}
 			set {
-				// Only the new value's old mapping is dropped; the value previously at i keeps its
-				// dictionary entry. Add throws if value is already at another index.
+				// Both the new value's old mapping and the one of the value previously at i are
+				// dropped.
 				dico.Remove(value);
+				if (i < a.Count) dico.Remove(a[i]);
 				a[i] = value;
 				dico.Add(value, i);
 			}

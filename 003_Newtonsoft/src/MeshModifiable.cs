@@ -17,7 +17,6 @@ public abstract class MeshModifiable : MeshAbstrait {
     meshDst.SetNormals(GetNormals());
     meshDst.SetUv(GetUv());
     meshDst.SetUv2(GetUv2());
-    // Tangents are copied here, though Clear does not reset them.
     meshDst.SetTangents(GetTangents());
     meshDst.SetTriangles(GetTriangles());
     return meshDst;
@@ -42,11 +41,11 @@ public abstract class MeshModifiable : MeshAbstrait {
   /// Efface toutes les données.
   /// </summary>
   public void Clear() {
-    // Clear leaves tangents untouched, so stale tangents from earlier content survive.
     SetVertices(null);
     SetNormals(null);
     SetUv(null);
     SetUv2(null);
+    SetTangents(null);
     SetTriangles(null);
   }
 
