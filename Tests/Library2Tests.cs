@@ -93,7 +93,7 @@ public class Library2Tests
 		Assert.Equal(new Vector2(9, 3), uv);
 	}
 
-	// Job 4: soft values move each frame; a finished one leaves without stopping the others; chained moves; Show.
+	// Job 4: soft values move each frame; a finished one leaves without stopping the others; chained moves, in the order asked; Show.
 	[Fact]
 	public void ValeurMolle_MovesEachFrame()
 	{
@@ -113,6 +113,10 @@ public class Library2Tests
 		Assert.Equal((10f, -1f, "y"), (a.Get(), b.Get(), g.Get()));
 		FrameRunner.Run(2);
 		Assert.Equal((4f, false), (b.Get(), b.EstActive()));
+		var seen = new List<string>();
+		foreach (float x in new[] { 1f, 2f, 3f }) { a.DemenageEnsuite(x, 0.01f); g.DemenageEnsuite(x.ToString(), 0.01f); }
+		for (int i = 0; i < 3; i++) { FrameRunner.Step(); seen.Add(a.Get() + g.Get()); }
+		Assert.Equal(new[] { "11", "22", "33" }, seen);
 	}
 
 	// Issue 20: a zero-duration move made in the frame the value was made lands and ends at once (both kinds).
@@ -188,7 +192,8 @@ public class Library2Tests
 		Assert.Equal(new[] { "pre", "start", "fin 7 cible", "end", "any OnFin", "post", "pre", "any OnMort", "post" }, Receveur.log);
 	}
 
-	// Job 7: entries show once their time has passed, in push order; Pop takes the newest, Trim keeps the newest.
+	// Job 7: entries show once their time has passed, in push order; Pop takes the newest, Trim keeps the newest;
+	// indexes, enumeration and CopyTo go by the visible entries.
 	[Fact]
 	public void NetworkTimedArray_TimedOrder()
 	{
@@ -208,6 +213,13 @@ public class Library2Tests
 		arr.RemoveAt(0);
 		Assert.Equal((4, 4, -1), (arr.Check(), arr.Pop(), arr.Pop()));
 		Assert.Equal(new[] { "pop 5", "pop 4" }, events);
+		foreach (int i in new[] { 6, 7, 8, 9 }) arr.Push(i, i == 7 ? 0.1 : 0);
+		now = 2.05;
+		arr.RemoveAt(1);
+		arr[1] = 5;
+		var copy = new int[3];
+		arr.CopyTo(copy, 1);
+		Assert.Equal(new[] { 6, 5, 0, 6, 5 }, arr.Cast<int>().Concat(copy));
 	}
 
 	// Job 8: handshake, WebSocket open and join, heartbeat, JSON with and without ack, text, errors and disconnects.

@@ -13,7 +13,7 @@ public class LibraryTests
 	class Tick : Message { }
 	class Sub : Go { }
 
-	// Job 1: entry/exit order, guarded transition, Pre/PostChildren timing, backlog, state tree.
+	// Job 1: entry/exit order, guarded transition, Pre/PostChildren timing, backlog, state tree; a throwing reaction frees the run.
 	[Fact]
 	public void Fsm_EntersExitsReactsAndTransits()
 	{
@@ -37,12 +37,15 @@ public class LibraryTests
 		root.React<Go>(m => log.Add("pre"), Handler.TimingType.PreChildren);
 		root.React<Go>(m => log.Add("post"));
 		b.React<Tick>(m => log.Add("tick"));
+		root.React<Sub>(m => throw new InvalidOperationException());
 		run = new StateRun(root);
 		run.Start();
 		run.HandleMessage(new Go());
 		open = true;
 		run.HandleMessage(new Go());
-		Assert.Equal("+root +A +A1 pre a1 post pre -A1 -A +B post tick", string.Join(" ", log));
+		Assert.Throws<InvalidOperationException>(() => run.HandleMessage(new Sub()));
+		run.HandleMessage(new Tick());
+		Assert.Equal("+root +A +A1 pre a1 post pre -A1 -A +B post tick tick", string.Join(" ", log));
 		Assert.Equal("-root\n-   B\n", run.DebugCurrentStateTree());
 		log.Clear();
 		run.Stop();

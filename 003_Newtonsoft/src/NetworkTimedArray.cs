@@ -192,9 +192,13 @@ public class NetworkTimedArray<T> : IEnumerable, ICollection {
 			return pairs[index].First ();
 		}
 		set {
-			// The index is ignored: the value is appended with the current time and no delay, and
-			// no Pushed event is raised.
-			TimedOrderedKey key = new TimedOrderedKey (_getNetworkTime (), insertIndex++);
+			// The visible entry at index takes the value and keeps its time and place; no Pushed
+			// event is raised.
+			TimedOrderedKey key = (from keyValuePair in _innerArray 
+			                       where keyValuePair.Key.time < _getNetworkTime ()
+			                       orderby keyValuePair.Key.index
+			                       select keyValuePair.Key).ToList () [index];
+			RemoveAt (index, 0);
 			_innerArray.Add (key, value);
 		}
 	}
@@ -270,11 +274,10 @@ public class NetworkTimedArray<T> : IEnumerable, ICollection {
 	/// <param name="index">Index.</param>
 	/// <param name="operationDelay">Operation delay.</param>
 	public virtual void RemoveAt (int index, double operationDelay) {
-		double operationTime = _getNetworkTime () + operationDelay;
-		// The cutoff here is now plus the delay, so an index can reach entries the indexer does
-		// not show yet. The entry is removed at once and no event is raised.
+		// The index counts the visible entries, as the indexer does. The entry is removed at once
+		// and no event is raised, so the delay plays no part.
 		List<KeyValuePair<TimedOrderedKey, ICollection<T>>> removalPairs = (from keyValuePair in _innerArray 
-		                                                                   where keyValuePair.Key.time < operationTime
+		                                                                   where keyValuePair.Key.time < _getNetworkTime ()
 		                                                                   orderby keyValuePair.Key.index
 		                                                                   select keyValuePair).ToList ();
 		T removedItem = removalPairs [index].Value.First ();
@@ -314,11 +317,10 @@ public class NetworkTimedArray<T> : IEnumerable, ICollection {
 	/// </summary>
 	/// <returns>The enumerator.</returns>
 	public virtual IEnumerator GetEnumerator () {
-		List <ICollection<T>> pairs = (from keyValuePair in _innerArray 
+		List <T> pairs = (from keyValuePair in _innerArray 
 		                               where keyValuePair.Key.time < _getNetworkTime ()
 		                               orderby keyValuePair.Key.index
-		                               select keyValuePair.Value).ToList ();
-		// Each enumerated item is the one-element value collection of an entry, not T itself.
+		                               select keyValuePair.Value.First ()).ToList ();
 		return pairs.GetEnumerator ();
 	}
 
@@ -328,12 +330,10 @@ public class NetworkTimedArray<T> : IEnumerable, ICollection {
 	/// <param name="array">Array.</param>
 	/// <param name="index">Index.</param>
 	public virtual void CopyTo (System.Array array, int index) {
-		ICollection<T>[] pairs = (from keyValuePair in _innerArray 
+		T[] pairs = (from keyValuePair in _innerArray 
 		                          where keyValuePair.Key.time < _getNetworkTime ()
 		                          orderby keyValuePair.Key.index
-		                          select keyValuePair.Value).ToArray ();
-		// The target array must take ICollection<T> elements, for the same reason as the
-		// enumerator.
+		                          select keyValuePair.Value.First ()).ToArray ();
 		pairs.CopyTo (array, index);
 	}
 

@@ -204,9 +204,9 @@ public class ValeurMolle<T> : EntiteMolle
 		Demenage(x, _duree);
 	}
 	/// <summary>
-	/// If idle, x starts at once; otherwise the move is attached to Done and starts when the
-	/// running one ends. depth counts attached moves, and from maxDepth (100) on requests are
-	/// dropped with a warning.
+	/// If idle, x starts at once; otherwise the move is attached to Done and starts after the
+	/// running one and the moves attached before it, in the order asked. depth counts attached
+	/// moves, and from maxDepth (100) on requests are dropped with a warning.
 	/// </summary>
 	public void DemenageEnsuite(T x, float t)
 	{
@@ -224,10 +224,9 @@ public class ValeurMolle<T> : EntiteMolle
 			depth++;
 			Done = delegate(ValeurMolle<T> o)
 			{
+				// The earlier moves go first; this one is attached again behind them.
 				vieuxDone(o);
-				Demenage(x, t);
-				Done = vieuxDone;
-				depth--;
+				DemenageEnsuite(x, t);
 			};
 		}
 		else
@@ -524,9 +523,7 @@ public class ValeurMolle : EntiteMolle
 			Done = delegate(ValeurMolle o)
 			{
 				vieuxDone(o);
-				Demenage(x, t, f);
-				Done = vieuxDone;
-				depth--;
+				DemenageEnsuite(x, t, f);
 			};
 		}
 		else

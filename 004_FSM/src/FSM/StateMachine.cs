@@ -283,21 +283,29 @@ namespace FSM
 			// Sends made from guards, reactions or entry and exit code during traversal go to the
 			// backlog instead of recursing into this method.
 			isHandlingMessage = true;
-			TraverseMessage(message);
-			isHandlingMessage = false;
-
-			for (int i = 0; i < messageBacklog.Count; i += 1)
+			try
 			{
-				isHandlingMessage = true;
-				TraverseMessage(messageBacklog[i]);
+				TraverseMessage(message);
 				isHandlingMessage = false;
 
-				// Count is reread each pass, so messages queued while draining the backlog are
-				// handled too; the throw comes after the 101st backlog message, at index 100.
-				if(i == 100) throw new Exception("StateRun Message backlog reached satefy limit, possible infinite loop detected.");
-			}
+				for (int i = 0; i < messageBacklog.Count; i += 1)
+				{
+					isHandlingMessage = true;
+					TraverseMessage(messageBacklog[i]);
+					isHandlingMessage = false;
 
-			messageBacklog.Clear();
+					// Count is reread each pass, so messages queued while draining the backlog are
+					// handled too; the throw comes after the 101st backlog message, at index 100.
+					if(i == 100) throw new Exception("StateRun Message backlog reached satefy limit, possible infinite loop detected.");
+				}
+			}
+			finally
+			{
+				// Also when a handler or the safety limit throws, so the next message is handled
+				// and the backlog left is not replayed.
+				isHandlingMessage = false;
+				messageBacklog.Clear();
+			}
 		}
 
 		private Transition TraverseMessage(Message message)
