@@ -107,7 +107,8 @@ public class MenuTests : DossierTemporaire
 		Assert.Contains("\"Survival\"", File.ReadAllText("Info/Settings.txt"));
 	}
 
-	// Job 3: volumes reach the sound through the relay at start and on Apply (mute: 0); Back hides the options.
+	// Job 3: volumes reach the sound through the relay at start and on Apply (mute: 0); Back hides the
+	// options, and a call set on their hiding is made.
 	[Fact]
 	public void MainMenu_VolumesAndMuteReachTheSound_BackHidesTheOptions()
 	{
@@ -118,8 +119,11 @@ public class MenuTests : DossierTemporaire
 		Click("volumeMute/Champ");
 		Click("Appliquer");
 		Assert.Equal((0f, 0f, 0f), (AkSoundEngine.rtpc[("UI_Volume", camera)], AkSoundEngine.rtpc[("SFX_Volume", null)], AkSoundEngine.rtpc[("Music_Volume", camera)]));
+		var call = GameObject.Find("Options/Contenu").AddComponent<UICallMethod2>();
+		(call.onClick, call.onDisable, call.target, call.message) = (false, true, GameObject.Find("Menu").GetComponent<UIMainMenu1>(), "Exit");
 		Click("Retour");
 		Assert.Null(GameObject.Find("Options/Contenu"));
+		Assert.True(FrameRunner.QuitRequested);
 	}
 
 	// Job 4: the bank, a UI sound on hover, and an event played at a position on a temporary emitter.
@@ -159,6 +163,16 @@ public class MenuTests : DossierTemporaire
 		Assert.Equal(60f, outils.localPosition.x);
 		FrameRunner.Run(20);
 		Assert.Equal(-400f, outils.localPosition.x);
+	}
+
+	// The slide's tween begun again moves on from where the first one left the object.
+	[Fact]
+	public void RelativeTween_BegunAgain_MovesOnFromWhereItIs()
+	{
+		var g = new GameObject("Glisse");
+		TweenRelativePosition.Begin(g, 0, new Vector3(10, 0, 0));
+		TweenRelativePosition.Begin(g, 0, new Vector3(10, 0, 0));
+		Assert.Equal(20f, g.transform.localPosition.x);
 	}
 
 	// Job 6: the hint shows after the hover delay, at the entry, and goes when the mouse leaves.
@@ -253,7 +267,7 @@ public class MenuTests : DossierTemporaire
 	}
 
 	// Job 8's faults: fillers complete only a partial last row; an action runs once, on a click (a
-	// press released elsewhere does nothing).
+	// press released elsewhere does nothing); a list refreshed twice in a frame is built once.
 	[Fact]
 	public void Browser_FillsOnlyThePartialRow_ActsOnClickOnly()
 	{
@@ -272,6 +286,11 @@ public class MenuTests : DossierTemporaire
 		Assert.Equal(3, Parties().Length);
 		Click("Cadre/Supprimer");
 		Assert.Equal(new[] { "B", "C" }, Parties());
+		var liste = GameObject.Find("Navigateur/Contenu").GetComponent<UIMenuPopulator1>();
+		liste.Refresh();
+		liste.Refresh();
+		FrameRunner.Run(2);
+		Assert.Equal(3, GameObject.Find("Navigateur/Contenu/Grille").transform.childCount);
 	}
 
 	// Job 9: the disclaimer's second button stores that it is not to be shown again and closes it;
@@ -330,7 +349,8 @@ public class InGameMenuTests
 		Assert.Equal(("00:09", Color.red), (timer.Find("Time").GetComponent<UILabel>().text, timer.Find("Time").GetComponent<UILabel>().color));
 	}
 
-	// Issue 16, job 1: the game's hot corner opens the sharing screen, whose Back closes it, and the options.
+	// Issue 16, job 1: the game's hot corner opens the sharing screen, whose Back closes it, and the
+	// options, which stay where they are, inside the screen's margins.
 	[Fact]
 	public void HotCorner_OpensSharingAndOptions()
 	{
@@ -343,6 +363,7 @@ public class InGameMenuTests
 		Assert.DoesNotContain(GUI.transcript, l => l.EndsWith(" DropSolmerex"));
 		MenuTests.Click(outils.GetChild(0).gameObject);
 		Assert.True(GameObject.Find("Options/Contenu"));
+		Assert.Equal(0f, GameObject.Find("Menus").transform.localPosition.x);
 	}
 
 	// Issue 16, job 2: the stored volumes apply in the game at its start, and mute ticked there applies.

@@ -280,6 +280,24 @@ public class ToolTests
 		Assert.Equal(new[] { "Box (20,20,200,16) ", "Label (20,20,200,16) OUTILS" }, GUI.transcript);
 	}
 
+	// A button held down is changed on its press only, whatever other buttons the panel draws.
+	[Fact]
+	public void TraceurMarksAHeldButtonChangedOnItsPressOnly()
+	{
+		var p = new MenuOutils.Traceur(new Vector2(20, 20), 200);
+		var changed = new List<bool>();
+		bool a = false;
+		Input.MoveMouse(100, 768 - 40);
+		Input.MouseDown(0);
+		for (int frame = 0; frame < 2; frame++)
+		{
+			p.Tracer(() => { p.Bouton("A"); a = p.t.changed; p.Bouton("B"); });
+			changed.Add(a);
+		}
+		Input.MouseUp(0);
+		Assert.Equal(new[] { true, false }, changed);
+	}
+
 	[Fact]
 	public void SelectionVolumeFacesFollowClicksWithinItsLimits()
 	{

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 [System.Serializable]
 public class MenuOutils
@@ -162,7 +163,7 @@ public class MenuOutils
         public Toggle_RetBool_dlg toggle;
         public delegate string TextField_RetString_dlg(string val, string s);
         public TextField_RetString_dlg textField;
-		bool wasClicked;
+		Dictionary<string,bool> wasClicked = new Dictionary<string,bool>();
         public delegate bool Bouton_RetBool_dlg(string s);
         public Bouton_RetBool_dlg bouton;
         public delegate float Slider_RetFloat_dlg(string s, float f, float min, float max);
@@ -331,7 +332,7 @@ public class MenuOutils
 		
 		/// <summary>
 		/// Returns true on every frame the mouse is held over it, not once per click; changed turns
-		/// true on press and on release.
+		/// true on its press and on its release (each label keeps its own state).
 		/// </summary>
 		public virtual bool Bouton(string s)
 		{
@@ -354,9 +355,11 @@ public class MenuOutils
 			t.rec.y-=6;
 			GUI.Label(t.rec,s.ToUpper(),!desable? "LabelCenterSmall": "LabelCenterSmallDisabled");
 			
-			t.changed = (wasClicked!=active);
+			bool was;
+			wasClicked.TryGetValue(s, out was);
+			t.changed = (was!=active);
 
-			wasClicked = active;
+			wasClicked[s] = active;
 			return active;
 		}
 		

@@ -20,8 +20,8 @@ public class TweenRelativePosition : UITweener
 
     override protected void OnUpdate(float factor, bool isFinished)
     {
-        // Start and end are fixed once, on the first update, so Begin's delta applies but later
-        // delta changes don't.
+        // Start and end are fixed on the first update after Begin, so Begin's delta applies but
+        // later delta changes don't.
         if (!initialized)
             Init();
 
@@ -37,6 +37,7 @@ public class TweenRelativePosition : UITweener
     {
         TweenRelativePosition comp = UITweener.Begin<TweenRelativePosition>(go, duration);
         comp.delta = translation;
+        comp.initialized = false;
 
         // Non-positive duration jumps to the end and stops.
         if (duration <= 0f)

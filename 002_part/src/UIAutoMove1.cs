@@ -47,10 +47,13 @@ public class UIAutoMove1 : MonoBehaviour
 	void CalculateAdjustments()
 	{
 		bounds = NGUIMath.CalculateRelativeWidgetBounds(transform.parent,transform);
-		// Takes the smaller of the two shifts. Example: width 800, margins 100, bounds 40..760
-		// gives min(60, -60) = -60.
+		// No widget shown (empty bounds at the origin): nothing to keep inside the margins.
+		if(bounds.size == Vector3.zero) { deltaRight = 0; return; }
+		// A shift right only where the left margin is crossed, and at most what the right margin
+		// leaves. Example: width 800, margins 100, bounds 200..600 gives 0; 40..760 gives
+		// min(60, -60) = -60.
 		deltaRight = Mathf.Min(
-			marginLeft - bounds.min.x,
+			Mathf.Max(0, marginLeft - bounds.min.x),
 			Screen.width - bounds.max.x - marginRight
 		);
 	}

@@ -27,7 +27,8 @@ public class UICallMethod2 : MonoBehaviour {
 	public void OnClick()	{	if(onClick)		Request();	}
 	public void OnPress()	{	if(onPress)		Request();	}
 	public void OnEnable()	{	if(onEnable)	Request();	}
-	public void OnDisable()	{	if(onDisable)	Request();	}
+	// A disabled object gets no Update, so the call on disable is made at once.
+	public void OnDisable()	{	if(onDisable)	Go();	}
 	public void OnOpened()	{	if(onOpened)	Request();	}
 	public void OnClosed()	{	if(onClosed)	Request();	}
 	public void OnHover(bool forward) { if(onHover || (onHoverIn && forward) || (onHoverOut && !forward) ) Request(); }

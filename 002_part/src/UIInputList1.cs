@@ -60,6 +60,7 @@ public class UIInputList1 : MonoBehaviour
 	
 	public void Close () {
 		Debug.Log ("UIInputList1.Close()");
+		forward = false;
 		
 		// Needs populatorMenu and its up menu to be set.
 		populatorMenu.Close();

@@ -55,6 +55,8 @@ public class UIMenuPopulator1 : MonoBehaviour
 		// ready stays false until Build finishes. If GetMenuItems throws, Build stops and ready
 		// stays false.
 		ready = false;
+		// A build still running is dropped, so that its items are not added a second time.
+		StopAllCoroutines();
 		StartCoroutine(Build(delegate { ready = true; } )); 
 	}
 	

@@ -45,6 +45,7 @@ public class UISetTexture1 : MonoBehaviour
         {
             exTexture = mainTexture;
             Go();
+            Rescale();
         }
     }
 
