@@ -152,15 +152,22 @@ public class PathTests
 	}
 
 	// The old door links the cells on either side of it in the path graph and cuts the links when
-	// it goes; Nouvelle made a Porte, which has no CreerPassage.
+	// it goes; Nouvelle made a Porte, which has no CreerPassage. Made before the game has started
+	// (the first level of a session), it stays open while a unit stands beside it.
 	[Fact]
 	public void VieillePorte_LinksItsSidesWhileItStands()
 	{
 		GameScene.Load(Chemins);
+		Architecte.dejaJoue = false;
 		VieillePorte porte = VieillePorte.Nouvelle(C(3, 2, 12), 0);
+		Architecte.dejaJoue = true;
 		FrameRunner.Step();
 		PathNode.Load(C(2, 2, 12));
 		Assert.Equal(2, PathNode.PermissionVers(C(4, 2, 12)));
+		Brixtron b = Unite("Ouvrier", 0, C(4, 2, 12));
+		porte.Engager(b);
+		FrameRunner.Run(50);
+		Assert.Equal("Ouvrir", porte.obj.transform.GetChild(0).GetComponent<Animation>().playing);
 		UnityEngine.Object.Destroy(porte.gameObject);
 		FrameRunner.Step();
 		PathNode.Load(C(2, 2, 12));

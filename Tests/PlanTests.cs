@@ -238,6 +238,18 @@ public class PlanTests
 		Assert.Equal(groupe.id, b.groupe.id);
 	}
 
+	// A saved group whose id a live group of another kind holds loads as a listed group of its own kind.
+	[Fact]
+	public void GroupLoad_IdHeldByAnotherKind_MakesItsOwnGroup()
+	{
+		Charger();
+		Groupe bucher = Groupe.Nouveau("Bucher");
+		Groupe.Load(("@Groupe Construire " + bucher.id + " CubeFantome " + C(16, 4, 16) + " -1 10").Split(' '));
+		Groupe groupe = Architecte.GetVoxel(C(16, 4, 16)).cubeFantome.groupe;
+		Assert.Equal("Construire", groupe.description);
+		Assert.Same(groupe, Groupe.FindID(groupe.id));
+	}
+
 	[Fact]
 	public void FurtifGroup_GivesBackItsBlock_EveryTime()
 	{

@@ -98,8 +98,9 @@ public class UnitTests
 		Assert.Null(b.rigidRoot.rigidbody);
 	}
 
-	// Job 3: takes stones from the pallet, puts them back, drops them as debris, lays a planned
-	// brick, takes it off with an anti ghost, fells a tree, digs a planned cell, breaks the door.
+	// Job 3: takes stones from the pallet (an order naming its game object, not the pallet, is
+	// dropped), puts them back, drops them as debris, lays a planned brick, takes it off with an
+	// anti ghost, fells a tree, digs a planned cell, breaks the door.
 	[Fact]
 	public void Job3_TakesPutsBuildsCutsDigsAndBreaks()
 	{
@@ -107,6 +108,7 @@ public class UnitTests
 		Brixtron b = Unite("Ouvrier", 0, C(7, 4, 6));
 		var palette = (PaletteScript)Architecte.GetVoxel(C(6, 4, 6)).obstacle;
 		palette.stoque.Ajout(4, 30);
+		b.AddInstruction(O("Prendre", 4, palette.gameObject, C(6, 4, 6)));
 		b.AddInstruction(O("Prendre", 4, palette, C(6, 4, 6)));
 		Jusqua(() => b.instructions.length == 0, 50);
 		Assert.Equal(20, b.sac.Quantite(4));
@@ -155,8 +157,9 @@ public class UnitTests
 		Assert.Null(Architecte.GetVoxel(C(12, 4, 14)).obstacle);
 	}
 
-	// Job 4: a melee duel to the death, an arrow and a thrown rock that hit, a catapult loaded,
-	// unloaded and driven; then a shot and a throw at cells, which spare the unit aimed at before.
+	// Job 4: a melee duel to the death (both units act in each exchange at once), an arrow and a
+	// thrown rock that hit, a catapult loaded, unloaded and driven; then a shot and a throw at
+	// cells, which spare the unit aimed at before.
 	[Fact]
 	public void Job4_DuelsShootsThrowsAndWorksTheCatapult()
 	{
@@ -165,6 +168,10 @@ public class UnitTests
 		Brixtron m = Unite("Corruptron", 1, C(17, 4, 16));
 		b.AddInstruction(O("Attaquer", m, true));
 		m.AddInstruction(O("Attaquer", b, true));
+		Func<Brixtron, bool> occupe = x => x.concept.Contains("occupé dans le combat");
+		Jusqua(() => occupe(b) || occupe(m), 100);
+		FrameRunner.Run(2);
+		Assert.True(occupe(b) && occupe(m));
 		Jusqua(() => !b || !m, 3000);
 		Assert.True(!b || !m);
 

@@ -357,7 +357,7 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
 						{
 							// A Deplacement whose slot 3 is 2 is kept even when the direction is
 							// -1; any other front order is dropped.
-							if (instructions.length != 0 && !(RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", UnityRuntimeServices.GetProperty(instructions[0], "length"), 2)) && RuntimeServices.EqualityOperator(RuntimeServices.GetSlice(instructions[0], string.Empty, new object[]{3, }), 2)))
+							if (instructions.length != 0 && !(RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", UnityRuntimeServices.GetProperty(instructions[0], "length"), 3)) && RuntimeServices.EqualityOperator(RuntimeServices.GetSlice(instructions[0], string.Empty, new object[]{3, }), 2)))
 							{
 								RemoveInstructions(0);
 							}

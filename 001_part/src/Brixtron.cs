@@ -375,9 +375,6 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
                     PrepareAttaque(this, cible, false);
                 }
                 else {
-                    // The partner's ready flag is cleared before asking, so its answer to "À qui
-                    // l'honneur?" is not decided by a stale flag.
-                    cible.concept.Remove("Je suis prêt");
                     logger.Info("Je suis le serveur et nous sommes près");
                     Brixtron solmerexA = this;
                     Brixtron solmerexB = cible;
@@ -388,6 +385,10 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
                         solmerexB = this;
                     }
                     PrepareAttaque(solmerexA, solmerexB, true);
+                    // The partner's ready flag is cleared once both actions are set, so a waiting
+                    // partner goes on with its own at once (cleared before asking, the answer
+                    // raised it again and the partner waited for the whole exchange).
+                    cible.concept.Remove("Je suis prêt");
                 }
             }
             else {
@@ -396,8 +397,8 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
                 if (!RuntimeServices.ToBool(CheckPortee(cible))) yield break;
                 // The client signals readiness and then waits for it to be cleared, or for the
                 // pair to leave synced range. Meanwhile the arbiter fills in both units' "action
-                // de combat".
-                concept["Je suis prêt"] = true;
+                // de combat"; a client whose action is set already does not wait.
+                if (!concept.Contains("action de combat")) concept["Je suis prêt"] = true;
                 while (CheckSyncroPortee(cible) && concept.Contains("Je suis prêt")) {
                     yield return new WaitForFixedUpdate();
                 }

@@ -415,7 +415,7 @@ public class Cellules : MonoBehaviour
     }
     
     /// <summary>
-    /// Empties every batch mesh and forgets the batches.
+    /// Empties and destroys every batch mesh and its object, and forgets the batches.
     /// </summary>
     public static void PrintVoxelClear()
     {
@@ -424,6 +424,8 @@ public class Cellules : MonoBehaviour
         {
             Nombreur n = ((Nombreur) tousNombreurs[i]);
             n.mesh.Clear();
+            Destroy(n.mesh);
+            Destroy(n.rendu);
             i++;
         }
         ((global::System.Collections.CollectionBase) tousNombreurs).Clear();

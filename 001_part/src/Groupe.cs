@@ -248,9 +248,10 @@ public class Groupe : IntClasse,
 	public static Groupe Nouveau(string description, string tag, int id)
 	{
 		Groupe groupe = null;
-		// An existing live group with this id is reused rather than duplicated.
+		// An existing live group with this id is reused rather than duplicated. When a group of
+		// another kind holds the id, the new group takes a fresh one (liste keeps one group an id).
 		if(id > 0) groupe = FindIDAndDescription(id, description, tag, true);
-		if(!Exists(groupe)) groupe = new Groupe(description, tag, id, false);
+		if(!Exists(groupe)) groupe = new Groupe(description, tag, FindID(id) == null ? id : -1, false);
 		return groupe;
 	}
 
@@ -289,6 +290,8 @@ public class Groupe : IntClasse,
 			}
 			// The loop guard counts the calls of one destroy chain; the next chain starts afresh.
 			furtifLoop = 0;
+			// A handler that emptied a furtif group has deleted it already.
+			if(!Exists(groupe)) return;
 		}
 
 		// detruit is set before anything else is torn down. From here on Exists(groupe) is false,
@@ -751,9 +754,9 @@ public class Groupe : IntClasse,
 	public static Groupe FindIDAndDescription(int id, string description, string tag, bool warnIfNotFound)
 	{
 		Groupe groupeID = FindID(id);
-		// This returns null only when the description differs and a non-empty tag also differs.
+		// This returns null when the description differs, or when a non-empty tag differs.
 		// Otherwise the id match is returned as it is.
-		if(Exists(groupeID) && groupeID.description != description && !string.IsNullOrEmpty(tag) && groupeID.tag != tag)
+		if(Exists(groupeID) && (groupeID.description != description || !string.IsNullOrEmpty(tag) && groupeID.tag != tag))
 		{
 			if(warnIfNotFound) Donnees.LogWarning("Groupe.FindIDAndDescription() : group " + id + " exists but has wrong description. Want desc=" + description + ", tag=" + tag + ". Has desc=" + groupeID.description + ", tag=" + groupeID.tag);
 			return null;

@@ -37,6 +37,9 @@ public class VieillePorte : ObjetDynamique, Passage
 			  Calcule.FaceIndexToVecteur(d + 1) / 2.0f;
 		porte.index             = i;
 		porte.dir               = Calcule.InvertFaceIndex(d + 1) - 1;
+		// The axis across the door (as CreerPassage sets it): the cases cached below need it
+		// before the game has started too, while CreerPassage still waits.
+		porte.cross             = Voxel.GetScalaire(Vector3.Cross(Calcule.FaceIndexToVecteur(porte.dir + 1), Vector3.up));
 		Architecte.GetVoxel(porte.index).obstacle = porte;
 		Architecte.GetVoxel(porte.index + Calcule.FaceIndexToScalaire(porte.dir + 1)).obstacle = porte;
 		var passage = porte.GetType().InvokeMember("CreerPassage", BindingFlags.InvokeMethod, null, porte, new object[0]);

@@ -87,9 +87,8 @@ public partial class Brixtron : MonoBehaviour
 						}
 						else if (!(ArgumentInstruction(2) is ObjetDynamique))
 						{
-							// A target that is not an ObjetDynamique keeps the order queued and it
-							// is retried on the next tick.
-							retirer = false;
+							// A target that is not an ObjetDynamique cannot be taken; the order is
+							// dropped too (kept, it was retried every tick and held the queue).
 						}
 						else
 						{
