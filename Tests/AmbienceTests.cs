@@ -211,7 +211,7 @@ public class AmbienceTests
 		var test = Camera.main.GetComponent<testDeferredLighting>();
 		Assert.Same(test.rTex, test.cam2.targetTexture);
 		Assert.Equal(Camera.main.transform.position, test.cam2.transform.position); // copied at the blit
-		Assert.Equal((12f, 0), (test.camControl.distance, Camera.main.cullingMask & 1 << 8));
+		Assert.Equal((12f, 0, 1 << 8), (test.camControl.distance, Camera.main.cullingMask & 1 << 8, test.cam2.cullingMask));
 		Assert.Equal(9, GameObject.FindObjectsOfType(typeof(MeshFilter)).Length);
 	}
 

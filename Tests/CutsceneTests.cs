@@ -38,6 +38,8 @@ public class CutsceneTests
 		Assert.Equal(new object[] { "Bezier", "Cubique" }, demo.courbes.Select(c => c[0]));
 		Assert.Equal(new Vector3(32, 20, 20), ((Vector3[])demo.courbes[0][1])[1]);
 		Assert.Equal(0.5f, demo.courbes[1][1]);
+		// A comment line neither starts nor ends a block, first in a script or after a blank line.
+		Assert.Equal(new[] { "T1", "CAMERA2", "WAIT1" }, new Sequence("-- a\nT : 1\n\n-- b\nCAMERA : 1,2,3 / 0,0,0\n-- c\nFOV : 30\n\nWAIT : 1").paquets.Select(p => p[0].entete + p.Count));
 	}
 
 	[Fact]
@@ -76,6 +78,16 @@ public class CutsceneTests
 		FrameRunner.Run(10);
 		Assert.Equal(new Vector3(20, 18, 4), Pres(Camera.main.transform.position));
 		Assert.Equal(40, Camera.main.transform.eulerAngles.x, 3);
+	}
+
+	// A clip line reached while another camera block holds manual control plays once control is back.
+	[Fact]
+	public void TheClipWaitsForCinematicControlThenPlays()
+	{
+		var s = Scene("T : 3\n\nCAMERA : 20,18,4 / 40,0,0 / 20\nCONTROL : MANUAL\nWAIT : 0.4\nCONTROL : CINEMATIC\n\nCAMERA\nWAIT : 0.1\nANIMATION : Survol");
+		s.Play();
+		FrameRunner.Run(30);
+		Assert.Equal(GameObject.Find("PointAttache").transform, Camera.main.transform.parent);
 	}
 
 	[Fact]
@@ -192,6 +204,21 @@ public class CutsceneTests
 		Assert.Equal(3, Voxel.GetTypeBloc(Architecte.GetVoxelInfo(Voxel.GetScalaire(17, 8, 14))));
 		Assert.Equal(0, Architecte.GetVoxelInfo(Voxel.GetScalaire(19, 7, 14)));
 		Assert.Equal(0, Architecte.GetVoxelInfo(Voxel.GetScalaire(10, 7, 18)));
+	}
+
+	// Played again, a sequence starts from its script as read: its actors' names, the lines that the
+	// last run inserted (SPAWN's wait, SELECT's copies) and its origin are gone.
+	[Fact]
+	public void ASequencePlaysAgainAsItWasRead()
+	{
+		var s = Scene("T : 1\n\nSPAWN : 30,0,30 / 0,0,1 / Bob / Ouvrier / Normal / 0.1\n\nSELECT : Bob\nEMOTE : Content\n\nEVENEMENT CUSTOM : ORIGIN / 2,0,0");
+		for (int fois = 0; fois < 2; fois++)
+		{
+			s.Play();
+			FrameRunner.Run(10);
+			Assert.Equal((30, 3), (Voxel.GetX(((Brixtron)s.acteurs["Bob"]).index), s.paquets[1].Count));
+			FrameRunner.Run(50);
+		}
 	}
 
 	[Fact]

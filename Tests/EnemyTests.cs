@@ -157,8 +157,9 @@ public class EnemyTests
 
 	// The siege's rules, on a flat level 64 wide with ground up to y 11: the random penalty is for
 	// targets nearer than 30 only (`re < 30` with re ≤ 0 hit all); a hunter keeps its known target
-	// unless a better one is within 20 (Consulter read "cible" where the rest writes "Cible"); a
-	// marker with no walkable cell around answers "" (its alentour stayed null: NullReference).
+	// unless a better one is within 20 (Consulter read "cible" where the rest writes "Cible"); the
+	// nearest of a list of shadows is the nearest, not the last one; a marker with no walkable cell
+	// around answers "" (its alentour stayed null: NullReference).
 	[Fact]
 	public void SiegeRules()
 	{
@@ -173,6 +174,10 @@ public class EnemyTests
 		e.concept["Cible"] = loin;
 		siege.Consulter(e);
 		Assert.Null(e.concept["Reponse"]);
+		var reponse = new UnityScript.Lang.Array();
+		IEnumerator plusProche = siege.GetPlusProcheOmbre(new object[] { EnemySiege.Ombre.repertoire[pres.prenom], EnemySiege.Ombre.repertoire[loin.prenom] }, reponse, false);
+		while (plusProche.MoveNext()) { }
+		Assert.Same(EnemySiege.Ombre.repertoire[pres.prenom], reponse[0]);
 		var m = new EnemySiege.Marqueur(C(40, 2, 40));
 		while (m.Evaluer(e)) { }
 		Assert.Equal("", m.Consulter());

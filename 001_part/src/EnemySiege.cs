@@ -564,7 +564,7 @@ public class EnemySiege : EnemyStrategy
 				var o2 = liste[i] as Ombre;
 				if (Brixtron.Get(o2.prenom))
 				{
-					if (o == null || o2.CompareTo(o) != 0) { o = o2; }
+					if (o == null || o2.CompareTo(o) < 0) { o = o2; }
 				}
 				if (lentement)
 				{

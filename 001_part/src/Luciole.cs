@@ -128,7 +128,7 @@ public class Luciole : MonoBehaviour
             Vector3.Lerp(departRappatriment, centre,
                 Calcule.EaseIn(0, 1,
                     Time.time - tempsRappatriment));
-        if (Time.time - tempsRappatriment >= 1f)
+        if (Time.time - tempsRappatriment >= 1f && !dissipation)
             Dissiper();
     }
 
@@ -171,7 +171,7 @@ public class Luciole : MonoBehaviour
                     this.transform.position -
                     normale *
                     Vector3.Dot(
-                        forward * Time.deltaTime * 1f,
+                        forward * Time.deltaTime * 2f,
                         normale /
                         (float) contacts.Length
                     );

@@ -64,13 +64,16 @@ public partial class Sequence
 			if (!(lignes[i] == string.Empty || lignes[i].StartsWith("--")))
 			{
 				Ligne l = new Ligne(lignes[i], this);
-				if (i == 0 || lignes[i - 1] == string.Empty)
+				int j = i - 1;
+				while (j >= 0 && lignes[j].StartsWith("--")) j--;
+				if (j < 0 || lignes[j] == string.Empty)
 					paquets.Add(new Paquet(l, paquets.Count));
 				else paquets[paquets.Count - 1].Add(l);
 				l.paquet = paquets[paquets.Count - 1];
 			}
 		}
-
+		foreach (Paquet p in paquets)
+			p.lues = p.ToArray();
 
 	}
 
@@ -150,11 +153,14 @@ public partial class Sequence
 			if(Vidangeur.instance)Vidangeur.instance.existe = vieuxVidangeurExiste;
 
 			Donnees.Log("Fin de la sequence");
-			// Clearing Active on each execution stops its self-rescheduling.
+			// Clearing Active on each execution stops its self-rescheduling; each paquet gets back
+			// its lines as read (without the WAIT, CONTROL and SELECT lines that the run inserted).
 			foreach (Paquet p in paquets) 
 			{
 				p.execution.Stop();
 				p.execution = null;
+				p.Clear();
+				p.AddRange(p.lues);
 			}
 			foreach (DictionaryEntry de in acteurs)
 				if (EstVrai(de.Value))
@@ -169,6 +175,8 @@ public partial class Sequence
 						Architecte.RemoveComponent(((dynamic)de.Value).gameObject);
 					}
 			acteurs = new Hashtable();
+			acteurInfo = new Hashtable();
+			trans = Vector3.zero;
 		}
 	}
 
@@ -258,6 +266,7 @@ public partial class Sequence
 		public bool frais;
 		public int index;
 		public Didascalie execution;
+		public Ligne[] lues;
 
 		public Paquet(Ligne l, int index)
 		{
@@ -1160,11 +1169,11 @@ public partial class Sequence
 							break;
 					} break; default: ligne++; break; }
 			}
-			// frais is true only on the call right after the line index changed. ANIMATION uses it
-			// to run its setup once when the line is first reached. It is left alone once the
-			// paquet is finished.
+			// frais is true only on the call right after the line index changed, and stays true
+			// while that line waits for cinematic control. ANIMATION uses it to run its setup once
+			// when the line is first played. It is left alone once the paquet is finished.
 			if (ligne < paquet.Count)
-				paquet.frais = ligne != startingLigne;
+				paquet.frais = ligne != startingLigne || paquet.frais && !sequence.cinematique;
 			if (EstVrai(info["Active"]) && !EstVrai(info["Duplicata"]))
 				Neo.Relais(Play, 0);
 		} catch (Exception e) { Donnees.LogWarning(e); }

@@ -449,10 +449,13 @@ public class testDeferredLighting : UnityEngine.MonoBehaviour {
     }
     public virtual void OnRenderImage(UnityEngine.RenderTexture source, UnityEngine.RenderTexture destination) {
         if (this.cam2) {
-            // CopyFrom also copies the main camera's target, so rTex is set again before cam2
-            // renders with the depth shader.
+            // CopyFrom also copies the main camera's target and culling mask, so rTex and the
+            // layer are set again before cam2 renders with the depth shader.
             this.cam2.CopyFrom(UnityEngine.Camera.main);
             this.cam2.targetTexture = this.rTex;
+            if (this.layer != 0) {
+                this.cam2.cullingMask = 1 << (this.layer & 31);
+            }
             this.cam2.RenderWithShader(this.depthMaterial.shader,  null);
         }
         UnityEngine.RenderTexture rBuf = this.rTex;
