@@ -276,6 +276,7 @@ public class PlanTests
 		Partage.sharingPath = dossier;
 		File.WriteAllText(dossier + "Sharing ID.txt", "");
 		MainMenu.afficherDropbrix = true;
+		string chemin = File.ReadAllText("Info/Partage/Sharing Path.txt"); // the stored path, kept
 		try
 		{
 			FrameRunner.Run(2);
@@ -290,18 +291,26 @@ public class PlanTests
 			Viser(C(16, 4, 16));
 			Touche(KeyCode.T);
 			FrameRunner.Run(260);
-			Assert.Equal(C(16, 4, 16) + " -1 10\n", File.ReadAllText(niveau + " - " + Voxel.GetGScalaire(C(16, 4, 16)) + "/" + Partage.sharingID));
+			int g = Voxel.GetGScalaire(C(16, 4, 16));
+			Assert.Equal(C(16, 4, 16) + " -1 10\n", File.ReadAllText(niveau + " - " + g + "/" + Partage.sharingID));
 			Directory.CreateDirectory(niveau + " - 0");
 			File.WriteAllText(niveau + " - 0/autre", C(4, 4, 4) + " -1 10\n");
-			File.WriteAllText(niveau + "autre", "0:1/");
+			File.WriteAllText(niveau + " - " + g + "/autre", C(20, 4, 20) + " -1 10\n"); // its second sector
+			File.WriteAllText(niveau + "autre", "0:1/" + g + ":1/");
 			MainMenu.afficherDropbrix = true;
 			FrameRunner.Run(260);
 			Bouton("Start reading");
 			FrameRunner.Run(260);
-			Assert.Same(Partage.groupesLies["autre"], Architecte.GetVoxel(C(4, 4, 4)).cubeFantome.groupe);
+			foreach (int c in new[] { C(4, 4, 4), C(20, 4, 20) }) Assert.Same(Partage.groupesLies["autre"], Architecte.GetVoxel(c).cubeFantome.groupe);
+			// A new sharing path: the sectors already written are written there too.
+			Partage.newPath = Directory.CreateDirectory(dossier + "neuf").FullName + "/";
+			Bouton("Choose this path");
+			FrameRunner.Run(260);
+			Assert.True(File.Exists(Partage.newPath + Architecte.monde.GetHashCode() + "/ - " + g + "/" + Partage.sharingID));
 		}
 		finally
 		{
+			File.WriteAllText("Info/Partage/Sharing Path.txt", chemin);
 			MainMenu.afficherDropbrix = Partage.partage = false;
 			Partage.approuves.Clear();
 			Partage.groupesLies.Clear();

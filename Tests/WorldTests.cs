@@ -28,7 +28,7 @@ public class WorldTests
 				Assert.Equal(m.utile, m.terrainRenderer != null && m.terrainRenderer.GetComponent<MeshFilter>().mesh.vertexCount > 0);
 	}
 
-	/// <summary>An arena corner: zones 0 and 1 with a few columns (their files stop there), a tree and a doodad, for four players.</summary>
+	/// <summary>An arena corner: zones 0 and 1 with a few columns (their files stop there), a tree and three doodads, for four players.</summary>
 	static string Arene()
 	{
 		string d = Path.Combine(Path.GetTempPath(), "arene_test") + "/";
@@ -42,7 +42,7 @@ public class WorldTests
 			File.WriteAllBytes(d + "Monde_" + zone, z);
 		}
 		File.WriteAllBytes(d + "Monde_Arbre", System.BitConverter.GetBytes(Voxel.GetScalaire(266, 4, 20)));
-		File.WriteAllText(d + "Monde_Doodads", "Rocher " + Voxel.GetScalaire(10, 3, 20) + "\n");
+		File.WriteAllText(d + "Monde_Doodads", string.Concat(new[] { 10, 11, 12 }.Select(x => "Rocher " + Voxel.GetScalaire(x, 3, 20) + "\n")));
 		File.WriteAllBytes(d + "Monde_Voxels.json", new byte[] { 1, 0, 0, 0x50, 12, 0, 2, 0, 10 }); // a brick on (12, 0, 20)
 		File.WriteAllText(d + "Monde_Objets.json", "[{\"type\": 34, \"index\": " + Voxel.GetScalaire(10, 0, 10) + ", \"dir\": 0}, {\"type\": 32, \"index\": " + Voxel.GetScalaire(14, 0, 10) + ", \"dir\": 2}]"); // a catapult and a door
 		return d;
@@ -63,7 +63,7 @@ public class WorldTests
 		}
 		foreach (int arbre in Architecte.arbresListe) Assert.True(Voxel.Plein(arbre - Voxel.up), "tree " + Voxel.GetVecteur(arbre));
 		Assert.Equal(4, Architecte.arbresListe.Count);
-		Assert.Equal(1, GameObject.Find("Jeu").transform.Find("Doodads").childCount);
+		Assert.Equal(3, GameObject.Find("Jeu").transform.Find("Doodads").childCount);
 		Assert.Equal(10, Voxel.GetTypeBloc(Architecte.GetVoxelInfo(Voxel.GetScalaire(12, 0, 20)))); // the edits, for slot 0 as they are
 		Assert.False(Neo.GetGameplayStrategy().DoesCrystalFeeds());
 		FrameRunner.Step(); // the door starts where the level put it

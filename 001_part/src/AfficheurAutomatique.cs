@@ -220,7 +220,8 @@ public class AfficheurAutomatique : MonoBehaviour
 
 				MeshRenderer mr = goChld.AddComponent<MeshRenderer>();
 				mr.material = charset.material;
-				mr.material.color = new Color(0.5f, 0.2f, 0, 1);
+				// The font's own material, shared by the labels: reading mr.material would copy it per label.
+				charset.material.color = new Color(0.5f, 0.2f, 0, 1);
 
 				TextMesh tm = goChld.AddComponent<TextMesh>();
 				tm.text = s;

@@ -113,12 +113,11 @@ public class Partage : MonoBehaviour
 				}
 				
 				if(!sectionsUpdates.ContainsKey(secteur))
-				{
 					sectionsUpdates.Add(secteur,0);
-					if(!Directory.Exists(sharingPath+pathCode+" - "+secteur))
-					{
-						Directory.CreateDirectory(sharingPath+pathCode+" - "+secteur);
-					}
+				// Also after a new sharing path, where the sector has no folder yet.
+				if(!Directory.Exists(sharingPath+pathCode+" - "+secteur))
+				{
+					Directory.CreateDirectory(sharingPath+pathCode+" - "+secteur);
 				}
 				
 				// The whole sector is rewritten on each change, one "a b c" line per block, to
@@ -159,6 +158,8 @@ public class Partage : MonoBehaviour
 				{
 					type = path + string.Empty;
 					path=sharingPath+pathCode+path;
+					// The player's blocks are read afresh, every sector of the index added to them.
+					autres[type].Clear();
 					
 					text=File.ReadAllText(path);
 					tranches = text.Split(new string[]{"/"}, System.StringSplitOptions.RemoveEmptyEntries);
@@ -191,7 +192,6 @@ public class Partage : MonoBehaviour
 	
 	public virtual void Lire(string path, string idAutre)
 	{
-		autres[idAutre].Clear();
 		string text = File.ReadAllText(path);
 		string[] lignes = text.Split(new string[]{"\n"}, System.StringSplitOptions.RemoveEmptyEntries);
 		string[] chiffres;
@@ -409,6 +409,9 @@ public class Partage : MonoBehaviour
 				sharingPath=newPath;
 				File.WriteAllText("Info/Partage/Sharing Path.txt",sharingPath);
 				pathCode=string.Empty;
+				// Every sector is written again in the new path at the next tick, as after SetName.
+				foreach(int secteur in sections.Keys)
+					changements.Ajout(secteur);
 			}
 
 			GUI.Label(new Rect(a+25,b+110,600,25),"Your sharing name : ");
