@@ -194,12 +194,12 @@ public class NetworkTimedArray<T> : IEnumerable, ICollection {
 		set {
 			// The visible entry at index takes the value and keeps its time and place; no Pushed
 			// event is raised.
-			TimedOrderedKey key = (from keyValuePair in _innerArray 
-			                       where keyValuePair.Key.time < _getNetworkTime ()
-			                       orderby keyValuePair.Key.index
-			                       select keyValuePair.Key).ToList () [index];
-			RemoveAt (index, 0);
-			_innerArray.Add (key, value);
+			KeyValuePair<TimedOrderedKey, ICollection<T>> pair = (from keyValuePair in _innerArray 
+			                                                      where keyValuePair.Key.time < _getNetworkTime ()
+			                                                      orderby keyValuePair.Key.index
+			                                                      select keyValuePair).ToList () [index];
+			_innerArray.Remove (pair.Key, pair.Value.First ());
+			_innerArray.Add (pair.Key, value);
 		}
 	}
 
