@@ -93,7 +93,7 @@ public class Mecanique {
       Debug.Log(names[i] + " : " + (peser(fs[i]) - vide));
     }
 
-    Debug.Log("3627.Inv32() = " + ((int)3627).Chien12());
+    Debug.Log("3627.Inv32() = " + 3627.Inv32());
   }
 
   protected class Voxel {//partagé, Voxel.cs

@@ -343,6 +343,6 @@ public class LibraryTests
 		Assert.Equal(3, Operator<int>.Divide(7, 2));
 		Assert.True("bonjour".ContainsLetters("xyz j"));
 		Assert.False("".ContainsLetters("a"));
-		Assert.Equal(1184165, 3627.Chien12());
+		Assert.Equal(1184165, 3627.Inv32());
 	}
 }
