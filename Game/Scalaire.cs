@@ -61,8 +61,8 @@ public struct Scalaire {//comparé au mesh, on peut grater certaines valeurs mai
     /// </summary>
     public int p {
         // Packs the low four bits of each field into one int: x at bit 0, z at bit 4, y at bit 8.
-        get { return (x & pm) | ((y & pm) << 8) | ((z & pm) << 4); }//15
-        set { indice &= ~(pm | (pm << pgl2) | (pm << pgl)); indice |= (value & pm) | ((value >> 8) & pm) << pgl2 | ((value >> 4) & pm) << pgl; }
+        get { return (x & pm) | ((y & pm) << pl2) | ((z & pm) << pl); }//15
+        set { indice &= ~(pm | (pm << pgl2) | (pm << pgl)); indice |= (value & pm) | ((value >> pl2) & pm) << pgl2 | ((value >> pl) & pm) << pgl; }
     }
     /// <summary>
     /// lit ou écrit les "grandes" positions (63) sur quatre voxels à l'arrache
