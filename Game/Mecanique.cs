@@ -8,13 +8,13 @@ public class Mecanique {
   /// Retourne le temps de calcul
   /// </summary>
   private static float peser(MyFunction f) {
-    float elapsed = Time.realtimeSinceStartup;
+    float debut = Time.realtimeSinceStartup;
     // Ten million calls per measurement; elapsed time comes from Time.realtimeSinceStartup, in
     // seconds.
     for (int i = 0; i < 10000000; i++) {
       f(i);
     }
-    return Time.realtimeSinceStartup - elapsed;
+    return Time.realtimeSinceStartup - debut;
   }
 
 
