@@ -17,8 +17,8 @@ public class Operator<T> {
 		var paramA = Expression.Parameter(typeof(T), "a");
 		var paramB = Expression.Parameter(typeof(T), "b");
 		var body = op(paramA, paramB);
-		var add = Expression.Lambda<Func<T, T, T>>(body, paramA, paramB).Compile();
-		return add(a, b);
+		var operation = Expression.Lambda<Func<T, T, T>>(body, paramA, paramB).Compile();
+		return operation(a, b);
 	}
 
 	public static T Add(T a, T b) {
