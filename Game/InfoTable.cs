@@ -41,24 +41,24 @@ public class InfoTable {
 
     public object this[string t]{
       get {
-        InfoTable ricustom = new InfoTable();
+        InfoTable sousTable = new InfoTable();
         // Dictionary.Add throws if the key already exists, for example when it holds null or
         // another placeholder access created it first.
-        dico.Add(s, ricustom);
-        return ricustom[t];
+        dico.Add(s, sousTable);
+        return sousTable[t];
       }set {
-        InfoTable ricustom = new InfoTable();
-        dico.Add(s, ricustom);
-        ricustom[t]=value;
+        InfoTable sousTable = new InfoTable();
+        dico.Add(s, sousTable);
+        sousTable[t]=value;
       }
     }
 
     #region convertions
 
     public static implicit operator InfoTable(InfoDefault d) {
-      InfoTable ricustom = new InfoTable();
-      d.dico.Add(d.s, ricustom);
-      return ricustom;
+      InfoTable sousTable = new InfoTable();
+      d.dico.Add(d.s, sousTable);
+      return sousTable;
     }
     /// <summary>
     /// Converted to a value type, a missing entry reads as false, 0 or Vector3.zero without being
