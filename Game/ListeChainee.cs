@@ -119,7 +119,6 @@ public class ListeChainee<TValue> : IEnumerable, IEnumerable<TValue> {
 	/// Retourne un énumérateur pour les élément de cette liste, dans l'ordre d'ajout (la tête en dernier)
 	/// </summary>
 	public IEnumerator<TValue> GetEnumerator() {
-		TValue[] et = this.ToBuiltin();
-		return ((IEnumerable<TValue>)et).GetEnumerator();
+		return ((IEnumerable<TValue>)this.ToBuiltin()).GetEnumerator();
 	}
 }

@@ -44,9 +44,7 @@ public class MeshInfoCompact : MeshAbstrait {
     //Format : x:position,y:normal,z:coefficient uv,w:coefficient uv2
     long h = Donnees.LongFrom4Short(ip, @in, iu, iu2);
 
-    int s = s2i[h];
-
-    return s;
+    return s2i[h];
   }
 
   public bool Triangle(int a, int b, int c) {
