@@ -328,16 +328,16 @@ public class Donnees
 		// t.GetFrame (1) is the original caller
 		StackFrame f = t.GetFrame (depth + 1);
 		string source = f.GetFileName () + ":" + f.GetFileLineNumber () + ":" + f.GetFileColumnNumber ();
-		string staticVarId =  source + ":" + o.GetHashCode ();
+		string memberVarId =  source + ":" + o.GetHashCode ();
 		{
 			object o2;
-			if (memberVars.TryGetValue (staticVarId, out o2)) {
+			if (memberVars.TryGetValue (memberVarId, out o2)) {
 				return o2 as Var<T>;
 			}
 		}
 		Log ("Creating var for " + o + " at " + source);
 		Var<T> result = new Var<T> (init);
-		memberVars.Add (staticVarId, result);
+		memberVars.Add (memberVarId, result);
 		return result;
 	}
 
