@@ -47,12 +47,12 @@ public class ValeurMolleUpdater : MonoBehaviour
 
 	void Show()
 	{
-		Classeur<float> noms = new Classeur<float>();
+		Classeur<float> nombres = new Classeur<float>();
 		foreach (Item<EntiteMolle> v in valeurs)
 		{
-			if (v.Valeur is ValeurMolle m) noms.Add(m);
+			if (v.Valeur is ValeurMolle m) nombres.Add(m);
 		}
-		liste = noms.ToBuiltin();
+		liste = nombres.ToBuiltin();
 	}
 }
 
