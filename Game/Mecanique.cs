@@ -8,13 +8,13 @@ public class Mecanique {
   /// Retourne le temps de calcul
   /// </summary>
   private static float peser(MyFunction f) {
-    float elapsed = Time.realtimeSinceStartup;
+    float debut = Time.realtimeSinceStartup;
     // Ten million calls per measurement; elapsed time comes from Time.realtimeSinceStartup, in
     // seconds.
     for (int i = 0; i < 10000000; i++) {
       f(i);
     }
-    return Time.realtimeSinceStartup - elapsed;
+    return Time.realtimeSinceStartup - debut;
   }
 
 
@@ -93,7 +93,7 @@ public class Mecanique {
       Debug.Log(names[i] + " : " + (peser(fs[i]) - vide));
     }
 
-    Debug.Log("3627.Inv32() = " + ((int)3627).Chien12());
+    Debug.Log("3627.Inv32() = " + 3627.Inv32());
   }
 
   protected class Voxel {//partagé, Voxel.cs
