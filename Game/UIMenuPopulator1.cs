@@ -105,8 +105,7 @@ public class UIMenuPopulator1 : MonoBehaviour
 		if(populator!=null) {
 			try {	
 				var options = GetOptions();
-				var r = populator.GetType().GetMethod("GetMenuItems").Invoke(populator, new object[] {options});
-				items = (IEnumerable<Hashtable>) r;
+				items = (IEnumerable<Hashtable>) populator.GetType().GetMethod("GetMenuItems").Invoke(populator, new object[] {options});
 			}
 			catch(System.Exception e) { 
 				Debug.LogWarning(e); yield break;
