@@ -10,10 +10,10 @@ public class UISubmenuButton1:MonoBehaviour
 	public UIPlaySound1 sound;
 	void Start()
 	{
-		var e=GetComponentsInChildren<UIForwardEvents>();
-		foreach(var f in e) {
+		var forwarders=GetComponentsInChildren<UIForwardEvents>();
+		foreach(var forwarder in forwarders) {
 			// Only forwarders without a target are set to this button.
-			if (f.target==null) { f.target=gameObject; }
+			if (forwarder.target==null) { forwarder.target=gameObject; }
 		}
 	}
 	/// <summary>
