@@ -31,11 +31,11 @@ public class UISubmenuCondition1:MonoBehaviour
 		var m=t.GetMethod(condition);
 		if (m!=null) {
 			try {
-				var b=objDisplay.activeSelf;
+				var wasActive=objDisplay.activeSelf;
 				// A method that does not return bool throws on the cast, and the exception is
 				// logged each frame.
 				objDisplay.SetActive((bool)m.Invoke(target,new System.Object[]{}));
-				if (grid!=null && objDisplay.activeSelf!=b) {
+				if (grid!=null && objDisplay.activeSelf!=wasActive) {
 					StartCoroutine(WaitAndReposition());
 				}
 			} catch(System.Exception x) {
