@@ -118,10 +118,10 @@ public class UIInputList1 : MonoBehaviour
 		if(data!=null && populator!=null && populator.selected!=null) {
 			// Assumes the selected item is a UITextItem1. Any other type throws
 			// InvalidCastException.
-			var i = (UITextItem1) populator.selected;
-			if(i!=null && i.title != null) {
-				data.text = i.title.text;
-				selected = i;
+			var textItem = (UITextItem1) populator.selected;
+			if(textItem!=null && textItem.title != null) {
+				data.text = textItem.title.text;
+				selected = textItem;
 			}
 		}
 	}
