@@ -184,12 +184,12 @@ public class SonEmbiants : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Registers o as an emitter; the type string does not change which list it goes to, and
+	/// Registers emetteur as an emitter; the type string does not change which list it goes to, and
 	/// unknown types register nothing. Throws if no SonEmbiants has started yet.
 	/// </summary>
-	public static void NouvelEmetteur(string type, GameObject o)
+	public static void NouvelEmetteur(string type, GameObject emetteur)
 	{
-		RelaisData.data["Msg_Emetteur"] = o;
+		RelaisData.data["Msg_Emetteur"] = emetteur;
 		switch (type)
 		{
 			case "SFX":
