@@ -19,8 +19,8 @@ public class AccessItterator
 	{
 		get
 		{
-			// Entries that can no longer Accede voxel.index (moved since) are passed over: stopping
-			// at one hid the entries after it.
+			// Entries that can no longer Accede voxel.index (moved since) are passed over, so the
+			// entries after them are still reached.
 			while (i < liste.Length && !((AvecAcces)liste[i]).Accede(voxel.index))
 				i++;
 			if (i >= liste.Length)
