@@ -25,22 +25,22 @@ public class GameplayStrategy : Strategy
 		// Carriers within radius 10 of the crystal's voxel; loose barrels below are searched with
 		// a wider radius of 20.
 		object[] contenus = Detective.CheckSphere(Voxel.GetScalaire(crystal.transform.position), 10);
-		foreach (Brixtron ui in contenus)
+		foreach (Brixtron porteur in contenus)
 		{
 			// contenu is a bit mask, and a carrier whose load shares any bit with what the crystal
 			// seeks unloads into it.
-			if ((ui.sac.contenu & crystal.GetCherche()) != 0)
+			if ((porteur.sac.contenu & crystal.GetCherche()) != 0)
 			{
-				crystal.ViderUnSac(ui.sac, ui);
+				crystal.ViderUnSac(porteur.sac, porteur);
 			}
-			else if ((ui.sac.contenu & 32) != 0)
+			else if ((porteur.sac.contenu & 32) != 0)
 			{
 				// Bit 32 marks a carried object, and only an object whose exact type is
 				// BarilScript is emptied, with its carrier.
-				if (ui.sac[32].GetType() == typeof(BarilScript))
+				if (porteur.sac[32].GetType() == typeof(BarilScript))
 				{
-					BarilScript baril = (BarilScript) ui.sac[32];
-					crystal.ViderUnBaril(baril, ui);
+					BarilScript baril = (BarilScript) porteur.sac[32];
+					crystal.ViderUnBaril(baril, porteur);
 				}
 			}
 		}
