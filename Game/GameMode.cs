@@ -82,9 +82,9 @@ public class GameMode : MonoBehaviour
 				typeof(CombatStrategy),
 				typeof(SaveStrategy)};
 		
-		foreach (Type ui in lesStrategies)
+		foreach (Type strategie in lesStrategies)
 		{
-			Neo.AddStrategyIfMissing(ui);
+			Neo.AddStrategyIfMissing(strategie);
 		}
 	}
 	
