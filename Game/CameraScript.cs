@@ -9,7 +9,7 @@ public class CameraScript : UnityEngine.MonoBehaviour
 {
 	[NonSerialized()]
 	public static bool BoutonControle;
-	public UnityEngine.Vector2 LimitesDistance = new UnityEngine.Vector2((float)(20), (float)(100));
+	public UnityEngine.Vector2 LimitesDistance = new UnityEngine.Vector2(20, 100);
 	public Neo neo;
 	public bool FreeCam;
 	public float FixCam;
@@ -325,7 +325,7 @@ public class CameraScript : UnityEngine.MonoBehaviour
 				Limites = new UnityEngine.Vector2(- 85, 85);
 				LimitesDistance = new UnityEngine.Vector2(1, 100);
 			}
-			else if (( (UnityEngine.Object) Neo.slice ) && Neo.slice.actif)
+			else if (Neo.slice && Neo.slice.actif)
 			{
 				Limites = new UnityEngine.Vector2(45, 45);
 				LimitesDistance = new UnityEngine.Vector2(15, 35);
@@ -365,7 +365,7 @@ public class CameraScript : UnityEngine.MonoBehaviour
 			// The ray starts one unit above the first free voxel and is cast down against layer
 			// mask 1024 only, over the voxel's height (at least 0.1). A height of 0 doubles as "no
 			// ground found", so the Alt toggle and ground following ignore ground at exactly 0.
-			if (UnityEngine.Physics.Raycast(new UnityEngine.Vector3(Target.x, Voxel.GetY(indexSol) + 1, Target.z), - UnityEngine.Vector3.up, out impact, UnityEngine.Mathf.Max(((float) Voxel.GetY(indexSol)), 0.1f), 1024))
+			if (UnityEngine.Physics.Raycast(new UnityEngine.Vector3(Target.x, Voxel.GetY(indexSol) + 1, Target.z), - UnityEngine.Vector3.up, out impact, UnityEngine.Mathf.Max(Voxel.GetY(indexSol), 0.1f), 1024))
 				HauteurSol = impact.point.y + 0.1f;
 			else
 				HauteurSol = 0;
