@@ -116,8 +116,8 @@ public class CameraScript : UnityEngine.MonoBehaviour
 			MouseDragDisp = new UnityEngine.Vector2(UnityEngine.Input.GetAxis("Mouse X"), UnityEngine.Input.GetAxis("Mouse Y"));
 			// Forward direction in XZ from the yaw; VectOrientation2 is the same direction rotated
 			// 90°, used for strafing.
-			VectOrientation = new UnityEngine.Vector2(UnityEngine.Mathf.Sin(CamOrientation * 0.0174532924f), UnityEngine.Mathf.Cos(CamOrientation * 0.0174532924f));
-			VectOrientation2 = new UnityEngine.Vector2(UnityEngine.Mathf.Sin(CamOrientation * 0.0174532924f + 1.57079637f), UnityEngine.Mathf.Cos(CamOrientation * 0.0174532924f + 1.57079637f));
+			VectOrientation = new UnityEngine.Vector2(UnityEngine.Mathf.Sin(CamOrientation * UnityEngine.Mathf.Deg2Rad), UnityEngine.Mathf.Cos(CamOrientation * UnityEngine.Mathf.Deg2Rad));
+			VectOrientation2 = new UnityEngine.Vector2(UnityEngine.Mathf.Sin(CamOrientation * UnityEngine.Mathf.Deg2Rad + 1.57079637f), UnityEngine.Mathf.Cos(CamOrientation * UnityEngine.Mathf.Deg2Rad + 1.57079637f));
 			// Example at 60 fps: vitesse = VitesseDeplacement * 0.083 * Attenuation. Key pans are
 			// further multiplied by Eloignement, so they move faster when zoomed out.
 			float vitesse = VitesseDeplacement * AttenTranslate * Attenuation * (AverageDelta * 60);
@@ -338,8 +338,8 @@ public class CameraScript : UnityEngine.MonoBehaviour
 			;
 			// Pitch and distance form a right triangle. At 45° and 20 units the camera sits about
 			// 14.1 behind Target and 14.1 above it.
-			DimensionsTriangle = new UnityEngine.Vector2(UnityEngine.Mathf.Cos(AngleDeVue * 0.0174532924f) * Eloignement, UnityEngine.Mathf.Sin(AngleDeVue * 0.0174532924f) * Eloignement);
-			AngleDroit = Target + new UnityEngine.Vector3(UnityEngine.Mathf.Sin(CamOrientation * 0.0174532924f), 0, UnityEngine.Mathf.Cos(CamOrientation * 0.0174532924f)) * - DimensionsTriangle.x;
+			DimensionsTriangle = new UnityEngine.Vector2(UnityEngine.Mathf.Cos(AngleDeVue * UnityEngine.Mathf.Deg2Rad) * Eloignement, UnityEngine.Mathf.Sin(AngleDeVue * UnityEngine.Mathf.Deg2Rad) * Eloignement);
+			AngleDroit = Target + new UnityEngine.Vector3(UnityEngine.Mathf.Sin(CamOrientation * UnityEngine.Mathf.Deg2Rad), 0, UnityEngine.Mathf.Cos(CamOrientation * UnityEngine.Mathf.Deg2Rad)) * - DimensionsTriangle.x;
 			TopTriangle = AngleDroit + new UnityEngine.Vector3(0, DimensionsTriangle.y, 0);
 			transform.position = TopTriangle;
 			transform.rotation = UnityEngine.Quaternion.Euler(AngleDeVue, CamOrientation, 0);
