@@ -430,7 +430,6 @@ public class CameraScript : UnityEngine.MonoBehaviour
 	public new virtual float AverageDeltaTime(int DeltaAverageCount)
 	{
 		float somme = default(float);
-		float moyenne = default(float);
 		if (DeltaArray.length >= DeltaAverageCount)
 			DeltaArray.RemoveAt(0);
 		;
@@ -442,8 +441,7 @@ public class CameraScript : UnityEngine.MonoBehaviour
 			somme += delta;
 			UnityRuntimeServices.Update(enumerator, delta);
 		};
-		moyenne = somme / DeltaArray.length;
-		return moyenne;
+		return somme / DeltaArray.length;
 	}
 	
 	public virtual bool CheckBoutonControle
@@ -511,18 +509,17 @@ public class CameraScript : UnityEngine.MonoBehaviour
 	}
 	
 	/// <summary>
-	/// A positive index refreshes the timer. After 2 s without input every cursor is hidden. Mode 3
+	/// A positive curseur refreshes the timer. After 2 s without input every cursor is hidden. Mode 3
 	/// shows the normal cursor.
 	/// </summary>
-	public virtual void displayCurseur(int index)
+	public virtual void displayCurseur(int curseur)
 	{
-		if (index > 0)
+		if (curseur > 0)
 			activeDelai = UnityEngine.Time.time;
 		;
 		if (!(activeDelai + 2 >= UnityEngine.Time.time))
-			index = - 1;
+			curseur = - 1;
 		;
-		int curseur = index;
 		if (curseur == - 1)
 		{
 			CursorNormal.SetActive(false);
