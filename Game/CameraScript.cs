@@ -393,12 +393,12 @@ public class CameraScript : UnityEngine.MonoBehaviour
 		;
 	}
 	
-	public new virtual void Positionner(UnityEngine.Vector3 p)
+	public virtual void Positionner(UnityEngine.Vector3 p)
 	{
 		this.Positionner(p, transform.rotation);
 	}
 	
-	public new virtual void Positionner(UnityEngine.Vector3 p, UnityEngine.Quaternion r, float e)
+	public virtual void Positionner(UnityEngine.Vector3 p, UnityEngine.Quaternion r, float e)
 	{
 		Eloignement = e;
 		this.Positionner(p, r);
@@ -408,7 +408,7 @@ public class CameraScript : UnityEngine.MonoBehaviour
 	/// Euler angles arrive as 0–360 and are mapped to -180..180 so the clamps on AngleDeVue work.
 	/// For example, 350 becomes -10.
 	/// </summary>
-	public new virtual void Positionner(UnityEngine.Vector3 p, UnityEngine.Quaternion r)
+	public virtual void Positionner(UnityEngine.Vector3 p, UnityEngine.Quaternion r)
 	{
 		transform.position = p;
 		transform.rotation = r;
@@ -427,7 +427,7 @@ public class CameraScript : UnityEngine.MonoBehaviour
 	/// Sliding window of recent frame times. It removes one entry per call, so lowering the count
 	/// shrinks the window gradually. A sample is added before dividing, so the length is never 0.
 	/// </summary>
-	public new virtual float AverageDeltaTime(int DeltaAverageCount)
+	public virtual float AverageDeltaTime(int DeltaAverageCount)
 	{
 		float somme = default(float);
 		if (DeltaArray.length >= DeltaAverageCount)
