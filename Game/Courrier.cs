@@ -43,12 +43,12 @@ public class Adresse
         if (qte - effaces >= (messages.Length - 1))
         {
             int i = default(int);
-            while (i < Mathf.FloorToInt((float) (messages.Length/2)))
+            while (i < Mathf.FloorToInt(messages.Length/2))
             {
-                messages[i] = messages[i + Mathf.FloorToInt((float) (messages.Length/2))];
+                messages[i] = messages[i + Mathf.FloorToInt(messages.Length/2)];
                 i++;
             }
-            effaces = effaces + Mathf.FloorToInt((float) (messages.Length/2));
+            effaces = effaces + Mathf.FloorToInt(messages.Length/2);
         }
     }
 }
@@ -102,14 +102,14 @@ public class Courrier : MonoBehaviour
     {
         // Only the first character is used, with 'A' as 0. The 58 slots reach 'z' (122 - 65 = 57),
         // so both letter cases fit.
-        int a = (int) s[0];
+        int a = s[0];
         a = a - 65;
         return Courrier.messages[a].Courrier(b);
     }
     
     public static Adresse Get(string s)
     {
-        int a = (int) s[0];
+        int a = s[0];
         a = a - 65;
         
         return Courrier.messages[a];
@@ -117,7 +117,7 @@ public class Courrier : MonoBehaviour
     
     public static void Add(string s, UnityScript.Lang.Array b)
     {
-        int a = (int) s[0];
+        int a = s[0];
         a = a - 65;
         Courrier.messages[a].Add(b);
     }
@@ -142,7 +142,7 @@ public class Courrier : MonoBehaviour
     /// </summary>
     public static void Add(string s)
     {
-        int a = (int) s[0];
+        int a = s[0];
         a = a - 65;
         if (Courrier.messages[a] == null)
         {
