@@ -23,7 +23,7 @@ public class LimitesDuMonde : MonoBehaviour
     {
         this.grid_x = 8;
         this.grid_z = 8;
-        this.GridPlanes = (UnityScript.Lang.Array) (System.Array) new string[][]
+        this.GridPlanes = new string[][]
         {
             new string[3]
             {
@@ -77,7 +77,7 @@ public class LimitesDuMonde : MonoBehaviour
                 LimitesDuMonde.logger.Debug(
                     RuntimeServices.op_Addition(
                         "LimitesDuMonde.Start() gridNames ",
-                        (object) array));
+                        array));
                 if (colonne == 0)
                     prefab = (string) array[0];
                 else if (colonne == this.grid_z - 1)
@@ -87,17 +87,17 @@ public class LimitesDuMonde : MonoBehaviour
                 // Cells are 256 units wide and centred in their square. For example, rangee 1 and
                 // colonne 2 give (640, 0, 384).
                 Vector3 position =
-                    new Vector3((float) (colonne * 256 + 128),
+                    new Vector3(colonne * 256 + 128,
                         0f,
-                        (float) (rangee * 256 + 128));
+                        rangee * 256 + 128);
                 LimitesDuMonde.logger.Debug(
                     RuntimeServices.op_Addition(
                         RuntimeServices.op_Addition(
                             RuntimeServices.op_Addition(
                                 "LimitesDuMonde.Start() instantiating ",
-                                (object) prefab),
+                                prefab),
                             " for grid_plane_"),
-                        (object) (rangee * 8 + colonne)));
+                        rangee * 8 + colonne));
                 GameObject gameObject =
                     (GameObject) Instantiate(
                         Resources.Load(prefab), position,
@@ -112,7 +112,7 @@ public class LimitesDuMonde : MonoBehaviour
                 textMesh.text =
                     RuntimeServices.op_Addition(
                         string.Empty,
-                        (object) (rangee * 8 + colonne));
+                        rangee * 8 + colonne);
                 gameObject.transform.parent =
                     this.transform;
             }
@@ -125,7 +125,7 @@ public class LimitesDuMonde : MonoBehaviour
     public virtual void Update()
     {
         IEnumerator enumerator =
-            UnityRuntimeServices.GetEnumerator((object)
+            UnityRuntimeServices.GetEnumerator(
                 this.transform);
         while (enumerator.MoveNext())
         {
@@ -137,7 +137,7 @@ public class LimitesDuMonde : MonoBehaviour
                 Architecte.editorMode);
             UnityRuntimeServices.Update(
                 enumerator,
-                (object) enfant);
+                enfant);
         }
     }
 
