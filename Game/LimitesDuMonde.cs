@@ -98,14 +98,14 @@ public class LimitesDuMonde : MonoBehaviour
                                 prefab),
                             " for grid_plane_"),
                         rangee * 8 + colonne));
-                GameObject gameObject =
+                GameObject dalle =
                     (GameObject) Instantiate(
                         Resources.Load(prefab), position,
                         Quaternion.identity);
                 // Each grid prefab needs at least one TextMesh among its children, and the first
                 // one found gets the label.
                 TextMesh textMesh =
-                    (TextMesh) gameObject
+                    (TextMesh) dalle
                         .GetComponentsInChildren(
                             typeof(TextMesh))[0];
                 // The label is rangee * 8 + colonne, so rangee 2 and colonne 3 shows 19.
@@ -113,7 +113,7 @@ public class LimitesDuMonde : MonoBehaviour
                     RuntimeServices.op_Addition(
                         string.Empty,
                         rangee * 8 + colonne);
-                gameObject.transform.parent =
+                dalle.transform.parent =
                     this.transform;
             }
         }
