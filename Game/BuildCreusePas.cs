@@ -16,8 +16,8 @@ public class BuildCreusePas : BuildStrategy
 	
 	public override bool GetPermission(int index,int type)
 	{
-		if (Voxel.tableau[(int)Architecte.GetVoxel(index).GetTypeBloc()].terrain!= 0 &&
-			Voxel.tableau[(int)Architecte.GetVoxel(index).GetTypeBloc()].croute == 0 &&
+		if (Voxel.tableau[Architecte.GetVoxel(index).GetTypeBloc()].terrain!= 0 &&
+			Voxel.tableau[Architecte.GetVoxel(index).GetTypeBloc()].croute == 0 &&
 			type==0 &&
 			Architecte.GetVoxel(index).cubeFantome == null
 			) return false;

@@ -81,7 +81,7 @@ public class Garnotte : MonoBehaviour {
 	public static void TraiterRigidbody(GameObject objet){
 		// While the architect hasn't started, or it or the collider worker is busy, the piece
 		// falls with its collider off and waits in physics.
-		if (!Architecte.commence || !((PriorisateurDeMegaVoxels)Architecte.colliderOuvrier).AuRepos() || !Architecte.AuRepos()){
+		if (!Architecte.commence || !Architecte.colliderOuvrier.AuRepos() || !Architecte.AuRepos()){
 			if (objet.rigidbody) {
 				objet.rigidbody.isKinematic = false;
 				objet.collider.enabled = false;
@@ -100,7 +100,7 @@ public class Garnotte : MonoBehaviour {
 	/// pieces, restores their colliders and empties the set. Destroyed pieces are skipped.
 	/// </summary>
 	static void Activer(){
-		if (Architecte.commence && ((PriorisateurDeMegaVoxels)Architecte.colliderOuvrier).AuRepos() && Architecte.AuRepos()){
+		if (Architecte.commence && Architecte.colliderOuvrier.AuRepos() && Architecte.AuRepos()){
 			foreach (var objet in physics) {
 				if (objet) {
 					objet.rigidbody.isKinematic = true;

@@ -65,7 +65,7 @@ public class Layer : MonoBehaviour
                     Architecte.GetVoxel(Liste[i]),
                     Calcule.FaceIndexToConfig(face),
                     meshInfo, builtinMeshInfo,
-                    new Vector2((float) tapisUv,
+                    new Vector2(tapisUv,
                         1f), Type);
             }
         }
