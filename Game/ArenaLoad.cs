@@ -205,8 +205,7 @@ public class ArenaLoad : LoadStrategy
 		transposeObjet [] transposeObjets =  { null, transposeObjet1, transposeObjet2, transposeObjet3 };
 		if (File.Exists(Uri + "Monde_Objets.json"))
 		{
-			UnityScript.Lang.Array layer = new UnityScript.Lang.Array();
-			layer = ObjetDynamiques.Chargement(Uri + "Monde_Objets.json", 2);
+			UnityScript.Lang.Array layer = ObjetDynamiques.Chargement(Uri + "Monde_Objets.json", 2);
 			Architecte.logger.Info ("LoadStrategy.LoadObjetsDataEx() layer.length: " + layer.length);
 			for (int i = 0; i < layer.length; i++)
 			{
@@ -234,7 +233,7 @@ public class ArenaLoad : LoadStrategy
 		// point and then rotated into that slot's quarter.
 		for (int i = 1; i < num_of_players; i ++) {
 			groupe = Groupe.Nouveau ("Custom","BaliseHighest");
-			BaliseAI baliseHighest = BaliseAI.Nouveau ((int)Architecte.startingPoints [0], 0, groupe.id, groupe.description, groupe.tag);
+			BaliseAI baliseHighest = BaliseAI.Nouveau (Architecte.startingPoints [0], 0, groupe.id, groupe.description, groupe.tag);
 			if (transposeObjets [i] != null)
 				transposeObjets [i] (baliseHighest);
 		}
