@@ -137,7 +137,6 @@ public class ArenaLoad : LoadStrategy
 		}
 		MondeTexte monde = new MondeTexte();
 		monde.mondeData = mondeData;
-		monde.mondeData = mondeData;
 		monde.zonesOccupees = zonesOccupees;
 		monde.zonesIndex = zonesIndex;
 		monde.arbresData = GetArbre();
