@@ -183,9 +183,9 @@ public class ArenaLoad : LoadStrategy
 		Architecte.logger.Info ("ArenaLoad.GetDoodads()");
 		string[] doodadsDatas = base.GetDoodads ();
 		transposeDoodad [] transposeDoodads =  {null,transposeDoodads1,transposeDoodads2,transposeDoodads3};
-		int num = doodadsDatas.Length;
-		string[] doodads = new string[num];
-		for (int i = 0; i < num; i += 2) {
+		int count = doodadsDatas.Length;
+		string[] doodads = new string[count];
+		for (int i = 0; i < count; i += 2) {
 			doodads [i] = doodadsDatas [i];
 			// Rotation is chosen by the local player's slot, and slot 0 keeps positions. The
 			// second item of each pair must parse as an int.
