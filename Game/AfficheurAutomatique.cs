@@ -117,8 +117,7 @@ public class AfficheurAutomatique : MonoBehaviour
 			TerrainOutils.RendreSelection(	mi,
 														selection );
 
-			Material mat = new StaticVar<Material>((Material)Resources.Load("Materials/Gizmo")).Get();
-			tache.renderer.material = mat;
+			tache.renderer.material = new StaticVar<Material>((Material)Resources.Load("Materials/Gizmo")).Get();
 			tache.renderer.receiveShadows = false;
 			tache.renderer.castShadows = false;
 
@@ -143,8 +142,7 @@ public class AfficheurAutomatique : MonoBehaviour
 
 		Color couleur = Color.yellow;
 
-		Material mat = new StaticVar<Material>((Material)Resources.Load("Materials/Rayon")).Get();
-		lr.material = mat;
+		lr.material = new StaticVar<Material>((Material)Resources.Load("Materials/Rayon")).Get();
 		lr.receiveShadows = false;
 		lr.castShadows = false;
 		lr.SetWidth(largeur, largeur);
