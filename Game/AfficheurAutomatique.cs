@@ -188,16 +188,16 @@ public class AfficheurAutomatique : MonoBehaviour
 		// NotSupportedException. Positions without a label are skipped.
 		listeEtiquettes.Reset();
 
-		int nom = 0;
+		int numero = 0;
 		while (listePositions.MoveNext())
 		{
 			object f = listePositions.Current;
 			if (listeEtiquettes.MoveNext())
 			{
 				Vector3 pos = f is Vector3 ? (Vector3)f : Calcule.GetVecteur(Convert.ToInt32(f));
-				string s = listeEtiquettes.Current.ToString();
+				string etiquette = listeEtiquettes.Current.ToString();
 
-				string nomTexte = "Text " + (nom++);
+				string nomTexte = "Text " + (numero++);
 				GameObject go = new GameObject(nomTexte + " (parent)");
 				GameObject goChld = new GameObject(nomTexte + " (child)");
 				go.transform.parent = tache.obj.transform;
@@ -222,7 +222,7 @@ public class AfficheurAutomatique : MonoBehaviour
 				charset.material.color = new Color(0.5f, 0.2f, 0, 1);
 
 				TextMesh tm = goChld.AddComponent<TextMesh>();
-				tm.text = s;
+				tm.text = etiquette;
 				tm.font = charset;
 			}
 		}
