@@ -148,18 +148,18 @@ public class AfficheurAutomatique : MonoBehaviour
 		lr.SetWidth(largeur, largeur);
 		lr.SetColors(couleur, couleur);
 
-		Classeur<Vector3> foc = new Classeur<Vector3>();
+		Classeur<Vector3> points = new Classeur<Vector3>();
 
 		while (liste.MoveNext())
 		{
 			object p = liste.Current;
-			foc.Add(p is Vector3 ? (Vector3)p : Calcule.GetVecteur(Convert.ToInt32(p)));
+			points.Add(p is Vector3 ? (Vector3)p : Calcule.GetVecteur(Convert.ToInt32(p)));
 		}
 
-		lr.SetVertexCount(foc.Count);
-		for (int I = 0; I < foc.Count; I++)
+		lr.SetVertexCount(points.Count);
+		for (int I = 0; I < points.Count; I++)
 		{
-			lr.SetPosition(I, foc[I]);
+			lr.SetPosition(I, points[I]);
 		}
 
 		};
