@@ -117,8 +117,7 @@ public class AfficheurAutomatique : MonoBehaviour
 			TerrainOutils.RendreSelection(	mi,
 														selection );
 
-			Material mat = new StaticVar<Material>((Material)Resources.Load("Materials/Gizmo")).Get();
-			tache.renderer.material = mat;
+			tache.renderer.material = new StaticVar<Material>((Material)Resources.Load("Materials/Gizmo")).Get();
 			tache.renderer.receiveShadows = false;
 			tache.renderer.castShadows = false;
 
@@ -143,25 +142,24 @@ public class AfficheurAutomatique : MonoBehaviour
 
 		Color couleur = Color.yellow;
 
-		Material mat = new StaticVar<Material>((Material)Resources.Load("Materials/Rayon")).Get();
-		lr.material = mat;
+		lr.material = new StaticVar<Material>((Material)Resources.Load("Materials/Rayon")).Get();
 		lr.receiveShadows = false;
 		lr.castShadows = false;
 		lr.SetWidth(largeur, largeur);
 		lr.SetColors(couleur, couleur);
 
-		Classeur<Vector3> foc = new Classeur<Vector3>();
+		Classeur<Vector3> points = new Classeur<Vector3>();
 
 		while (liste.MoveNext())
 		{
 			object p = liste.Current;
-			foc.Add(p is Vector3 ? (Vector3)p : Calcule.GetVecteur(Convert.ToInt32(p)));
+			points.Add(p is Vector3 ? (Vector3)p : Calcule.GetVecteur(Convert.ToInt32(p)));
 		}
 
-		lr.SetVertexCount(foc.Count);
-		for (int I = 0; I < foc.Count; I++)
+		lr.SetVertexCount(points.Count);
+		for (int I = 0; I < points.Count; I++)
 		{
-			lr.SetPosition(I, foc[I]);
+			lr.SetPosition(I, points[I]);
 		}
 
 		};
@@ -190,16 +188,16 @@ public class AfficheurAutomatique : MonoBehaviour
 		// NotSupportedException. Positions without a label are skipped.
 		listeEtiquettes.Reset();
 
-		int nom = 0;
+		int numero = 0;
 		while (listePositions.MoveNext())
 		{
 			object f = listePositions.Current;
 			if (listeEtiquettes.MoveNext())
 			{
 				Vector3 pos = f is Vector3 ? (Vector3)f : Calcule.GetVecteur(Convert.ToInt32(f));
-				string s = listeEtiquettes.Current.ToString();
+				string etiquette = listeEtiquettes.Current.ToString();
 
-				string nomTexte = "Text " + (nom++);
+				string nomTexte = "Text " + (numero++);
 				GameObject go = new GameObject(nomTexte + " (parent)");
 				GameObject goChld = new GameObject(nomTexte + " (child)");
 				go.transform.parent = tache.obj.transform;
@@ -224,7 +222,7 @@ public class AfficheurAutomatique : MonoBehaviour
 				charset.material.color = new Color(0.5f, 0.2f, 0, 1);
 
 				TextMesh tm = goChld.AddComponent<TextMesh>();
-				tm.text = s;
+				tm.text = etiquette;
 				tm.font = charset;
 			}
 		}

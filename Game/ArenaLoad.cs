@@ -137,7 +137,6 @@ public class ArenaLoad : LoadStrategy
 		}
 		MondeTexte monde = new MondeTexte();
 		monde.mondeData = mondeData;
-		monde.mondeData = mondeData;
 		monde.zonesOccupees = zonesOccupees;
 		monde.zonesIndex = zonesIndex;
 		monde.arbresData = GetArbre();
@@ -184,9 +183,9 @@ public class ArenaLoad : LoadStrategy
 		Architecte.logger.Info ("ArenaLoad.GetDoodads()");
 		string[] doodadsDatas = base.GetDoodads ();
 		transposeDoodad [] transposeDoodads =  {null,transposeDoodads1,transposeDoodads2,transposeDoodads3};
-		int num = doodadsDatas.Length;
-		string[] doodads = new string[num];
-		for (int i = 0; i < num; i += 2) {
+		int count = doodadsDatas.Length;
+		string[] doodads = new string[count];
+		for (int i = 0; i < count; i += 2) {
 			doodads [i] = doodadsDatas [i];
 			// Rotation is chosen by the local player's slot, and slot 0 keeps positions. The
 			// second item of each pair must parse as an int.
@@ -205,8 +204,7 @@ public class ArenaLoad : LoadStrategy
 		transposeObjet [] transposeObjets =  { null, transposeObjet1, transposeObjet2, transposeObjet3 };
 		if (File.Exists(Uri + "Monde_Objets.json"))
 		{
-			UnityScript.Lang.Array layer = new UnityScript.Lang.Array();
-			layer = ObjetDynamiques.Chargement(Uri + "Monde_Objets.json", 2);
+			UnityScript.Lang.Array layer = ObjetDynamiques.Chargement(Uri + "Monde_Objets.json", 2);
 			Architecte.logger.Info ("LoadStrategy.LoadObjetsDataEx() layer.length: " + layer.length);
 			for (int i = 0; i < layer.length; i++)
 			{
@@ -234,7 +232,7 @@ public class ArenaLoad : LoadStrategy
 		// point and then rotated into that slot's quarter.
 		for (int i = 1; i < num_of_players; i ++) {
 			groupe = Groupe.Nouveau ("Custom","BaliseHighest");
-			BaliseAI baliseHighest = BaliseAI.Nouveau ((int)Architecte.startingPoints [0], 0, groupe.id, groupe.description, groupe.tag);
+			BaliseAI baliseHighest = BaliseAI.Nouveau (Architecte.startingPoints [0], 0, groupe.id, groupe.description, groupe.tag);
 			if (transposeObjets [i] != null)
 				transposeObjets [i] (baliseHighest);
 		}

@@ -9,7 +9,7 @@ public class CameraScript : UnityEngine.MonoBehaviour
 {
 	[NonSerialized()]
 	public static bool BoutonControle;
-	public UnityEngine.Vector2 LimitesDistance = new UnityEngine.Vector2((float)(20), (float)(100));
+	public UnityEngine.Vector2 LimitesDistance = new UnityEngine.Vector2(20, 100);
 	public Neo neo;
 	public bool FreeCam;
 	public float FixCam;
@@ -116,8 +116,8 @@ public class CameraScript : UnityEngine.MonoBehaviour
 			MouseDragDisp = new UnityEngine.Vector2(UnityEngine.Input.GetAxis("Mouse X"), UnityEngine.Input.GetAxis("Mouse Y"));
 			// Forward direction in XZ from the yaw; VectOrientation2 is the same direction rotated
 			// 90°, used for strafing.
-			VectOrientation = new UnityEngine.Vector2(UnityEngine.Mathf.Sin(CamOrientation * 0.0174532924f), UnityEngine.Mathf.Cos(CamOrientation * 0.0174532924f));
-			VectOrientation2 = new UnityEngine.Vector2(UnityEngine.Mathf.Sin(CamOrientation * 0.0174532924f + 1.57079637f), UnityEngine.Mathf.Cos(CamOrientation * 0.0174532924f + 1.57079637f));
+			VectOrientation = new UnityEngine.Vector2(UnityEngine.Mathf.Sin(CamOrientation * UnityEngine.Mathf.Deg2Rad), UnityEngine.Mathf.Cos(CamOrientation * UnityEngine.Mathf.Deg2Rad));
+			VectOrientation2 = new UnityEngine.Vector2(UnityEngine.Mathf.Sin(CamOrientation * UnityEngine.Mathf.Deg2Rad + 1.57079637f), UnityEngine.Mathf.Cos(CamOrientation * UnityEngine.Mathf.Deg2Rad + 1.57079637f));
 			// Example at 60 fps: vitesse = VitesseDeplacement * 0.083 * Attenuation. Key pans are
 			// further multiplied by Eloignement, so they move faster when zoomed out.
 			float vitesse = VitesseDeplacement * AttenTranslate * Attenuation * (AverageDelta * 60);
@@ -325,7 +325,7 @@ public class CameraScript : UnityEngine.MonoBehaviour
 				Limites = new UnityEngine.Vector2(- 85, 85);
 				LimitesDistance = new UnityEngine.Vector2(1, 100);
 			}
-			else if (( (UnityEngine.Object) Neo.slice ) && Neo.slice.actif)
+			else if (Neo.slice && Neo.slice.actif)
 			{
 				Limites = new UnityEngine.Vector2(45, 45);
 				LimitesDistance = new UnityEngine.Vector2(15, 35);
@@ -338,8 +338,8 @@ public class CameraScript : UnityEngine.MonoBehaviour
 			;
 			// Pitch and distance form a right triangle. At 45° and 20 units the camera sits about
 			// 14.1 behind Target and 14.1 above it.
-			DimensionsTriangle = new UnityEngine.Vector2(UnityEngine.Mathf.Cos(AngleDeVue * 0.0174532924f) * Eloignement, UnityEngine.Mathf.Sin(AngleDeVue * 0.0174532924f) * Eloignement);
-			AngleDroit = Target + new UnityEngine.Vector3(UnityEngine.Mathf.Sin(CamOrientation * 0.0174532924f), 0, UnityEngine.Mathf.Cos(CamOrientation * 0.0174532924f)) * - DimensionsTriangle.x;
+			DimensionsTriangle = new UnityEngine.Vector2(UnityEngine.Mathf.Cos(AngleDeVue * UnityEngine.Mathf.Deg2Rad) * Eloignement, UnityEngine.Mathf.Sin(AngleDeVue * UnityEngine.Mathf.Deg2Rad) * Eloignement);
+			AngleDroit = Target + new UnityEngine.Vector3(UnityEngine.Mathf.Sin(CamOrientation * UnityEngine.Mathf.Deg2Rad), 0, UnityEngine.Mathf.Cos(CamOrientation * UnityEngine.Mathf.Deg2Rad)) * - DimensionsTriangle.x;
 			TopTriangle = AngleDroit + new UnityEngine.Vector3(0, DimensionsTriangle.y, 0);
 			transform.position = TopTriangle;
 			transform.rotation = UnityEngine.Quaternion.Euler(AngleDeVue, CamOrientation, 0);
@@ -365,7 +365,7 @@ public class CameraScript : UnityEngine.MonoBehaviour
 			// The ray starts one unit above the first free voxel and is cast down against layer
 			// mask 1024 only, over the voxel's height (at least 0.1). A height of 0 doubles as "no
 			// ground found", so the Alt toggle and ground following ignore ground at exactly 0.
-			if (UnityEngine.Physics.Raycast(new UnityEngine.Vector3(Target.x, Voxel.GetY(indexSol) + 1, Target.z), - UnityEngine.Vector3.up, out impact, UnityEngine.Mathf.Max(((float) Voxel.GetY(indexSol)), 0.1f), 1024))
+			if (UnityEngine.Physics.Raycast(new UnityEngine.Vector3(Target.x, Voxel.GetY(indexSol) + 1, Target.z), - UnityEngine.Vector3.up, out impact, UnityEngine.Mathf.Max(Voxel.GetY(indexSol), 0.1f), 1024))
 				HauteurSol = impact.point.y + 0.1f;
 			else
 				HauteurSol = 0;
@@ -393,12 +393,12 @@ public class CameraScript : UnityEngine.MonoBehaviour
 		;
 	}
 	
-	public new virtual void Positionner(UnityEngine.Vector3 p)
+	public virtual void Positionner(UnityEngine.Vector3 p)
 	{
 		this.Positionner(p, transform.rotation);
 	}
 	
-	public new virtual void Positionner(UnityEngine.Vector3 p, UnityEngine.Quaternion r, float e)
+	public virtual void Positionner(UnityEngine.Vector3 p, UnityEngine.Quaternion r, float e)
 	{
 		Eloignement = e;
 		this.Positionner(p, r);
@@ -408,7 +408,7 @@ public class CameraScript : UnityEngine.MonoBehaviour
 	/// Euler angles arrive as 0–360 and are mapped to -180..180 so the clamps on AngleDeVue work.
 	/// For example, 350 becomes -10.
 	/// </summary>
-	public new virtual void Positionner(UnityEngine.Vector3 p, UnityEngine.Quaternion r)
+	public virtual void Positionner(UnityEngine.Vector3 p, UnityEngine.Quaternion r)
 	{
 		transform.position = p;
 		transform.rotation = r;
@@ -427,10 +427,9 @@ public class CameraScript : UnityEngine.MonoBehaviour
 	/// Sliding window of recent frame times. It removes one entry per call, so lowering the count
 	/// shrinks the window gradually. A sample is added before dividing, so the length is never 0.
 	/// </summary>
-	public new virtual float AverageDeltaTime(int DeltaAverageCount)
+	public virtual float AverageDeltaTime(int DeltaAverageCount)
 	{
 		float somme = default(float);
-		float moyenne = default(float);
 		if (DeltaArray.length >= DeltaAverageCount)
 			DeltaArray.RemoveAt(0);
 		;
@@ -442,8 +441,7 @@ public class CameraScript : UnityEngine.MonoBehaviour
 			somme += delta;
 			UnityRuntimeServices.Update(enumerator, delta);
 		};
-		moyenne = somme / DeltaArray.length;
-		return moyenne;
+		return somme / DeltaArray.length;
 	}
 	
 	public virtual bool CheckBoutonControle
@@ -511,18 +509,17 @@ public class CameraScript : UnityEngine.MonoBehaviour
 	}
 	
 	/// <summary>
-	/// A positive index refreshes the timer. After 2 s without input every cursor is hidden. Mode 3
+	/// A positive curseur refreshes the timer. After 2 s without input every cursor is hidden. Mode 3
 	/// shows the normal cursor.
 	/// </summary>
-	public virtual void displayCurseur(int index)
+	public virtual void displayCurseur(int curseur)
 	{
-		if (index > 0)
+		if (curseur > 0)
 			activeDelai = UnityEngine.Time.time;
 		;
 		if (!(activeDelai + 2 >= UnityEngine.Time.time))
-			index = - 1;
+			curseur = - 1;
 		;
-		int curseur = index;
 		if (curseur == - 1)
 		{
 			CursorNormal.SetActive(false);
