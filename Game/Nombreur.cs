@@ -11,12 +11,12 @@ public class Nombreur
 
     public Nombreur(string s)
     {
-        neo = ((Neo) ((object) GameObject.Find("Jeu").GetComponent("Neo")));
+        neo = ((Neo) GameObject.Find("Jeu").GetComponent("Neo"));
         rendu = new GameObject("Nombreur");
         rendu.AddComponent(typeof(MeshFilter));
         rendu.AddComponent(typeof(MeshRenderer));
-        ((MeshRenderer) ((object) rendu.GetComponent(typeof(MeshRenderer)))).material = ((Material) ((object) Resources.Load(s)));
-        mesh = ((MeshFilter) ((object) rendu.GetComponent(typeof(MeshFilter)))).mesh;
+        ((MeshRenderer) rendu.GetComponent(typeof(MeshRenderer))).material = ((Material) Resources.Load(s));
+        mesh = ((MeshFilter) rendu.GetComponent(typeof(MeshFilter))).mesh;
     }
     
     /// <summary>
@@ -31,9 +31,9 @@ public class Nombreur
         while (i < frontieres.Count)
         {
             int index = frontieres[i];
-            Vector3 pos = Calcule.GetVecteur(index) - new Vector3(((float) 0), ((float) 0), ((float) 0));
-            neo.proceduralCube.Cube(0, pos + new Vector3(((float) 0), 0.1f, ((float) 0)), 0, 1, 
-                -1, (float) 1, m, 1, 1);
+            Vector3 pos = Calcule.GetVecteur(index) - new Vector3(0, 0, 0);
+            neo.proceduralCube.Cube(0, pos + new Vector3(0, 0.1f, 0), 0, 1, 
+                -1, 1, m, 1, 1);
             i++;
         }
         Vector2[] vv = ((Vector2[]) m.uv.ToBuiltin(typeof(Vector2)));
