@@ -36,7 +36,7 @@ public class Nombreur
                 -1, 1, m, 1, 1);
             i++;
         }
-        Vector2[] vv = ((Vector2[]) m.uv.ToBuiltin(typeof(Vector2)));
+        Vector2[] uvs = ((Vector2[]) m.uv.ToBuiltin(typeof(Vector2)));
         i = 0;
         while (i < frontieres.Count)
         {
@@ -48,15 +48,15 @@ public class Nombreur
             // Example: k = 37 gives column z = 7 and row x = (99 - 37) / 10 = 6. Because of k %
             // 100, x stays within 0..9 for non-negative k.
             int x = (99 - k % 100) / 10;
-            vv[par4 + 0] = new Vector2(0.1f * (z + 1), 0.1f * (x + 0));
-            vv[par4 + 1] = new Vector2(0.1f * (z + 0), 0.1f * (x + 0));
-            vv[par4 + 2] = new Vector2(0.1f * (z + 1), 0.1f * (x + 1));
-            vv[par4 + 3] = new Vector2(0.1f * (z + 0), 0.1f * (x + 1));
+            uvs[par4 + 0] = new Vector2(0.1f * (z + 1), 0.1f * (x + 0));
+            uvs[par4 + 1] = new Vector2(0.1f * (z + 0), 0.1f * (x + 0));
+            uvs[par4 + 2] = new Vector2(0.1f * (z + 1), 0.1f * (x + 1));
+            uvs[par4 + 3] = new Vector2(0.1f * (z + 0), 0.1f * (x + 1));
             i++;
         }
         mesh.vertices = ((Vector3[]) m.vertices.ToBuiltin(typeof(Vector3)));
         mesh.normals = ((Vector3[]) m.normals.ToBuiltin(typeof(Vector3)));
-        mesh.uv = vv;
+        mesh.uv = uvs;
         mesh.uv2 = ((Vector2[]) m.uv2.ToBuiltin(typeof(Vector2)));
         mesh.triangles = ((int[]) m.triangles.ToBuiltin(typeof(int)));
         return true;
