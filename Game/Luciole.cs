@@ -265,7 +265,7 @@ public class Luciole : MonoBehaviour
                 Debug.Log(
                     RuntimeServices.op_Addition(
                         "rappatriment de la luciole de ",
-                        (object) this.gameObject.name));
+                        this.gameObject.name));
                 this.Fonce(this.centre);
             }
 
@@ -304,7 +304,7 @@ public class Luciole : MonoBehaviour
                          ++index)
                         if (RuntimeServices.EqualityOperator(
                                 this.emetteur.lucioles[index],
-                                (object) this))
+                                this))
                             this.emetteur.lucioles
                                 .RemoveAt(index);
                 }
@@ -314,9 +314,9 @@ public class Luciole : MonoBehaviour
                 if (this.retourActif != null)
                     this.retourActif.Message(
                         "AddAme",
-                        (object) this.gameObject);
+                        this.gameObject);
                 Architecte.RemoveComponent(
-                    (object) this.gameObject);
+                    this.gameObject);
             }
         }
         catch (Exception)
