@@ -64,10 +64,10 @@ public class PerformanceTester : MonoBehaviour
 		// A delai of zero falls back to a 10-second report interval.
 		if ((delai == 0))
 			delai = 10;
-		bool _e0 = (map != String.Empty);
-		if ((!(_e0)))
-			_e0 = (partie != String.Empty);
-		if (_e0) {
+		bool aCharger = (map != String.Empty);
+		if ((!(aCharger)))
+			aCharger = (partie != String.Empty);
+		if (aCharger) {
 			try {
 				if ((map != String.Empty))
 					map = ("Info/Niveaux/" + map);
@@ -81,8 +81,7 @@ public class PerformanceTester : MonoBehaviour
 				Donnees.LogWarning(e);
 			}
 		}
-		bool _e40 = (cinematique != String.Empty);
-		if (_e40) {
+		if ((cinematique != String.Empty)) {
 			// The cutscene can only be looked up once the level reports it has started, so this
 			// polls every 0.1 s.
 			while ((!(Architecte.commence)))
@@ -92,8 +91,8 @@ public class PerformanceTester : MonoBehaviour
 				Cinematiques.sequenceEnCoure.Play();
 				Cinematiques.delaiCommence = 0;
 				PrintLogs("Start");
-			} catch (Exception e0) {
-				Donnees.LogWarning(e0);
+			} catch (Exception e) {
+				Donnees.LogWarning(e);
 			}
 		}
 		yield return new WaitForSeconds(0.1f);
@@ -127,7 +126,6 @@ public class PerformanceTester : MonoBehaviour
 	
 	public virtual void PrintLogs(string mode)
 	{
-		int nb = Neo.profilages.Count;
 		// These locals hide the fields and hold only this call's text. They are added to the
 		// fields below, and only when a mode is given.
 		string sPerformance = String.Empty;
@@ -199,11 +197,11 @@ public class PerformanceTester : MonoBehaviour
 				for (int i = 0; i < durees.Count; ++i)
 					duree += durees[i];
 				float moyenne = (duree / appels);
-				float act = 0;
+				float variance = 0;
 				for (int i = 0; i < durees.Count; ++i)
-					act += Mathf.Pow((1 / durees[i] - 1 / moyenne), 2);
-				act /= Mathf.Max(1, (appels - 1));
-				float sD = Mathf.Sqrt(act);
+					variance += Mathf.Pow((1 / durees[i] - 1 / moyenne), 2);
+				variance /= Mathf.Max(1, (appels - 1));
+				float sD = Mathf.Sqrt(variance);
 				int[] plages = new int[10];
 				for (int i = 0; i < durees.Count; ++i) {
 					// A frame lands in the bucket given by how many deviations its rate sits from
@@ -215,11 +213,11 @@ public class PerformanceTester : MonoBehaviour
 				for (int i = 0; i < dureesReal.Count; ++i)
 					dureeReal += dureesReal[i];
 				moyenne = (dureeReal / appels);
-				act = 0;
+				variance = 0;
 				for (int i = 0; i < dureesReal.Count; ++i)
-					act += Mathf.Pow((1 / dureesReal[i] - 1 / moyenne), 2);
-				act /= Mathf.Max(1, (appels - 1));
-				float sDreal = Mathf.Sqrt(act);
+					variance += Mathf.Pow((1 / dureesReal[i] - 1 / moyenne), 2);
+				variance /= Mathf.Max(1, (appels - 1));
+				float sDreal = Mathf.Sqrt(variance);
 				int[] plagesReal = new int[10];
 				for (int i = 0; i < dureesReal.Count; ++i) {
 					int j = Mathf.Min((plagesReal.Length - 1), Mathf.FloorToInt((Mathf.Abs((1 / dureesReal[i] - 1 / moyenne)) / sDreal)));
