@@ -43,11 +43,11 @@ public class ProfilerDeConstruction  {
 	/// changes, it closes the current bucket and opens a new one.
 	/// </summary>
 	public static void Entretiens(){
-		int seconde2 = (int)Time.realtimeSinceStartup;
-		if (seconde != seconde2){
+		int secondeCourante = (int)Time.realtimeSinceStartup;
+		if (seconde != secondeCourante){
 			ensemble[ensemble.Count-1].Fermer();
 			ensemble.Add(new Seconde());
-			seconde = seconde2;
+			seconde = secondeCourante;
 		}
 		
 		Neo.Relais(Entretiens, 0.05f);
@@ -85,18 +85,18 @@ public class ProfilerDeConstruction  {
 			
 			
 			string resultat = "Seconde "+Mathf.FloorToInt(Time.realtimeSinceStartup)+" : ";
-			int rt;
-			rt=0;
-			string resultat2 = "";
+			int requetes;
+			requetes=0;
+			string details = "";
 			foreach (string nouvelle in ensemble.Keys) {
-				resultat2 += nouvelle +" - "+ensemble[nouvelle]+";\n";
-				rt += ensemble[nouvelle];
+				details += nouvelle +" - "+ensemble[nouvelle]+";\n";
+				requetes += ensemble[nouvelle];
 			}
 			// tempsPathFinding is treated as seconds, so 0.03 s over 60 frames shows 0.5 ms per
 			// frame.
-			resultat += rt+" requêtes, frameRateInGame : "+Mathf.FloorToInt(frameRateInGame)+
+			resultat += requetes+" requêtes, frameRateInGame : "+Mathf.FloorToInt(frameRateInGame)+
 				"; "+Calcule.Arrondir(tempsPathFinding*1000/delaisFrame,3)+" milisecondes de PathFinding; "+
-					Mathf.Round(tempsAutre/delaisFrame)+" cases verifiees par frame\n"+ resultat2;
+					Mathf.Round(tempsAutre/delaisFrame)+" cases verifiees par frame\n"+ details;
 		}
 		
 		public virtual void Add(string nouvelle){
