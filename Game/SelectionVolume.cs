@@ -21,7 +21,7 @@ public class SelectionVolume : MonoBehaviour
 		RaycastHit hit = default(RaycastHit);
 		GameObject go;
 		if (Physics.Raycast(ray, out hit, 100.0f)) {
-			go = ((Component)(hit.transform)).gameObject;
+			go = hit.transform.gameObject;
 			// Faces must hold six objects in the order +y, +z, -z, +x, -x, -y, each with a
 			// SphereCollider. A left click pushes the clicked face outward and a right click pulls
 			// it inward.
@@ -82,17 +82,17 @@ public class SelectionVolume : MonoBehaviour
 		// A size of (3, 6, 10) gives a radius of 1.5.
 		float D = Mathf.Min(Size.x, Mathf.Min(Size.y, Size.z));
 		Faces[0].transform.position = (Center + new Vector3(0, (Size.y / 2), 0));
-		((SphereCollider)(((Component)(Faces[0].transform)).gameObject.GetComponent(typeof(SphereCollider)))).radius = Mathf.Min(4, D) / 2;
+		((SphereCollider)(Faces[0].transform.gameObject.GetComponent(typeof(SphereCollider)))).radius = Mathf.Min(4, D) / 2;
 		Faces[1].transform.position = (Center + new Vector3(0, 0, (Size.z / 2)));
-		((SphereCollider)(((Component)(Faces[1].transform)).gameObject.GetComponent(typeof(SphereCollider)))).radius = Mathf.Min(4, D) / 2;
+		((SphereCollider)(Faces[1].transform.gameObject.GetComponent(typeof(SphereCollider)))).radius = Mathf.Min(4, D) / 2;
 		Faces[2].transform.position = (Center + new Vector3(0, 0, -Size.z / 2));
-		((SphereCollider)(((Component)(Faces[2].transform)).gameObject.GetComponent(typeof(SphereCollider)))).radius = Mathf.Min(4, D) / 2;
+		((SphereCollider)(Faces[2].transform.gameObject.GetComponent(typeof(SphereCollider)))).radius = Mathf.Min(4, D) / 2;
 		Faces[3].transform.position = (Center + new Vector3(Size.x / 2, 0, 0));
-		((SphereCollider)(((Component)(Faces[3].transform)).gameObject.GetComponent(typeof(SphereCollider)))).radius = Mathf.Min(4, D) / 2;
+		((SphereCollider)(Faces[3].transform.gameObject.GetComponent(typeof(SphereCollider)))).radius = Mathf.Min(4, D) / 2;
 		Faces[4].transform.position = (Center + new Vector3(-Size.x / 2, 0, 0));
-		((SphereCollider)(((Component)(Faces[4].transform)).gameObject.GetComponent(typeof(SphereCollider)))).radius = Mathf.Min(4, D) / 2;
+		((SphereCollider)(Faces[4].transform.gameObject.GetComponent(typeof(SphereCollider)))).radius = Mathf.Min(4, D) / 2;
 		Faces[5].transform.position = (Center + new Vector3(0, -Size.y / 2, 0));
-		((SphereCollider)(((Component)(Faces[5].transform)).gameObject.GetComponent(typeof(SphereCollider)))).radius = Mathf.Min(4, D) / 2;
+		((SphereCollider)(Faces[5].transform.gameObject.GetComponent(typeof(SphereCollider)))).radius = Mathf.Min(4, D) / 2;
 	}
 	
 	public virtual void OnDrawGizmos()
