@@ -101,8 +101,7 @@ public class TypeDeBloc
 		// built by then.
 		while (bloc < Voxel.tableau.Length)
 		{
-			TypeDeBloc tdb = new TypeDeBloc(bloc);
-			Voxel.tableau[bloc] = tdb;
+			Voxel.tableau[bloc] = new TypeDeBloc(bloc);
 
 			bloc++;
 		}
