@@ -144,15 +144,14 @@ public class VieillePorte : ObjetDynamique, Passage
 		// RemoveLinksBy gets the cells in ascending order.
 		Array.Sort(cases);
 
-		foreach (var tItem in passages)
+		foreach (var extremite in passages)
 		{
 			// Errors are swallowed per end, so one missing set does not stop the others from being
 			// cut.
 			try
 			{
-				var tInt = (int)tItem;
-				var g  = PathNode.portes[tInt];
-				g.RemoveLinksBy(cases);
+				var liens = PathNode.portes[extremite];
+				liens.RemoveLinksBy(cases);
 			}
 			catch (Exception e)
 			{
@@ -161,10 +160,9 @@ public class VieillePorte : ObjetDynamique, Passage
 		}
 
 		// Refreshed in a second pass, after every link has been removed.
-		foreach (var tItem in passages)
+		foreach (var extremite in passages)
 		{
-			var t = (int)tItem;
-			PathNode.MiseAJour(t);
+			PathNode.MiseAJour(extremite);
 		}
 
 		foreach (var t in cases)
