@@ -111,13 +111,13 @@ public class Porte : ObjetDynamique, Passage
 	{
 		var occupe = false;
 
-		foreach (var tVoxel in cases)
+		foreach (var cellule in cases)
 		{
 			// Zero marks a missing neighbour cell.
-			if (tVoxel == 0) continue;
-			var j = Architecte.GetVoxel(tVoxel).brixtron;
+			if (cellule == 0) continue;
+			var occupant = Architecte.GetVoxel(cellule).brixtron;
 			// A character keeps the door open only on a cell it has reserved.
-			if (j == null || j.AReserveLaCase(tVoxel) == 0) continue;
+			if (occupant == null || occupant.AReserveLaCase(cellule) == 0) continue;
 			occupe = true;
 			break;
 		}

@@ -207,11 +207,11 @@ public class VieillePorte : ObjetDynamique, Passage
 	{
 		var occupe = false;
 
-		foreach (var tVoxel in cases)
+		foreach (var cellule in cases)
 		{
-			if (tVoxel == 0) continue;
-			var j = Architecte.GetVoxel(tVoxel).brixtron;
-			if (j == null || j.AReserveLaCase(tVoxel) == 0) continue;
+			if (cellule == 0) continue;
+			var occupant = Architecte.GetVoxel(cellule).brixtron;
+			if (occupant == null || occupant.AReserveLaCase(cellule) == 0) continue;
 			occupe = true;
 			break;
 		}
