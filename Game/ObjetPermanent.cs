@@ -16,12 +16,11 @@ public string ressourcePath = "";
 /// </summary>
 public static ObjetPermanent Renouveau(string ressourcePath, Vector3 pos, Quaternion rot)
 {
-	var mr = Resources.Load(ressourcePath);
-	var m = (GameObject)Instantiate(mr,pos,rot);
-	var mo = (ObjetPermanent)m.GetComponent(typeof(ObjetPermanent));
-	if(!mo) mo = (ObjetPermanent)m.AddComponent(typeof(ObjetPermanent));
-	mo.ressourcePath = ressourcePath;
-	return mo?mo:(ObjetPermanent)m.AddComponent(typeof(ObjetPermanent));
+	var objet = (GameObject)Instantiate(Resources.Load(ressourcePath),pos,rot);
+	var permanent = (ObjetPermanent)objet.GetComponent(typeof(ObjetPermanent));
+	if(!permanent) permanent = (ObjetPermanent)objet.AddComponent(typeof(ObjetPermanent));
+	permanent.ressourcePath = ressourcePath;
+	return permanent?permanent:(ObjetPermanent)objet.AddComponent(typeof(ObjetPermanent));
 }
 
 
