@@ -11,12 +11,12 @@ public class Nombreur
 
     public Nombreur(string s)
     {
-        neo = ((Neo) ((object) GameObject.Find("Jeu").GetComponent("Neo")));
+        neo = ((Neo) GameObject.Find("Jeu").GetComponent("Neo"));
         rendu = new GameObject("Nombreur");
         rendu.AddComponent(typeof(MeshFilter));
         rendu.AddComponent(typeof(MeshRenderer));
-        ((MeshRenderer) ((object) rendu.GetComponent(typeof(MeshRenderer)))).material = ((Material) ((object) Resources.Load(s)));
-        mesh = ((MeshFilter) ((object) rendu.GetComponent(typeof(MeshFilter)))).mesh;
+        ((MeshRenderer) rendu.GetComponent(typeof(MeshRenderer))).material = ((Material) Resources.Load(s));
+        mesh = ((MeshFilter) rendu.GetComponent(typeof(MeshFilter))).mesh;
     }
     
     /// <summary>
@@ -31,12 +31,12 @@ public class Nombreur
         while (i < frontieres.Count)
         {
             int index = frontieres[i];
-            Vector3 pos = Calcule.GetVecteur(index) - new Vector3(((float) 0), ((float) 0), ((float) 0));
-            neo.proceduralCube.Cube(0, pos + new Vector3(((float) 0), 0.1f, ((float) 0)), 0, 1, 
-                -1, (float) 1, m, 1, 1);
+            Vector3 pos = Calcule.GetVecteur(index) - new Vector3(0, 0, 0);
+            neo.proceduralCube.Cube(0, pos + new Vector3(0, 0.1f, 0), 0, 1, 
+                -1, 1, m, 1, 1);
             i++;
         }
-        Vector2[] vv = ((Vector2[]) m.uv.ToBuiltin(typeof(Vector2)));
+        Vector2[] uvs = ((Vector2[]) m.uv.ToBuiltin(typeof(Vector2)));
         i = 0;
         while (i < frontieres.Count)
         {
@@ -48,15 +48,15 @@ public class Nombreur
             // Example: k = 37 gives column z = 7 and row x = (99 - 37) / 10 = 6. Because of k %
             // 100, x stays within 0..9 for non-negative k.
             int x = (99 - k % 100) / 10;
-            vv[par4 + 0] = new Vector2(0.1f * (z + 1), 0.1f * (x + 0));
-            vv[par4 + 1] = new Vector2(0.1f * (z + 0), 0.1f * (x + 0));
-            vv[par4 + 2] = new Vector2(0.1f * (z + 1), 0.1f * (x + 1));
-            vv[par4 + 3] = new Vector2(0.1f * (z + 0), 0.1f * (x + 1));
+            uvs[par4 + 0] = new Vector2(0.1f * (z + 1), 0.1f * (x + 0));
+            uvs[par4 + 1] = new Vector2(0.1f * (z + 0), 0.1f * (x + 0));
+            uvs[par4 + 2] = new Vector2(0.1f * (z + 1), 0.1f * (x + 1));
+            uvs[par4 + 3] = new Vector2(0.1f * (z + 0), 0.1f * (x + 1));
             i++;
         }
         mesh.vertices = ((Vector3[]) m.vertices.ToBuiltin(typeof(Vector3)));
         mesh.normals = ((Vector3[]) m.normals.ToBuiltin(typeof(Vector3)));
-        mesh.uv = vv;
+        mesh.uv = uvs;
         mesh.uv2 = ((Vector2[]) m.uv2.ToBuiltin(typeof(Vector2)));
         mesh.triangles = ((int[]) m.triangles.ToBuiltin(typeof(int)));
         return true;
