@@ -31,21 +31,21 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
             }
         }
         brixtron.animation.CrossFade("climb", 0.1f);
-        string str = string.Empty;
+        string clip = string.Empty;
         if (Voxel.GetX(destination) > Voxel.GetX(index)){
-            str = "climbDroite";
+            clip = "climbDroite";
         }
         else if (Voxel.GetX(destination) < Voxel.GetX(index)){
-            str = "climbGauche";
+            clip = "climbGauche";
         }
         else if (Voxel.GetZ(destination) > Voxel.GetZ(index)){
-            str = "climbDevant";
+            clip = "climbDevant";
         }
         else if (Voxel.GetZ(destination) < Voxel.GetZ(index)){
-            str = "climbArriere";
+            clip = "climbArriere";
         }
-        ((Animation) GetComponent(typeof (Animation)))[str].blendMode = AnimationBlendMode.Additive;
-        ((Animation) GetComponent(typeof (Animation))).Play(str);
+        ((Animation) GetComponent(typeof (Animation)))[clip].blendMode = AnimationBlendMode.Additive;
+        ((Animation) GetComponent(typeof (Animation))).Play(clip);
         var delais = Time.time + 1.33333f;
         transition = true;
         while (delais > Time.time){
@@ -75,23 +75,22 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
                 if (depart < Time.time - 2) yield break;
             }
         }
-        var positionTemp = ((Transform) GetComponent(typeof (Transform))).position;
         brixtron.animation.Play("drop");
-        string str = string.Empty;
+        string clip = string.Empty;
         if (Voxel.GetX(destination) > Voxel.GetX(index)){
-            str = "dropDroite";
+            clip = "dropDroite";
         }
         else if (Voxel.GetX(destination) < Voxel.GetX(index)){
-            str = "dropGauche";
+            clip = "dropGauche";
         }
         else if (Voxel.GetZ(destination) > Voxel.GetZ(index)){
-            str = "dropDevant";
+            clip = "dropDevant";
         }
         else if (Voxel.GetZ(destination) < Voxel.GetZ(index)){
-            str = "dropArriere";
+            clip = "dropArriere";
         }
-        ((Animation) GetComponent(typeof (Animation)))[str].blendMode = AnimationBlendMode.Additive;
-        ((Animation) GetComponent(typeof (Animation))).Play(str);
+        ((Animation) GetComponent(typeof (Animation)))[clip].blendMode = AnimationBlendMode.Additive;
+        ((Animation) GetComponent(typeof (Animation))).Play(clip);
         // The drop lasts 1 second, against 1.33 seconds for a climb.
         var delais = Time.time + 1;
         transition = true;
@@ -109,7 +108,7 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
         if (destination == -1) yield break;
         float delais = default(float), f = default(float);
         bool toggle = default(bool);
-        string str = null;
+        string clip = null;
         // A Deplacement value other than 0 or 1 skips all movement and sets index to destination
         // at once.
         switch (obstacle.Deplacement()){
@@ -139,18 +138,18 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
                     logger.Info("Echelle qui dessent");
                     while(!Rotation(echelle.Entree + echelle.Entree - echelle.Index())) yield return new WaitForFixedUpdate();
                     transition = true;
-                    str = string.Empty;
+                    clip = string.Empty;
                     if (Voxel.GetX(echelle.Sortie) > Voxel.GetX(echelle.Entree))
-                        str = "dropDroite";
+                        clip = "dropDroite";
                     else if (Voxel.GetX(echelle.Sortie) < Voxel.GetX(echelle.Entree))
-                        str = "dropGauche";
+                        clip = "dropGauche";
                     else if (Voxel.GetZ(echelle.Sortie) > Voxel.GetZ(echelle.Entree))
-                        str = "dropDevant";
+                        clip = "dropDevant";
                     else if (Voxel.GetZ(echelle.Sortie) < Voxel.GetZ(echelle.Entree))
-                        str = "dropArriere";
+                        clip = "dropArriere";
 
-                    ((Animation) GetComponent(typeof (Animation)))[str].blendMode = AnimationBlendMode.Additive;
-                    ((Animation) GetComponent(typeof (Animation))).Play(str);
+                    ((Animation) GetComponent(typeof (Animation)))[clip].blendMode = AnimationBlendMode.Additive;
+                    ((Animation) GetComponent(typeof (Animation))).Play(clip);
                     brixtron.animation.Play("drop");
 
                     delais = Time.time + 0.8f;
@@ -216,25 +215,25 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
                         yield return new WaitForSeconds(0);
                     }
                     bloquePas = false;
-                    str = string.Empty;
+                    clip = string.Empty;
                     if (Voxel.GetX(destination) > Voxel.GetX(index))
-                        str = "climbDroite";
+                        clip = "climbDroite";
                     else if (Voxel.GetX(destination) < Voxel.GetX(index))
-                        str = "climbGauche";
+                        clip = "climbGauche";
                     else if (Voxel.GetZ(destination) > Voxel.GetZ(index))
-                        str = "climbDevant";
+                        clip = "climbDevant";
                     else if (Voxel.GetZ(destination) < Voxel.GetZ(index))
-                        str = "climbArriere";
+                        clip = "climbArriere";
 
-                    ((Animation) GetComponent(typeof (Animation)))[str].blendMode = AnimationBlendMode.Additive;
-                    ((Animation) GetComponent(typeof (Animation))).Play(str);
+                    ((Animation) GetComponent(typeof (Animation)))[clip].blendMode = AnimationBlendMode.Additive;
+                    ((Animation) GetComponent(typeof (Animation))).Play(clip);
                     brixtron.animation.CrossFade("climb");
                     delais = Time.time + 1.333333f;
                     while (delais > Time.time) {
                         ((Transform) GetComponent(typeof (Transform))).position = Voxel.GetVecteur(echelle.Index()) - Vector3.up / 2f;
                         yield return new WaitForSeconds(0);
                     }
-                    ((Animation) GetComponent(typeof (Animation))).Stop(str);
+                    ((Animation) GetComponent(typeof (Animation))).Stop(clip);
                     transition = false;
                 }
                 break;
