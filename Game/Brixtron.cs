@@ -246,9 +246,9 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
     }
 
     public virtual bool Rotation(int destination) {
-        int k;
+        int enFace;
         // A destination in the same column, as on a ladder, needs no turn.
-        if (Voxel.GetXZ(destination) == Voxel.GetXZ(index)) k = 1;
+        if (Voxel.GetXZ(destination) == Voxel.GetXZ(index)) enFace = 1;
         else {
             vecteur = transform.InverseTransformPoint(Voxel.GetVecteur(destination));
             Vector3 angles = transform.eulerAngles;
@@ -257,18 +257,18 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
             transform.eulerAngles = angles;
             // calcul un peu limité car je calcul seulement l'angle dans l'axe I sans vectorielle
             if (vecteur.z < 0 && Mathf.Round(vecteur.x) == 0) {
-                bool b = false;
+                bool trouve = false;
                 for (i = 0; i < navigateur.parcours.Length; i++) {
                     if (navigateur.parcours[i] != 0 && Voxel.GetX(navigateur.parcours[i]) != Voxel.GetX(index) && Voxel.GetZ(navigateur.parcours[i]) != Voxel.GetZ(index)) {
                         vecteur = transform.InverseTransformPoint(Voxel.GetVecteur(navigateur.parcours[i]));
                         angles = transform.eulerAngles;
                         angles.y = transform.eulerAngles.y + vecteur.x * 40;
                         transform.eulerAngles = angles;
-                        b = true;
+                        trouve = true;
                         break;
                     }
                 }
-                if (!b || navigateur.Check() == 0 || Voxel.GetX(navigateur.parcours[i]) == Voxel.GetX(index) || Voxel.GetZ(navigateur.parcours[i]) == Voxel.GetZ(index)) {
+                if (!trouve || navigateur.Check() == 0 || Voxel.GetX(navigateur.parcours[i]) == Voxel.GetX(index) || Voxel.GetZ(navigateur.parcours[i]) == Voxel.GetZ(index)) {
                     angles = transform.eulerAngles;
                     angles.y = transform.eulerAngles.y + (UnityEngine.Random.value <= 0.5f ? -20 : 20);
                     transform.eulerAngles = angles;
@@ -277,9 +277,9 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
             // vecteur was measured before this call's turn, and may point at a path cell instead
             // of the destination. So true means the point was within half a unit of straight ahead
             // when the call began.
-            k = vecteur.z >= 0 && Mathf.Round(vecteur.x) == 0 ? 1 : 0;
+            enFace = vecteur.z >= 0 && Mathf.Round(vecteur.x) == 0 ? 1 : 0;
         }
-        return k != 0;
+        return enFace != 0;
     }
 
     public virtual bool Rotation2(int destination) {
@@ -291,8 +291,8 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
     }
 
     public virtual bool Rotation2(Vector3 destination, float vitesse) {
-        int k;
-        if (destination.x == Voxel.GetX(index) && destination.z == Voxel.GetZ(index)) k = 1;
+        int enFace;
+        if (destination.x == Voxel.GetX(index) && destination.z == Voxel.GetZ(index)) enFace = 1;
         else {
             var pos = destination - transform.position;
             float angle = default(float);
@@ -306,11 +306,11 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
                 // 12, then 6.
                 angles.y = transform.eulerAngles.y + Mathf.Min(12 * vitesse, angle) * (pos.x <= 0 ? -1 : 1);
                 transform.eulerAngles = angles;
-                k = 0;
+                enFace = 0;
             }
-            else k = 1;
+            else enFace = 1;
         }
-        return k != 0;
+        return enFace != 0;
     }
 
     public virtual IEnumerator RoutineDeBataille() {
@@ -549,9 +549,9 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
     }
 
     public virtual bool PeutSyncro(Brixtron autre) {
-        Brixtron E = EstSyncro();
+        Brixtron partenaire = EstSyncro();
         // True when the unit is free or already paired with autre.
-        return E == null || E == autre;
+        return partenaire == null || partenaire == autre;
     }
 
     public virtual Brixtron EnnemiLePlusProche(int distance) {
