@@ -353,7 +353,7 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
                 concept.Remove("Syncronisé");
                 concept.Remove("Arbritre");
 
-                while (RuntimeServices.ToBool(CheckPortee(cible)) && !Rotation(cible.index))
+                while (CheckPortee(cible) && !Rotation(cible.index))
                     yield return new WaitForFixedUpdate();
 
                 if (cible) PrepareAttaque(this, cible, false);
@@ -393,7 +393,7 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
             else {
                 while (CheckSyncroPortee(cible) && !Rotation(cible.index)) yield return new WaitForFixedUpdate();
 
-                if (!RuntimeServices.ToBool(CheckPortee(cible))) yield break;
+                if (!CheckPortee(cible)) yield break;
                 // The client signals readiness and then waits for it to be cleared, or for the
                 // pair to leave synced range. Meanwhile the arbiter fills in both units' "action
                 // de combat"; a client whose action is set already does not wait.
@@ -494,7 +494,7 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
     }
 
     public virtual bool CheckSyncroPortee(object autre) {
-        return CheckSyncro((Brixtron) autre) && RuntimeServices.ToBool(CheckPortee((Brixtron) autre));
+        return CheckSyncro((Brixtron) autre) && CheckPortee((Brixtron) autre);
     }
 
     public virtual string Dialogue(Brixtron autre, string message){
@@ -557,7 +557,7 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
     public virtual Brixtron EnnemiLePlusProche(int distance) {
         Brixtron proche = null;
         foreach (Brixtron x in liste) {
-            if (RuntimeServices.ToBool(CibleValide(x))) {
+            if (CibleValide(x)) {
                 // The first valid candidate that is reachable becomes the baseline. Later ones
                 // replace it only when closer and also reachable.
                 if (proche == null) { // initialisation
@@ -581,7 +581,7 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
     public virtual Brixtron EnnemiLePlusProche(int distance, Contrainte contrainte) {
         Brixtron proche = null;
         foreach (Brixtron x in liste) {
-            if (RuntimeServices.ToBool(CibleValide(x))) {
+            if (CibleValide(x)) {
                 // This works like the overload above, with the caller's constraint in place of the
                 // reachability test.
                 if (proche == null) { // initialisation
