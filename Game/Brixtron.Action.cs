@@ -88,7 +88,7 @@ public partial class Brixtron : MonoBehaviour
 						else if (!(ArgumentInstruction(2) is ObjetDynamique))
 						{
 							// A target that is not an ObjetDynamique cannot be taken; the order is
-							// dropped too (kept, it was retried every tick and held the queue).
+							// dropped too.
 						}
 						else
 						{

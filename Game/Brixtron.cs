@@ -385,8 +385,7 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
                     }
                     PrepareAttaque(solmerexA, solmerexB, true);
                     // The partner's ready flag is cleared once both actions are set, so a waiting
-                    // partner goes on with its own at once (cleared before asking, the answer
-                    // raised it again and the partner waited for the whole exchange).
+                    // partner goes on with its own at once.
                     cible.concept.Remove("Je suis prêt");
                 }
             }
@@ -601,7 +600,7 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
     }
 }
 
-// The main part: the unit's state, its start, the interfaces it implements and the helpers the order
+// The unit's state, its start, the interfaces it implements and the helpers the order
 // loop (Action), the movement loop (GestionDuDeplacement) and the step coroutines call.
 public partial class Brixtron {
 
