@@ -214,7 +214,7 @@ public partial class Brixtron : MonoBehaviour
 								yield return new WaitForFixedUpdate();
 								compteur++;
 							}
-							cible = (ObjetDynamique)Architecte.GetVoxel((int)ArgumentInstruction(1)).obstacle;
+							cible = Architecte.GetVoxel((int)ArgumentInstruction(1)).obstacle;
 							compteur = 0;
 							while (instruction == "Briser" && cible != null)
 							{
@@ -225,7 +225,7 @@ public partial class Brixtron : MonoBehaviour
 									son.Generique("Bricktron_Hits_Surface", "Wood");
 									// Targets that cannot take damage count as misses; three
 									// misses (compteur >= 3) remove the obstacle directly.
-									if ((object)cible is GameComponent && Vrai(((GameComponent)(object)cible).vie) || (object)cible is Endommagable)
+									if (cible is GameComponent && Vrai(((GameComponent)cible).vie) || cible is Endommagable)
 									{
 										// Le solmerex est le createur, et celui qui provoque le dommage
 										Neo.Message(cible, "Dommage", new Boo.Lang.Hash
@@ -272,12 +272,12 @@ public partial class Brixtron : MonoBehaviour
 								// anti ghost; a Mechant unit may hit any block.
 								if (instruction != "Briser" || (!Mechant() && (!Vrai(Architecte.GetVoxel((int)ArgumentInstruction(1)).cubeFantome) || !Vrai(Architecte.GetVoxel((int)ArgumentInstruction(1)).cubeFantome.anti))))
 									break;
-								son.Generique("Bricktron_Hits_Surface", (string)Architecte.GetVoxel((int)ArgumentInstruction(1)).GetSurface());
+								son.Generique("Bricktron_Hits_Surface", Architecte.GetVoxel((int)ArgumentInstruction(1)).GetSurface());
 								int dommage = 2;
 								if (ArgumentInstruction(1).GetType() != typeof(int))
 									Debug.LogError(titNom + " veut briser un " + ArgumentInstruction(1).GetType() + " : " + ArgumentInstruction(1));
 								// Cout si c'est un mur
-								if (Mechant() && Voxel.tableau[(int)Architecte.GetVoxel((int)ArgumentInstruction(1)).GetTypeBloc()].ressource != 2)
+								if (Mechant() && Voxel.tableau[Architecte.GetVoxel((int)ArgumentInstruction(1)).GetTypeBloc()].ressource != 2)
 									dommage /= Neo.gameMode.wallResistence;
 								if (instructions.length == 0 || LongueurInstruction() < 2 || ArgumentInstruction(1).GetType() != typeof(int) || object.Equals(Architecte.GetVoxel((int)ArgumentInstruction(1)).invincible, true))
 									break;
@@ -441,20 +441,20 @@ public partial class Brixtron : MonoBehaviour
 								yield return new WaitForSeconds(0.833f);
 								if (instructions.length == 0 || LongueurInstruction() < 3)
 									break;
-								son.Generique("Bricktron_Hits_Surface", Voxel.GetSurface((int)Architecte.GetVoxel((int)ArgumentInstruction(2)).info));
+								son.Generique("Bricktron_Hits_Surface", Voxel.GetSurface(Architecte.GetVoxel((int)ArgumentInstruction(2)).info));
 								if (object.Equals(Architecte.GetVoxel((int)ArgumentInstruction(2)).check, false) || Vrai(Architecte.GetVoxel((int)ArgumentInstruction(2)).invincible))
 									break;
 								// Pv climbs toward 7, which marks a finished dig: +7 for block
 								// types below 8 (done in one hit), +3 for others (7 is reached on
 								// the third hit from 0).
-								Architecte.GetVoxel((int)ArgumentInstruction(2)).SetPv(Mathf.Min(7, (int)Architecte.GetVoxel((int)ArgumentInstruction(2)).GetPv() + ((int)Architecte.GetVoxel((int)ArgumentInstruction(2)).GetTypeBloc() < 8 ? 7 : 3)));
+								Architecte.GetVoxel((int)ArgumentInstruction(2)).SetPv(Mathf.Min(7, Architecte.GetVoxel((int)ArgumentInstruction(2)).GetPv() + (Architecte.GetVoxel((int)ArgumentInstruction(2)).GetTypeBloc() < 8 ? 7 : 3)));
 								if (object.Equals(Architecte.GetVoxel((int)ArgumentInstruction(2)).GetPv(), 7))
 								{
-									son.Generique("Bricktron_Destroys_Surface", Voxel.GetSurface((int)Architecte.GetVoxel((int)ArgumentInstruction(2)).info));
+									son.Generique("Bricktron_Destroys_Surface", Voxel.GetSurface(Architecte.GetVoxel((int)ArgumentInstruction(2)).info));
 									b = false;
 									break;
 								}
-								contexte.valeur = Voxel.tableau[(int)Architecte.GetVoxel((int)ArgumentInstruction(2)).GetTypeBloc()].garnotte;
+								contexte.valeur = Voxel.tableau[Architecte.GetVoxel((int)ArgumentInstruction(2)).GetTypeBloc()].garnotte;
 								Particules.Emettre("ParticulesGarnotte", Voxel.GetVecteur((int)ArgumentInstruction(2)), Quaternion.identity, 3);
 								yield return new WaitForSeconds(0.333f);
 							}
@@ -464,7 +464,7 @@ public partial class Brixtron : MonoBehaviour
 								&& !Vrai(Architecte.GetVoxel((int)ArgumentInstruction(2)).invincible)
 								&& groupe.mines.CheckCase((int)ArgumentInstruction(2)).operation != 0)
 							{
-								contexte.valeur = Voxel.tableau[(int)Architecte.GetVoxel((int)ArgumentInstruction(2)).GetTypeBloc()].garnotte;
+								contexte.valeur = Voxel.tableau[Architecte.GetVoxel((int)ArgumentInstruction(2)).GetTypeBloc()].garnotte;
 								Particules.Emettre(Voxel.GetParticulesGarnotte(contexte.valeur), Voxel.GetVecteur((int)ArgumentInstruction(2)), Quaternion.identity, 3);
 								// Reference aux garnottes
 								if (isMine())
@@ -472,7 +472,7 @@ public partial class Brixtron : MonoBehaviour
 									if (contexte.valeur == 0)
 									{
 										// C'est de la terre... pas de la matiere premiere
-										Garnotte.Nouvelle((int)ArgumentInstruction(2), (int)Architecte.GetVoxel((int)ArgumentInstruction(2)).GetTypeBloc() < 8 ? 7 - Mathf.RoundToInt(Mathf.Sqrt(UnityEngine.Random.value * 36)) : 10, 4);
+										Garnotte.Nouvelle((int)ArgumentInstruction(2), Architecte.GetVoxel((int)ArgumentInstruction(2)).GetTypeBloc() < 8 ? 7 - Mathf.RoundToInt(Mathf.Sqrt(UnityEngine.Random.value * 36)) : 10, 4);
 									}
 									else
 										Garnotte.Nouvelle((int)ArgumentInstruction(2), 5, contexte.valeur);
@@ -504,7 +504,7 @@ public partial class Brixtron : MonoBehaviour
 						{
 							// Voxel.Placable with 2 returns a cell from which the door can be
 							// reached, or 0 if there is none.
-							contexte.valeur = (int)Voxel.Placable(index, cible.GetCases(), 2);
+							contexte.valeur = Voxel.Placable(index, cible.GetCases(), 2);
 							if (contexte.valeur == 0)
 							{
 								logger.Info("Se rend pas a la porte");
@@ -1016,21 +1016,21 @@ public partial class Brixtron : MonoBehaviour
 									if (decalage == Voxel.up)
 									{
 										// Si le voxel est en dessous, on regarde celui en dessus d'abord
-										voisin = Architecte.GetVoxel((int)navigateur.evaluateur.choix + decalage);
+										voisin = Architecte.GetVoxel(navigateur.evaluateur.choix + decalage);
 										if (VoxelABriser(voisin))
 											contexte.valeur = voisin.index;
 										else
-											contexte.valeur = (int)navigateur.evaluateur.choix;
+											contexte.valeur = navigateur.evaluateur.choix;
 									}
 									else
-										contexte.valeur = (int)navigateur.evaluateur.choix;
+										contexte.valeur = navigateur.evaluateur.choix;
 									ClearInstructions();
 									// Push queues a walk to the found spot, then an attack on a
 									// non-Mechant unit standing there or another Defoncer aimed at
 									// the chosen cell.
 									instructions.Push(new UnityScript.Lang.Array("Deplacement", navigateur.evaluateur.index, true, 1));
-									if (Vrai(Architecte.GetVoxel((int)navigateur.evaluateur.choix).brixtron) && !Vrai(Architecte.GetVoxel((int)navigateur.evaluateur.choix).brixtron.Mechant()))
-										instructions.Push(new UnityScript.Lang.Array("Attaquer", Architecte.GetVoxel((int)navigateur.evaluateur.choix).brixtron, false));
+									if (Vrai(Architecte.GetVoxel(navigateur.evaluateur.choix).brixtron) && !Vrai(Architecte.GetVoxel(navigateur.evaluateur.choix).brixtron.Mechant()))
+										instructions.Push(new UnityScript.Lang.Array("Attaquer", Architecte.GetVoxel(navigateur.evaluateur.choix).brixtron, false));
 									else
 										instructions.Push(new UnityScript.Lang.Array("Defoncer", contexte.valeur, navigateur.evaluateur.choix, "de l'instruction"));
 									yield return StartCoroutine(NetworkYield());
