@@ -81,8 +81,8 @@ public partial class Brixtron : MonoBehaviour
 						if ((chargement != 0 && (sac.plein || (Contenant.garnottes & Composant<AvecContenant>(ArgumentInstruction(2)).Donne()) == 0))
 							|| (sac.contenu & Contenant.exception) != 0
 							|| !Vrai(ArgumentInstruction(2))
-							|| !Vrai(Composant<AvecAcces>(ArgumentInstruction(2)).Accede(index))
-							|| !Vrai(Voxel.Placable(index, (int)ArgumentInstruction(3))))
+							|| !Composant<AvecAcces>(ArgumentInstruction(2)).Accede(index)
+							|| !Voxel.Placable(index, (int)ArgumentInstruction(3)))
 						{
 						}
 						else if (!(ArgumentInstruction(2) is ObjetDynamique))
@@ -124,7 +124,7 @@ public partial class Brixtron : MonoBehaviour
 									SetMeshChargement(chargement);
 								}
 							}
-							else if (objet.GetType() == typeof(PaletteScript) && Vrai(((PaletteScript)objet).stoque.ContiensTu(4, 10)) && isMine())
+							else if (objet.GetType() == typeof(PaletteScript) && ((PaletteScript)objet).stoque.ContiensTu(4, 10) && isMine())
 							{
 								// Si l'objet a ramasser est une Palette de Matiere Premiere
 								PaletteScript palette = (PaletteScript)objet;
@@ -203,7 +203,7 @@ public partial class Brixtron : MonoBehaviour
 					}
 					else if (ordre == "Briser")
 					{
-						if (chargement == 0 && Vrai(Architecte.GetVoxel((int)ArgumentInstruction(1)).obstacle) && Vrai(Architecte.GetVoxel((int)ArgumentInstruction(1)).obstacle.Check((int)ArgumentInstruction(1))))
+						if (chargement == 0 && Vrai(Architecte.GetVoxel((int)ArgumentInstruction(1)).obstacle) && Architecte.GetVoxel((int)ArgumentInstruction(1)).obstacle.Check((int)ArgumentInstruction(1)))
 						{
 							int compteur = 0;
 							// Turning toward the obstacle is capped at about 0.5 s of fixed ticks;
@@ -259,8 +259,8 @@ public partial class Brixtron : MonoBehaviour
 							}
 						}
 						else if (chargement == 0
-							&& ((Vrai(Architecte.GetVoxel((int)ArgumentInstruction(1)).check) && Vrai(Voxel.Placable(index, (int)ArgumentInstruction(1))))
-								|| (LongueurInstruction() > 2 && Vrai(Architecte.GetVoxel((int)ArgumentInstruction(2)).check) && Vrai(Voxel.Placable(index, (int)ArgumentInstruction(2))))))
+							&& ((Architecte.GetVoxel((int)ArgumentInstruction(1)).check && Voxel.Placable(index, (int)ArgumentInstruction(1)))
+								|| (LongueurInstruction() > 2 && Architecte.GetVoxel((int)ArgumentInstruction(2)).check && Voxel.Placable(index, (int)ArgumentInstruction(2)))))
 						{
 							while (instruction == "Briser" && !Rotation((int)ArgumentInstruction(1)))
 								yield return new WaitForFixedUpdate();
@@ -270,7 +270,7 @@ public partial class Brixtron : MonoBehaviour
 								yield return new WaitForSeconds(0.833f);
 								// A non-Mechant unit may only keep hitting a cell marked by an
 								// anti ghost; a Mechant unit may hit any block.
-								if (instruction != "Briser" || (!Mechant() && (!Vrai(Architecte.GetVoxel((int)ArgumentInstruction(1)).cubeFantome) || !Vrai(Architecte.GetVoxel((int)ArgumentInstruction(1)).cubeFantome.anti))))
+								if (instruction != "Briser" || (!Mechant() && (!Vrai(Architecte.GetVoxel((int)ArgumentInstruction(1)).cubeFantome) || !Architecte.GetVoxel((int)ArgumentInstruction(1)).cubeFantome.anti)))
 									break;
 								son.Generique("Bricktron_Hits_Surface", Architecte.GetVoxel((int)ArgumentInstruction(1)).GetSurface());
 								int dommage = 2;
@@ -281,7 +281,7 @@ public partial class Brixtron : MonoBehaviour
 									dommage /= Neo.gameMode.wallResistence;
 								if (instructions.length == 0 || LongueurInstruction() < 2 || ArgumentInstruction(1).GetType() != typeof(int) || object.Equals(Architecte.GetVoxel((int)ArgumentInstruction(1)).invincible, true))
 									break;
-								if (Vrai(Architecte.GetVoxel((int)ArgumentInstruction(1)).Dommage(dommage)) || object.Equals(Architecte.GetVoxel((int)ArgumentInstruction(1)).check, false))
+								if (Architecte.GetVoxel((int)ArgumentInstruction(1)).Dommage(dommage) || object.Equals(Architecte.GetVoxel((int)ArgumentInstruction(1)).check, false))
 								{
 									Idle();
 									break;
@@ -298,7 +298,7 @@ public partial class Brixtron : MonoBehaviour
 					{
 						// Argument 0 is accepted as a drop target even though it is not a
 						// placeable cell.
-						if (sac.contenu != 0 && (Vrai(Voxel.Placable(index, (int)ArgumentInstruction(1))) || object.Equals(ArgumentInstruction(1), 0)))
+						if (sac.contenu != 0 && (Voxel.Placable(index, (int)ArgumentInstruction(1)) || object.Equals(ArgumentInstruction(1), 0)))
 						{
 							if (isMine())
 							{
@@ -422,7 +422,7 @@ public partial class Brixtron : MonoBehaviour
 					{
 						// No cutting when the cell is gone, lies more than 1 XZ cell away, the bag
 						// is full, or for the owner when the mine has no operation for this cell.
-						if (!Vrai(Architecte.GetVoxel((int)ArgumentInstruction(2)).check)
+						if (!Architecte.GetVoxel((int)ArgumentInstruction(2)).check
 							|| Voxel.GetDistXZ(index, (int)ArgumentInstruction(2)) > 1
 							|| sac.plein
 							|| isMine() && groupe.mines.CheckCase((int)ArgumentInstruction(2)).operation == 0)
@@ -442,7 +442,7 @@ public partial class Brixtron : MonoBehaviour
 								if (instructions.length == 0 || LongueurInstruction() < 3)
 									break;
 								son.Generique("Bricktron_Hits_Surface", Voxel.GetSurface(Architecte.GetVoxel((int)ArgumentInstruction(2)).info));
-								if (object.Equals(Architecte.GetVoxel((int)ArgumentInstruction(2)).check, false) || Vrai(Architecte.GetVoxel((int)ArgumentInstruction(2)).invincible))
+								if (object.Equals(Architecte.GetVoxel((int)ArgumentInstruction(2)).check, false) || Architecte.GetVoxel((int)ArgumentInstruction(2)).invincible)
 									break;
 								// Pv climbs toward 7, which marks a finished dig: +7 for block
 								// types below 8 (done in one hit), +3 for others (7 is reached on
@@ -460,8 +460,8 @@ public partial class Brixtron : MonoBehaviour
 							}
 							if (instructions.length != 0
 								&& object.Equals(ArgumentInstruction(0), "Creuser")
-								&& Vrai(Architecte.GetVoxel((int)ArgumentInstruction(2)).check)
-								&& !Vrai(Architecte.GetVoxel((int)ArgumentInstruction(2)).invincible)
+								&& Architecte.GetVoxel((int)ArgumentInstruction(2)).check
+								&& !Architecte.GetVoxel((int)ArgumentInstruction(2)).invincible
 								&& groupe.mines.CheckCase((int)ArgumentInstruction(2)).operation != 0)
 							{
 								contexte.valeur = Voxel.tableau[Architecte.GetVoxel((int)ArgumentInstruction(2)).GetTypeBloc()].garnotte;
@@ -546,7 +546,7 @@ public partial class Brixtron : MonoBehaviour
 						}
 						else if (sac.contenu != 0
 							&& Vrai(ArgumentInstruction(1))
-							&& Vrai(Composant<AvecAcces>(ArgumentInstruction(1)).Accede(index))
+							&& Composant<AvecAcces>(ArgumentInstruction(1)).Accede(index)
 							&& Vrai(Composant<AvecContenant>(ArgumentInstruction(1)))
 							&& (Composant<AvecContenant>(ArgumentInstruction(1)).GetContenant().accepte & sac.contenu) != 0)
 						{
@@ -891,7 +891,7 @@ public partial class Brixtron : MonoBehaviour
 						{
 							ClearInstructions();
 						}
-						else if (!Vrai(JeMeRendTu(((Brixtron)ArgumentInstruction(1)).index)) && !(Calcule.GetDistance(((Brixtron)ArgumentInstruction(1)).index, index) <= 1.5f))
+						else if (!JeMeRendTu(((Brixtron)ArgumentInstruction(1)).index) && !(Calcule.GetDistance(((Brixtron)ArgumentInstruction(1)).index, index) <= 1.5f))
 						{
 							yield return new WaitForSeconds(0.5f);
 						}
@@ -932,13 +932,13 @@ public partial class Brixtron : MonoBehaviour
 					{
 						EnemyStrategy strategie = (EnemyStrategy)Neo.strategies[typeof(EnemyStrategy)];
 						contexte.valeur = 0;
-						while (instruction == "Evaluer" && Vrai(strategie.Verifier((int)ArgumentInstruction(1))))
+						while (instruction == "Evaluer" && strategie.Verifier((int)ArgumentInstruction(1)))
 						{
 							contexte.valeur = contexte.valeur + 1;
 							// Yields every 10 evaluations so a long scan does not block a frame.
 							if (contexte.valeur % 10 == 0)
 								yield return new WaitForSeconds(0.01f);
-							if (isMine() && instructions.length != 0 && object.Equals(ArgumentInstruction(0), "Evaluer") && !Vrai(strategie.Evaluer((int)ArgumentInstruction(1), this)))
+							if (isMine() && instructions.length != 0 && object.Equals(ArgumentInstruction(0), "Evaluer") && !strategie.Evaluer((int)ArgumentInstruction(1), this))
 								break;
 							observateur.Log("action", "nb de loop Evaluer", contexte.valeur);
 						}
@@ -948,11 +948,11 @@ public partial class Brixtron : MonoBehaviour
 					{
 						EnemyStrategy strategie = (EnemyStrategy)Neo.strategies[typeof(EnemyStrategy)];
 						Debug.Log(titNom + " arrive a l'endroit ou il doit Defoncer");
-						if (Vrai(JeMeRendTu((int)ArgumentInstruction(1))) && Vrai(strategie.Verifier((int)ArgumentInstruction(2))) && !Vrai(Architecte.GetVoxel((int)ArgumentInstruction(1)).obstacle))
+						if (JeMeRendTu((int)ArgumentInstruction(1)) && strategie.Verifier((int)ArgumentInstruction(2)) && !Vrai(Architecte.GetVoxel((int)ArgumentInstruction(1)).obstacle))
 						{
 							Debug.Log(titNom + " peut identifier des cases.");
 							contexte.valeur = 0;
-							while (isMine() && instruction == "Defoncer" && Vrai(strategie.Verifier((int)ArgumentInstruction(2))) && Vrai(strategie.Evaluer((int)ArgumentInstruction(2), this)))
+							while (isMine() && instruction == "Defoncer" && strategie.Verifier((int)ArgumentInstruction(2)) && strategie.Evaluer((int)ArgumentInstruction(2), this))
 							{
 								contexte.valeur = contexte.valeur + 1;
 								if (contexte.valeur % 10 == 0)
@@ -972,7 +972,7 @@ public partial class Brixtron : MonoBehaviour
 							while (contexte.valeur < 5)
 							{
 								voisin = Architecte.GetVoxel(index + Calcule.FaceIndexToScalaire(contexte.valeur) + decalage);
-								if (VoxelABriser(voisin) && (voxelChoisi == 0 || Calcule.IsPlusProche((int)ArgumentInstruction(1), voisin.index, voxelChoisi)) || Vrai(CibleValide(voisin)))
+								if (VoxelABriser(voisin) && (voxelChoisi == 0 || Calcule.IsPlusProche((int)ArgumentInstruction(1), voisin.index, voxelChoisi)) || CibleValide(voisin))
 									voxelChoisi = voisin.index;
 								contexte.valeur = contexte.valeur + 1;
 							}
@@ -981,7 +981,7 @@ public partial class Brixtron : MonoBehaviour
 								// The cell above is preferred when it is also breakable.
 								if (VoxelABriser(voxelChoisi + Voxel.up))
 									voxelChoisi += Voxel.up;
-								if (Vrai(CibleValide(voxelChoisi)))
+								if (CibleValide(voxelChoisi))
 									SetInstruction(new UnityScript.Lang.Array("Attaquer", Architecte.GetVoxel(voxelChoisi).brixtron, false));
 								else
 									SetInstruction(new UnityScript.Lang.Array("Briser", voxelChoisi, voxelChoisi));
@@ -1029,7 +1029,7 @@ public partial class Brixtron : MonoBehaviour
 									// non-Mechant unit standing there or another Defoncer aimed at
 									// the chosen cell.
 									instructions.Push(new UnityScript.Lang.Array("Deplacement", navigateur.evaluateur.index, true, 1));
-									if (Vrai(Architecte.GetVoxel(navigateur.evaluateur.choix).brixtron) && !Vrai(Architecte.GetVoxel(navigateur.evaluateur.choix).brixtron.Mechant()))
+									if (Vrai(Architecte.GetVoxel(navigateur.evaluateur.choix).brixtron) && !Architecte.GetVoxel(navigateur.evaluateur.choix).brixtron.Mechant())
 										instructions.Push(new UnityScript.Lang.Array("Attaquer", Architecte.GetVoxel(navigateur.evaluateur.choix).brixtron, false));
 									else
 										instructions.Push(new UnityScript.Lang.Array("Defoncer", contexte.valeur, navigateur.evaluateur.choix, "de l'instruction"));
