@@ -443,7 +443,7 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
 							else if (obstacle is Passage)
 							{
 								logger.Info("S'engage dans le passage " + Voxel.GetVecteur(index) + " - " + Voxel.GetVecteur(direction));
-								yield return StartCoroutine(Possession(direction, (Passage) (object) obstacle));
+								yield return StartCoroutine(Possession(direction, (Passage) obstacle));
 								encoreFaire = true;
 							}
 							else
