@@ -392,9 +392,9 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
 							{
 								PathNode.Load(index);
 								int permission = PathNode.PermissionVers(direction);
-								// Permissions 0, 1 and 4 are walked, 2 is a jump, and 3 is a jump
+								// Permissions 0, 1 and AUCUNE (no link) are walked, 2 is a jump, and 3 is a jump
 								// going down or a climb going up.
-								if (permission == 0 || permission == 1 || permission == 4)
+								if (permission == 0 || permission == 1 || permission == PathNode.AUCUNE)
 								{
 									// A loaded unit, or a Biftron, always uses "walk" instead of
 									// its own marche style.
