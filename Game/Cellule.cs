@@ -117,7 +117,7 @@ public class Cellule
 	
 	public virtual void EnleverPermission(int i, int p, int n)
 	{
-		if (p < 0 || p >= 4 || !p2c2n[p].ContainsKey(i))
+		if (p < 0 || p >= PathNode.AUCUNE || !p2c2n[p].ContainsKey(i))
 			return ;
 		;
 		BoxedInt compteur = p2c2n[p][i];
@@ -131,7 +131,7 @@ public class Cellule
 	
 	public virtual void AjouterPermission(int i, int p, int n)
 	{
-		if (p >= 4)
+		if (p >= PathNode.AUCUNE)
 			return ;
 		;
 		if (!p2c2n[p].ContainsKey(i))
@@ -185,7 +185,7 @@ public class Cellule
 			{
 				// i is not reset here, so each permission level continues from the index the
 				// previous loop reached.
-				for (permission = 1; permission < 4; permission++)
+				for (permission = 1; permission < PathNode.AUCUNE; permission++)
 				for (; PathNode.Reload(noeud) != 0 && PathNode.Check(i, ((byte) permission)) != 0; i++)
 				{
 					voisin = Architecte.GetVoxel(PathNode.next[0]);

@@ -173,7 +173,7 @@ public class Cellules : MonoBehaviour
             int precedent = default(int);
             int k = default(int);
             k = 0;
-            while (k < 4)
+            while (k < PathNode.AUCUNE)
             {
                 while (PathNode.Reload(startNode) != 0 && PathNode.Check(precedent, ((byte) k)) != 0)
                 {
