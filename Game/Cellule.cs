@@ -200,8 +200,8 @@ public class Cellule
 					;
 				}
 				;
-				// Every link into the voxel follows it, one-way ones too (a drop, a ladder): reading
-				// back only the voxel's own links left those on the old cell.
+				// Every link into the voxel follows it, one-way ones too (a drop, a ladder), not only
+				// those that answer the voxel's own links.
 				foreach (int source in PathNode.LoadInverse(voxel.index))
 				{
 					voisin = Architecte.GetVoxel(source);
@@ -225,7 +225,7 @@ public class Cellule
 		Voxel courant = null;
 		Voxel voisin = null;
 		// A fresh pass number marks visited voxels, so old marks need no clearing. Breadth first:
-		// dst is a few steps away, and the depth-first walk went round the whole cell first.
+		// dst is a few steps away, so it is found before the walk goes round the whole cell.
 		int passage = PathFinding.pId = PathFinding.pId + 1;
 		System.Collections.Generic.Queue<int> file = new System.Collections.Generic.Queue<int>();
 		file.Enqueue(src);
@@ -344,8 +344,8 @@ public class Cellule
 			;
 		}
 		;
-		// A walk takes at most one step per column crossed on each axis (32 entries were too few
-		// for a cell wider than 16).
+		// A walk takes at most one step per column crossed on each axis, so a cell as wide as the
+		// world fits.
 		int[] chemin = new int[2 * Architecte.largeurMonde];
 		int longueur = 0;
 		Vector3 somme = Vector3.zero;

@@ -162,10 +162,10 @@ public class Cellules : MonoBehaviour
         }
         mappage = false;
 
-        // Links are read once every voxel has its cell: read before, they named cells that a later
-        // merge removed. Permission 0 links stay inside a cell, so nothing is added for them. Each
-        // link is counted once, by its source (the links into this mega-voxel are counted when the
-        // mega-voxel they leave is mapped; reading them here as well counted them twice).
+        // Links are read once every voxel has its cell, so none names a cell that a later merge
+        // removes. Permission 0 links stay inside a cell, so nothing is added for them. Each link is
+        // counted once, by its source: the links into this mega-voxel are counted when the
+        // mega-voxel they leave is mapped.
         foreach (int i in marchables)
         {
             Cellule cellule = ParVoxel(i);
@@ -250,8 +250,7 @@ public class Cellules : MonoBehaviour
             b = Cellules.ParVoxel(dst);
             //on doit séparer une cellule à partrir d'un voxel appelé src
             
-            // A link between two cells that gets worse or goes is counted at its new permission
-            // (only those to a voxel that is gone were, and the flood below no longer recounts).
+            // A link between two cells that gets worse or goes is counted at its new permission.
             if (a.numeroCellule != b.numeroCellule)
             {
                 a.EnleverPermission(b.numeroCellule, ancienneP, 1);
@@ -259,10 +258,9 @@ public class Cellules : MonoBehaviour
             }
             else if (ancienneP == 0 && PathNode.Load(dst) == null)
             {
-                // dst is no longer walkable. No path reaches it any more, so asking for one flooded
-                // the whole cell at every removed voxel: src's side splits off (flooded from src,
-                // as said above) only when src no longer reaches the first voxel of the cell beside
-                // dst, which stays in the cell and becomes its sample.
+                // dst is no longer walkable, so no path reaches it: src's side splits off (flooded
+                // from src, as said above) only when src no longer reaches the first voxel of the
+                // cell beside dst, which stays in the cell and becomes its sample.
                 int reste = -1;
                 foreach (int d in new int[] { 1, -1, Voxel.forward, -Voxel.forward })
                     if (reste < 0 && a.Contient(dst + d) && PathNode.Load(dst + d) != null)
