@@ -38,7 +38,7 @@ public class Cellules : MonoBehaviour
         if (mega != null && mega.surface != null)
         {
             //ça donne les voxels marchables de tout le méga
-            HashSet<int> k = new HashSet<int>();
+            HashSet<int> marchables = new HashSet<int>();
             foreach (int i in mega.surface)
             {
                 int v = Voxel.GetScalaire(Calcule.GetVecteur(i, Architecte.largeurMegaVoxel, true)) + mega.scalaire;
@@ -51,7 +51,7 @@ public class Cellules : MonoBehaviour
                     h = v + j * Voxel.up;
 
                     // Heights already collected are skipped so no voxel is fetched twice.
-                    if (k.Contains(h))
+                    if (marchables.Contains(h))
                     {
                         j++;
                         continue;
@@ -61,15 +61,15 @@ public class Cellules : MonoBehaviour
 
                     if (voxel.Marchable())
                     {
-                        k.Add(h);
+                        marchables.Add(h);
                     }
                     j++;
                     
                 }
             }
             //returne l'array de voxels marchable
-            Int32[] array = new Int32[k.Count];
-            k.CopyTo(array);
+            Int32[] array = new Int32[marchables.Count];
+            marchables.CopyTo(array);
             return array;
         }
         else
@@ -206,17 +206,17 @@ public class Cellules : MonoBehaviour
                 throw new Exception("wouf");
             }
 
-            int num = v.numeroCellule;
-            c = i2c[num];
+            int numero = v.numeroCellule;
+            c = i2c[numero];
             int numeroFinale = c.numeroCellule;
-            if (num != numeroFinale)
+            if (numero != numeroFinale)
             {
-                i2n[num].n = i2n[num].n - 1;
+                i2n[numero].n = i2n[numero].n - 1;
                 i2n[numeroFinale].n = i2n[numeroFinale].n + 1;
-                if (i2n[num].n == 0)
+                if (i2n[numero].n == 0)
                 {
-                    i2n.Remove(num);
-                    i2c.Remove(num);
+                    i2n.Remove(numero);
+                    i2c.Remove(numero);
                 }
                 v.numeroCellule = numeroFinale;
             }
@@ -342,25 +342,25 @@ public class Cellules : MonoBehaviour
         //celui en changement
         Voxel v = null;
         //celui en voisinage
-        int hoho;
+        int voisin;
         int j;
         j = -2;
         while (j <= 1)
         {
-            hoho = index + ((int) j) * Voxel.up;
-            v = Architecte.GetVoxel(hoho);
+            voisin = index + ((int) j) * Voxel.up;
+            v = Architecte.GetVoxel(voisin);
             if (v.Marchable())
             {
-                if (!toutesCellules.Contains(hoho))
+                if (!toutesCellules.Contains(voisin))
                 {
-                    MaintenantMarchable(hoho);
+                    MaintenantMarchable(voisin);
                 }
             }
             else
             {
-                if (toutesCellules.Contains(hoho))
+                if (toutesCellules.Contains(voisin))
                 {
-                    MaintenantBloquee(hoho);
+                    MaintenantBloquee(voisin);
                 }
             }
             j++;
@@ -434,8 +434,8 @@ public class Cellules : MonoBehaviour
     {        
         // Minimums start at the world width and maximums at 0. With no cells, the log reads
         // (largeurMonde, largeurMonde) - (0, 0).
-        int valeurx = Architecte.largeurMonde;
-        int valeurz = Architecte.largeurMonde;
+        int minX = Architecte.largeurMonde;
+        int minZ = Architecte.largeurMonde;
         int maxX = 0;
         int maxZ = 0;
         PrintVoxelClear();
@@ -445,12 +445,12 @@ public class Cellules : MonoBehaviour
         {
             Voxel v = Architecte.GetVoxel(i);
             position = v.GetPosition();
-            int p = (int) position.x;
-            int q = (int) position.z;
-            valeurx = Mathf.Min(valeurx, p);
-            valeurz = Mathf.Min(valeurz, q);
-            maxX = Mathf.Max(maxX, p);
-            maxZ = Mathf.Max(maxZ, q);
+            int x = (int) position.x;
+            int z = (int) position.z;
+            minX = Mathf.Min(minX, x);
+            minZ = Mathf.Min(minZ, z);
+            maxX = Mathf.Max(maxX, x);
+            maxZ = Mathf.Max(maxZ, z);
             // Labels run from 1 to 99 for positive cell numbers and are 0 when there is no cell.
             // This matches the 0 to 99 tiles of Nombreur. Example: 250 % 99 = 52, which gives 53.
             PrintVoxelTask(i, ((v.numeroCellule != 0) ? ((v.numeroCellule % 99) + 1) : 0));
@@ -459,7 +459,7 @@ public class Cellules : MonoBehaviour
         
         string log = string.Empty;
         log = log + "Cellules.compter = " + compter + " (" + toutesCellules.Count + ")\n";
-        log = log + "(" + valeurx + ", " + valeurz + ") - (" + maxX + ", " + maxZ + ")\n";
+        log = log + "(" + minX + ", " + minZ + ") - (" + maxX + ", " + maxZ + ")\n";
         Debug.Log(log);
     }
     
