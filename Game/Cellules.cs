@@ -267,7 +267,7 @@ public class Cellules : MonoBehaviour
                         reste = dst + d;
                 if (reste >= 0 && !a.ExisteCheminInterne(src, reste))
                 {
-                    Cellule tempC = new Cellule(src, true);
+                    new Cellule(src, true);
                 }
                 if (reste >= 0)
                     a.indexEchantillon = reste;
@@ -347,7 +347,7 @@ public class Cellules : MonoBehaviour
         j = -2;
         while (j <= 1)
         {
-            voisin = index + ((int) j) * Voxel.up;
+            voisin = index + j * Voxel.up;
             v = Architecte.GetVoxel(voisin);
             if (v.Marchable())
             {
@@ -418,7 +418,7 @@ public class Cellules : MonoBehaviour
     public static void PrintVoxelClear()
     {
         int i = 0;
-        while (i < ((global::System.Collections.CollectionBase) tousNombreurs).Count)
+        while (i < tousNombreurs.Count)
         {
             Nombreur n = ((Nombreur) tousNombreurs[i]);
             n.mesh.Clear();
@@ -426,7 +426,7 @@ public class Cellules : MonoBehaviour
             Destroy(n.rendu);
             i++;
         }
-        ((global::System.Collections.CollectionBase) tousNombreurs).Clear();
+        tousNombreurs.Clear();
     }
     
     //printall en recalculant avec le vec3
