@@ -392,9 +392,9 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
 							{
 								PathNode.Load(index);
 								int permission = PathNode.PermissionVers(direction);
-								// Permissions 0, 1 and 4 are walked, 2 is a jump, and 3 is a jump
+								// Permissions 0, 1 and AUCUNE (no link) are walked, 2 is a jump, and 3 is a jump
 								// going down or a climb going up.
-								if (permission == 0 || permission == 1 || permission == 4)
+								if (permission == 0 || permission == 1 || permission == PathNode.AUCUNE)
 								{
 									// A loaded unit, or a Biftron, always uses "walk" instead of
 									// its own marche style.
@@ -443,7 +443,7 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
 							else if (obstacle is Passage)
 							{
 								logger.Info("S'engage dans le passage " + Voxel.GetVecteur(index) + " - " + Voxel.GetVecteur(direction));
-								yield return StartCoroutine(Possession(direction, (Passage) (object) obstacle));
+								yield return StartCoroutine(Possession(direction, (Passage) obstacle));
 								encoreFaire = true;
 							}
 							else

@@ -31,21 +31,21 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
             }
         }
         brixtron.animation.CrossFade("climb", 0.1f);
-        string str = string.Empty;
+        string clip = string.Empty;
         if (Voxel.GetX(destination) > Voxel.GetX(index)){
-            str = "climbDroite";
+            clip = "climbDroite";
         }
         else if (Voxel.GetX(destination) < Voxel.GetX(index)){
-            str = "climbGauche";
+            clip = "climbGauche";
         }
         else if (Voxel.GetZ(destination) > Voxel.GetZ(index)){
-            str = "climbDevant";
+            clip = "climbDevant";
         }
         else if (Voxel.GetZ(destination) < Voxel.GetZ(index)){
-            str = "climbArriere";
+            clip = "climbArriere";
         }
-        ((Animation) GetComponent(typeof (Animation)))[str].blendMode = AnimationBlendMode.Additive;
-        ((Animation) GetComponent(typeof (Animation))).Play(str);
+        ((Animation) GetComponent(typeof (Animation)))[clip].blendMode = AnimationBlendMode.Additive;
+        ((Animation) GetComponent(typeof (Animation))).Play(clip);
         var delais = Time.time + 1.33333f;
         transition = true;
         while (delais > Time.time){
@@ -75,23 +75,22 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
                 if (depart < Time.time - 2) yield break;
             }
         }
-        var positionTemp = ((Transform) GetComponent(typeof (Transform))).position;
         brixtron.animation.Play("drop");
-        string str = string.Empty;
+        string clip = string.Empty;
         if (Voxel.GetX(destination) > Voxel.GetX(index)){
-            str = "dropDroite";
+            clip = "dropDroite";
         }
         else if (Voxel.GetX(destination) < Voxel.GetX(index)){
-            str = "dropGauche";
+            clip = "dropGauche";
         }
         else if (Voxel.GetZ(destination) > Voxel.GetZ(index)){
-            str = "dropDevant";
+            clip = "dropDevant";
         }
         else if (Voxel.GetZ(destination) < Voxel.GetZ(index)){
-            str = "dropArriere";
+            clip = "dropArriere";
         }
-        ((Animation) GetComponent(typeof (Animation)))[str].blendMode = AnimationBlendMode.Additive;
-        ((Animation) GetComponent(typeof (Animation))).Play(str);
+        ((Animation) GetComponent(typeof (Animation)))[clip].blendMode = AnimationBlendMode.Additive;
+        ((Animation) GetComponent(typeof (Animation))).Play(clip);
         // The drop lasts 1 second, against 1.33 seconds for a climb.
         var delais = Time.time + 1;
         transition = true;
@@ -109,7 +108,7 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
         if (destination == -1) yield break;
         float delais = default(float), f = default(float);
         bool toggle = default(bool);
-        string str = null;
+        string clip = null;
         // A Deplacement value other than 0 or 1 skips all movement and sets index to destination
         // at once.
         switch (obstacle.Deplacement()){
@@ -139,18 +138,18 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
                     logger.Info("Echelle qui dessent");
                     while(!Rotation(echelle.Entree + echelle.Entree - echelle.Index())) yield return new WaitForFixedUpdate();
                     transition = true;
-                    str = string.Empty;
+                    clip = string.Empty;
                     if (Voxel.GetX(echelle.Sortie) > Voxel.GetX(echelle.Entree))
-                        str = "dropDroite";
+                        clip = "dropDroite";
                     else if (Voxel.GetX(echelle.Sortie) < Voxel.GetX(echelle.Entree))
-                        str = "dropGauche";
+                        clip = "dropGauche";
                     else if (Voxel.GetZ(echelle.Sortie) > Voxel.GetZ(echelle.Entree))
-                        str = "dropDevant";
+                        clip = "dropDevant";
                     else if (Voxel.GetZ(echelle.Sortie) < Voxel.GetZ(echelle.Entree))
-                        str = "dropArriere";
+                        clip = "dropArriere";
 
-                    ((Animation) GetComponent(typeof (Animation)))[str].blendMode = AnimationBlendMode.Additive;
-                    ((Animation) GetComponent(typeof (Animation))).Play(str);
+                    ((Animation) GetComponent(typeof (Animation)))[clip].blendMode = AnimationBlendMode.Additive;
+                    ((Animation) GetComponent(typeof (Animation))).Play(clip);
                     brixtron.animation.Play("drop");
 
                     delais = Time.time + 0.8f;
@@ -216,25 +215,25 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
                         yield return new WaitForSeconds(0);
                     }
                     bloquePas = false;
-                    str = string.Empty;
+                    clip = string.Empty;
                     if (Voxel.GetX(destination) > Voxel.GetX(index))
-                        str = "climbDroite";
+                        clip = "climbDroite";
                     else if (Voxel.GetX(destination) < Voxel.GetX(index))
-                        str = "climbGauche";
+                        clip = "climbGauche";
                     else if (Voxel.GetZ(destination) > Voxel.GetZ(index))
-                        str = "climbDevant";
+                        clip = "climbDevant";
                     else if (Voxel.GetZ(destination) < Voxel.GetZ(index))
-                        str = "climbArriere";
+                        clip = "climbArriere";
 
-                    ((Animation) GetComponent(typeof (Animation)))[str].blendMode = AnimationBlendMode.Additive;
-                    ((Animation) GetComponent(typeof (Animation))).Play(str);
+                    ((Animation) GetComponent(typeof (Animation)))[clip].blendMode = AnimationBlendMode.Additive;
+                    ((Animation) GetComponent(typeof (Animation))).Play(clip);
                     brixtron.animation.CrossFade("climb");
                     delais = Time.time + 1.333333f;
                     while (delais > Time.time) {
                         ((Transform) GetComponent(typeof (Transform))).position = Voxel.GetVecteur(echelle.Index()) - Vector3.up / 2f;
                         yield return new WaitForSeconds(0);
                     }
-                    ((Animation) GetComponent(typeof (Animation))).Stop(str);
+                    ((Animation) GetComponent(typeof (Animation))).Stop(clip);
                     transition = false;
                 }
                 break;
@@ -247,9 +246,9 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
     }
 
     public virtual bool Rotation(int destination) {
-        int k;
+        int enFace;
         // A destination in the same column, as on a ladder, needs no turn.
-        if (Voxel.GetXZ(destination) == Voxel.GetXZ(index)) k = 1;
+        if (Voxel.GetXZ(destination) == Voxel.GetXZ(index)) enFace = 1;
         else {
             vecteur = transform.InverseTransformPoint(Voxel.GetVecteur(destination));
             Vector3 angles = transform.eulerAngles;
@@ -258,18 +257,18 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
             transform.eulerAngles = angles;
             // calcul un peu limité car je calcul seulement l'angle dans l'axe I sans vectorielle
             if (vecteur.z < 0 && Mathf.Round(vecteur.x) == 0) {
-                bool b = false;
+                bool trouve = false;
                 for (i = 0; i < navigateur.parcours.Length; i++) {
                     if (navigateur.parcours[i] != 0 && Voxel.GetX(navigateur.parcours[i]) != Voxel.GetX(index) && Voxel.GetZ(navigateur.parcours[i]) != Voxel.GetZ(index)) {
                         vecteur = transform.InverseTransformPoint(Voxel.GetVecteur(navigateur.parcours[i]));
                         angles = transform.eulerAngles;
                         angles.y = transform.eulerAngles.y + vecteur.x * 40;
                         transform.eulerAngles = angles;
-                        b = true;
+                        trouve = true;
                         break;
                     }
                 }
-                if (!b || navigateur.Check() == 0 || Voxel.GetX(navigateur.parcours[i]) == Voxel.GetX(index) || Voxel.GetZ(navigateur.parcours[i]) == Voxel.GetZ(index)) {
+                if (!trouve || navigateur.Check() == 0 || Voxel.GetX(navigateur.parcours[i]) == Voxel.GetX(index) || Voxel.GetZ(navigateur.parcours[i]) == Voxel.GetZ(index)) {
                     angles = transform.eulerAngles;
                     angles.y = transform.eulerAngles.y + (UnityEngine.Random.value <= 0.5f ? -20 : 20);
                     transform.eulerAngles = angles;
@@ -278,9 +277,9 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
             // vecteur was measured before this call's turn, and may point at a path cell instead
             // of the destination. So true means the point was within half a unit of straight ahead
             // when the call began.
-            k = vecteur.z >= 0 && Mathf.Round(vecteur.x) == 0 ? 1 : 0;
+            enFace = vecteur.z >= 0 && Mathf.Round(vecteur.x) == 0 ? 1 : 0;
         }
-        return k != 0;
+        return enFace != 0;
     }
 
     public virtual bool Rotation2(int destination) {
@@ -292,8 +291,8 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
     }
 
     public virtual bool Rotation2(Vector3 destination, float vitesse) {
-        int k;
-        if (destination.x == Voxel.GetX(index) && destination.z == Voxel.GetZ(index)) k = 1;
+        int enFace;
+        if (destination.x == Voxel.GetX(index) && destination.z == Voxel.GetZ(index)) enFace = 1;
         else {
             var pos = destination - transform.position;
             float angle = default(float);
@@ -307,11 +306,11 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
                 // 12, then 6.
                 angles.y = transform.eulerAngles.y + Mathf.Min(12 * vitesse, angle) * (pos.x <= 0 ? -1 : 1);
                 transform.eulerAngles = angles;
-                k = 0;
+                enFace = 0;
             }
-            else k = 1;
+            else enFace = 1;
         }
-        return k != 0;
+        return enFace != 0;
     }
 
     public virtual IEnumerator RoutineDeBataille() {
@@ -354,7 +353,7 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
                 concept.Remove("Syncronisé");
                 concept.Remove("Arbritre");
 
-                while (RuntimeServices.ToBool(CheckPortee(cible)) && !Rotation(cible.index))
+                while (CheckPortee(cible) && !Rotation(cible.index))
                     yield return new WaitForFixedUpdate();
 
                 if (cible) PrepareAttaque(this, cible, false);
@@ -386,15 +385,14 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
                     }
                     PrepareAttaque(solmerexA, solmerexB, true);
                     // The partner's ready flag is cleared once both actions are set, so a waiting
-                    // partner goes on with its own at once (cleared before asking, the answer
-                    // raised it again and the partner waited for the whole exchange).
+                    // partner goes on with its own at once.
                     cible.concept.Remove("Je suis prêt");
                 }
             }
             else {
                 while (CheckSyncroPortee(cible) && !Rotation(cible.index)) yield return new WaitForFixedUpdate();
 
-                if (!RuntimeServices.ToBool(CheckPortee(cible))) yield break;
+                if (!CheckPortee(cible)) yield break;
                 // The client signals readiness and then waits for it to be cleared, or for the
                 // pair to leave synced range. Meanwhile the arbiter fills in both units' "action
                 // de combat"; a client whose action is set already does not wait.
@@ -495,7 +493,7 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
     }
 
     public virtual bool CheckSyncroPortee(object autre) {
-        return CheckSyncro((Brixtron) autre) && RuntimeServices.ToBool(CheckPortee((Brixtron) autre));
+        return CheckSyncro((Brixtron) autre) && CheckPortee((Brixtron) autre);
     }
 
     public virtual string Dialogue(Brixtron autre, string message){
@@ -550,15 +548,15 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
     }
 
     public virtual bool PeutSyncro(Brixtron autre) {
-        Brixtron E = EstSyncro();
+        Brixtron partenaire = EstSyncro();
         // True when the unit is free or already paired with autre.
-        return E == null || E == autre;
+        return partenaire == null || partenaire == autre;
     }
 
     public virtual Brixtron EnnemiLePlusProche(int distance) {
         Brixtron proche = null;
         foreach (Brixtron x in liste) {
-            if (RuntimeServices.ToBool(CibleValide(x))) {
+            if (CibleValide(x)) {
                 // The first valid candidate that is reachable becomes the baseline. Later ones
                 // replace it only when closer and also reachable.
                 if (proche == null) { // initialisation
@@ -582,7 +580,7 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
     public virtual Brixtron EnnemiLePlusProche(int distance, Contrainte contrainte) {
         Brixtron proche = null;
         foreach (Brixtron x in liste) {
-            if (RuntimeServices.ToBool(CibleValide(x))) {
+            if (CibleValide(x)) {
                 // This works like the overload above, with the caller's constraint in place of the
                 // reachability test.
                 if (proche == null) { // initialisation
@@ -602,7 +600,7 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
     }
 }
 
-// The main part: the unit's state, its start, the interfaces it implements and the helpers the order
+// The unit's state, its start, the interfaces it implements and the helpers the order
 // loop (Action), the movement loop (GestionDuDeplacement) and the step coroutines call.
 public partial class Brixtron {
 

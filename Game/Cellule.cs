@@ -117,7 +117,7 @@ public class Cellule
 	
 	public virtual void EnleverPermission(int i, int p, int n)
 	{
-		if (p < 0 || p >= 4 || !p2c2n[p].ContainsKey(i))
+		if (p < 0 || p >= PathNode.AUCUNE || !p2c2n[p].ContainsKey(i))
 			return ;
 		;
 		BoxedInt compteur = p2c2n[p][i];
@@ -131,7 +131,7 @@ public class Cellule
 	
 	public virtual void AjouterPermission(int i, int p, int n)
 	{
-		if (p >= 4)
+		if (p >= PathNode.AUCUNE)
 			return ;
 		;
 		if (!p2c2n[p].ContainsKey(i))
@@ -185,7 +185,7 @@ public class Cellule
 			{
 				// i is not reset here, so each permission level continues from the index the
 				// previous loop reached.
-				for (permission = 1; permission < 4; permission++)
+				for (permission = 1; permission < PathNode.AUCUNE; permission++)
 				for (; PathNode.Reload(noeud) != 0 && PathNode.Check(i, ((byte) permission)) != 0; i++)
 				{
 					voisin = Architecte.GetVoxel(PathNode.next[0]);
@@ -200,8 +200,8 @@ public class Cellule
 					;
 				}
 				;
-				// Every link into the voxel follows it, one-way ones too (a drop, a ladder): reading
-				// back only the voxel's own links left those on the old cell.
+				// Every link into the voxel follows it, one-way ones too (a drop, a ladder), not only
+				// those that answer the voxel's own links.
 				foreach (int source in PathNode.LoadInverse(voxel.index))
 				{
 					voisin = Architecte.GetVoxel(source);
@@ -225,7 +225,7 @@ public class Cellule
 		Voxel courant = null;
 		Voxel voisin = null;
 		// A fresh pass number marks visited voxels, so old marks need no clearing. Breadth first:
-		// dst is a few steps away, and the depth-first walk went round the whole cell first.
+		// dst is a few steps away, so it is found before the walk goes round the whole cell.
 		int passage = PathFinding.pId = PathFinding.pId + 1;
 		System.Collections.Generic.Queue<int> file = new System.Collections.Generic.Queue<int>();
 		file.Enqueue(src);
@@ -344,8 +344,8 @@ public class Cellule
 			;
 		}
 		;
-		// A walk takes at most one step per column crossed on each axis (32 entries were too few
-		// for a cell wider than 16).
+		// A walk takes at most one step per column crossed on each axis, so a cell as wide as the
+		// world fits.
 		int[] chemin = new int[2 * Architecte.largeurMonde];
 		int longueur = 0;
 		Vector3 somme = Vector3.zero;

@@ -38,7 +38,7 @@ public class Cellules : MonoBehaviour
         if (mega != null && mega.surface != null)
         {
             //ça donne les voxels marchables de tout le méga
-            HashSet<int> k = new HashSet<int>();
+            HashSet<int> marchables = new HashSet<int>();
             foreach (int i in mega.surface)
             {
                 int v = Voxel.GetScalaire(Calcule.GetVecteur(i, Architecte.largeurMegaVoxel, true)) + mega.scalaire;
@@ -51,7 +51,7 @@ public class Cellules : MonoBehaviour
                     h = v + j * Voxel.up;
 
                     // Heights already collected are skipped so no voxel is fetched twice.
-                    if (k.Contains(h))
+                    if (marchables.Contains(h))
                     {
                         j++;
                         continue;
@@ -61,15 +61,15 @@ public class Cellules : MonoBehaviour
 
                     if (voxel.Marchable())
                     {
-                        k.Add(h);
+                        marchables.Add(h);
                     }
                     j++;
                     
                 }
             }
             //returne l'array de voxels marchable
-            Int32[] array = new Int32[k.Count];
-            k.CopyTo(array);
+            Int32[] array = new Int32[marchables.Count];
+            marchables.CopyTo(array);
             return array;
         }
         else
@@ -162,10 +162,10 @@ public class Cellules : MonoBehaviour
         }
         mappage = false;
 
-        // Links are read once every voxel has its cell: read before, they named cells that a later
-        // merge removed. Permission 0 links stay inside a cell, so nothing is added for them. Each
-        // link is counted once, by its source (the links into this mega-voxel are counted when the
-        // mega-voxel they leave is mapped; reading them here as well counted them twice).
+        // Links are read once every voxel has its cell, so none names a cell that a later merge
+        // removes. Permission 0 links stay inside a cell, so nothing is added for them. Each link is
+        // counted once, by its source: the links into this mega-voxel are counted when the
+        // mega-voxel they leave is mapped.
         foreach (int i in marchables)
         {
             Cellule cellule = ParVoxel(i);
@@ -173,7 +173,7 @@ public class Cellules : MonoBehaviour
             int precedent = default(int);
             int k = default(int);
             k = 0;
-            while (k < 4)
+            while (k < PathNode.AUCUNE)
             {
                 while (PathNode.Reload(startNode) != 0 && PathNode.Check(precedent, ((byte) k)) != 0)
                 {
@@ -206,17 +206,17 @@ public class Cellules : MonoBehaviour
                 throw new Exception("wouf");
             }
 
-            int num = v.numeroCellule;
-            c = i2c[num];
+            int numero = v.numeroCellule;
+            c = i2c[numero];
             int numeroFinale = c.numeroCellule;
-            if (num != numeroFinale)
+            if (numero != numeroFinale)
             {
-                i2n[num].n = i2n[num].n - 1;
+                i2n[numero].n = i2n[numero].n - 1;
                 i2n[numeroFinale].n = i2n[numeroFinale].n + 1;
-                if (i2n[num].n == 0)
+                if (i2n[numero].n == 0)
                 {
-                    i2n.Remove(num);
-                    i2c.Remove(num);
+                    i2n.Remove(numero);
+                    i2c.Remove(numero);
                 }
                 v.numeroCellule = numeroFinale;
             }
@@ -250,8 +250,7 @@ public class Cellules : MonoBehaviour
             b = Cellules.ParVoxel(dst);
             //on doit séparer une cellule à partrir d'un voxel appelé src
             
-            // A link between two cells that gets worse or goes is counted at its new permission
-            // (only those to a voxel that is gone were, and the flood below no longer recounts).
+            // A link between two cells that gets worse or goes is counted at its new permission.
             if (a.numeroCellule != b.numeroCellule)
             {
                 a.EnleverPermission(b.numeroCellule, ancienneP, 1);
@@ -259,17 +258,16 @@ public class Cellules : MonoBehaviour
             }
             else if (ancienneP == 0 && PathNode.Load(dst) == null)
             {
-                // dst is no longer walkable. No path reaches it any more, so asking for one flooded
-                // the whole cell at every removed voxel: src's side splits off (flooded from src,
-                // as said above) only when src no longer reaches the first voxel of the cell beside
-                // dst, which stays in the cell and becomes its sample.
+                // dst is no longer walkable, so no path reaches it: src's side splits off (flooded
+                // from src, as said above) only when src no longer reaches the first voxel of the
+                // cell beside dst, which stays in the cell and becomes its sample.
                 int reste = -1;
                 foreach (int d in new int[] { 1, -1, Voxel.forward, -Voxel.forward })
                     if (reste < 0 && a.Contient(dst + d) && PathNode.Load(dst + d) != null)
                         reste = dst + d;
                 if (reste >= 0 && !a.ExisteCheminInterne(src, reste))
                 {
-                    Cellule tempC = new Cellule(src, true);
+                    new Cellule(src, true);
                 }
                 if (reste >= 0)
                     a.indexEchantillon = reste;
@@ -344,25 +342,25 @@ public class Cellules : MonoBehaviour
         //celui en changement
         Voxel v = null;
         //celui en voisinage
-        int hoho;
+        int voisin;
         int j;
         j = -2;
         while (j <= 1)
         {
-            hoho = index + ((int) j) * Voxel.up;
-            v = Architecte.GetVoxel(hoho);
+            voisin = index + j * Voxel.up;
+            v = Architecte.GetVoxel(voisin);
             if (v.Marchable())
             {
-                if (!toutesCellules.Contains(hoho))
+                if (!toutesCellules.Contains(voisin))
                 {
-                    MaintenantMarchable(hoho);
+                    MaintenantMarchable(voisin);
                 }
             }
             else
             {
-                if (toutesCellules.Contains(hoho))
+                if (toutesCellules.Contains(voisin))
                 {
-                    MaintenantBloquee(hoho);
+                    MaintenantBloquee(voisin);
                 }
             }
             j++;
@@ -420,7 +418,7 @@ public class Cellules : MonoBehaviour
     public static void PrintVoxelClear()
     {
         int i = 0;
-        while (i < ((global::System.Collections.CollectionBase) tousNombreurs).Count)
+        while (i < tousNombreurs.Count)
         {
             Nombreur n = ((Nombreur) tousNombreurs[i]);
             n.mesh.Clear();
@@ -428,7 +426,7 @@ public class Cellules : MonoBehaviour
             Destroy(n.rendu);
             i++;
         }
-        ((global::System.Collections.CollectionBase) tousNombreurs).Clear();
+        tousNombreurs.Clear();
     }
     
     //printall en recalculant avec le vec3
@@ -436,8 +434,8 @@ public class Cellules : MonoBehaviour
     {        
         // Minimums start at the world width and maximums at 0. With no cells, the log reads
         // (largeurMonde, largeurMonde) - (0, 0).
-        int valeurx = Architecte.largeurMonde;
-        int valeurz = Architecte.largeurMonde;
+        int minX = Architecte.largeurMonde;
+        int minZ = Architecte.largeurMonde;
         int maxX = 0;
         int maxZ = 0;
         PrintVoxelClear();
@@ -447,12 +445,12 @@ public class Cellules : MonoBehaviour
         {
             Voxel v = Architecte.GetVoxel(i);
             position = v.GetPosition();
-            int p = (int) position.x;
-            int q = (int) position.z;
-            valeurx = Mathf.Min(valeurx, p);
-            valeurz = Mathf.Min(valeurz, q);
-            maxX = Mathf.Max(maxX, p);
-            maxZ = Mathf.Max(maxZ, q);
+            int x = (int) position.x;
+            int z = (int) position.z;
+            minX = Mathf.Min(minX, x);
+            minZ = Mathf.Min(minZ, z);
+            maxX = Mathf.Max(maxX, x);
+            maxZ = Mathf.Max(maxZ, z);
             // Labels run from 1 to 99 for positive cell numbers and are 0 when there is no cell.
             // This matches the 0 to 99 tiles of Nombreur. Example: 250 % 99 = 52, which gives 53.
             PrintVoxelTask(i, ((v.numeroCellule != 0) ? ((v.numeroCellule % 99) + 1) : 0));
@@ -461,7 +459,7 @@ public class Cellules : MonoBehaviour
         
         string log = string.Empty;
         log = log + "Cellules.compter = " + compter + " (" + toutesCellules.Count + ")\n";
-        log = log + "(" + valeurx + ", " + valeurz + ") - (" + maxX + ", " + maxZ + ")\n";
+        log = log + "(" + minX + ", " + minZ + ") - (" + maxX + ", " + maxZ + ")\n";
         Debug.Log(log);
     }
     
