@@ -261,9 +261,8 @@ public class CubeFantome : Selectionnable, AvecGroupe
 	{
 		bool result = true;
 		int[] array = cases;
-		int num = 0;
 		int length = array.Length;
-		int i = num;
+		int i = 0;
 		while (i < length)
 		{
 			if (anti)
@@ -367,15 +366,13 @@ public class CubeFantome : Selectionnable, AvecGroupe
 	/// </summary>
 	public virtual bool CheckAnti()
 	{
-		bool flag = true;
 		bool result = false;
 		int[] array = cases;
-		int num = 0;
 		int length = array.Length;
-		int i = num;
+		int i = 0;
 		while (i < length)
 		{
-			if (Architecte.GetVoxel(array[i]).check == flag)
+			if (Architecte.GetVoxel(array[i]).check)
 			{
 				result = true;
 				break;
@@ -718,9 +715,8 @@ public class CubeFantome : Selectionnable, AvecGroupe
 	public virtual bool Placable(int index)
 	{
 		int[] array = cases;
-		int num = 0;
 		int length = array.Length;
-		int i = num;
+		int i = 0;
 		while (i < length)
 		{
 			if (Voxel.Placable(index, array[i]))
@@ -747,9 +743,8 @@ public class CubeFantome : Selectionnable, AvecGroupe
 			bool flag = true;
 			Voxel voxel = null;
 			int[] array = cases;
-			int num2 = 0;
 			int length = array.Length;
-			int i = num2;
+			int i = 0;
 			while (i < length)
 			{
 				voxel = Architecte.GetVoxel(array[i]);
@@ -767,9 +762,8 @@ public class CubeFantome : Selectionnable, AvecGroupe
 			if (flag)
 			{
 				int[] array2 = cases;
-				int num3 = 0;
 				int length2 = array2.Length;
-				int j = num3;
+				int j = 0;
 				while (j < length2)
 				{
 					voxel = Architecte.GetVoxel(array2[j]);
@@ -808,9 +802,8 @@ public class CubeFantome : Selectionnable, AvecGroupe
 		if (RuntimeServices.EqualityOperator(contenant, null) || RuntimeServices.EqualityOperator(stoque, null) || stoque.plein)
 		{
 			int[] array = cases;
-			int num = 0;
 			int length = array.Length;
-			int i = num;
+			int i = 0;
 			while (i < length)
 			{
 				// Filled cells are cleared first so the new block does not merge with what was
@@ -948,11 +941,8 @@ public class CubeFantome : Selectionnable, AvecGroupe
 				Architecte.DeBloc(voxel2.GetPosition(), false, false);
 			}
 			Architecte.cubeFantomeAfficheur.Changement();
-			Joueur premierJoueur = (!(AIGlobal.joueur[0] is Joueur)) ? ((Joueur)RuntimeServices.Coerce(AIGlobal.joueur[0], typeof(Joueur))) : ((Joueur)AIGlobal.joueur[0]);
-			int num4 = num2;
-			int num5 = num3;
-			int num6 = typeBloc;
-			CubeFantome fantome = new CubeFantome(num4, num5, num6, premierJoueur);
+			Joueur premierJoueur = AIGlobal.joueur[0];
+			CubeFantome fantome = new CubeFantome(num2, num3, typeBloc, premierJoueur);
 			premierJoueur.cubeFantome.Unshift(fantome);
 			// The ghost joins a build group like any planned block (Enlever and the redraws need one).
 			AjoutStandard(fantome);
@@ -1245,33 +1235,32 @@ public class CubeFantome : Selectionnable, AvecGroupe
 	public static void GetMesh(int index, int type, int dir, MeshInfoClasse meshInfo)
 	{
 		int num = (Voxel.tableau[type].anti != 1) ? 1 : (-2);
-		int num2 = index;
 		int num3 = index + Calcule.FaceIndexToScalaire(dir + 1);
 		if (Voxel.tableau[type].exception != 0)
 		{
-			ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(num2), Calcule.ConfigToRotation(Calcule.ScalaireToConfig(num3 - num2)), Vector3.one), meshInfo, ObjetDynamiques.meshs[Voxel.tableau[type].exception]);
+			ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(index), Calcule.ConfigToRotation(Calcule.ScalaireToConfig(num3 - index)), Vector3.one), meshInfo, ObjetDynamiques.meshs[Voxel.tableau[type].exception]);
 			return;
 		}
 		if (Voxel.tableau[type].specific != 0)
 		{
-			ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(num2) - Vector3.up / 2, Calcule.ConfigToRotation(Calcule.ScalaireToConfig(num3 - num2)), Vector3.one), meshInfo, Voxel.tableau[type].specific);
+			ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(index) - Vector3.up / 2, Calcule.ConfigToRotation(Calcule.ScalaireToConfig(num3 - index)), Vector3.one), meshInfo, Voxel.tableau[type].specific);
 		}
 		else
 		{
 			ProceduralCube proceduralCube = neo.proceduralCube;
 			int shapeId = 0;
-			Vector3 position = Voxel.GetVecteur(num2);
+			Vector3 position = Voxel.GetVecteur(index);
 			int config;
 			if (Voxel.tableau[type].paire != 0)
 			{
-				config = Calcule.ScalaireToConfig(num3 - num2);
+				config = Calcule.ScalaireToConfig(num3 - index);
 			}
 			else
 			{
 				config = 0;
 			}
 			// All faces but the one toward the partner are open.
-			proceduralCube.Cube(shapeId, position, (byte)config, (byte)(31 & ~Calcule.ScalaireToConfig(num3 - num2)), -1, 1f, meshInfo, 3, num);
+			proceduralCube.Cube(shapeId, position, (byte)config, (byte)(31 & ~Calcule.ScalaireToConfig(num3 - index)), -1, 1f, meshInfo, 3, num);
 		}
 		if (Voxel.tableau[type].paire == 0)
 		{
@@ -1279,43 +1268,42 @@ public class CubeFantome : Selectionnable, AvecGroupe
 		}
 		if (Voxel.tableau[type + 1].specific != 0)
 		{
-			ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(num3) - Vector3.up / 2, Calcule.ConfigToRotation(Calcule.ScalaireToConfig(num2 - num3)), Vector3.one), meshInfo, Voxel.tableau[type + 1].specific);
+			ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(num3) - Vector3.up / 2, Calcule.ConfigToRotation(Calcule.ScalaireToConfig(index - num3)), Vector3.one), meshInfo, Voxel.tableau[type + 1].specific);
 		}
 		else
 		{
-			neo.proceduralCube.Cube(0, Voxel.GetVecteur(num3), Calcule.ScalaireToConfig(num2 - num3), (byte)(31 & ~Calcule.ScalaireToConfig(num2 - num3)), -1, 1f, meshInfo, 3, num);
+			neo.proceduralCube.Cube(0, Voxel.GetVecteur(num3), Calcule.ScalaireToConfig(index - num3), (byte)(31 & ~Calcule.ScalaireToConfig(index - num3)), -1, 1f, meshInfo, 3, num);
 		}
 	}
 
 	public static void GetMesh(int index, int type, int dir, MeshInfoClasse meshInfo, MeshInfoClasse meshInfoSpecial)
 	{
 		int num = (Voxel.tableau[type].anti != 1) ? 1 : (-2);
-		int num2 = index;
 		int num3 = index + Calcule.FaceIndexToScalaire(dir + 1);
 		if (Voxel.tableau[type].exception != 0)
 		{
-			ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(num2), Calcule.ConfigToRotation(Calcule.ScalaireToConfig(num3 - num2)), Vector3.one), meshInfoSpecial, ObjetDynamiques.meshs[Voxel.tableau[type].exception]);
+			ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(index), Calcule.ConfigToRotation(Calcule.ScalaireToConfig(num3 - index)), Vector3.one), meshInfoSpecial, ObjetDynamiques.meshs[Voxel.tableau[type].exception]);
 			return;
 		}
 		if (Voxel.tableau[type].specific != 0)
 		{
-			ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(num2) - Vector3.up / 2, Calcule.ConfigToRotation(Calcule.ScalaireToConfig(num3 - num2)), Vector3.one), meshInfoSpecial, Voxel.tableau[type].specific);
+			ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(index) - Vector3.up / 2, Calcule.ConfigToRotation(Calcule.ScalaireToConfig(num3 - index)), Vector3.one), meshInfoSpecial, Voxel.tableau[type].specific);
 		}
 		else
 		{
 			ProceduralCube proceduralCube = neo.proceduralCube;
 			int shapeId = 0;
-			Vector3 position = Voxel.GetVecteur(num2);
+			Vector3 position = Voxel.GetVecteur(index);
 			int config;
 			if (Voxel.tableau[type].paire != 0)
 			{
-				config = Calcule.ScalaireToConfig(num3 - num2);
+				config = Calcule.ScalaireToConfig(num3 - index);
 			}
 			else
 			{
 				config = 0;
 			}
-			proceduralCube.Cube(shapeId, position, (byte)config, (byte)(31 & ~Calcule.ScalaireToConfig(num3 - num2)), -1, 1f, meshInfo, 3, num);
+			proceduralCube.Cube(shapeId, position, (byte)config, (byte)(31 & ~Calcule.ScalaireToConfig(num3 - index)), -1, 1f, meshInfo, 3, num);
 		}
 		if (Voxel.tableau[type].paire == 0)
 		{
@@ -1323,11 +1311,11 @@ public class CubeFantome : Selectionnable, AvecGroupe
 		}
 		if (Voxel.tableau[type + 1].specific != 0)
 		{
-			ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(num3) - Vector3.up / 2, Calcule.ConfigToRotation(Calcule.ScalaireToConfig(num2 - num3)), Vector3.one), meshInfoSpecial, Voxel.tableau[type + 1].specific);
+			ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(num3) - Vector3.up / 2, Calcule.ConfigToRotation(Calcule.ScalaireToConfig(index - num3)), Vector3.one), meshInfoSpecial, Voxel.tableau[type + 1].specific);
 		}
 		else
 		{
-			neo.proceduralCube.Cube(0, Voxel.GetVecteur(num3), Calcule.ScalaireToConfig(num2 - num3), (byte)(31 & ~Calcule.ScalaireToConfig(num2 - num3)), -1, 1f, meshInfo, 3, num);
+			neo.proceduralCube.Cube(0, Voxel.GetVecteur(num3), Calcule.ScalaireToConfig(index - num3), (byte)(31 & ~Calcule.ScalaireToConfig(index - num3)), -1, 1f, meshInfo, 3, num);
 		}
 	}
 
