@@ -1147,7 +1147,7 @@ public class CubeFantome : Selectionnable, AvecGroupe
 	public virtual void GetMesh(MeshInfoClasse meshInfo)
 	{
 		// Anti types pass -2 instead of 1.
-		int num = (Voxel.tableau[type].anti != 1) ? 1 : (-2);
+		int signe = (Voxel.tableau[type].anti != 1) ? 1 : (-2);
 		if (Voxel.tableau[type].exception != 0)
 		{
 			ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(a), Calcule.ConfigToRotation(Calcule.ScalaireToConfig(b - a)), Vector3.one), meshInfo, ObjetDynamiques.meshs[Voxel.tableau[type].exception]);
@@ -1172,7 +1172,7 @@ public class CubeFantome : Selectionnable, AvecGroupe
 			{
 				config = 0;
 			}
-			proceduralCube.Cube(shapeId, position, (byte)config, aConfig, niveaux[0], 1f, meshInfo, 3, num);
+			proceduralCube.Cube(shapeId, position, (byte)config, aConfig, niveaux[0], 1f, meshInfo, 3, signe);
 		}
 		if (niveaux.Length <= 1)
 		{
@@ -1184,23 +1184,23 @@ public class CubeFantome : Selectionnable, AvecGroupe
 		}
 		else
 		{
-			neo.proceduralCube.Cube(0, Voxel.GetVecteur(b), Calcule.ScalaireToConfig(a - b), bConfig, niveaux[1], 1f, meshInfo, 3, num);
+			neo.proceduralCube.Cube(0, Voxel.GetVecteur(b), Calcule.ScalaireToConfig(a - b), bConfig, niveaux[1], 1f, meshInfo, 3, signe);
 		}
 	}
 
 	public virtual void GetMesh(MeshInfoClasse meshInfo, MeshInfoClasse meshInfoSpecial, MeshInfoClasse meshInfoIntermediaire)
 	{
-		int num = (Voxel.tableau[type].anti != 1) ? 1 : (-2);
+		int signe = (Voxel.tableau[type].anti != 1) ? 1 : (-2);
 		if (Voxel.tableau[type].exception != 0)
 		{
 			ObjetDynamiques.GetMesh(this, Matrix4x4.TRS(Voxel.GetVecteur(a), Calcule.ConfigToRotation(Calcule.ScalaireToConfig(b - a)), Vector3.one), meshInfoSpecial, meshInfoIntermediaire);
 			return;
 		}
 		// A dedicated ghost mesh takes precedence over the specific one.
-		int num3 = (Voxel.tableau[type].meshFantome == 0) ? Voxel.tableau[type].specific : Voxel.tableau[type].meshFantome;
-		if (num3 != 0)
+		int mesh = (Voxel.tableau[type].meshFantome == 0) ? Voxel.tableau[type].specific : Voxel.tableau[type].meshFantome;
+		if (mesh != 0)
 		{
-			ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(a) - Vector3.up / 2, Calcule.ConfigToRotation(Calcule.ScalaireToConfig(b - a)), Vector3.one), meshInfoSpecial, num3);
+			ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(a) - Vector3.up / 2, Calcule.ConfigToRotation(Calcule.ScalaireToConfig(b - a)), Vector3.one), meshInfoSpecial, mesh);
 		}
 		else
 		{
@@ -1216,34 +1216,34 @@ public class CubeFantome : Selectionnable, AvecGroupe
 			{
 				config = 0;
 			}
-			proceduralCube.Cube(shapeId, position, (byte)config, aConfig, niveaux[0], 1f, meshInfo, 3, num);
+			proceduralCube.Cube(shapeId, position, (byte)config, aConfig, niveaux[0], 1f, meshInfo, 3, signe);
 		}
 		if (niveaux.Length > 1)
 		{
-			num3 = (Voxel.tableau[type + 1].meshFantome == 0) ? Voxel.tableau[type + 1].specific : Voxel.tableau[type + 1].meshFantome;
-			if (num3 != 0)
+			mesh = (Voxel.tableau[type + 1].meshFantome == 0) ? Voxel.tableau[type + 1].specific : Voxel.tableau[type + 1].meshFantome;
+			if (mesh != 0)
 			{
-				ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(b) - Vector3.up / 2, Calcule.ConfigToRotation(Calcule.ScalaireToConfig(a - b)), Vector3.one), meshInfoSpecial, num3);
+				ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(b) - Vector3.up / 2, Calcule.ConfigToRotation(Calcule.ScalaireToConfig(a - b)), Vector3.one), meshInfoSpecial, mesh);
 			}
 			else
 			{
-				neo.proceduralCube.Cube(0, Voxel.GetVecteur(b), Calcule.ScalaireToConfig(a - b), bConfig, niveaux[1], 1f, meshInfo, 3, num);
+				neo.proceduralCube.Cube(0, Voxel.GetVecteur(b), Calcule.ScalaireToConfig(a - b), bConfig, niveaux[1], 1f, meshInfo, 3, signe);
 			}
 		}
 	}
 
 	public static void GetMesh(int index, int type, int dir, MeshInfoClasse meshInfo)
 	{
-		int num = (Voxel.tableau[type].anti != 1) ? 1 : (-2);
-		int num3 = index + Calcule.FaceIndexToScalaire(dir + 1);
+		int signe = (Voxel.tableau[type].anti != 1) ? 1 : (-2);
+		int paire = index + Calcule.FaceIndexToScalaire(dir + 1);
 		if (Voxel.tableau[type].exception != 0)
 		{
-			ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(index), Calcule.ConfigToRotation(Calcule.ScalaireToConfig(num3 - index)), Vector3.one), meshInfo, ObjetDynamiques.meshs[Voxel.tableau[type].exception]);
+			ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(index), Calcule.ConfigToRotation(Calcule.ScalaireToConfig(paire - index)), Vector3.one), meshInfo, ObjetDynamiques.meshs[Voxel.tableau[type].exception]);
 			return;
 		}
 		if (Voxel.tableau[type].specific != 0)
 		{
-			ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(index) - Vector3.up / 2, Calcule.ConfigToRotation(Calcule.ScalaireToConfig(num3 - index)), Vector3.one), meshInfo, Voxel.tableau[type].specific);
+			ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(index) - Vector3.up / 2, Calcule.ConfigToRotation(Calcule.ScalaireToConfig(paire - index)), Vector3.one), meshInfo, Voxel.tableau[type].specific);
 		}
 		else
 		{
@@ -1253,14 +1253,14 @@ public class CubeFantome : Selectionnable, AvecGroupe
 			int config;
 			if (Voxel.tableau[type].paire != 0)
 			{
-				config = Calcule.ScalaireToConfig(num3 - index);
+				config = Calcule.ScalaireToConfig(paire - index);
 			}
 			else
 			{
 				config = 0;
 			}
 			// All faces but the one toward the partner are open.
-			proceduralCube.Cube(shapeId, position, (byte)config, (byte)(31 & ~Calcule.ScalaireToConfig(num3 - index)), -1, 1f, meshInfo, 3, num);
+			proceduralCube.Cube(shapeId, position, (byte)config, (byte)(31 & ~Calcule.ScalaireToConfig(paire - index)), -1, 1f, meshInfo, 3, signe);
 		}
 		if (Voxel.tableau[type].paire == 0)
 		{
@@ -1268,26 +1268,26 @@ public class CubeFantome : Selectionnable, AvecGroupe
 		}
 		if (Voxel.tableau[type + 1].specific != 0)
 		{
-			ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(num3) - Vector3.up / 2, Calcule.ConfigToRotation(Calcule.ScalaireToConfig(index - num3)), Vector3.one), meshInfo, Voxel.tableau[type + 1].specific);
+			ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(paire) - Vector3.up / 2, Calcule.ConfigToRotation(Calcule.ScalaireToConfig(index - paire)), Vector3.one), meshInfo, Voxel.tableau[type + 1].specific);
 		}
 		else
 		{
-			neo.proceduralCube.Cube(0, Voxel.GetVecteur(num3), Calcule.ScalaireToConfig(index - num3), (byte)(31 & ~Calcule.ScalaireToConfig(index - num3)), -1, 1f, meshInfo, 3, num);
+			neo.proceduralCube.Cube(0, Voxel.GetVecteur(paire), Calcule.ScalaireToConfig(index - paire), (byte)(31 & ~Calcule.ScalaireToConfig(index - paire)), -1, 1f, meshInfo, 3, signe);
 		}
 	}
 
 	public static void GetMesh(int index, int type, int dir, MeshInfoClasse meshInfo, MeshInfoClasse meshInfoSpecial)
 	{
-		int num = (Voxel.tableau[type].anti != 1) ? 1 : (-2);
-		int num3 = index + Calcule.FaceIndexToScalaire(dir + 1);
+		int signe = (Voxel.tableau[type].anti != 1) ? 1 : (-2);
+		int paire = index + Calcule.FaceIndexToScalaire(dir + 1);
 		if (Voxel.tableau[type].exception != 0)
 		{
-			ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(index), Calcule.ConfigToRotation(Calcule.ScalaireToConfig(num3 - index)), Vector3.one), meshInfoSpecial, ObjetDynamiques.meshs[Voxel.tableau[type].exception]);
+			ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(index), Calcule.ConfigToRotation(Calcule.ScalaireToConfig(paire - index)), Vector3.one), meshInfoSpecial, ObjetDynamiques.meshs[Voxel.tableau[type].exception]);
 			return;
 		}
 		if (Voxel.tableau[type].specific != 0)
 		{
-			ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(index) - Vector3.up / 2, Calcule.ConfigToRotation(Calcule.ScalaireToConfig(num3 - index)), Vector3.one), meshInfoSpecial, Voxel.tableau[type].specific);
+			ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(index) - Vector3.up / 2, Calcule.ConfigToRotation(Calcule.ScalaireToConfig(paire - index)), Vector3.one), meshInfoSpecial, Voxel.tableau[type].specific);
 		}
 		else
 		{
@@ -1297,13 +1297,13 @@ public class CubeFantome : Selectionnable, AvecGroupe
 			int config;
 			if (Voxel.tableau[type].paire != 0)
 			{
-				config = Calcule.ScalaireToConfig(num3 - index);
+				config = Calcule.ScalaireToConfig(paire - index);
 			}
 			else
 			{
 				config = 0;
 			}
-			proceduralCube.Cube(shapeId, position, (byte)config, (byte)(31 & ~Calcule.ScalaireToConfig(num3 - index)), -1, 1f, meshInfo, 3, num);
+			proceduralCube.Cube(shapeId, position, (byte)config, (byte)(31 & ~Calcule.ScalaireToConfig(paire - index)), -1, 1f, meshInfo, 3, signe);
 		}
 		if (Voxel.tableau[type].paire == 0)
 		{
@@ -1311,11 +1311,11 @@ public class CubeFantome : Selectionnable, AvecGroupe
 		}
 		if (Voxel.tableau[type + 1].specific != 0)
 		{
-			ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(num3) - Vector3.up / 2, Calcule.ConfigToRotation(Calcule.ScalaireToConfig(index - num3)), Vector3.one), meshInfoSpecial, Voxel.tableau[type + 1].specific);
+			ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(paire) - Vector3.up / 2, Calcule.ConfigToRotation(Calcule.ScalaireToConfig(index - paire)), Vector3.one), meshInfoSpecial, Voxel.tableau[type + 1].specific);
 		}
 		else
 		{
-			neo.proceduralCube.Cube(0, Voxel.GetVecteur(num3), Calcule.ScalaireToConfig(index - num3), (byte)(31 & ~Calcule.ScalaireToConfig(index - num3)), -1, 1f, meshInfo, 3, num);
+			neo.proceduralCube.Cube(0, Voxel.GetVecteur(paire), Calcule.ScalaireToConfig(index - paire), (byte)(31 & ~Calcule.ScalaireToConfig(index - paire)), -1, 1f, meshInfo, 3, signe);
 		}
 	}
 
