@@ -826,17 +826,17 @@ public class CubeFantome : Selectionnable, AvecGroupe
 				Architecte.placerPremierBloc = true;
 			}
 			// Random.value can return exactly 1, so Min keeps the variant in 0..3.
-			int num2 = Mathf.Min(3, Mathf.FloorToInt(UnityEngine.Random.value * 4));
+			int variante = Mathf.Min(3, Mathf.FloorToInt(UnityEngine.Random.value * 4));
 			if (Voxel.tableau[type].variant != 0)
 			{
-				num2 = 0;
+				variante = 0;
 			}
 			if (Voxel.tableau[type].exception == 0)
 			{
-				Bloc(a, b, type, num2, niveaux[0]);
+				Bloc(a, b, type, variante, niveaux[0]);
 				if (niveaux.Length > 1)
 				{
-					Bloc(b, a, type + 1, num2, niveaux[1]);
+					Bloc(b, a, type + 1, variante, niveaux[1]);
 				}
 			}
 			else
@@ -917,32 +917,32 @@ public class CubeFantome : Selectionnable, AvecGroupe
 		Voxel voxel = Architecte.GetVoxel(index);
 		if (voxel.check)
 		{
-			Voxel voxel2 = Architecte.GetVoxel(voxel.GetPaireIndex(), true);
-			if (RuntimeServices.EqualityOperator(voxel2, voxel))
+			Voxel voxelPaire = Architecte.GetVoxel(voxel.GetPaireIndex(), true);
+			if (RuntimeServices.EqualityOperator(voxelPaire, voxel))
 			{
-				voxel2 = null;
+				voxelPaire = null;
 			}
-			int num = voxel.info;
-			int typeBloc = Voxel.GetTypeBloc(num);
-			int num2 = voxel.index;
-			int num3 = voxel.index + Voxel.GetPaireIndex(num);
+			int info = voxel.info;
+			int typeBloc = Voxel.GetTypeBloc(info);
+			int a = voxel.index;
+			int b = voxel.index + Voxel.GetPaireIndex(info);
 			if ((typeBloc & 1) != 0 && Voxel.tableau[typeBloc].paire != 0)
 			{
 				// XOR swap of the two indices. An odd type with a pair is the second half, so the
 				// ghost is rebuilt from the first half with the low bit cleared.
-				num2 ^= num3;
-				num3 ^= num2;
-				num2 ^= num3;
+				a ^= b;
+				b ^= a;
+				a ^= b;
 				typeBloc &= -2;
 			}
 			Architecte.DeBloc(voxel.GetPosition(), false, false);
-			if (voxel2 != null)
+			if (voxelPaire != null)
 			{
-				Architecte.DeBloc(voxel2.GetPosition(), false, false);
+				Architecte.DeBloc(voxelPaire.GetPosition(), false, false);
 			}
 			Architecte.cubeFantomeAfficheur.Changement();
 			Joueur premierJoueur = AIGlobal.joueur[0];
-			CubeFantome fantome = new CubeFantome(num2, num3, typeBloc, premierJoueur);
+			CubeFantome fantome = new CubeFantome(a, b, typeBloc, premierJoueur);
 			premierJoueur.cubeFantome.Unshift(fantome);
 			// The ghost joins a build group like any planned block (Enlever and the redraws need one).
 			AjoutStandard(fantome);
