@@ -734,13 +734,13 @@ public class CubeFantome : Selectionnable, AvecGroupe
 		{
 			// Anti ghosts dig: each call adds damage to every cell, and the cells break only once
 			// all of them reach the cap of 7.
-			int num = (Architecte.GetVoxel(cases[0]).GetTypeBloc() >= 8) ? 3 : 7;
+			int degats = (Architecte.GetVoxel(cases[0]).GetTypeBloc() >= 8) ? 3 : 7;
 			if (cases.Length > 1)
 			{
 				// Ghosts of several cells take half a hit per cell, rounded up: 7 gives 4, 3 gives 2.
-				num = Mathf.CeilToInt(num / 2f);
+				degats = Mathf.CeilToInt(degats / 2f);
 			}
-			bool flag = true;
+			bool casses = true;
 			Voxel voxel = null;
 			int[] array = cases;
 			int length = array.Length;
@@ -748,10 +748,10 @@ public class CubeFantome : Selectionnable, AvecGroupe
 			while (i < length)
 			{
 				voxel = Architecte.GetVoxel(array[i]);
-				voxel.SetPv(Mathf.Min(voxel.GetPv() + num, 7));
+				voxel.SetPv(Mathf.Min(voxel.GetPv() + degats, 7));
 				if (voxel.GetPv() < 7)
 				{
-					flag = false;
+					casses = false;
 				}
 				if (voxel.GetTerrain() || Voxel.tableau[voxel.GetTypeBloc()].ressource == 1)
 				{
@@ -759,7 +759,7 @@ public class CubeFantome : Selectionnable, AvecGroupe
 				}
 				i++;
 			}
-			if (flag)
+			if (casses)
 			{
 				int[] array2 = cases;
 				int length2 = array2.Length;
@@ -767,8 +767,8 @@ public class CubeFantome : Selectionnable, AvecGroupe
 				while (j < length2)
 				{
 					voxel = Architecte.GetVoxel(array2[j]);
-					int num4 = Voxel.tableau[Architecte.GetVoxel(array2[j]).GetTypeBloc()].garnotte;
-					if (num4 == 0)
+					int garnotte = Voxel.tableau[Architecte.GetVoxel(array2[j]).GetTypeBloc()].garnotte;
+					if (garnotte == 0)
 					{
 						// The ternary binds looser than the subtraction: types 8 and up get 10,
 						// others get 7 minus round(sqrt(r*36)). With r in [0,1] the root is 0 to
@@ -777,9 +777,9 @@ public class CubeFantome : Selectionnable, AvecGroupe
 					}
 					else
 					{
-						Garnotte.Nouvelle(voxel.index, 5, num4);
+						Garnotte.Nouvelle(voxel.index, 5, garnotte);
 					}
-					Particules.Emettre(Voxel.GetParticulesGarnotte(num4), Voxel.GetVecteur(voxel.index), Quaternion.identity, 3f);
+					Particules.Emettre(Voxel.GetParticulesGarnotte(garnotte), Voxel.GetVecteur(voxel.index), Quaternion.identity, 3f);
 					j++;
 				}
 				Poser(null);
