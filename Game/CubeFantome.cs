@@ -991,21 +991,21 @@ public class CubeFantome : Selectionnable, AvecGroupe
 		case 16:
 		{
 			array = new int[2] { -1, -1 };
-			int num = a - b;
+			int ecart = a - b;
 			// Only horizontal offsets get a level; any other offset keeps -1.
-			if (num == Voxel.forward)
+			if (ecart == Voxel.forward)
 			{
 				array[1] = 51;
 			}
-			else if (num == -Voxel.forward)
+			else if (ecart == -Voxel.forward)
 			{
 				array[1] = 13056;
 			}
-			else if (num == 1)
+			else if (ecart == 1)
 			{
 				array[1] = 816;
 			}
-			else if (num == -1)
+			else if (ecart == -1)
 			{
 				array[1] = 12291;
 			}
@@ -1109,18 +1109,18 @@ public class CubeFantome : Selectionnable, AvecGroupe
 		// A ladder (exception 5) also gives access from its base cell.
 		if (Voxel.tableau[type].exception == 5)
 		{
-			int num = Echelle.TrouverBase(a);
-			if (num != 0)
+			int pied = Echelle.TrouverBase(a);
+			if (pied != 0)
 			{
 				int[] array2 = new int[array.Length + 1];
 				System.Array.Copy(array, array2, array.Length);
-				array2[array2.Length - 1] = num;
+				array2[array2.Length - 1] = pied;
 				array = array2;
-				Debug.Log("Echelle dont on as trouve le pied " + Voxel.GetVecteur(a) + " " + Voxel.GetVecteur(num));
+				Debug.Log("Echelle dont on as trouve le pied " + Voxel.GetVecteur(a) + " " + Voxel.GetVecteur(pied));
 			}
 			// With no base or an unwalkable one, and no ladder cells yet, access is retried in 3 s
 			// and nothing is registered now.
-			if (num == 0 || !Architecte.GetVoxel(num).Marchable())
+			if (pied == 0 || !Architecte.GetVoxel(pied).Marchable())
 			{
 				if (Echelle.cases.Count == 0)
 				{
