@@ -317,17 +317,17 @@ public class CubeFantome : Selectionnable, AvecGroupe
 		{
 			return false;
 		}
-		bool flag = true;
+		bool libre = true;
 		Voxel voxelSupport = null;
 		for (int i = 0; i < supports.Length; i++)
 		{
 			voxelSupport = Architecte.GetVoxel(supports[i]);
 			if (!RuntimeServices.EqualityOperator(voxelSupport.cubeFantome, null) && !RuntimeServices.EqualityOperator(voxelSupport.cubeFantome, this))
 			{
-				flag = false;
+				libre = false;
 			}
 		}
-		return flag;
+		return libre;
 	}
 
 	/// <summary>
@@ -344,21 +344,21 @@ public class CubeFantome : Selectionnable, AvecGroupe
 		{
 			return true;
 		}
-		bool flag = false;
+		bool stable = false;
 		Voxel voxelSupport = null;
 		if (Voxel.CheckBoisStable(type, a, b))
 		{
-			flag = true;
+			stable = true;
 		}
 		for (int i = 0; i < supports.Length; i++)
 		{
 			voxelSupport = Architecte.GetVoxel(supports[i]);
 			if (voxelSupport.Plein())
 			{
-				flag = true;
+				stable = true;
 			}
 		}
-		return flag;
+		return stable;
 	}
 
 	/// <summary>
@@ -1094,12 +1094,12 @@ public class CubeFantome : Selectionnable, AvecGroupe
 
 	public virtual bool Accede(int scalaire)
 	{
-		bool flag = Voxel.Placable(scalaire, a);
-		if (!flag)
+		bool accessible = Voxel.Placable(scalaire, a);
+		if (!accessible)
 		{
-			flag = Voxel.Placable(scalaire, b);
+			accessible = Voxel.Placable(scalaire, b);
 		}
-		return flag;
+		return accessible;
 	}
 
 	public virtual void InscrireAcces()
