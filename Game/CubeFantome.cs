@@ -105,28 +105,28 @@ public class CubeFantome : Selectionnable, AvecGroupe
 		// The face index minus 1 is the direction; the static GetMesh adds the 1 back.
 		cases = ObjetDynamiques.GetOccupees(type, Calcule.ScalaireToFaceIndex(b - a) - 1, a);
 		supports = ObjetDynamiques.GetSupports(type, Calcule.ScalaireToFaceIndex(b - a) - 1, a);
-		int num;
+		int i;
 		if (Voxel.tableau[type].exception == 0)
 		{
 			niveaux = Niveaux(type, a, b);
-			num = 0;
+			i = 0;
 			if (niveaux.Length > 1)
 			{
 				// Each half opens every face except the one toward its partner.
 				aConfig = (byte)(~Calcule.FaceIndexToConfig(Calcule.ScalaireToFaceIndex(b - a)));
 				bConfig = (byte)(~Calcule.FaceIndexToConfig(Calcule.ScalaireToFaceIndex(a - b)));
-				num = 9;
-				while (num < 18)
+				i = 9;
+				while (i < 18)
 				{
 					// Marks the cells at rubik indices 9 to 17 around each half.
-					Architecte.GetVoxel(a + Voxel.rubikIndexToScalaire[num]).dejaMarche = 1;
-					num++;
+					Architecte.GetVoxel(a + Voxel.rubikIndexToScalaire[i]).dejaMarche = 1;
+					i++;
 				}
-				num = 9;
-				while (num < 18)
+				i = 9;
+				while (i < 18)
 				{
-					Architecte.GetVoxel(b + Voxel.rubikIndexToScalaire[num]).dejaMarche = 1;
-					num++;
+					Architecte.GetVoxel(b + Voxel.rubikIndexToScalaire[i]).dejaMarche = 1;
+					i++;
 				}
 			}
 			else
@@ -135,11 +135,11 @@ public class CubeFantome : Selectionnable, AvecGroupe
 				bConfig = 0;
 				// A single block has no partner; b becomes -1.
 				b = -1;
-				num = 9;
-				while (num < 18)
+				i = 9;
+				while (i < 18)
 				{
-					Architecte.GetVoxel(a + Voxel.rubikIndexToScalaire[num]).dejaMarche = 1;
-					num++;
+					Architecte.GetVoxel(a + Voxel.rubikIndexToScalaire[i]).dejaMarche = 1;
+					i++;
 				}
 			}
 		}
@@ -149,18 +149,18 @@ public class CubeFantome : Selectionnable, AvecGroupe
 			niveaux = new int[1] { 1 };
 			stoque = ObjetDynamiques.GetContenant(type);
 			ObjetDynamiques.SetAccepte(type, stoque);
-			num = 9;
-			while (num < 18)
+			i = 9;
+			while (i < 18)
 			{
-				Architecte.GetVoxel(a + Voxel.rubikIndexToScalaire[num]).dejaMarche = 1;
-				num++;
+				Architecte.GetVoxel(a + Voxel.rubikIndexToScalaire[i]).dejaMarche = 1;
+				i++;
 			}
 		}
 		IEnumerator enumerator = cases.GetEnumerator();
 		while (enumerator.MoveNext())
 		{
-			num = (int)enumerator.Current;
-			Architecte.GetVoxel(num).cubeFantome = this;
+			i = (int)enumerator.Current;
+			Architecte.GetVoxel(i).cubeFantome = this;
 		}
 		Voisinage();
 		InscrireAcces();
@@ -449,7 +449,7 @@ public class CubeFantome : Selectionnable, AvecGroupe
 	{
 		// Expired entries are collected apart, since removing from a HashSet while enumerating it
 		// throws.
-		HashSet<CubeFantome> hashSet = new HashSet<CubeFantome>();
+		HashSet<CubeFantome> expirees = new HashSet<CubeFantome>();
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(listeSelection);
 		while (enumerator.MoveNext())
 		{
@@ -460,11 +460,11 @@ public class CubeFantome : Selectionnable, AvecGroupe
 			}
 			if (!cubeFantome.CheckSelection())
 			{
-				hashSet.Add(cubeFantome);
+				expirees.Add(cubeFantome);
 				cubeFantome.groupe.cubeFantomeAfficheur.etape = 1;
 			}
 		}
-		IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(hashSet);
+		IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(expirees);
 		while (enumerator2.MoveNext())
 		{
 			CubeFantome cubeFantome2 = enumerator2.Current as CubeFantome;
@@ -474,7 +474,7 @@ public class CubeFantome : Selectionnable, AvecGroupe
 			}
 			listeSelection.Remove(cubeFantome2);
 		}
-		hashSet.Clear();
+		expirees.Clear();
 		// The sweep repeats each frame until the set is empty.
 		if (listeSelection.Count != 0)
 		{
