@@ -25,7 +25,7 @@ public class ListeOuvrier
         {
             capacity = capacity << 1;
             Ouvrier[] temp = new Ouvrier[capacity];
-            Array.Copy(data, temp, (int) (capacity >> 1));
+            Array.Copy(data, temp, capacity >> 1);
             data = temp;
         }
         data[count] = v;
@@ -141,7 +141,7 @@ public class Contremaitre : MonoBehaviour
     {
         // Gives the worker a budget of 3627 seconds and removes it whatever Fini reports. The
         // worker must be registered.
-        ouvrier.Travailler(((double) Time.realtimeSinceStartup), ((double) 3627));
+        ouvrier.Travailler(Time.realtimeSinceStartup, 3627);
         Contremaitre.EffacerContrat(ouvrier);
         if (ouvrier.SignalTerminer != null)
         {
@@ -197,14 +197,14 @@ public class Contremaitre : MonoBehaviour
                 ouvrier.dernierFrame = Contremaitre.iFrame;
                 if ( !ouvrier.AuRepos() ) 
                 {
-                    ouvrier.Travailler(((double) Time.realtimeSinceStartup), ((double) ((!aleatoire) ? ( 0.001f):( 0))));
+                    ouvrier.Travailler(Time.realtimeSinceStartup, (!aleatoire) ? ( 0.001f):( 0));
                     i = 0;
                 }
             }
             else if ( !aleatoire && !ouvrier.AuRepos() )
             {
                 
-                ouvrier.Travailler(((double) Time.realtimeSinceStartup), ((double) 0.001f));
+                ouvrier.Travailler(Time.realtimeSinceStartup, 0.001f);
                 i = 0;
             }
             else
@@ -230,7 +230,7 @@ public class Contremaitre : MonoBehaviour
     
     public static double CommencerFrame()
     {
-        Contremaitre.debutFrame = ((double) Time.realtimeSinceStartup);
+        Contremaitre.debutFrame = Time.realtimeSinceStartup;
         return Contremaitre.debutFrame - Contremaitre.finFrame;
     }
     
@@ -240,7 +240,7 @@ public class Contremaitre : MonoBehaviour
     public static double TerminerFrame()
     {
         Contremaitre.iFrame++;
-        Contremaitre.finFrame = ((double) Time.realtimeSinceStartup);
+        Contremaitre.finFrame = Time.realtimeSinceStartup;
         return Contremaitre.finFrame - Contremaitre.debutFrame;
     }
 }
