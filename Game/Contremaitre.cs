@@ -176,12 +176,12 @@ public class Contremaitre : MonoBehaviour
         Neo.BeginSample("Contremaitre.Progresser");
         
         int i = 0;
-        bool aleatoire = false;
+        bool budgetEpuise = false;
         while ( i < Contremaitre.actifs.count )
         {
             if (!( (Time.realtimeSinceStartup - tempsDebut) < dureeMax ))
             {
-                aleatoire = true;
+                budgetEpuise = true;
             }
 
             if ( Contremaitre.iOuvrier >= Contremaitre.actifs.count )
@@ -197,11 +197,11 @@ public class Contremaitre : MonoBehaviour
                 ouvrier.dernierFrame = Contremaitre.iFrame;
                 if ( !ouvrier.AuRepos() ) 
                 {
-                    ouvrier.Travailler(Time.realtimeSinceStartup, (!aleatoire) ? ( 0.001f):( 0));
+                    ouvrier.Travailler(Time.realtimeSinceStartup, (!budgetEpuise) ? ( 0.001f):( 0));
                     i = 0;
                 }
             }
-            else if ( !aleatoire && !ouvrier.AuRepos() )
+            else if ( !budgetEpuise && !ouvrier.AuRepos() )
             {
                 
                 ouvrier.Travailler(Time.realtimeSinceStartup, 0.001f);
