@@ -149,20 +149,18 @@ public class EnemySiege : EnemyStrategy
 		public static Ombre GetPlusProche()
 		{
 			Ombre r = null;
-			float vmin = 0;
-			Ombre o;
+			float vmax = 0;
 			float v;
-			foreach (Ombre o2 in repertoire.Values)
+			foreach (Ombre o in repertoire.Values)
 			{
-				o = o2;
 				if (Brixtron.Get(o.prenom) == null) { OublisPosition(o.prenom); continue; }
 				
 				v = o.valeur;
 				
-				if (o.index != 0 && (r == null || v > vmin))
+				if (o.index != 0 && (r == null || v > vmax))
 				{
 					r = o;
-					vmin = v;
+					vmax = v;
 				}
 			}
 			return r;
@@ -291,7 +289,6 @@ public class EnemySiege : EnemyStrategy
 		/// </summary>
 		public virtual bool Evaluer(Brixtron qui)
 		{
-			Marqueur o = this;
 			int index;
 			if (interet == 0)
 			{
@@ -320,7 +317,7 @@ public class EnemySiege : EnemyStrategy
 			
 			else if (interet == 1 || interet == 2) //On comptabilise
 			{
-				if (evaluateur == null) { evaluateur = o.CasesAVerifier(); }
+				if (evaluateur == null) { evaluateur = CasesAVerifier(); }
 				flagChangement = true;
 				
 				if (evaluateur.MoveNext())
@@ -334,7 +331,7 @@ public class EnemySiege : EnemyStrategy
 				{
 					evaluateur = null;
 					interet = 2;
-					o.RetirerFavorables();
+					RetirerFavorables();
 					if (derniereQte == alentour.Count) { nbDeTest++; }
 				}
 			}
@@ -355,16 +352,12 @@ public class EnemySiege : EnemyStrategy
 		public static List<int> GetPlaces(int interet)
 		{
 			var re = new List<int>();
-			Marqueur m;
-			int i;
-			foreach (Marqueur o in liste.Values)
+			foreach (Marqueur m in liste.Values)
 			{
-				m = o;
 				if (m.alentour == null) { continue; }
 				foreach (int ind in m.alentour.Keys)
 				{
-					i = ind;
-					if (m.alentour[i] == interet) { re.Add(i); }
+					if (m.alentour[ind] == interet) { re.Add(ind); }
 				}
 			}
 			return re;
@@ -527,8 +520,7 @@ public class EnemySiege : EnemyStrategy
 	/// </summary>
 	override public void ConsulterRelax(Brixtron qui)
 	{
-		var i = GetCentreInteressant(qui);
-		Marqueur m = i as Marqueur;
+		Marqueur m = GetCentreInteressant(qui) as Marqueur;
 		
 		if (m == null ) { qui.concept["Reponse"] = new Array(new object[]{"Errer", qui.index}); }
 		else
