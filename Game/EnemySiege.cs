@@ -508,10 +508,10 @@ public class EnemySiege : EnemyStrategy
 		
 		if (o == null) { return; }
 		
-		Ombre o2 = null;
-		if (qui.concept["Cible"] as Brixtron) { Ombre.repertoire.TryGetValue((qui.concept["Cible"] as Brixtron).prenom, out o2); }
+		Ombre cible = null;
+		if (qui.concept["Cible"] as Brixtron) { Ombre.repertoire.TryGetValue((qui.concept["Cible"] as Brixtron).prenom, out cible); }
 		
-		if (o2 == null || o2.index == 0 || (Calcule.GetDistance(o.index, qui.index) < 20 && Calcule.IsPlusProche(qui.index, o.index, o2.index))) { qui.concept["Reponse"] = Brixtron.Get(o.prenom); }
+		if (cible == null || cible.index == 0 || (Calcule.GetDistance(o.index, qui.index) < 20 && Calcule.IsPlusProche(qui.index, o.index, cible.index))) { qui.concept["Reponse"] = Brixtron.Get(o.prenom); }
 	}
 
 	/// <summary>
@@ -573,18 +573,18 @@ public class EnemySiege : EnemyStrategy
 	/// </summary>
 	override public int GetPosition(Brixtron qui)
 	{
-		int o;
+		int position;
 		
 		if (Ombre.repertoire.ContainsKey(qui.prenom) == false)
 		{
 			Debug.Log("Pas enregistre " + qui.titNom + ", " + qui);
-			o = 0;
+			position = 0;
 		}
 		else
 		{
-			o = Ombre.repertoire[qui.prenom].index;
+			position = Ombre.repertoire[qui.prenom].index;
 		}
-		return o;
+		return position;
 	}
 
 	/// <summary>
@@ -598,15 +598,15 @@ public class EnemySiege : EnemyStrategy
 	override public int[] GetCentreOrdonne(Brixtron qui)
 	{
 		var tab = Marqueur.detective.CheckSphere(qui.index, 100);
-		var i = new int[tab.Length];
-		var ran = new int[tab.Length];
+		var indices = new int[tab.Length];
+		var distances = new int[tab.Length];
 		for (int j = 0; j < tab.Length; j++)
 		{
-			i[j] = (tab[j] as Marqueur).index;
-			ran[j] = (int)Calcule.GetDistance((tab[j] as Marqueur).index, qui.index);
+			indices[j] = (tab[j] as Marqueur).index;
+			distances[j] = (int)Calcule.GetDistance((tab[j] as Marqueur).index, qui.index);
 		}
-		System.Array.Sort(ran, i);
-		return  i;
+		System.Array.Sort(distances, indices);
+		return  indices;
 	}
 
 	/// <summary>
