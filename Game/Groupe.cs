@@ -138,7 +138,7 @@ public class Groupe : IntClasse,
 		public virtual void RetraitCase(int index)
 		{
 			hache.Remove(index);
-			Architecte.GetVoxel(index).aCreuser = (byte)0;
+			Architecte.GetVoxel(index).aCreuser = 0;
 			entamee = true;
 		}
 
@@ -949,7 +949,7 @@ public class Groupe : IntClasse,
 				case "CubeFantome":
 					if(groupe == null) groupe = Groupe.Nouveau(description, tag, id);
 					int  a = int.Parse(info[i+1]), b = int.Parse(info[i+2]), type = int.Parse(info[i+3]);
-					CubeFantome.AjoutStandard(new CubeFantome(a, b, type, AIGlobal.joueur[0] as Joueur), groupe);
+					CubeFantome.AjoutStandard(new CubeFantome(a, b, type, AIGlobal.joueur[0]), groupe);
 					i += 3;
 					break;
 				case "zoneDeCoupe":
