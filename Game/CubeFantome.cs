@@ -1160,9 +1160,6 @@ public class CubeFantome : Selectionnable, AvecGroupe
 		}
 		else
 		{
-			ProceduralCube proceduralCube = neo.proceduralCube;
-			int shapeId = 0;
-			Vector3 position = Voxel.GetVecteur(a);
 			int config;
 			if (niveaux.Length > 1)
 			{
@@ -1172,7 +1169,7 @@ public class CubeFantome : Selectionnable, AvecGroupe
 			{
 				config = 0;
 			}
-			proceduralCube.Cube(shapeId, position, (byte)config, aConfig, niveaux[0], 1f, meshInfo, 3, signe);
+			neo.proceduralCube.Cube(0, Voxel.GetVecteur(a), (byte)config, aConfig, niveaux[0], 1f, meshInfo, 3, signe);
 		}
 		if (niveaux.Length <= 1)
 		{
@@ -1204,9 +1201,6 @@ public class CubeFantome : Selectionnable, AvecGroupe
 		}
 		else
 		{
-			ProceduralCube proceduralCube = neo.proceduralCube;
-			int shapeId = 0;
-			Vector3 position = Voxel.GetVecteur(a);
 			int config;
 			if (niveaux.Length > 1)
 			{
@@ -1216,7 +1210,7 @@ public class CubeFantome : Selectionnable, AvecGroupe
 			{
 				config = 0;
 			}
-			proceduralCube.Cube(shapeId, position, (byte)config, aConfig, niveaux[0], 1f, meshInfo, 3, signe);
+			neo.proceduralCube.Cube(0, Voxel.GetVecteur(a), (byte)config, aConfig, niveaux[0], 1f, meshInfo, 3, signe);
 		}
 		if (niveaux.Length > 1)
 		{
@@ -1247,9 +1241,6 @@ public class CubeFantome : Selectionnable, AvecGroupe
 		}
 		else
 		{
-			ProceduralCube proceduralCube = neo.proceduralCube;
-			int shapeId = 0;
-			Vector3 position = Voxel.GetVecteur(index);
 			int config;
 			if (Voxel.tableau[type].paire != 0)
 			{
@@ -1260,7 +1251,7 @@ public class CubeFantome : Selectionnable, AvecGroupe
 				config = 0;
 			}
 			// All faces but the one toward the partner are open.
-			proceduralCube.Cube(shapeId, position, (byte)config, (byte)(31 & ~Calcule.ScalaireToConfig(paire - index)), -1, 1f, meshInfo, 3, signe);
+			neo.proceduralCube.Cube(0, Voxel.GetVecteur(index), (byte)config, (byte)(31 & ~Calcule.ScalaireToConfig(paire - index)), -1, 1f, meshInfo, 3, signe);
 		}
 		if (Voxel.tableau[type].paire == 0)
 		{
@@ -1291,9 +1282,6 @@ public class CubeFantome : Selectionnable, AvecGroupe
 		}
 		else
 		{
-			ProceduralCube proceduralCube = neo.proceduralCube;
-			int shapeId = 0;
-			Vector3 position = Voxel.GetVecteur(index);
 			int config;
 			if (Voxel.tableau[type].paire != 0)
 			{
@@ -1303,7 +1291,7 @@ public class CubeFantome : Selectionnable, AvecGroupe
 			{
 				config = 0;
 			}
-			proceduralCube.Cube(shapeId, position, (byte)config, (byte)(31 & ~Calcule.ScalaireToConfig(paire - index)), -1, 1f, meshInfo, 3, signe);
+			neo.proceduralCube.Cube(0, Voxel.GetVecteur(index), (byte)config, (byte)(31 & ~Calcule.ScalaireToConfig(paire - index)), -1, 1f, meshInfo, 3, signe);
 		}
 		if (Voxel.tableau[type].paire == 0)
 		{
