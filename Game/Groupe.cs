@@ -850,21 +850,21 @@ public class Groupe : IntClasse,
 					Classeur<Bouton> boutons = listeMenu[listeGroupe];
 					// Effect, Icon and Tooltip lines apply to the most recently added button of
 					// the current page.
-					Bouton obj = boutons[boutons.Count - 1];
+					Bouton bouton = boutons[boutons.Count - 1];
 					switch(phrase.entete)
 					{
-						case "Effect": obj.effet = phrase.terme[0]; break; // string
+						case "Effect": bouton.effet = phrase.terme[0]; break; // string
 						// With no term, the icon is set to the empty one. A second Icon line turns
 						// the button into a two-icon list.
-						case "Icon": if(phrase.terme.Length == 0) obj.icone = Resources.Load("Textures/UI/GroupIconEmpty") as Texture2D;
-									 else if(obj.icone)
+						case "Icon": if(phrase.terme.Length == 0) bouton.icone = Resources.Load("Textures/UI/GroupIconEmpty") as Texture2D;
+									 else if(bouton.icone)
 									 {
-									 	obj.listeIcone = new Classeur<Texture2D>();
-									 	obj.listeIcone.Add(obj.icone);
-									 	obj.listeIcone.Add(Resources.Load("Textures/UI/" + phrase.terme[0]) as Texture2D);
+									 	bouton.listeIcone = new Classeur<Texture2D>();
+									 	bouton.listeIcone.Add(bouton.icone);
+									 	bouton.listeIcone.Add(Resources.Load("Textures/UI/" + phrase.terme[0]) as Texture2D);
 									 }
-									 else obj.icone = Resources.Load("Textures/UI/" + phrase.terme[0]) as Texture2D; break; // Texture2D
-						case "Tooltip": if(phrase.terme.Length != 0) obj.tooltip = phrase.terme[0]; break; // string
+									 else bouton.icone = Resources.Load("Textures/UI/" + phrase.terme[0]) as Texture2D; break; // Texture2D
+						case "Tooltip": if(phrase.terme.Length != 0) bouton.tooltip = phrase.terme[0]; break; // string
 					}
 				}
 				catch(Exception e)
