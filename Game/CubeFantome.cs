@@ -1031,9 +1031,9 @@ public class CubeFantome : Selectionnable, AvecGroupe
 		// this half.
 		if ((typeDeBloc & 1) != 0 && array.Length == 2)
 		{
-			int num2 = array[0];
+			int premier = array[0];
 			array[0] = array[1];
-			array[1] = num2;
+			array[1] = premier;
 		}
 		return array;
 	}
