@@ -105,28 +105,28 @@ public class CubeFantome : Selectionnable, AvecGroupe
 		// The face index minus 1 is the direction; the static GetMesh adds the 1 back.
 		cases = ObjetDynamiques.GetOccupees(type, Calcule.ScalaireToFaceIndex(b - a) - 1, a);
 		supports = ObjetDynamiques.GetSupports(type, Calcule.ScalaireToFaceIndex(b - a) - 1, a);
-		int num;
+		int i;
 		if (Voxel.tableau[type].exception == 0)
 		{
 			niveaux = Niveaux(type, a, b);
-			num = 0;
+			i = 0;
 			if (niveaux.Length > 1)
 			{
 				// Each half opens every face except the one toward its partner.
 				aConfig = (byte)(~Calcule.FaceIndexToConfig(Calcule.ScalaireToFaceIndex(b - a)));
 				bConfig = (byte)(~Calcule.FaceIndexToConfig(Calcule.ScalaireToFaceIndex(a - b)));
-				num = 9;
-				while (num < 18)
+				i = 9;
+				while (i < 18)
 				{
 					// Marks the cells at rubik indices 9 to 17 around each half.
-					Architecte.GetVoxel(a + Voxel.rubikIndexToScalaire[num]).dejaMarche = 1;
-					num++;
+					Architecte.GetVoxel(a + Voxel.rubikIndexToScalaire[i]).dejaMarche = 1;
+					i++;
 				}
-				num = 9;
-				while (num < 18)
+				i = 9;
+				while (i < 18)
 				{
-					Architecte.GetVoxel(b + Voxel.rubikIndexToScalaire[num]).dejaMarche = 1;
-					num++;
+					Architecte.GetVoxel(b + Voxel.rubikIndexToScalaire[i]).dejaMarche = 1;
+					i++;
 				}
 			}
 			else
@@ -135,11 +135,11 @@ public class CubeFantome : Selectionnable, AvecGroupe
 				bConfig = 0;
 				// A single block has no partner; b becomes -1.
 				b = -1;
-				num = 9;
-				while (num < 18)
+				i = 9;
+				while (i < 18)
 				{
-					Architecte.GetVoxel(a + Voxel.rubikIndexToScalaire[num]).dejaMarche = 1;
-					num++;
+					Architecte.GetVoxel(a + Voxel.rubikIndexToScalaire[i]).dejaMarche = 1;
+					i++;
 				}
 			}
 		}
@@ -149,18 +149,18 @@ public class CubeFantome : Selectionnable, AvecGroupe
 			niveaux = new int[1] { 1 };
 			stoque = ObjetDynamiques.GetContenant(type);
 			ObjetDynamiques.SetAccepte(type, stoque);
-			num = 9;
-			while (num < 18)
+			i = 9;
+			while (i < 18)
 			{
-				Architecte.GetVoxel(a + Voxel.rubikIndexToScalaire[num]).dejaMarche = 1;
-				num++;
+				Architecte.GetVoxel(a + Voxel.rubikIndexToScalaire[i]).dejaMarche = 1;
+				i++;
 			}
 		}
 		IEnumerator enumerator = cases.GetEnumerator();
 		while (enumerator.MoveNext())
 		{
-			num = (int)enumerator.Current;
-			Architecte.GetVoxel(num).cubeFantome = this;
+			i = (int)enumerator.Current;
+			Architecte.GetVoxel(i).cubeFantome = this;
 		}
 		Voisinage();
 		InscrireAcces();
@@ -261,9 +261,8 @@ public class CubeFantome : Selectionnable, AvecGroupe
 	{
 		bool result = true;
 		int[] array = cases;
-		int num = 0;
 		int length = array.Length;
-		int i = num;
+		int i = 0;
 		while (i < length)
 		{
 			if (anti)
@@ -318,17 +317,17 @@ public class CubeFantome : Selectionnable, AvecGroupe
 		{
 			return false;
 		}
-		bool flag = true;
+		bool libre = true;
 		Voxel voxelSupport = null;
 		for (int i = 0; i < supports.Length; i++)
 		{
 			voxelSupport = Architecte.GetVoxel(supports[i]);
 			if (!RuntimeServices.EqualityOperator(voxelSupport.cubeFantome, null) && !RuntimeServices.EqualityOperator(voxelSupport.cubeFantome, this))
 			{
-				flag = false;
+				libre = false;
 			}
 		}
-		return flag;
+		return libre;
 	}
 
 	/// <summary>
@@ -345,21 +344,21 @@ public class CubeFantome : Selectionnable, AvecGroupe
 		{
 			return true;
 		}
-		bool flag = false;
+		bool stable = false;
 		Voxel voxelSupport = null;
 		if (Voxel.CheckBoisStable(type, a, b))
 		{
-			flag = true;
+			stable = true;
 		}
 		for (int i = 0; i < supports.Length; i++)
 		{
 			voxelSupport = Architecte.GetVoxel(supports[i]);
 			if (voxelSupport.Plein())
 			{
-				flag = true;
+				stable = true;
 			}
 		}
-		return flag;
+		return stable;
 	}
 
 	/// <summary>
@@ -367,15 +366,13 @@ public class CubeFantome : Selectionnable, AvecGroupe
 	/// </summary>
 	public virtual bool CheckAnti()
 	{
-		bool flag = true;
 		bool result = false;
 		int[] array = cases;
-		int num = 0;
 		int length = array.Length;
-		int i = num;
+		int i = 0;
 		while (i < length)
 		{
-			if (Architecte.GetVoxel(array[i]).check == flag)
+			if (Architecte.GetVoxel(array[i]).check)
 			{
 				result = true;
 				break;
@@ -452,7 +449,7 @@ public class CubeFantome : Selectionnable, AvecGroupe
 	{
 		// Expired entries are collected apart, since removing from a HashSet while enumerating it
 		// throws.
-		HashSet<CubeFantome> hashSet = new HashSet<CubeFantome>();
+		HashSet<CubeFantome> expirees = new HashSet<CubeFantome>();
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(listeSelection);
 		while (enumerator.MoveNext())
 		{
@@ -463,11 +460,11 @@ public class CubeFantome : Selectionnable, AvecGroupe
 			}
 			if (!cubeFantome.CheckSelection())
 			{
-				hashSet.Add(cubeFantome);
+				expirees.Add(cubeFantome);
 				cubeFantome.groupe.cubeFantomeAfficheur.etape = 1;
 			}
 		}
-		IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(hashSet);
+		IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(expirees);
 		while (enumerator2.MoveNext())
 		{
 			CubeFantome cubeFantome2 = enumerator2.Current as CubeFantome;
@@ -477,7 +474,7 @@ public class CubeFantome : Selectionnable, AvecGroupe
 			}
 			listeSelection.Remove(cubeFantome2);
 		}
-		hashSet.Clear();
+		expirees.Clear();
 		// The sweep repeats each frame until the set is empty.
 		if (listeSelection.Count != 0)
 		{
@@ -718,9 +715,8 @@ public class CubeFantome : Selectionnable, AvecGroupe
 	public virtual bool Placable(int index)
 	{
 		int[] array = cases;
-		int num = 0;
 		int length = array.Length;
-		int i = num;
+		int i = 0;
 		while (i < length)
 		{
 			if (Voxel.Placable(index, array[i]))
@@ -738,25 +734,24 @@ public class CubeFantome : Selectionnable, AvecGroupe
 		{
 			// Anti ghosts dig: each call adds damage to every cell, and the cells break only once
 			// all of them reach the cap of 7.
-			int num = (Architecte.GetVoxel(cases[0]).GetTypeBloc() >= 8) ? 3 : 7;
+			int degats = (Architecte.GetVoxel(cases[0]).GetTypeBloc() >= 8) ? 3 : 7;
 			if (cases.Length > 1)
 			{
 				// Ghosts of several cells take half a hit per cell, rounded up: 7 gives 4, 3 gives 2.
-				num = Mathf.CeilToInt(num / 2f);
+				degats = Mathf.CeilToInt(degats / 2f);
 			}
-			bool flag = true;
+			bool casses = true;
 			Voxel voxel = null;
 			int[] array = cases;
-			int num2 = 0;
 			int length = array.Length;
-			int i = num2;
+			int i = 0;
 			while (i < length)
 			{
 				voxel = Architecte.GetVoxel(array[i]);
-				voxel.SetPv(Mathf.Min(voxel.GetPv() + num, 7));
+				voxel.SetPv(Mathf.Min(voxel.GetPv() + degats, 7));
 				if (voxel.GetPv() < 7)
 				{
-					flag = false;
+					casses = false;
 				}
 				if (voxel.GetTerrain() || Voxel.tableau[voxel.GetTypeBloc()].ressource == 1)
 				{
@@ -764,17 +759,16 @@ public class CubeFantome : Selectionnable, AvecGroupe
 				}
 				i++;
 			}
-			if (flag)
+			if (casses)
 			{
 				int[] array2 = cases;
-				int num3 = 0;
 				int length2 = array2.Length;
-				int j = num3;
+				int j = 0;
 				while (j < length2)
 				{
 					voxel = Architecte.GetVoxel(array2[j]);
-					int num4 = Voxel.tableau[Architecte.GetVoxel(array2[j]).GetTypeBloc()].garnotte;
-					if (num4 == 0)
+					int garnotte = Voxel.tableau[Architecte.GetVoxel(array2[j]).GetTypeBloc()].garnotte;
+					if (garnotte == 0)
 					{
 						// The ternary binds looser than the subtraction: types 8 and up get 10,
 						// others get 7 minus round(sqrt(r*36)). With r in [0,1] the root is 0 to
@@ -783,9 +777,9 @@ public class CubeFantome : Selectionnable, AvecGroupe
 					}
 					else
 					{
-						Garnotte.Nouvelle(voxel.index, 5, num4);
+						Garnotte.Nouvelle(voxel.index, 5, garnotte);
 					}
-					Particules.Emettre(Voxel.GetParticulesGarnotte(num4), Voxel.GetVecteur(voxel.index), Quaternion.identity, 3f);
+					Particules.Emettre(Voxel.GetParticulesGarnotte(garnotte), Voxel.GetVecteur(voxel.index), Quaternion.identity, 3f);
 					j++;
 				}
 				Poser(null);
@@ -808,9 +802,8 @@ public class CubeFantome : Selectionnable, AvecGroupe
 		if (RuntimeServices.EqualityOperator(contenant, null) || RuntimeServices.EqualityOperator(stoque, null) || stoque.plein)
 		{
 			int[] array = cases;
-			int num = 0;
 			int length = array.Length;
-			int i = num;
+			int i = 0;
 			while (i < length)
 			{
 				// Filled cells are cleared first so the new block does not merge with what was
@@ -833,17 +826,17 @@ public class CubeFantome : Selectionnable, AvecGroupe
 				Architecte.placerPremierBloc = true;
 			}
 			// Random.value can return exactly 1, so Min keeps the variant in 0..3.
-			int num2 = Mathf.Min(3, Mathf.FloorToInt(UnityEngine.Random.value * 4));
+			int variante = Mathf.Min(3, Mathf.FloorToInt(UnityEngine.Random.value * 4));
 			if (Voxel.tableau[type].variant != 0)
 			{
-				num2 = 0;
+				variante = 0;
 			}
 			if (Voxel.tableau[type].exception == 0)
 			{
-				Bloc(a, b, type, num2, niveaux[0]);
+				Bloc(a, b, type, variante, niveaux[0]);
 				if (niveaux.Length > 1)
 				{
-					Bloc(b, a, type + 1, num2, niveaux[1]);
+					Bloc(b, a, type + 1, variante, niveaux[1]);
 				}
 			}
 			else
@@ -924,35 +917,32 @@ public class CubeFantome : Selectionnable, AvecGroupe
 		Voxel voxel = Architecte.GetVoxel(index);
 		if (voxel.check)
 		{
-			Voxel voxel2 = Architecte.GetVoxel(voxel.GetPaireIndex(), true);
-			if (RuntimeServices.EqualityOperator(voxel2, voxel))
+			Voxel voxelPaire = Architecte.GetVoxel(voxel.GetPaireIndex(), true);
+			if (RuntimeServices.EqualityOperator(voxelPaire, voxel))
 			{
-				voxel2 = null;
+				voxelPaire = null;
 			}
-			int num = voxel.info;
-			int typeBloc = Voxel.GetTypeBloc(num);
-			int num2 = voxel.index;
-			int num3 = voxel.index + Voxel.GetPaireIndex(num);
+			int info = voxel.info;
+			int typeBloc = Voxel.GetTypeBloc(info);
+			int a = voxel.index;
+			int b = voxel.index + Voxel.GetPaireIndex(info);
 			if ((typeBloc & 1) != 0 && Voxel.tableau[typeBloc].paire != 0)
 			{
 				// XOR swap of the two indices. An odd type with a pair is the second half, so the
 				// ghost is rebuilt from the first half with the low bit cleared.
-				num2 ^= num3;
-				num3 ^= num2;
-				num2 ^= num3;
+				a ^= b;
+				b ^= a;
+				a ^= b;
 				typeBloc &= -2;
 			}
 			Architecte.DeBloc(voxel.GetPosition(), false, false);
-			if (voxel2 != null)
+			if (voxelPaire != null)
 			{
-				Architecte.DeBloc(voxel2.GetPosition(), false, false);
+				Architecte.DeBloc(voxelPaire.GetPosition(), false, false);
 			}
 			Architecte.cubeFantomeAfficheur.Changement();
-			Joueur premierJoueur = (!(AIGlobal.joueur[0] is Joueur)) ? ((Joueur)RuntimeServices.Coerce(AIGlobal.joueur[0], typeof(Joueur))) : ((Joueur)AIGlobal.joueur[0]);
-			int num4 = num2;
-			int num5 = num3;
-			int num6 = typeBloc;
-			CubeFantome fantome = new CubeFantome(num4, num5, num6, premierJoueur);
+			Joueur premierJoueur = AIGlobal.joueur[0];
+			CubeFantome fantome = new CubeFantome(a, b, typeBloc, premierJoueur);
 			premierJoueur.cubeFantome.Unshift(fantome);
 			// The ghost joins a build group like any planned block (Enlever and the redraws need one).
 			AjoutStandard(fantome);
@@ -1001,21 +991,21 @@ public class CubeFantome : Selectionnable, AvecGroupe
 		case 16:
 		{
 			array = new int[2] { -1, -1 };
-			int num = a - b;
+			int ecart = a - b;
 			// Only horizontal offsets get a level; any other offset keeps -1.
-			if (num == Voxel.forward)
+			if (ecart == Voxel.forward)
 			{
 				array[1] = 51;
 			}
-			else if (num == -Voxel.forward)
+			else if (ecart == -Voxel.forward)
 			{
 				array[1] = 13056;
 			}
-			else if (num == 1)
+			else if (ecart == 1)
 			{
 				array[1] = 816;
 			}
-			else if (num == -1)
+			else if (ecart == -1)
 			{
 				array[1] = 12291;
 			}
@@ -1041,9 +1031,9 @@ public class CubeFantome : Selectionnable, AvecGroupe
 		// this half.
 		if ((typeDeBloc & 1) != 0 && array.Length == 2)
 		{
-			int num2 = array[0];
+			int premier = array[0];
 			array[0] = array[1];
-			array[1] = num2;
+			array[1] = premier;
 		}
 		return array;
 	}
@@ -1104,12 +1094,12 @@ public class CubeFantome : Selectionnable, AvecGroupe
 
 	public virtual bool Accede(int scalaire)
 	{
-		bool flag = Voxel.Placable(scalaire, a);
-		if (!flag)
+		bool accessible = Voxel.Placable(scalaire, a);
+		if (!accessible)
 		{
-			flag = Voxel.Placable(scalaire, b);
+			accessible = Voxel.Placable(scalaire, b);
 		}
-		return flag;
+		return accessible;
 	}
 
 	public virtual void InscrireAcces()
@@ -1119,18 +1109,18 @@ public class CubeFantome : Selectionnable, AvecGroupe
 		// A ladder (exception 5) also gives access from its base cell.
 		if (Voxel.tableau[type].exception == 5)
 		{
-			int num = Echelle.TrouverBase(a);
-			if (num != 0)
+			int pied = Echelle.TrouverBase(a);
+			if (pied != 0)
 			{
 				int[] array2 = new int[array.Length + 1];
 				System.Array.Copy(array, array2, array.Length);
-				array2[array2.Length - 1] = num;
+				array2[array2.Length - 1] = pied;
 				array = array2;
-				Debug.Log("Echelle dont on as trouve le pied " + Voxel.GetVecteur(a) + " " + Voxel.GetVecteur(num));
+				Debug.Log("Echelle dont on as trouve le pied " + Voxel.GetVecteur(a) + " " + Voxel.GetVecteur(pied));
 			}
 			// With no base or an unwalkable one, and no ladder cells yet, access is retried in 3 s
 			// and nothing is registered now.
-			if (num == 0 || !Architecte.GetVoxel(num).Marchable())
+			if (pied == 0 || !Architecte.GetVoxel(pied).Marchable())
 			{
 				if (Echelle.cases.Count == 0)
 				{
@@ -1157,7 +1147,7 @@ public class CubeFantome : Selectionnable, AvecGroupe
 	public virtual void GetMesh(MeshInfoClasse meshInfo)
 	{
 		// Anti types pass -2 instead of 1.
-		int num = (Voxel.tableau[type].anti != 1) ? 1 : (-2);
+		int signe = (Voxel.tableau[type].anti != 1) ? 1 : (-2);
 		if (Voxel.tableau[type].exception != 0)
 		{
 			ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(a), Calcule.ConfigToRotation(Calcule.ScalaireToConfig(b - a)), Vector3.one), meshInfo, ObjetDynamiques.meshs[Voxel.tableau[type].exception]);
@@ -1170,9 +1160,6 @@ public class CubeFantome : Selectionnable, AvecGroupe
 		}
 		else
 		{
-			ProceduralCube proceduralCube = neo.proceduralCube;
-			int shapeId = 0;
-			Vector3 position = Voxel.GetVecteur(a);
 			int config;
 			if (niveaux.Length > 1)
 			{
@@ -1182,7 +1169,7 @@ public class CubeFantome : Selectionnable, AvecGroupe
 			{
 				config = 0;
 			}
-			proceduralCube.Cube(shapeId, position, (byte)config, aConfig, niveaux[0], 1f, meshInfo, 3, num);
+			neo.proceduralCube.Cube(0, Voxel.GetVecteur(a), (byte)config, aConfig, niveaux[0], 1f, meshInfo, 3, signe);
 		}
 		if (niveaux.Length <= 1)
 		{
@@ -1194,29 +1181,26 @@ public class CubeFantome : Selectionnable, AvecGroupe
 		}
 		else
 		{
-			neo.proceduralCube.Cube(0, Voxel.GetVecteur(b), Calcule.ScalaireToConfig(a - b), bConfig, niveaux[1], 1f, meshInfo, 3, num);
+			neo.proceduralCube.Cube(0, Voxel.GetVecteur(b), Calcule.ScalaireToConfig(a - b), bConfig, niveaux[1], 1f, meshInfo, 3, signe);
 		}
 	}
 
 	public virtual void GetMesh(MeshInfoClasse meshInfo, MeshInfoClasse meshInfoSpecial, MeshInfoClasse meshInfoIntermediaire)
 	{
-		int num = (Voxel.tableau[type].anti != 1) ? 1 : (-2);
+		int signe = (Voxel.tableau[type].anti != 1) ? 1 : (-2);
 		if (Voxel.tableau[type].exception != 0)
 		{
 			ObjetDynamiques.GetMesh(this, Matrix4x4.TRS(Voxel.GetVecteur(a), Calcule.ConfigToRotation(Calcule.ScalaireToConfig(b - a)), Vector3.one), meshInfoSpecial, meshInfoIntermediaire);
 			return;
 		}
 		// A dedicated ghost mesh takes precedence over the specific one.
-		int num3 = (Voxel.tableau[type].meshFantome == 0) ? Voxel.tableau[type].specific : Voxel.tableau[type].meshFantome;
-		if (num3 != 0)
+		int mesh = (Voxel.tableau[type].meshFantome == 0) ? Voxel.tableau[type].specific : Voxel.tableau[type].meshFantome;
+		if (mesh != 0)
 		{
-			ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(a) - Vector3.up / 2, Calcule.ConfigToRotation(Calcule.ScalaireToConfig(b - a)), Vector3.one), meshInfoSpecial, num3);
+			ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(a) - Vector3.up / 2, Calcule.ConfigToRotation(Calcule.ScalaireToConfig(b - a)), Vector3.one), meshInfoSpecial, mesh);
 		}
 		else
 		{
-			ProceduralCube proceduralCube = neo.proceduralCube;
-			int shapeId = 0;
-			Vector3 position = Voxel.GetVecteur(a);
 			int config;
 			if (niveaux.Length > 1)
 			{
@@ -1226,52 +1210,48 @@ public class CubeFantome : Selectionnable, AvecGroupe
 			{
 				config = 0;
 			}
-			proceduralCube.Cube(shapeId, position, (byte)config, aConfig, niveaux[0], 1f, meshInfo, 3, num);
+			neo.proceduralCube.Cube(0, Voxel.GetVecteur(a), (byte)config, aConfig, niveaux[0], 1f, meshInfo, 3, signe);
 		}
 		if (niveaux.Length > 1)
 		{
-			num3 = (Voxel.tableau[type + 1].meshFantome == 0) ? Voxel.tableau[type + 1].specific : Voxel.tableau[type + 1].meshFantome;
-			if (num3 != 0)
+			mesh = (Voxel.tableau[type + 1].meshFantome == 0) ? Voxel.tableau[type + 1].specific : Voxel.tableau[type + 1].meshFantome;
+			if (mesh != 0)
 			{
-				ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(b) - Vector3.up / 2, Calcule.ConfigToRotation(Calcule.ScalaireToConfig(a - b)), Vector3.one), meshInfoSpecial, num3);
+				ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(b) - Vector3.up / 2, Calcule.ConfigToRotation(Calcule.ScalaireToConfig(a - b)), Vector3.one), meshInfoSpecial, mesh);
 			}
 			else
 			{
-				neo.proceduralCube.Cube(0, Voxel.GetVecteur(b), Calcule.ScalaireToConfig(a - b), bConfig, niveaux[1], 1f, meshInfo, 3, num);
+				neo.proceduralCube.Cube(0, Voxel.GetVecteur(b), Calcule.ScalaireToConfig(a - b), bConfig, niveaux[1], 1f, meshInfo, 3, signe);
 			}
 		}
 	}
 
 	public static void GetMesh(int index, int type, int dir, MeshInfoClasse meshInfo)
 	{
-		int num = (Voxel.tableau[type].anti != 1) ? 1 : (-2);
-		int num2 = index;
-		int num3 = index + Calcule.FaceIndexToScalaire(dir + 1);
+		int signe = (Voxel.tableau[type].anti != 1) ? 1 : (-2);
+		int paire = index + Calcule.FaceIndexToScalaire(dir + 1);
 		if (Voxel.tableau[type].exception != 0)
 		{
-			ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(num2), Calcule.ConfigToRotation(Calcule.ScalaireToConfig(num3 - num2)), Vector3.one), meshInfo, ObjetDynamiques.meshs[Voxel.tableau[type].exception]);
+			ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(index), Calcule.ConfigToRotation(Calcule.ScalaireToConfig(paire - index)), Vector3.one), meshInfo, ObjetDynamiques.meshs[Voxel.tableau[type].exception]);
 			return;
 		}
 		if (Voxel.tableau[type].specific != 0)
 		{
-			ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(num2) - Vector3.up / 2, Calcule.ConfigToRotation(Calcule.ScalaireToConfig(num3 - num2)), Vector3.one), meshInfo, Voxel.tableau[type].specific);
+			ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(index) - Vector3.up / 2, Calcule.ConfigToRotation(Calcule.ScalaireToConfig(paire - index)), Vector3.one), meshInfo, Voxel.tableau[type].specific);
 		}
 		else
 		{
-			ProceduralCube proceduralCube = neo.proceduralCube;
-			int shapeId = 0;
-			Vector3 position = Voxel.GetVecteur(num2);
 			int config;
 			if (Voxel.tableau[type].paire != 0)
 			{
-				config = Calcule.ScalaireToConfig(num3 - num2);
+				config = Calcule.ScalaireToConfig(paire - index);
 			}
 			else
 			{
 				config = 0;
 			}
 			// All faces but the one toward the partner are open.
-			proceduralCube.Cube(shapeId, position, (byte)config, (byte)(31 & ~Calcule.ScalaireToConfig(num3 - num2)), -1, 1f, meshInfo, 3, num);
+			neo.proceduralCube.Cube(0, Voxel.GetVecteur(index), (byte)config, (byte)(31 & ~Calcule.ScalaireToConfig(paire - index)), -1, 1f, meshInfo, 3, signe);
 		}
 		if (Voxel.tableau[type].paire == 0)
 		{
@@ -1279,43 +1259,39 @@ public class CubeFantome : Selectionnable, AvecGroupe
 		}
 		if (Voxel.tableau[type + 1].specific != 0)
 		{
-			ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(num3) - Vector3.up / 2, Calcule.ConfigToRotation(Calcule.ScalaireToConfig(num2 - num3)), Vector3.one), meshInfo, Voxel.tableau[type + 1].specific);
+			ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(paire) - Vector3.up / 2, Calcule.ConfigToRotation(Calcule.ScalaireToConfig(index - paire)), Vector3.one), meshInfo, Voxel.tableau[type + 1].specific);
 		}
 		else
 		{
-			neo.proceduralCube.Cube(0, Voxel.GetVecteur(num3), Calcule.ScalaireToConfig(num2 - num3), (byte)(31 & ~Calcule.ScalaireToConfig(num2 - num3)), -1, 1f, meshInfo, 3, num);
+			neo.proceduralCube.Cube(0, Voxel.GetVecteur(paire), Calcule.ScalaireToConfig(index - paire), (byte)(31 & ~Calcule.ScalaireToConfig(index - paire)), -1, 1f, meshInfo, 3, signe);
 		}
 	}
 
 	public static void GetMesh(int index, int type, int dir, MeshInfoClasse meshInfo, MeshInfoClasse meshInfoSpecial)
 	{
-		int num = (Voxel.tableau[type].anti != 1) ? 1 : (-2);
-		int num2 = index;
-		int num3 = index + Calcule.FaceIndexToScalaire(dir + 1);
+		int signe = (Voxel.tableau[type].anti != 1) ? 1 : (-2);
+		int paire = index + Calcule.FaceIndexToScalaire(dir + 1);
 		if (Voxel.tableau[type].exception != 0)
 		{
-			ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(num2), Calcule.ConfigToRotation(Calcule.ScalaireToConfig(num3 - num2)), Vector3.one), meshInfoSpecial, ObjetDynamiques.meshs[Voxel.tableau[type].exception]);
+			ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(index), Calcule.ConfigToRotation(Calcule.ScalaireToConfig(paire - index)), Vector3.one), meshInfoSpecial, ObjetDynamiques.meshs[Voxel.tableau[type].exception]);
 			return;
 		}
 		if (Voxel.tableau[type].specific != 0)
 		{
-			ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(num2) - Vector3.up / 2, Calcule.ConfigToRotation(Calcule.ScalaireToConfig(num3 - num2)), Vector3.one), meshInfoSpecial, Voxel.tableau[type].specific);
+			ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(index) - Vector3.up / 2, Calcule.ConfigToRotation(Calcule.ScalaireToConfig(paire - index)), Vector3.one), meshInfoSpecial, Voxel.tableau[type].specific);
 		}
 		else
 		{
-			ProceduralCube proceduralCube = neo.proceduralCube;
-			int shapeId = 0;
-			Vector3 position = Voxel.GetVecteur(num2);
 			int config;
 			if (Voxel.tableau[type].paire != 0)
 			{
-				config = Calcule.ScalaireToConfig(num3 - num2);
+				config = Calcule.ScalaireToConfig(paire - index);
 			}
 			else
 			{
 				config = 0;
 			}
-			proceduralCube.Cube(shapeId, position, (byte)config, (byte)(31 & ~Calcule.ScalaireToConfig(num3 - num2)), -1, 1f, meshInfo, 3, num);
+			neo.proceduralCube.Cube(0, Voxel.GetVecteur(index), (byte)config, (byte)(31 & ~Calcule.ScalaireToConfig(paire - index)), -1, 1f, meshInfo, 3, signe);
 		}
 		if (Voxel.tableau[type].paire == 0)
 		{
@@ -1323,11 +1299,11 @@ public class CubeFantome : Selectionnable, AvecGroupe
 		}
 		if (Voxel.tableau[type + 1].specific != 0)
 		{
-			ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(num3) - Vector3.up / 2, Calcule.ConfigToRotation(Calcule.ScalaireToConfig(num2 - num3)), Vector3.one), meshInfoSpecial, Voxel.tableau[type + 1].specific);
+			ProceduralCube.Specific(Matrix4x4.TRS(Voxel.GetVecteur(paire) - Vector3.up / 2, Calcule.ConfigToRotation(Calcule.ScalaireToConfig(index - paire)), Vector3.one), meshInfoSpecial, Voxel.tableau[type + 1].specific);
 		}
 		else
 		{
-			neo.proceduralCube.Cube(0, Voxel.GetVecteur(num3), Calcule.ScalaireToConfig(num2 - num3), (byte)(31 & ~Calcule.ScalaireToConfig(num2 - num3)), -1, 1f, meshInfo, 3, num);
+			neo.proceduralCube.Cube(0, Voxel.GetVecteur(paire), Calcule.ScalaireToConfig(index - paire), (byte)(31 & ~Calcule.ScalaireToConfig(index - paire)), -1, 1f, meshInfo, 3, signe);
 		}
 	}
 

@@ -149,20 +149,18 @@ public class EnemySiege : EnemyStrategy
 		public static Ombre GetPlusProche()
 		{
 			Ombre r = null;
-			float vmin = 0;
-			Ombre o;
+			float vmax = 0;
 			float v;
-			foreach (Ombre o2 in repertoire.Values)
+			foreach (Ombre o in repertoire.Values)
 			{
-				o = o2;
 				if (Brixtron.Get(o.prenom) == null) { OublisPosition(o.prenom); continue; }
 				
 				v = o.valeur;
 				
-				if (o.index != 0 && (r == null || v > vmin))
+				if (o.index != 0 && (r == null || v > vmax))
 				{
 					r = o;
-					vmin = v;
+					vmax = v;
 				}
 			}
 			return r;
@@ -291,7 +289,6 @@ public class EnemySiege : EnemyStrategy
 		/// </summary>
 		public virtual bool Evaluer(Brixtron qui)
 		{
-			Marqueur o = this;
 			int index;
 			if (interet == 0)
 			{
@@ -320,7 +317,7 @@ public class EnemySiege : EnemyStrategy
 			
 			else if (interet == 1 || interet == 2) //On comptabilise
 			{
-				if (evaluateur == null) { evaluateur = o.CasesAVerifier(); }
+				if (evaluateur == null) { evaluateur = CasesAVerifier(); }
 				flagChangement = true;
 				
 				if (evaluateur.MoveNext())
@@ -334,7 +331,7 @@ public class EnemySiege : EnemyStrategy
 				{
 					evaluateur = null;
 					interet = 2;
-					o.RetirerFavorables();
+					RetirerFavorables();
 					if (derniereQte == alentour.Count) { nbDeTest++; }
 				}
 			}
@@ -355,16 +352,12 @@ public class EnemySiege : EnemyStrategy
 		public static List<int> GetPlaces(int interet)
 		{
 			var re = new List<int>();
-			Marqueur m;
-			int i;
-			foreach (Marqueur o in liste.Values)
+			foreach (Marqueur m in liste.Values)
 			{
-				m = o;
 				if (m.alentour == null) { continue; }
 				foreach (int ind in m.alentour.Keys)
 				{
-					i = ind;
-					if (m.alentour[i] == interet) { re.Add(i); }
+					if (m.alentour[ind] == interet) { re.Add(ind); }
 				}
 			}
 			return re;
@@ -515,10 +508,10 @@ public class EnemySiege : EnemyStrategy
 		
 		if (o == null) { return; }
 		
-		Ombre o2 = null;
-		if (qui.concept["Cible"] as Brixtron) { Ombre.repertoire.TryGetValue((qui.concept["Cible"] as Brixtron).prenom, out o2); }
+		Ombre cible = null;
+		if (qui.concept["Cible"] as Brixtron) { Ombre.repertoire.TryGetValue((qui.concept["Cible"] as Brixtron).prenom, out cible); }
 		
-		if (o2 == null || o2.index == 0 || (Calcule.GetDistance(o.index, qui.index) < 20 && Calcule.IsPlusProche(qui.index, o.index, o2.index))) { qui.concept["Reponse"] = Brixtron.Get(o.prenom); }
+		if (cible == null || cible.index == 0 || (Calcule.GetDistance(o.index, qui.index) < 20 && Calcule.IsPlusProche(qui.index, o.index, cible.index))) { qui.concept["Reponse"] = Brixtron.Get(o.prenom); }
 	}
 
 	/// <summary>
@@ -527,8 +520,7 @@ public class EnemySiege : EnemyStrategy
 	/// </summary>
 	override public void ConsulterRelax(Brixtron qui)
 	{
-		var i = GetCentreInteressant(qui);
-		Marqueur m = i as Marqueur;
+		Marqueur m = GetCentreInteressant(qui) as Marqueur;
 		
 		if (m == null ) { qui.concept["Reponse"] = new Array(new object[]{"Errer", qui.index}); }
 		else
@@ -581,18 +573,18 @@ public class EnemySiege : EnemyStrategy
 	/// </summary>
 	override public int GetPosition(Brixtron qui)
 	{
-		int o;
+		int position;
 		
 		if (Ombre.repertoire.ContainsKey(qui.prenom) == false)
 		{
 			Debug.Log("Pas enregistre " + qui.titNom + ", " + qui);
-			o = 0;
+			position = 0;
 		}
 		else
 		{
-			o = Ombre.repertoire[qui.prenom].index;
+			position = Ombre.repertoire[qui.prenom].index;
 		}
-		return o;
+		return position;
 	}
 
 	/// <summary>
@@ -606,15 +598,15 @@ public class EnemySiege : EnemyStrategy
 	override public int[] GetCentreOrdonne(Brixtron qui)
 	{
 		var tab = Marqueur.detective.CheckSphere(qui.index, 100);
-		var i = new int[tab.Length];
-		var ran = new int[tab.Length];
+		var indices = new int[tab.Length];
+		var distances = new int[tab.Length];
 		for (int j = 0; j < tab.Length; j++)
 		{
-			i[j] = (tab[j] as Marqueur).index;
-			ran[j] = (int)Calcule.GetDistance((tab[j] as Marqueur).index, qui.index);
+			indices[j] = (tab[j] as Marqueur).index;
+			distances[j] = (int)Calcule.GetDistance((tab[j] as Marqueur).index, qui.index);
 		}
-		System.Array.Sort(ran, i);
-		return  i;
+		System.Array.Sort(distances, indices);
+		return  indices;
 	}
 
 	/// <summary>

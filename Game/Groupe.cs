@@ -138,7 +138,7 @@ public class Groupe : IntClasse,
 		public virtual void RetraitCase(int index)
 		{
 			hache.Remove(index);
-			Architecte.GetVoxel(index).aCreuser = (byte)0;
+			Architecte.GetVoxel(index).aCreuser = 0;
 			entamee = true;
 		}
 
@@ -850,21 +850,21 @@ public class Groupe : IntClasse,
 					Classeur<Bouton> boutons = listeMenu[listeGroupe];
 					// Effect, Icon and Tooltip lines apply to the most recently added button of
 					// the current page.
-					Bouton obj = boutons[boutons.Count - 1];
+					Bouton bouton = boutons[boutons.Count - 1];
 					switch(phrase.entete)
 					{
-						case "Effect": obj.effet = phrase.terme[0]; break; // string
+						case "Effect": bouton.effet = phrase.terme[0]; break; // string
 						// With no term, the icon is set to the empty one. A second Icon line turns
 						// the button into a two-icon list.
-						case "Icon": if(phrase.terme.Length == 0) obj.icone = Resources.Load("Textures/UI/GroupIconEmpty") as Texture2D;
-									 else if(obj.icone)
+						case "Icon": if(phrase.terme.Length == 0) bouton.icone = Resources.Load("Textures/UI/GroupIconEmpty") as Texture2D;
+									 else if(bouton.icone)
 									 {
-									 	obj.listeIcone = new Classeur<Texture2D>();
-									 	obj.listeIcone.Add(obj.icone);
-									 	obj.listeIcone.Add(Resources.Load("Textures/UI/" + phrase.terme[0]) as Texture2D);
+									 	bouton.listeIcone = new Classeur<Texture2D>();
+									 	bouton.listeIcone.Add(bouton.icone);
+									 	bouton.listeIcone.Add(Resources.Load("Textures/UI/" + phrase.terme[0]) as Texture2D);
 									 }
-									 else obj.icone = Resources.Load("Textures/UI/" + phrase.terme[0]) as Texture2D; break; // Texture2D
-						case "Tooltip": if(phrase.terme.Length != 0) obj.tooltip = phrase.terme[0]; break; // string
+									 else bouton.icone = Resources.Load("Textures/UI/" + phrase.terme[0]) as Texture2D; break; // Texture2D
+						case "Tooltip": if(phrase.terme.Length != 0) bouton.tooltip = phrase.terme[0]; break; // string
 					}
 				}
 				catch(Exception e)
@@ -949,7 +949,7 @@ public class Groupe : IntClasse,
 				case "CubeFantome":
 					if(groupe == null) groupe = Groupe.Nouveau(description, tag, id);
 					int  a = int.Parse(info[i+1]), b = int.Parse(info[i+2]), type = int.Parse(info[i+3]);
-					CubeFantome.AjoutStandard(new CubeFantome(a, b, type, AIGlobal.joueur[0] as Joueur), groupe);
+					CubeFantome.AjoutStandard(new CubeFantome(a, b, type, AIGlobal.joueur[0]), groupe);
 					i += 3;
 					break;
 				case "zoneDeCoupe":
