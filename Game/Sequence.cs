@@ -549,8 +549,8 @@ public partial class Sequence
 							ligne++;
 							break;
 						case "SKYBOX":
-							float intensite = float.Parse(paquet[ligne].arguments[0]);
-							GameObject.Find("Skybox3d").transform.rotation = Quaternion.Euler(GameObject.Find("Skybox3d").transform.rotation.eulerAngles.x,intensite,GameObject.Find("Skybox3d").transform.rotation.eulerAngles.z);
+							float angle = float.Parse(paquet[ligne].arguments[0]);
+							GameObject.Find("Skybox3d").transform.rotation = Quaternion.Euler(GameObject.Find("Skybox3d").transform.rotation.eulerAngles.x,angle,GameObject.Find("Skybox3d").transform.rotation.eulerAngles.z);
 							ligne++;
 							break;
 						case "FOV":
@@ -771,15 +771,15 @@ public partial class Sequence
 						case "AIM":
 							cible = GetActeur(paquet[ligne].arguments[0]);
 							if (cible == null) v = GetVecteur(paquet[ligne].arguments[0]);
-							string s2 = (Personnage.classe == "Biftron") ? "Viser roche" : "Viser";
-							Personnage.instructions.Push(new UnityScript.Lang.Array(new object[] { s2, cible != null ? cible : Voxel.GetScalaire(v) }));
+							string ordreViser = (Personnage.classe == "Biftron") ? "Viser roche" : "Viser";
+							Personnage.instructions.Push(new UnityScript.Lang.Array(new object[] { ordreViser, cible != null ? cible : Voxel.GetScalaire(v) }));
 							ligne++;
 							break;
 						case "SHOOT":
 							cible = GetActeur(paquet[ligne].arguments[0]);
 							if (cible == null) v = GetVecteur(paquet[ligne].arguments[0]);
-							string s3 = (Personnage.classe == "Biftron") ? "Tirer roche" : "Tirer";
-							Personnage.instructions.Push(new UnityScript.Lang.Array(new object[] { s3, cible != null ? cible : v }));
+							string ordreTirer = (Personnage.classe == "Biftron") ? "Tirer roche" : "Tirer";
+							Personnage.instructions.Push(new UnityScript.Lang.Array(new object[] { ordreTirer, cible != null ? cible : v }));
 							ligne++;
 							break;
 						case "CUT TREE":
@@ -908,8 +908,8 @@ public partial class Sequence
 							}
 							break;
 						case "INTENSITY":
-							var f2 = float.Parse(paquet[ligne].arguments[0]);
-							Personnage.transform.light.intensity = f2;
+							var intensite = float.Parse(paquet[ligne].arguments[0]);
+							Personnage.transform.light.intensity = intensite;
 							ligne++;
 							break;
 						case "COLOR":
@@ -973,7 +973,7 @@ public partial class Sequence
 					break;
 				case "EVENEMENT CUSTOM":
 					Catapulte catap = null;
-					ObjetDynamique oo = null;
+					ObjetDynamique objet = null;
 					// Argument 0 names the event. For delayed events, argument 1 is the delay
 					// counted from when the line is first reached.
 					switch (paquet[ligne].arguments[0]) 
@@ -1051,17 +1051,17 @@ public partial class Sequence
 								string s;
 								s = paquet[ligne].arguments[2];
 								if (s == "BAREL") {
-									oo = BarilScript.Nouveau(Voxel.GetScalaire(v));
+									objet = BarilScript.Nouveau(Voxel.GetScalaire(v));
 								} else if (s == "ROCK") {
-									oo = Roche.Nouvelle(Voxel.GetScalaire(v), 0);
+									objet = Roche.Nouvelle(Voxel.GetScalaire(v), 0);
 								} else if (s == "CRYSTAL") {
-						        oo = Roche.Nouvelle(Voxel.GetScalaire(v), 1);
+						        objet = Roche.Nouvelle(Voxel.GetScalaire(v), 1);
 						    } else if (GetBooleen(paquet[ligne].arguments[2])) {
-								oo = BarilScript.Nouveau(Voxel.GetScalaire(v));
+								objet = BarilScript.Nouveau(Voxel.GetScalaire(v));
 						    } else {
-								oo = Roche.Nouvelle(Voxel.GetScalaire(v), 0);
+								objet = Roche.Nouvelle(Voxel.GetScalaire(v), 0);
 							}
-								NouvelActeur(GetNom(string.Empty), oo);
+								NouvelActeur(GetNom(string.Empty), objet);
 								ligne++;
 								info["Delais"] = null;
 							}
@@ -1094,8 +1094,8 @@ public partial class Sequence
 								f = (float)info["Delais"];
 								if (GetTemps() > f) {
 									v = GetVecteur(paquet[ligne].arguments[2]);
-									oo = Architecte.GetVoxel(Voxel.GetScalaire(v)).obstacle;
-									((dynamic)oo).gameObject.GetComponent(typeof(Explosifs)).Clique();
+									objet = Architecte.GetVoxel(Voxel.GetScalaire(v)).obstacle;
+									((dynamic)objet).gameObject.GetComponent(typeof(Explosifs)).Clique();
 									ligne++;
 									info["Delais"] = null;
 								}
