@@ -578,7 +578,7 @@ public partial class Sequence
 							break;
 						case "TIMESCALE":
 							f = float.Parse(paquet[ligne].arguments[0]);
-							GetValeur getTS = () => (float) Time.timeScale;
+							GetValeur getTS = () => Time.timeScale;
 							SetValeur setTS = delegate(float t) {
 								Time.timeScale = t;
 								// fixedDeltaTime is scaled with timeScale, keeping the saved
@@ -937,7 +937,7 @@ public partial class Sequence
 								} else {
 									// Linear ramp. Each frame adds deltaTime × Variation / Duree.
 									// Example: "INCREASE : 2 / 4" adds 2 per second for 2 seconds.
-									Personnage.transform.light.intensity = Personnage.transform.light.intensity + ((float)(Time.deltaTime) * (float)info["Variation"]) / (float)info["Duree"];
+									Personnage.transform.light.intensity = Personnage.transform.light.intensity + (Time.deltaTime * (float)info["Variation"]) / (float)info["Duree"];
 								}
 							}
 							break;
@@ -1181,11 +1181,9 @@ public partial class Sequence
 
 		public virtual string GetNom(string s)
 		{
-			string result;
 			// The counter is static and is never reset, so generated names stay unique across
 			// sequences.
-			result = s == string.Empty ? "Acteur_" + dernierRandomID++ : s;
-			return result;
+			return s == string.Empty ? "Acteur_" + dernierRandomID++ : s;
 		}
 
 		public virtual BaliseCinematique GetBalise(string s) {
