@@ -181,15 +181,15 @@ public class Cinematiques : MonoBehaviour
 					{
 						float delta = Convert.ToSingle(sequence.courbes[i][1]);
 						Vector3[] points = (Vector3[])sequence.courbes[i][2];
-						Vector3[] pointttt = new Vector3[points.Length];
+						Vector3[] tangentes = new Vector3[points.Length];
 						int k;
 						// Tangent k-1 is the step to the next point times delta, and the last is
 						// zero: (0,0,0),(2,0,0),(2,4,0) with delta 0.5 give
 						// (1,0,0),(0,2,0),(0,0,0). An empty array throws here.
 						for (k = 1; k < points.Length; k++)
-							pointttt[k-1] = (points[k]-points[k-1])*delta;
-						pointttt[k-1] = Vector3.zero;
-						CourbeCubique.Init(points, pointttt);
+							tangentes[k-1] = (points[k]-points[k-1])*delta;
+						tangentes[k-1] = Vector3.zero;
+						CourbeCubique.Init(points, tangentes);
 						evaluateur = CourbeCubique.Eval;
 					}
 					else
