@@ -349,9 +349,8 @@ public class Cinematiques : MonoBehaviour
 			objet.renderer.enabled = balisesVisibles;
 		foreach (GameObject objet in balisesText)
 			objet.renderer.enabled = balisesVisibles;
-		foreach (GameObject obj in courbesLignes)
+		foreach (GameObject objet in courbesLignes)
 		{
-			GameObject objet = obj;
 			objet.renderer.enabled = balisesVisibles;
 		}
 	}
@@ -369,9 +368,8 @@ public class Cinematiques : MonoBehaviour
 			objet.renderer.enabled = false;
 		foreach (GameObject objet in balisesText)
 			objet.renderer.enabled = false;
-		foreach (GameObject obj in courbesLignes)
+		foreach (GameObject objet in courbesLignes)
 		{
-			GameObject objet = obj;
 			objet.renderer.enabled = false;
 		}
 	}
