@@ -56,7 +56,7 @@ public class testCristaux : UnityEngine.MonoBehaviour {
             float num = UnityEngine.GUI.HorizontalSlider(area, value, min, max);
             area.x = area.x + (area.width + new UnityEngine.Vector2((float) 10, (float) 10).x);
             area.width = (float) 50;
-            UnityEngine.GUI.Label(area, Boo.Lang.Runtime.RuntimeServices.op_Addition(string.Empty, (object) num));
+            UnityEngine.GUI.Label(area, Boo.Lang.Runtime.RuntimeServices.op_Addition(string.Empty, num));
             return num;
         };
         System.Func<string, int, int, int, int> layoutSliderInt = delegate (string label, int value, int min, int max) {
@@ -83,16 +83,16 @@ public class testCristaux : UnityEngine.MonoBehaviour {
         return this.seed + this.depth + this.minSides + this.maxSides + this.spawnChances + this.topMinWidth + this.topMaxWidth + this.bottomMinWidth + this.bottomMaxWidth + this.topMinHeight + this.topMaxHeight + this.bottomMinHeight + this.bottomMaxHeight + 0;
     }
     public virtual void Rebuild() {
-        this.bottom = ((UnityEngine.Component) this).transform.position;
-        this.axis = ((UnityEngine.Component) this).transform.up * ((UnityEngine.Component) this).transform.localScale.y;
+        this.bottom = this.transform.position;
+        this.axis = this.transform.up * this.transform.localScale.y;
         this.top = this.bottom + this.axis;
         // Zero means derive the width from the transform's x and z scale. Once set, later scale
         // changes no longer affect it.
         if (this.minWidth == 0) {
-            this.minWidth = UnityEngine.Mathf.Min(((UnityEngine.Component) this).transform.localScale.x, ((UnityEngine.Component) this).transform.localScale.z);
+            this.minWidth = UnityEngine.Mathf.Min(this.transform.localScale.x, this.transform.localScale.z);
         }
         if (this.maxWidth == 0) {
-            this.maxWidth = UnityEngine.Mathf.Max(((UnityEngine.Component) this).transform.localScale.x, ((UnityEngine.Component) this).transform.localScale.z);
+            this.maxWidth = UnityEngine.Mathf.Max(this.transform.localScale.x, this.transform.localScale.z);
         }
         // Seed 0 leaves the generator unseeded, so each rebuild gives a new shape; any other seed
         // repeats the same shape on every rebuild.
@@ -101,7 +101,7 @@ public class testCristaux : UnityEngine.MonoBehaviour {
         }
         MeshInfoClasse meshInfo = new MeshInfoClasse();
         this.AddBourgeon(meshInfo, this.depth, this.top, this.bottom, this.minWidth, this.maxWidth, (float) 0, 6.2831855f);
-        this.mesh.SetMesh((MeshAbstrait) meshInfo);
+        this.mesh.SetMesh(meshInfo);
         this.mesh.RecalculateNormals();
     }
     public virtual void AddBourgeon(MeshInfoClasse meshInfo, int depth, UnityEngine.Vector3 top, UnityEngine.Vector3 bottom, float minWidth, float maxWidth, float minAngle, float maxAngle) {
@@ -199,9 +199,9 @@ public class testCristaux : UnityEngine.MonoBehaviour {
     }
     public virtual void Start() {
         // Reuses an existing SuperMesh or adds one, so Rebuild always has a target.
-        this.mesh = (SuperMesh) ((UnityEngine.Component) this).gameObject.GetComponent(typeof(SuperMesh));
+        this.mesh = (SuperMesh) this.gameObject.GetComponent(typeof(SuperMesh));
         if (!this.mesh) {
-            this.mesh = (SuperMesh) ((UnityEngine.Component) this).gameObject.AddComponent(typeof(SuperMesh));
+            this.mesh = (SuperMesh) this.gameObject.AddComponent(typeof(SuperMesh));
         }
         this.Rebuild();
         // Stored after the first Rebuild, so Update rebuilds only on later changes.
@@ -350,7 +350,7 @@ public class testDeferred2 : UnityEngine.MonoBehaviour {
         }
     }
     public virtual void OnGUI() {
-        MouseOrbit mouseOrbit = (MouseOrbit) ((UnityEngine.Component) this).gameObject.GetComponent(typeof(MouseOrbit));
+        MouseOrbit mouseOrbit = (MouseOrbit) this.gameObject.GetComponent(typeof(MouseOrbit));
         if (mouseOrbit) {
             mouseOrbit.distance = mouseOrbit.distance + UnityEngine.Input.GetAxis("Mouse ScrollWheel");
         }
@@ -416,7 +416,7 @@ public class testDeferredLighting : UnityEngine.MonoBehaviour {
         }
         // With no vertices, a 2 by 2 quad in the XY plane is built twice, the second copy with
         // reversed winding and normals, so it shows from both sides.
-        if (Boo.Lang.Runtime.RuntimeServices.op_Equality((System.Array) this.mesh.vertices, (System.Array) null) || UnityScript.Lang.Extensions.get_length((System.Array) this.mesh.vertices) == 0) {
+        if (Boo.Lang.Runtime.RuntimeServices.op_Equality(this.mesh.vertices, null) || UnityScript.Lang.Extensions.get_length(this.mesh.vertices) == 0) {
             this.mesh.vertices = new UnityEngine.Vector3[] {new UnityEngine.Vector3((float) -1, (float) 1, (float) 0), new UnityEngine.Vector3((float) 1, (float) 1, (float) 0), new UnityEngine.Vector3((float) 1, (float) -1, (float) 0), new UnityEngine.Vector3((float) -1, (float) -1, (float) 0), new UnityEngine.Vector3((float) -1, (float) 1, (float) 0), new UnityEngine.Vector3((float) 1, (float) 1, (float) 0), new UnityEngine.Vector3((float) 1, (float) -1, (float) 0), new UnityEngine.Vector3((float) -1, (float) -1, (float) 0)};
             this.mesh.normals = new UnityEngine.Vector3[] {-UnityEngine.Vector3.forward, -UnityEngine.Vector3.forward, -UnityEngine.Vector3.forward, -UnityEngine.Vector3.forward, UnityEngine.Vector3.forward, UnityEngine.Vector3.forward, UnityEngine.Vector3.forward, UnityEngine.Vector3.forward};
             this.mesh.uv = new UnityEngine.Vector2[] {new UnityEngine.Vector2((float) 0, (float) 0), new UnityEngine.Vector2((float) 1, (float) 0), new UnityEngine.Vector2((float) 1, (float) 1), new UnityEngine.Vector2((float) 0, (float) 1), new UnityEngine.Vector2((float) 0, (float) 0), new UnityEngine.Vector2((float) 1, (float) 0), new UnityEngine.Vector2((float) 1, (float) 1), new UnityEngine.Vector2((float) 0, (float) 1)};
