@@ -38,45 +38,45 @@ public class testCristaux : UnityEngine.MonoBehaviour {
         bottomMaxHeight = 0.3f;
     }
     public virtual void OnGUI() {
-        UnityEngine.GUI.Box(new UnityEngine.Rect(new UnityEngine.Vector2((float) 10, (float) 10).x, new UnityEngine.Vector2((float) 10, (float) 10).y, new UnityEngine.Vector2((float) 400, (float) 360).x, new UnityEngine.Vector2((float) 400, (float) 360).y), string.Empty);
-        UnityEngine.Rect area = new UnityEngine.Rect(new UnityEngine.Vector2((float) 10, (float) 10).x, new UnityEngine.Vector2((float) 10, (float) 10).y, new UnityEngine.Vector2((float) 400, (float) 360).x, new UnityEngine.Vector2((float) 400, (float) 360).y);
+        UnityEngine.GUI.Box(new UnityEngine.Rect(new UnityEngine.Vector2(10, 10).x, new UnityEngine.Vector2(10, 10).y, new UnityEngine.Vector2(400, 360).x, new UnityEngine.Vector2(400, 360).y), string.Empty);
+        UnityEngine.Rect area = new UnityEngine.Rect(new UnityEngine.Vector2(10, 10).x, new UnityEngine.Vector2(10, 10).y, new UnityEngine.Vector2(400, 360).x, new UnityEngine.Vector2(400, 360).y);
         // Height 0 makes the first row start at 10 + 0 + 10 = 20; each later row moves down by 20
         // + 10 = 30.
-        area.height = (float) 0;
+        area.height = 0;
         System.Func<string, float, float, float, float> layoutSlider = delegate (string label, float value, float min, float max) {
-            area.x = new UnityEngine.Vector2((float) 10, (float) 10).x + new UnityEngine.Vector2((float) 10, (float) 10).x;
-            area.width = new UnityEngine.Vector2((float) 400, (float) 360).x - (2 * new UnityEngine.Vector2((float) 10, (float) 10).x);
-            area.y = area.y + (area.height + new UnityEngine.Vector2((float) 10, (float) 10).y);
-            area.height = (float) 20;
+            area.x = new UnityEngine.Vector2(10, 10).x + new UnityEngine.Vector2(10, 10).x;
+            area.width = new UnityEngine.Vector2(400, 360).x - (2 * new UnityEngine.Vector2(10, 10).x);
+            area.y = area.y + (area.height + new UnityEngine.Vector2(10, 10).y);
+            area.height = 20;
             UnityEngine.GUI.Label(area, label);
             // Each row puts the label at x 20, the slider at x 130 with width 380 - 170 = 210, and
             // the value text at x 350 with width 50.
-            area.x = area.x + (100 + new UnityEngine.Vector2((float) 10, (float) 10).x);
-            area.width = area.width - (100 + 50 + new UnityEngine.Vector2((float) 10, (float) 10).x * 2);
+            area.x = area.x + (100 + new UnityEngine.Vector2(10, 10).x);
+            area.width = area.width - (100 + 50 + new UnityEngine.Vector2(10, 10).x * 2);
             float num = UnityEngine.GUI.HorizontalSlider(area, value, min, max);
-            area.x = area.x + (area.width + new UnityEngine.Vector2((float) 10, (float) 10).x);
-            area.width = (float) 50;
+            area.x = area.x + (area.width + new UnityEngine.Vector2(10, 10).x);
+            area.width = 50;
             UnityEngine.GUI.Label(area, Boo.Lang.Runtime.RuntimeServices.op_Addition(string.Empty, num));
             return num;
         };
         System.Func<string, int, int, int, int> layoutSliderInt = delegate (string label, int value, int min, int max) {
             // Int sliders round the float slider value, so a setting changes only once the knob
             // passes halfway to the next integer.
-            return UnityEngine.Mathf.RoundToInt(layoutSlider(label, (float) value, (float) min, (float) max));
+            return UnityEngine.Mathf.RoundToInt(layoutSlider(label, value, min, max));
         };
         this.seed = layoutSliderInt("Seed", this.seed, 0, 20);
         this.depth = layoutSliderInt("Depth", this.depth, 0, 5);
         this.minSides = layoutSliderInt("Min Sides", this.minSides, 3, 15);
         this.maxSides = layoutSliderInt("Max Sides", this.maxSides, 3, 15);
-        this.spawnChances = layoutSlider("Spawn Chances", this.spawnChances, (float) 0, (float) 1);
-        this.topMinWidth = layoutSlider("Top Min Width", this.topMinWidth, (float) 0, (float) 1);
-        this.topMaxWidth = layoutSlider("Top Max Width", this.topMaxWidth, (float) 0, (float) 1);
-        this.topMinHeight = layoutSlider("Top Min Height", this.topMinHeight, (float) 0, (float) 1);
-        this.topMaxHeight = layoutSlider("Top Max Height", this.topMaxHeight, (float) 0, (float) 1);
-        this.bottomMinWidth = layoutSlider("Bottom Min Width", this.bottomMinWidth, (float) 0, (float) 1);
-        this.bottomMaxWidth = layoutSlider("Bottom Max Width", this.bottomMaxWidth, (float) 0, (float) 1);
-        this.bottomMinHeight = layoutSlider("Bottom Min Height", this.bottomMinHeight, (float) 0, (float) 1);
-        this.bottomMaxHeight = layoutSlider("Bottom Max Height", this.bottomMaxHeight, (float) 0, (float) 1);
+        this.spawnChances = layoutSlider("Spawn Chances", this.spawnChances, 0, 1);
+        this.topMinWidth = layoutSlider("Top Min Width", this.topMinWidth, 0, 1);
+        this.topMaxWidth = layoutSlider("Top Max Width", this.topMaxWidth, 0, 1);
+        this.topMinHeight = layoutSlider("Top Min Height", this.topMinHeight, 0, 1);
+        this.topMaxHeight = layoutSlider("Top Max Height", this.topMaxHeight, 0, 1);
+        this.bottomMinWidth = layoutSlider("Bottom Min Width", this.bottomMinWidth, 0, 1);
+        this.bottomMaxWidth = layoutSlider("Bottom Max Width", this.bottomMaxWidth, 0, 1);
+        this.bottomMinHeight = layoutSlider("Bottom Min Height", this.bottomMinHeight, 0, 1);
+        this.bottomMaxHeight = layoutSlider("Bottom Max Height", this.bottomMaxHeight, 0, 1);
     }
     public virtual float ComputeChecksum() {
         // Int fields are promoted to float, so a change on any slider moves the total.
@@ -100,7 +100,7 @@ public class testCristaux : UnityEngine.MonoBehaviour {
             UnityEngine.Random.seed = this.seed;
         }
         MeshInfoClasse meshInfo = new MeshInfoClasse();
-        this.AddBourgeon(meshInfo, this.depth, this.top, this.bottom, this.minWidth, this.maxWidth, (float) 0, 6.2831855f);
+        this.AddBourgeon(meshInfo, this.depth, this.top, this.bottom, this.minWidth, this.maxWidth, 0, 6.2831855f);
         this.mesh.SetMesh(meshInfo);
         this.mesh.RecalculateNormals();
     }
@@ -118,7 +118,7 @@ public class testCristaux : UnityEngine.MonoBehaviour {
         // FloorToInt over Lerp reaches maxSides only when Random.value returns exactly 1; with 4
         // and 12, a value of 0.5 gives 8 sides. minSides and maxSides must be at least 1, or
         // angles1[topSides - 1] is out of range.
-        int topSides = UnityEngine.Mathf.FloorToInt(UnityEngine.Mathf.Lerp((float) this.minSides, (float) this.maxSides, UnityEngine.Random.value));
+        int topSides = UnityEngine.Mathf.FloorToInt(UnityEngine.Mathf.Lerp(this.minSides, this.maxSides, UnityEngine.Random.value));
         float[] angles1 = new float[topSides];
         i = 0;
         for (; i < topSides; i++) {
@@ -140,7 +140,7 @@ public class testCristaux : UnityEngine.MonoBehaviour {
             // topWidth 0 toward minWidth at 1.
             v1[i] = next(UnityEngine.Vector3.Lerp(top, bottom, UnityEngine.Mathf.Lerp(this.topMinHeight, this.topMaxHeight, UnityEngine.Random.value)), UnityEngine.Mathf.Lerp(maxWidth, minWidth, UnityEngine.Mathf.Lerp(this.topMinWidth, this.topMaxWidth, UnityEngine.Random.value)), angle);
         }
-        int bottomSides = UnityEngine.Mathf.FloorToInt(UnityEngine.Mathf.Lerp((float) this.minSides, (float) this.maxSides, UnityEngine.Random.value));
+        int bottomSides = UnityEngine.Mathf.FloorToInt(UnityEngine.Mathf.Lerp(this.minSides, this.maxSides, UnityEngine.Random.value));
         float[] angles2 = new float[bottomSides];
         i = 0;
         for (; i < bottomSides; i++) {
@@ -193,7 +193,7 @@ public class testCristaux : UnityEngine.MonoBehaviour {
                 // 10-30% from v2 back toward v1, so it spans the inner part of that side edge.
                 // Each level can spawn one child per top side, so at spawnChances 1 the bud count
                 // can multiply by up to maxSides per depth level.
-                this.AddBourgeon(meshInfo, depth - 1, UnityEngine.Vector3.Lerp(v1[i], v2[i], UnityEngine.Mathf.Lerp(0.1f, 0.3f, UnityEngine.Random.value)), UnityEngine.Vector3.Lerp(v2[i], v1[i], UnityEngine.Mathf.Lerp(0.1f, 0.3f, UnityEngine.Random.value)), dLeft / 2, dRight / 2, (float) 0, 6.2831855f);
+                this.AddBourgeon(meshInfo, depth - 1, UnityEngine.Vector3.Lerp(v1[i], v2[i], UnityEngine.Mathf.Lerp(0.1f, 0.3f, UnityEngine.Random.value)), UnityEngine.Vector3.Lerp(v2[i], v1[i], UnityEngine.Mathf.Lerp(0.1f, 0.3f, UnityEngine.Random.value)), dLeft / 2, dRight / 2, 0, 6.2831855f);
             }
         }
     }
@@ -244,8 +244,8 @@ public class testCurseur : UnityEngine.MonoBehaviour {
             meshInfo.vertices.Add(v2);
             meshInfo.normals.Add(w);
             // uv.x counts segments, so a texture repeats once per segment.
-            meshInfo.uv.Add(new UnityEngine.Vector2((float) i, (float) 0));
-            meshInfo.uv2.Add(new UnityEngine.Vector2((float) 0, (float) 0));
+            meshInfo.uv.Add(new UnityEngine.Vector2(i, 0));
+            meshInfo.uv2.Add(new UnityEngine.Vector2(0, 0));
         }
         // Inner vertex i sits at firstIndex + segments + 1 + i, matching outer vertex firstIndex +
         // i.
@@ -254,8 +254,8 @@ public class testCurseur : UnityEngine.MonoBehaviour {
             v2 = p + ((u * UnityEngine.Mathf.Cos(f)) + (v * UnityEngine.Mathf.Sin(f))) * @int;
             meshInfo.vertices.Add(v2);
             meshInfo.normals.Add(w);
-            meshInfo.uv.Add(new UnityEngine.Vector2((float) i, (float) 1));
-            meshInfo.uv2.Add(new UnityEngine.Vector2((float) 0, (float) 0));
+            meshInfo.uv.Add(new UnityEngine.Vector2(i, 1));
+            meshInfo.uv2.Add(new UnityEngine.Vector2(0, 0));
         }
         for (i = 0; i < segments; i++) {
             meshInfo.triangles.Add(firstIndex + i);
@@ -286,7 +286,7 @@ public class testCurseur : UnityEngine.MonoBehaviour {
     public virtual void FixedUpdate() {
         // Turns by -1 degree about z each physics step, so the spin rate follows the fixed
         // timestep, e.g. 50 degrees per second at 0.02 s.
-        this.obj.transform.Rotate(new UnityEngine.Vector3((float) 0, (float) 0, (float) -1));
+        this.obj.transform.Rotate(new UnityEngine.Vector3(0, 0, -1));
     }
 }
 
@@ -307,7 +307,7 @@ public class testDeferred2 : UnityEngine.MonoBehaviour {
     }
     public virtual UnityEngine.Vector3 RandomOnPlane() {
         UnityEngine.Vector2 v = UnityEngine.Random.insideUnitCircle;
-        return new UnityEngine.Vector3(v.x, (float) 0, v.y);
+        return new UnityEngine.Vector3(v.x, 0, v.y);
     }
     public virtual void Start() {
         int i = 0;
@@ -318,7 +318,7 @@ public class testDeferred2 : UnityEngine.MonoBehaviour {
             obj.transform.rotation = UnityEngine.Random.rotation;
             this.speeds.Push(this.RandomOnPlane().normalized * this.speed);
             this.objs.Push(obj);
-            obj.light.color = new UnityEngine.Color(UnityEngine.Random.value, UnityEngine.Random.value, UnityEngine.Random.value, (float) 1);
+            obj.light.color = new UnityEngine.Color(UnityEngine.Random.value, UnityEngine.Random.value, UnityEngine.Random.value, 1);
         }
         // The template is hidden only after all clones exist, since clones of an inactive object
         // would be inactive too.
@@ -327,11 +327,11 @@ public class testDeferred2 : UnityEngine.MonoBehaviour {
         // lands at (1,0,1) - (1,0,1), the origin. Spacing is the template's x scale so tiles
         // touch. Non-square counts leave a partial last row; nPlanes 0 gives num 0, but the loop
         // then never runs.
-        int num = UnityEngine.Mathf.RoundToInt(UnityEngine.Mathf.Sqrt((float) this.nPlanes));
+        int num = UnityEngine.Mathf.RoundToInt(UnityEngine.Mathf.Sqrt(this.nPlanes));
         i = 0;
         for (; i < this.nPlanes; i++) {
             UnityEngine.GameObject obj = (UnityEngine.GameObject) UnityEngine.Object.Instantiate(this.plan);
-            obj.transform.position = (new UnityEngine.Vector3((float) (i % num), (float) 0, (float) (i / num)) - new UnityEngine.Vector3((float) (num - 1), (float) 0, (float) (num - 1)) / (float) 2) * this.plan.transform.localScale.x;
+            obj.transform.position = (new UnityEngine.Vector3(i % num, 0, i / num) - new UnityEngine.Vector3(num - 1, 0, num - 1) / 2) * this.plan.transform.localScale.x;
         }
         this.plan.active = false;
     }
@@ -342,7 +342,7 @@ public class testDeferred2 : UnityEngine.MonoBehaviour {
             UnityEngine.GameObject el = (UnityEngine.GameObject) this.objs[i];
             el.transform.position = el.transform.position + (UnityEngine.Time.deltaTime * this.speeds[i]);
             UnityEngine.Vector3 a = this.RandomOnPlane().normalized * this.accel;
-            UnityEngine.Vector3 diff = ((UnityEngine.Vector3.up * (float) 1) - el.transform.position).normalized * this.versCentre;
+            UnityEngine.Vector3 diff = ((UnityEngine.Vector3.up * 1) - el.transform.position).normalized * this.versCentre;
             a += diff;
             // diff pulls toward (0, 1, 0) with strength versCentre and accel adds random wobble.
             // Renormalising means they only turn the velocity, keeping every light at speed.
@@ -417,9 +417,9 @@ public class testDeferredLighting : UnityEngine.MonoBehaviour {
         // With no vertices, a 2 by 2 quad in the XY plane is built twice, the second copy with
         // reversed winding and normals, so it shows from both sides.
         if (Boo.Lang.Runtime.RuntimeServices.op_Equality(this.mesh.vertices, null) || UnityScript.Lang.Extensions.get_length(this.mesh.vertices) == 0) {
-            this.mesh.vertices = new UnityEngine.Vector3[] {new UnityEngine.Vector3((float) -1, (float) 1, (float) 0), new UnityEngine.Vector3((float) 1, (float) 1, (float) 0), new UnityEngine.Vector3((float) 1, (float) -1, (float) 0), new UnityEngine.Vector3((float) -1, (float) -1, (float) 0), new UnityEngine.Vector3((float) -1, (float) 1, (float) 0), new UnityEngine.Vector3((float) 1, (float) 1, (float) 0), new UnityEngine.Vector3((float) 1, (float) -1, (float) 0), new UnityEngine.Vector3((float) -1, (float) -1, (float) 0)};
+            this.mesh.vertices = new UnityEngine.Vector3[] {new UnityEngine.Vector3(-1, 1, 0), new UnityEngine.Vector3(1, 1, 0), new UnityEngine.Vector3(1, -1, 0), new UnityEngine.Vector3(-1, -1, 0), new UnityEngine.Vector3(-1, 1, 0), new UnityEngine.Vector3(1, 1, 0), new UnityEngine.Vector3(1, -1, 0), new UnityEngine.Vector3(-1, -1, 0)};
             this.mesh.normals = new UnityEngine.Vector3[] {-UnityEngine.Vector3.forward, -UnityEngine.Vector3.forward, -UnityEngine.Vector3.forward, -UnityEngine.Vector3.forward, UnityEngine.Vector3.forward, UnityEngine.Vector3.forward, UnityEngine.Vector3.forward, UnityEngine.Vector3.forward};
-            this.mesh.uv = new UnityEngine.Vector2[] {new UnityEngine.Vector2((float) 0, (float) 0), new UnityEngine.Vector2((float) 1, (float) 0), new UnityEngine.Vector2((float) 1, (float) 1), new UnityEngine.Vector2((float) 0, (float) 1), new UnityEngine.Vector2((float) 0, (float) 0), new UnityEngine.Vector2((float) 1, (float) 0), new UnityEngine.Vector2((float) 1, (float) 1), new UnityEngine.Vector2((float) 0, (float) 1)};
+            this.mesh.uv = new UnityEngine.Vector2[] {new UnityEngine.Vector2(0, 0), new UnityEngine.Vector2(1, 0), new UnityEngine.Vector2(1, 1), new UnityEngine.Vector2(0, 1), new UnityEngine.Vector2(0, 0), new UnityEngine.Vector2(1, 0), new UnityEngine.Vector2(1, 1), new UnityEngine.Vector2(0, 1)};
             this.mesh.triangles = new int[] {0, 1, 2, 0, 2, 3, 7, 6, 5, 7, 5, 4};
         }
         if (this.camControl) {
@@ -439,7 +439,7 @@ public class testDeferredLighting : UnityEngine.MonoBehaviour {
         float screenHeight = UnityEngine.Camera.main.pixelHeight;
         if (material) {
             // _Screen carries the main camera's pixel size in x and y; z and w are zero.
-            material.SetVector("_Screen", new UnityEngine.Vector4(screenWidth, screenHeight, (float) 0, (float) 0));
+            material.SetVector("_Screen", new UnityEngine.Vector4(screenWidth, screenHeight, 0, 0));
         }
     }
     public virtual void OnGUI() {
