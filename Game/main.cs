@@ -53,11 +53,11 @@ public class testCristaux : UnityEngine.MonoBehaviour {
             // the value text at x 350 with width 50.
             area.x = area.x + (100 + new UnityEngine.Vector2(10, 10).x);
             area.width = area.width - (100 + 50 + new UnityEngine.Vector2(10, 10).x * 2);
-            float num = UnityEngine.GUI.HorizontalSlider(area, value, min, max);
+            float newValue = UnityEngine.GUI.HorizontalSlider(area, value, min, max);
             area.x = area.x + (area.width + new UnityEngine.Vector2(10, 10).x);
             area.width = 50;
-            UnityEngine.GUI.Label(area, Boo.Lang.Runtime.RuntimeServices.op_Addition(string.Empty, num));
-            return num;
+            UnityEngine.GUI.Label(area, Boo.Lang.Runtime.RuntimeServices.op_Addition(string.Empty, newValue));
+            return newValue;
         };
         System.Func<string, int, int, int, int> layoutSliderInt = delegate (string label, int value, int min, int max) {
             // Int sliders round the float slider value, so a setting changes only once the knob
@@ -230,8 +230,8 @@ public class testCurseur : UnityEngine.MonoBehaviour {
     public virtual void FaireCurseurGeom(MeshInfoClasse meshInfo, UnityEngine.Vector3 p, UnityEngine.Vector3 u, UnityEngine.Vector3 v, UnityEngine.Vector3 w) {
         int i = default(int);
         int segments = 200;
-        float ext = 2;
-        float @int = 1;
+        float outer = 2;
+        float inner = 1;
         // The arc in radians is under a full turn, so the ring stays open. Each loop makes
         // segments + 1 vertices so both ends of the arc get one.
         float arc = 5.654867f;
@@ -240,7 +240,7 @@ public class testCurseur : UnityEngine.MonoBehaviour {
         UnityEngine.Vector3 v2 = default(UnityEngine.Vector3);
         for (i = 0; i <= segments; i++) {
             f = arc * i / segments;
-            v2 = p + ((u * UnityEngine.Mathf.Cos(f)) + (v * UnityEngine.Mathf.Sin(f))) * ext;
+            v2 = p + ((u * UnityEngine.Mathf.Cos(f)) + (v * UnityEngine.Mathf.Sin(f))) * outer;
             meshInfo.vertices.Add(v2);
             meshInfo.normals.Add(w);
             // uv.x counts segments, so a texture repeats once per segment.
@@ -251,7 +251,7 @@ public class testCurseur : UnityEngine.MonoBehaviour {
         // i.
         for (i = 0; i <= segments; i++) {
             f = arc * i / segments;
-            v2 = p + ((u * UnityEngine.Mathf.Cos(f)) + (v * UnityEngine.Mathf.Sin(f))) * @int;
+            v2 = p + ((u * UnityEngine.Mathf.Cos(f)) + (v * UnityEngine.Mathf.Sin(f))) * inner;
             meshInfo.vertices.Add(v2);
             meshInfo.normals.Add(w);
             meshInfo.uv.Add(new UnityEngine.Vector2(i, 1));
@@ -323,15 +323,15 @@ public class testDeferred2 : UnityEngine.MonoBehaviour {
         // The template is hidden only after all clones exist, since clones of an inactive object
         // would be inactive too.
         this.lumiere.active = false;
-        // Tiles form a num-wide grid centred on the origin. nPlanes 9 gives num 3, and tile 4
+        // Tiles form a gridSize-wide grid centred on the origin. nPlanes 9 gives gridSize 3, and tile 4
         // lands at (1,0,1) - (1,0,1), the origin. Spacing is the template's x scale so tiles
-        // touch. Non-square counts leave a partial last row; nPlanes 0 gives num 0, but the loop
+        // touch. Non-square counts leave a partial last row; nPlanes 0 gives gridSize 0, but the loop
         // then never runs.
-        int num = UnityEngine.Mathf.RoundToInt(UnityEngine.Mathf.Sqrt(this.nPlanes));
+        int gridSize = UnityEngine.Mathf.RoundToInt(UnityEngine.Mathf.Sqrt(this.nPlanes));
         i = 0;
         for (; i < this.nPlanes; i++) {
             UnityEngine.GameObject obj = (UnityEngine.GameObject) UnityEngine.Object.Instantiate(this.plan);
-            obj.transform.position = (new UnityEngine.Vector3(i % num, 0, i / num) - new UnityEngine.Vector3(num - 1, 0, num - 1) / 2) * this.plan.transform.localScale.x;
+            obj.transform.position = (new UnityEngine.Vector3(i % gridSize, 0, i / gridSize) - new UnityEngine.Vector3(gridSize - 1, 0, gridSize - 1) / 2) * this.plan.transform.localScale.x;
         }
         this.plan.active = false;
     }
