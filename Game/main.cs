@@ -458,9 +458,8 @@ public class testDeferredLighting : UnityEngine.MonoBehaviour {
             }
             this.cam2.RenderWithShader(this.depthMaterial.shader,  null);
         }
-        UnityEngine.RenderTexture rBuf = this.rTex;
         // rTex now holds cam2's depth pass, handed to projMaterial for the blit.
-        this.projMaterial.SetTexture("_DepthBuffer", rBuf);
+        this.projMaterial.SetTexture("_DepthBuffer", this.rTex);
         this.UpdateMaterial(this.projMaterial);
         UnityEngine.Graphics.Blit(source, destination, this.projMaterial);
     }
