@@ -107,9 +107,9 @@ public class IleDistante : MonoBehaviour
     }
     public virtual void Charger(String data)
     {
-        DataNode data2 = DataNode.FromString(data);
-        Donnees.Log("IleDistante.Charger() : " + data2.type + ", " + data2.items.length + ", " + data2.p.Count);
-        System.Object loaded = ObjetDynamiques.LoadData(data2);
+        DataNode noeud = DataNode.FromString(data);
+        Donnees.Log("IleDistante.Charger() : " + noeud.type + ", " + noeud.items.length + ", " + noeud.p.Count);
+        System.Object loaded = ObjetDynamiques.LoadData(noeud);
         Donnees.Log("loaded is " + loaded.GetType());
         // The "as" cast gives null when the loaded object is not a MeshInfoClasse.
         MeshInfoClasse meshInfo = (loaded as MeshInfoClasse);
@@ -216,10 +216,10 @@ public class IleDistante : MonoBehaviour
         while (r >= dicoConfigs.Count)
             dicoConfigs.Add(new Dictionary<long, int>());
         long key = GetCoinKey(r, coinTheorique);
-        int config_1 = 0;
+        int config = 0;
         // A missing key leaves 0, meaning no face bits.
-        dicoConfigs[r].TryGetValue(key, out config_1);
-        return config_1;
+        dicoConfigs[r].TryGetValue(key, out config);
+        return config;
     }
     public static void ImprimerCoin(int r, Vector3 coinTheorique, Vector3 coinReel, int config, Bounds bounds)
     {
@@ -387,7 +387,7 @@ public class IleDistante : MonoBehaviour
             return;
         int i = default(int);
         int j = default(int);
-        int Base_1 = IleDistante.Base;
+        int Base = IleDistante.Base;
         if (v.r == 0)
         {
             // chercher les 8 coins dans le dictionnaire
@@ -414,14 +414,14 @@ public class IleDistante : MonoBehaviour
         else
         {
             // chercher les 8 coins dans le dictionnaire
-            float r_scale1 = Mathf.Pow(Base_1, v.r);
-            Vector3 roundCentre1 = RoundVecteur(v.centre, r_scale1);
+            float scale = Mathf.Pow(Base, v.r);
+            Vector3 roundCentre = RoundVecteur(v.centre, scale);
             v.sommets = new Vector3[8];
             for (i = 0; (i < 8); i++)
             {
-                Vector3 sommet_81 = GetSommet_8(roundCentre1, r_scale1, i);
-                Vector3 coinReel1 = GetCoin(v.r, sommet_81);
-                if (coinReel1 == Vector3.zero)
+                Vector3 sommet_8 = GetSommet_8(roundCentre, scale, i);
+                Vector3 coinReel = GetCoin(v.r, sommet_8);
+                if (coinReel == Vector3.zero)
                     continue;
                 if (v.etat == 0)
                 {
@@ -429,7 +429,7 @@ public class IleDistante : MonoBehaviour
                     v.sommets = new Vector3[8];
                 }
                 // Stored relative to the cell centre, not to the snapped grid corner.
-                v.sommets[i] = coinReel1 - v.centre;
+                v.sommets[i] = coinReel - v.centre;
             }
             if (v.etat == 3)
             {
@@ -507,7 +507,7 @@ public class IleDistante : MonoBehaviour
         if (v.etat != 3)
             return;
         int i = default(int);
-        int Base_1 = IleDistante.Base;
+        int Base = IleDistante.Base;
         if (v.r == 0)
         {
             int index = v.scalaire;
@@ -518,7 +518,7 @@ public class IleDistante : MonoBehaviour
         else
         {
             v.config = 0;
-            float scale = Mathf.Pow(Base_1, v.r);
+            float scale = Mathf.Pow(Base, v.r);
             // Face bit i is set when the same-level neighbour in Dirs[i] is empty or undetermined,
             // meaning that face is exposed.
             for (i = 0; (i < 6); i++)
@@ -539,7 +539,7 @@ public class IleDistante : MonoBehaviour
             return;
         int i = default(int);
         int j = default(int);
-        int Base_1 = IleDistante.Base;
+        int Base = IleDistante.Base;
         if (v.r == 0)
         {
             v.configVersPetit = 0;
@@ -549,8 +549,8 @@ public class IleDistante : MonoBehaviour
                 if ((v.config & (1 << i)) == 0)
                 {
                     Vector3 dcen = v.centre + Cubeur.Dirs[i];
-                    Vector3 r1 = RoundVecteur(dcen, Base_1);
-                    Vector3 r2 = GetCentre(r1, Base_1);
+                    Vector3 r1 = RoundVecteur(dcen, Base);
+                    Vector3 r2 = GetCentre(r1, Base);
                     VoxelDistant vd = GetVoxelDistant(r2, v.r + 1);
                     vd.Preparer(VoxelDistant.EtapeCalculerEtatInitial);
                     if (vd.etat == 3)
@@ -561,17 +561,17 @@ public class IleDistante : MonoBehaviour
         }
         v.configVersPetit = 0;
         v.configVersGros = 0;
-        float scale = Mathf.Pow(Base_1, v.r);
+        float scale = Mathf.Pow(Base, v.r);
         for (i = 0; (i < 6); i++)
         {
             Vector3 dcen = v.centre + Cubeur.Dirs[i] * scale;
-            Vector3 r1 = RoundVecteur(dcen, scale * Base_1);
-            Vector3 r2 = GetCentre(r1, scale * Base_1);
+            Vector3 r1 = RoundVecteur(dcen, scale * Base);
+            Vector3 r2 = GetCentre(r1, scale * Base);
             VoxelDistant vd = GetVoxelDistant(r2, v.r + 1);
             vd.Preparer(VoxelDistant.EtapeCalculerEtatInitial);
             // A coarser neighbour counts only when it is the parent cell of v itself, and only if
             // the parent also shows face i.
-            if (vd.etat == 3 && r2 == GetCentre(RoundVecteur(v.centre, scale * Base_1), scale * Base_1))
+            if (vd.etat == 3 && r2 == GetCentre(RoundVecteur(v.centre, scale * Base), scale * Base))
             {
                 vd.Preparer(VoxelDistant.EtapeCalculerConfig);
                 if ((vd.config & (1 << i)) != 0)
@@ -586,7 +586,7 @@ public class IleDistante : MonoBehaviour
                 dcen = GetSommet_8(RoundVecteur(v.centre, scale), scale, sommetIndice);
                 // Samples the finer level just past each corner of face i; one empty finer cell
                 // marks a transition toward smaller cells.
-                r2 = GetCentre(dcen + Cubeur.Dirs[i] * 2 * scale / Base_1, scale / Base_1);
+                r2 = GetCentre(dcen + Cubeur.Dirs[i] * 2 * scale / Base, scale / Base);
                 vd = GetVoxelDistant(r2, v.r - 1);
                 vd.Preparer(VoxelDistant.EtapeCalculerEtatInitial);
                 if (vd.etat == 1)
