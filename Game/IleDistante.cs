@@ -474,28 +474,26 @@ public class IleDistante : MonoBehaviour
             return;
         Func<float> calculerVolume = () =>
         {
-            float i;
+            float volume;
             if (v.etat == 1)
-                i = 0;
+                volume = 0;
             else if (v.r == 0)
-                i = 1;
+                volume = 1;
             else
             {
                 int Base = IleDistante.Base;
                 float scale = Mathf.Pow(Base, v.r);
                 if (v.etat == 2)
-                    i = scale * scale * scale;
+                    volume = scale * scale * scale;
                 else
                 {
                     Vector3[] s = v.sommets;
-                    float volume;
                     // Averages three box estimates, taken from corners 4, 7 and 2. Unit cube: each
                     // product is 1, so (1 + 1 + 1) / 3 = 1.
                     volume = (0 + Vector3.Distance(s[4], s[0]) * Vector3.Distance(s[4], s[5]) * Vector3.Distance(s[4], s[6]) + Vector3.Distance(s[7], s[3]) * Vector3.Distance(s[7], s[5]) * Vector3.Distance(s[7], s[6]) + Vector3.Distance(s[2], s[3]) * Vector3.Distance(s[2], s[0]) * Vector3.Distance(s[2], s[6])) / 3;
-                    i = volume;
                 }
             }
-            return i;
+            return volume;
         };
         v.volume = calculerVolume();
     }
