@@ -42,7 +42,7 @@ public class IleDistante : MonoBehaviour
         float x = randPos.x;
         int y = UnityEngine.Random.Range(-300, 300);
         float z = randPos.y;
-        return new Vector3(x, (Single)y, z);
+        return new Vector3(x, y, z);
     }
     public static Quaternion RandomRotation()
     {
@@ -142,7 +142,7 @@ public class IleDistante : MonoBehaviour
         int Base = IleDistante.Base;
         // Centres of the Base³ child cells. Example: Base 2, scale 4, j = 7 gives arrondi + 1 +
         // (2,2,2) = arrondi + (3,3,3).
-        Vector3 gridPos = new Vector3((j % Base), (j / Base % Base), (j / Base / Base % Base)) / (Single)Base;
+        Vector3 gridPos = new Vector3((j % Base), (j / Base % Base), (j / Base / Base % Base)) / Base;
         return GetCentre(arrondi, scale / Base) + gridPos * scale;
     }
     public static long GetVoxelKey(Vector3 p, int r)
@@ -157,8 +157,7 @@ public class IleDistante : MonoBehaviour
         // by 32768 into its own 65536-wide lane: x lowest, z middle, y highest. Scaled (1,2,3)
         // gives 32769 + 32771*65536 + 32770*65536². Keys stay distinct only while scaled values
         // stay within ±32768. r is not part of the key, because each level has its own dictionary.
-        long key = x + tier / 2 + (y + tier / 2) * tier * tier + (z + tier / 2) * tier;
-        return key;
+        return x + tier / 2 + (y + tier / 2) * tier * tier + (z + tier / 2) * tier;
     }
     public static VoxelDistant GetVoxelDistant(Vector3 p, int r)
     {
