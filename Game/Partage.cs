@@ -210,12 +210,12 @@ public class Partage : MonoBehaviour
 		ombres.Clear();
 		// Only files directly in the level folder are listed, so sector subfolders are skipped and
 		// each remaining name, minus the folder prefix, is another player's ID.
-		string[] directories = Directory.GetFiles(sharingPath+pathCode);
+		string[] fichiers = Directory.GetFiles(sharingPath+pathCode);
 		string path;
-		for(int i=0, t=directories.Length;i<t;i++)
-			if(directories[i] != (sharingPath+pathCode+sharingID))
+		for(int i=0, t=fichiers.Length;i<t;i++)
+			if(fichiers[i] != (sharingPath+pathCode+sharingID))
 			{
-				path=directories[i].Substring(sharingPath.Length+pathCode.Length);
+				path=fichiers[i].Substring(sharingPath.Length+pathCode.Length);
 				ombres.Add(path);
 			}
 	}
