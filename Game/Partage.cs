@@ -264,8 +264,8 @@ public class Partage : MonoBehaviour
 	{
 		string clef=null;
 		Groupe groupe=null;
-		Classeur<Trio> names=null;
-		Classeur<Trio> goodNames=null;
+		Classeur<Trio> trios=null;
+		Classeur<Trio> triosRetenus=null;
 		Trio trio=null;
 		Voxel voxel1;
 		Voxel voxel2;
@@ -277,11 +277,11 @@ public class Partage : MonoBehaviour
 			
 			groupe=groupesLies[clef];
 			
-			names = autres[clef];
+			trios = autres[clef];
 			
-			goodNames=new Classeur<Trio>();
+			triosRetenus=new Classeur<Trio>();
 			
-			foreach(object alo in names)
+			foreach(object alo in trios)
 			{
 				trio=(Trio)alo;
 				
@@ -294,12 +294,12 @@ public class Partage : MonoBehaviour
 				// is checked and not crust while the type's anti is zero.
 				if ((voxel1.check && !voxel1.GetCroute() && !vide) || (voxel2.check && !voxel2.GetCroute() && !vide) || (voxel1.cubeFantome != null || voxel2.cubeFantome != null) ) continue;
 				
-				goodNames.Add(trio);
+				triosRetenus.Add(trio);
 			}
 			
-			if (goodNames.Count != 0)
+			if (triosRetenus.Count != 0)
 			{
-				foreach(object alo in goodNames)
+				foreach(object alo in triosRetenus)
 				{
 					trio=(Trio)alo;
 					int a=trio.a;
