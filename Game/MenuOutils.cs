@@ -100,16 +100,16 @@ public class MenuOutils
 		if(!tex || !(tex is Texture2D)) return null;
 		var texx = tex as Texture2D;
 		var xt = new Texture2D(tex.width,tex.height);
-		var getPix = new Color[tex.width*tex.height];
-		var setPix = texx.GetPixels();
-		for(var i=0;i<getPix.Length;i ++)
+		var setPix = new Color[tex.width*tex.height];
+		var getPix = texx.GetPixels();
+		for(var i=0;i<setPix.Length;i ++)
 		{
-			var c = setPix[i];
+			var c = getPix[i];
 			// Plain channel mean, so pure red (1,0,0) becomes 0.333 grey.
 			var g = (c.r+c.g+c.b)/3; 
-			getPix[i] = new Color(g,g,g,c.a);
+			setPix[i] = new Color(g,g,g,c.a);
 		}
-		xt.SetPixels(getPix);
+		xt.SetPixels(setPix);
 		xt.Apply();
 		return xt;
 	}
