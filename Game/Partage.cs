@@ -305,7 +305,7 @@ public class Partage : MonoBehaviour
 					int a=trio.a;
 					int b=trio.b;
 					int type=trio.c;
-					CubeFantome.AjoutStandard(new CubeFantome(a, b, type, (Joueur)AIGlobal.joueur[0]), groupe);
+					CubeFantome.AjoutStandard(new CubeFantome(a, b, type, AIGlobal.joueur[0]), groupe);
 				}
 			}
 		}
