@@ -97,22 +97,16 @@ public class CameraScript : UnityEngine.MonoBehaviour
 			AttenClimb = 8 * AverageDelta * 60;
 			if (UnityEngine.Input.GetMouseButtonDown(0))
 				Mouse1 = true;
-			;
 			if (UnityEngine.Input.GetMouseButtonUp(0))
 				Mouse1 = false;
-			;
 			if (UnityEngine.Input.GetMouseButtonDown(1))
 				Mouse2 = true;
-			;
 			if (UnityEngine.Input.GetMouseButtonUp(1))
 				Mouse2 = false;
-			;
 			if (UnityEngine.Input.GetMouseButtonDown(2))
 				Mouse3 = true;
-			;
 			if (UnityEngine.Input.GetMouseButtonUp(2))
 				Mouse3 = false;
-			;
 			MouseDragDisp = new UnityEngine.Vector2(UnityEngine.Input.GetAxis("Mouse X"), UnityEngine.Input.GetAxis("Mouse Y"));
 			// Forward direction in XZ from the yaw; VectOrientation2 is the same direction rotated
 			// 90°, used for strafing.
@@ -133,25 +127,21 @@ public class CameraScript : UnityEngine.MonoBehaviour
 					CamVitesse = CamVitesse - new UnityEngine.Vector3(VectOrientation2.x, 0, VectOrientation2.y) * vitesse * Eloignement;
 					displayCurseur(1);
 				}
-				;
 				if (UnityEngine.Input.GetKey(UnityEngine.KeyCode.D))
 				{
 					CamVitesse = CamVitesse + new UnityEngine.Vector3(VectOrientation2.x, 0, VectOrientation2.y) * vitesse * Eloignement;
 					displayCurseur(1);
 				}
-				;
 				if (UnityEngine.Input.GetKey(UnityEngine.KeyCode.S))
 				{
 					CamVitesse = CamVitesse - new UnityEngine.Vector3(VectOrientation.x, 0, VectOrientation.y) * vitesse * Eloignement;
 					displayCurseur(1);
 				}
-				;
 				if (UnityEngine.Input.GetKey(UnityEngine.KeyCode.W))
 				{
 					CamVitesse = CamVitesse + new UnityEngine.Vector3(VectOrientation.x, 0, VectOrientation.y) * vitesse * Eloignement;
 					displayCurseur(1);
 				}
-				;
 				// A held middle button takes precedence over the arrow keys and Q/E.
 				if (Mouse3 == appuye)
 				{
@@ -165,25 +155,21 @@ public class CameraScript : UnityEngine.MonoBehaviour
 						RotVitesse = RotVitesse - new UnityEngine.Vector2(150, 0) * vitesse;
 						displayCurseur(2);
 					}
-					;
 					if (UnityEngine.Input.GetKey(UnityEngine.KeyCode.LeftArrow))
 					{
 						RotVitesse = RotVitesse + new UnityEngine.Vector2(150, 0) * vitesse;
 						displayCurseur(2);
 					}
-					;
 					if (UnityEngine.Input.GetKey(UnityEngine.KeyCode.UpArrow))
 					{
 						RotVitesse = RotVitesse + new UnityEngine.Vector2(0, 150) * vitesse;
 						displayCurseur(2);
 					}
-					;
 					if (UnityEngine.Input.GetKey(UnityEngine.KeyCode.DownArrow))
 					{
 						RotVitesse = RotVitesse - new UnityEngine.Vector2(0, 150) * vitesse;
 						displayCurseur(2);
 					}
-					;
 					if (UnityEngine.Input.GetKey(UnityEngine.KeyCode.E))
 					{
 						if ((UnityEngine.Input.GetKey(UnityEngine.KeyCode.LeftShift)) || (UnityEngine.Input.GetKey(UnityEngine.KeyCode.RightShift)))
@@ -196,9 +182,7 @@ public class CameraScript : UnityEngine.MonoBehaviour
 							RotVitesse = RotVitesse - new UnityEngine.Vector2(150, 0) * vitesse;
 							displayCurseur(2);
 						}
-						;
 					}
-					;
 					if (UnityEngine.Input.GetKey(UnityEngine.KeyCode.Q))
 					{
 						if ((UnityEngine.Input.GetKey(UnityEngine.KeyCode.LeftShift)) || (UnityEngine.Input.GetKey(UnityEngine.KeyCode.RightShift)))
@@ -211,11 +195,8 @@ public class CameraScript : UnityEngine.MonoBehaviour
 							RotVitesse = RotVitesse + new UnityEngine.Vector2(150, 0) * vitesse;
 							displayCurseur(2);
 						}
-						;
 					}
-					;
 				}
-				;
 				if ((UnityEngine.Input.GetKey(UnityEngine.KeyCode.LeftShift)) || (UnityEngine.Input.GetKey(UnityEngine.KeyCode.RightShift)))
 				{
 					if (UnityEngine.Input.GetKey(UnityEngine.KeyCode.X))
@@ -223,13 +204,11 @@ public class CameraScript : UnityEngine.MonoBehaviour
 						ZoomVitesse += 15 * AttenZoom * vitesse;
 						displayCurseur(3);
 					}
-					;
 					if (UnityEngine.Input.GetKey(UnityEngine.KeyCode.Z))
 					{
 						ZoomVitesse -= 15 * AttenZoom * vitesse;
 						displayCurseur(3);
 					}
-					;
 				}
 				else
 				{
@@ -241,16 +220,13 @@ public class CameraScript : UnityEngine.MonoBehaviour
 						Ajustement = false;
 						displayCurseur(3);
 					}
-					;
 					if (UnityEngine.Input.GetKey(UnityEngine.KeyCode.Z))
 					{
 						ClimbVitesse = ClimbVitesse - (Eloignement * 0.15f) * AttenClimb * vitesse;
 						Ajustement = false;
 						displayCurseur(3);
 					}
-					;
 				}
-				;
 				// Mouse drag panning and rotating require Space to be held.
 				if (BoutonControle)
 				{
@@ -267,11 +243,8 @@ public class CameraScript : UnityEngine.MonoBehaviour
 							RotVitesse = RotVitesse - new UnityEngine.Vector2(- MouseDragDisp.x, MouseDragDisp.y) * AttenRotation;
 							displayCurseur(2);
 						}
-						;
 					}
-					;
 				}
-				;
 				// With Shift or Space the wheel zooms; otherwise it climbs.
 				if ((UnityEngine.Input.GetKey(UnityEngine.KeyCode.LeftShift)) || (UnityEngine.Input.GetKey(UnityEngine.KeyCode.RightShift)) || BoutonControle)
 				{
@@ -280,7 +253,6 @@ public class CameraScript : UnityEngine.MonoBehaviour
 						ZoomVitesse -= UnityEngine.Input.GetAxis("Mouse ScrollWheel") * (Eloignement * 0.02f * AttenZoom);
 						displayCurseur(3);
 					}
-					;
 				}
 				else
 				{
@@ -290,11 +262,8 @@ public class CameraScript : UnityEngine.MonoBehaviour
 						Ajustement = false;
 						displayCurseur(3);
 					}
-					;
 				}
-				;
 			}
-			;
 			// Each axis is capped at ±5 units per frame, whether from keys, drag or wheel.
 			CamVitesse = new UnityEngine.Vector3(UnityEngine.Mathf.Clamp(CamVitesse.x, - 5, 5), UnityEngine.Mathf.Clamp(CamVitesse.y, - 5, 5), UnityEngine.Mathf.Clamp(CamVitesse.z, - 5, 5));
 			RotVitesse = new UnityEngine.Vector2(UnityEngine.Mathf.Clamp(RotVitesse.x, - 5, 5), UnityEngine.Mathf.Clamp(RotVitesse.y, - 5, 5));
@@ -304,7 +273,6 @@ public class CameraScript : UnityEngine.MonoBehaviour
 			// exact step that will be applied.
 			if (Architecte.commence && BlocsBloquent)
 				BloquerBlocs();
-			;
 			Target = Target + CamVitesse;
 			AngleDeVue += RotVitesse.y;
 			CamOrientation += RotVitesse.x;
@@ -319,7 +287,6 @@ public class CameraScript : UnityEngine.MonoBehaviour
 			}
 			else
 				AngleDeVue = FixCam;
-			;
 			if (Neo.modeDebug || Neo.modeEditeur)
 			{
 				Limites = new UnityEngine.Vector2(- 85, 85);
@@ -335,7 +302,6 @@ public class CameraScript : UnityEngine.MonoBehaviour
 				Limites = new UnityEngine.Vector2(0, 75);
 				LimitesDistance = new UnityEngine.Vector2(15, 75);
 			}
-			;
 			// Pitch and distance form a right triangle. At 45° and 20 units the camera sits about
 			// 14.1 behind Target and 14.1 above it.
 			DimensionsTriangle = new UnityEngine.Vector2(UnityEngine.Mathf.Cos(AngleDeVue * UnityEngine.Mathf.Deg2Rad) * Eloignement, UnityEngine.Mathf.Sin(AngleDeVue * UnityEngine.Mathf.Deg2Rad) * Eloignement);
@@ -346,10 +312,8 @@ public class CameraScript : UnityEngine.MonoBehaviour
 			// Timestamps that keep the target gizmo line visible for 2 s after the last pan.
 			if (CamVitesse != UnityEngine.Vector3.zero || RotVitesse != UnityEngine.Vector2.zero)
 				GizmoCercleActive = UnityEngine.Time.time;
-			;
 			if (CamVitesse != UnityEngine.Vector3.zero)
 				GizmoBarreActivee = UnityEngine.Time.time;
-			;
 			GizmoTarget.GetComponent<UnityEngine.LineRenderer>().enabled = GizmoBarreActivee + 2 > UnityEngine.Time.time;
 			GizmoTarget.transform.position = Target;
 			GizmoTarget.transform.rotation = UnityEngine.Quaternion.identity;
@@ -369,17 +333,14 @@ public class CameraScript : UnityEngine.MonoBehaviour
 				HauteurSol = impact.point.y + 0.1f;
 			else
 				HauteurSol = 0;
-			;
 			GizmoTarget.GetComponent<UnityEngine.LineRenderer>().SetPosition(1, new UnityEngine.Vector3(0, HauteurSol - Target.y, 0));
 			if (UnityEngine.Input.GetKeyDown(UnityEngine.KeyCode.LeftAlt) && HauteurSol != 0)
 				Ajustement = !Ajustement;
-			;
 			// Eases Target.y toward the ground in proportion to the gap, but only while less than
 			// 30 above it. Example: a gap of 10, VitesseAjustement 2 and dt 0.016 lowers it by
 			// 0.32.
 			if (Ajustement && HauteurSol != 0 && !(Target.y - HauteurSol >= 30))
 				Target.y = Target.y + ((Target.y - HauteurSol) * VitesseAjustement) * - UnityEngine.Time.deltaTime;
-			;
 			GizmoGrid.transform.position = GizmoTarget.transform.position;
 			UnityEngine.Vector3 positionGrille = GizmoGrid.transform.position;
 			positionGrille.y = 0;
@@ -390,7 +351,6 @@ public class CameraScript : UnityEngine.MonoBehaviour
 			// until the next Update.
 			TranslationActif = true;
 		}
-		;
 	}
 	
 	public virtual void Positionner(UnityEngine.Vector3 p)
@@ -416,11 +376,9 @@ public class CameraScript : UnityEngine.MonoBehaviour
 		AngleDeVue = r.eulerAngles.x;
 		if (!(AngleDeVue <= 180))
 			AngleDeVue -= 360;
-		;
 		CamOrientation = r.eulerAngles.y;
 		if (!(CamOrientation <= 180))
 			CamOrientation -= 360;
-		;
 	}
 	
 	/// <summary>
@@ -432,7 +390,6 @@ public class CameraScript : UnityEngine.MonoBehaviour
 		float somme = default(float);
 		if (DeltaArray.length >= DeltaAverageCount)
 			DeltaArray.RemoveAt(0);
-		;
 		DeltaArray.Add(UnityEngine.Time.deltaTime);
 		System.Collections.IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(DeltaArray);
 		while (enumerator.MoveNext())
@@ -457,7 +414,6 @@ public class CameraScript : UnityEngine.MonoBehaviour
 		int indexX = Voxel.GetScalaire(Target + UnityEngine.Vector3.right * CamVitesse.x);
 		if (Voxel.Plein(indexX))
 			CamVitesse.x = 0;
-		;
 	}
 	
 	/// <summary>
@@ -494,14 +450,11 @@ public class CameraScript : UnityEngine.MonoBehaviour
 						reste -= projection;
 						if (!(reste.sqrMagnitude <= 0))
 							reste = reste.normalized * longueur;
-						;
 						CamVitesse = avance + reste;
 						devie = true;
 					}
-					;
 					break;
 				}
-				;
 			};
 			if (!devie)
 				return ;
@@ -516,10 +469,8 @@ public class CameraScript : UnityEngine.MonoBehaviour
 	{
 		if (curseur > 0)
 			activeDelai = UnityEngine.Time.time;
-		;
 		if (!(activeDelai + 2 >= UnityEngine.Time.time))
 			curseur = - 1;
-		;
 		if (curseur == - 1)
 		{
 			CursorNormal.SetActive(false);
@@ -550,7 +501,6 @@ public class CameraScript : UnityEngine.MonoBehaviour
 			CursorMove.SetActive(false);
 			CursorRotate.SetActive(false);
 		}
-		;
 	}
 	
 	public static int GetIndex()

@@ -49,14 +49,12 @@ public class Cellule
 		int id, i;
 		numeroCellule = id = prochainID;
 		prochainID = id + 1;
-		;
 		this.indexEchantillon = indexEchantillon;
 		p2c2n = new System.Collections.Generic.Dictionary<int, BoxedInt>[4];
 		for (i = 0; i < 4; i++)
 		{
 			p2c2n[i] = new System.Collections.Generic.Dictionary<int, BoxedInt>();
 		}
-		;
 		// Dictionary.Add throws on a duplicate key, so prochainID must stay above every registered
 		// number.
 		Cellules.i2c.Add(numeroCellule, this);
@@ -81,7 +79,6 @@ public class Cellule
 		{
 			contient = (v.numeroCellule == numeroCellule);
 		}
-		;
 		return contient;
 	}
 	
@@ -107,11 +104,9 @@ public class Cellule
 				Cellules.i2c.Remove(c.numeroCellule);
 			else
 				c.centreReady = false;
-			;
 			centreReady = false;
 			resultat = this;
 		}
-		;
 		return resultat;
 	}
 	
@@ -119,26 +114,22 @@ public class Cellule
 	{
 		if (p < 0 || p >= PathNode.AUCUNE || !p2c2n[p].ContainsKey(i))
 			return ;
-		;
 		BoxedInt compteur = p2c2n[p][i];
 		// The entry is removed once the count would drop to 0 or below.
 		if (compteur.n <= n)
 			p2c2n[p].Remove(i);
 		else
 			compteur.n = compteur.n - n;
-		;
 	}
 	
 	public virtual void AjouterPermission(int i, int p, int n)
 	{
 		if (p >= PathNode.AUCUNE)
 			return ;
-		;
 		if (!p2c2n[p].ContainsKey(i))
 			p2c2n[p].Add(i, new BoxedInt(n));
 		else
 			p2c2n[p][i].n = p2c2n[p][i].n + n;
-		;
 	}
 	
 	public virtual int GetPermission(int i, int p)
@@ -178,9 +169,7 @@ public class Cellule
 				voisin = Architecte.GetVoxel(PathNode.next[0]);
 				if (ancienne.Contient(voisin))
 					remplir(voisin);
-				;
 			}
-			;
 			if (faireLiens && !Cellules.mappage)
 			{
 				// i is not reset here, so each permission level continues from the index the
@@ -197,9 +186,7 @@ public class Cellule
 						if (autre != this)
 							AjouterPermission(autre.numeroCellule, permission, 1);
 					}
-					;
 				}
-				;
 				// Every link into the voxel follows it, one-way ones too (a drop, a ladder), not only
 				// those that answer the voxel's own links.
 				foreach (int source in PathNode.LoadInverse(voxel.index))
@@ -215,7 +202,6 @@ public class Cellule
 						autre.AjouterPermission(numeroCellule, retour, 1);
 				}
 			}
-			;
 		};
 		remplir(v);
 	}
@@ -246,9 +232,7 @@ public class Cellule
 					voisin.pId = passage;
 					file.Enqueue(voisin.index);
 				}
-				;
 			}
-			;
 		}
 		return false;
 	}
@@ -273,9 +257,7 @@ public class Cellule
 					indexEchantillon = index;
 					return index;
 				}
-				;
 			}
-			;
 			return - 1;
 		}
 		
@@ -321,7 +303,6 @@ public class Cellule
 			}
 			else
 				break;
-			;
 			chemin[fin++] = position;
 		};
 		return fin - iDebut;
@@ -341,9 +322,7 @@ public class Cellule
 			depart = this.Temoin;
 			if (depart < 0)
 				return  - 1;
-			;
 		}
-		;
 		// A walk takes at most one step per column crossed on each axis, so a cell as wide as the
 		// world fits.
 		int[] chemin = new int[2 * Architecte.largeurMonde];
@@ -354,7 +333,6 @@ public class Cellule
 			longueur = this.TrouverCoin(depart, ((i & 1) == 0 ? - 1 : 1) * 1, ((i & 2) == 0 ? - 1 : 1) * Voxel.forward, chemin, 0);
 			somme += Voxel.GetVecteur(chemin[longueur - 1]);
 		}
-		;
 		Vector3 moyenne = somme * 0.25f;
 		int courant = depart;
 		int cibleX = ((int) moyenne.x);
@@ -374,28 +352,22 @@ public class Cellule
 					pas += Voxel.up;
 				else
 					return false;
-				;
 				courant = courant + pas;
 				return true;
 			};
 			for (; x < cibleX && avancer(1); x++)
 			{
 			}
-			;
 			for (; z < cibleZ && avancer(Voxel.forward); z++)
 			{
 			}
-			;
 			for (; x > cibleX && avancer(- 1); x--)
 			{
 			}
-			;
 			for (; z > cibleZ && avancer(- Voxel.forward); z--)
 			{
 			}
-			;
 		}
-		;
 		centre = Voxel.GetVecteur(courant);
 		return courant == depart ? 0 : 1;
 	}
@@ -411,7 +383,6 @@ public class Cellule
 				this.CalculerCentre();
 				centreReady = true;
 			}
-			;
 			return centre;
 		}
 		
