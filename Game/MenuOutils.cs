@@ -237,7 +237,7 @@ public class MenuOutils
 		/// </summary>
 		public virtual bool Draw(int d)
 		{
-			t.grow((int)(t.direction==0?t._padding.y:t._padding.x)); ///padding au d√©but de chaque control
+			t.grow((int)(t.direction==0?t._padding.y:t._padding.x)); ///padding au début de chaque control
 			t.grow(d);
 			if(t.draw) 
 			{

@@ -216,7 +216,7 @@ public class VieillePorte : ObjetDynamique, Passage
 			break;
 		}
 
-		if (!occupe) //si personne Ã  l'interieur
+		if (!occupe) //si personne à l'interieur
 		{
 			 ouverte = false;
 			obj.transform.GetChild(0).GetComponent<Animation>().Play("Fermer");
