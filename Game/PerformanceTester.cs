@@ -65,7 +65,7 @@ public class PerformanceTester : MonoBehaviour
 		if ((delai == 0))
 			delai = 10;
 		bool aCharger = (map != String.Empty);
-		if ((!(aCharger)))
+		if (!aCharger)
 			aCharger = (partie != String.Empty);
 		if (aCharger) {
 			try {
@@ -81,7 +81,7 @@ public class PerformanceTester : MonoBehaviour
 				Donnees.LogWarning(e);
 			}
 		}
-		if ((cinematique != String.Empty)) {
+		if (cinematique != String.Empty) {
 			// The cutscene can only be looked up once the level reports it has started, so this
 			// polls every 0.1 s.
 			while ((!(Architecte.commence)))
