@@ -82,8 +82,6 @@ public class UIMenuOrganizer1 : MonoBehaviour
 
         if (menu != null)
         {
-            // The depth is kept so the resized collider stays on the same layer.
-            var thez = menu.center.z;
             // The bounds start at the origin, so the fitted box always contains the host's center.
             var b = new Bounds(Vector3.zero, Vector3.zero);
 
