@@ -295,8 +295,7 @@ public partial class Brixtron : MonoBehaviour, SelectionnableRecursivement, Avec
         if (destination.x == Voxel.GetX(index) && destination.z == Voxel.GetZ(index)) enFace = 1;
         else {
             var pos = destination - transform.position;
-            float angle = default(float);
-            angle = Vector2.Angle(new Vector2(transform.forward.x, transform.forward.z), new Vector2(pos.x, pos.z));
+            float angle = Vector2.Angle(new Vector2(transform.forward.x, transform.forward.z), new Vector2(pos.x, pos.z));
             // Within 1 degree the unit counts as facing and stops turning.
             if (angle >= 1) {
                 pos = transform.InverseTransformPoint(destination);

@@ -171,8 +171,7 @@ public class Cellules : MonoBehaviour
             Cellule cellule = ParVoxel(i);
             int[] startNode = PathNode.Load(i);
             int precedent = default(int);
-            int k = default(int);
-            k = 0;
+            int k = 0;
             while (k < PathNode.AUCUNE)
             {
                 while (PathNode.Reload(startNode) != 0 && PathNode.Check(precedent, ((byte) k)) != 0)
